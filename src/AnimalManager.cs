@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Wish
+{
+    public class AnimalManager : MonoBehaviour
+    {
+
+    }
+}

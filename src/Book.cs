@@ -1,0 +1,7 @@
+namespace Wish {
+	/// <summary>
+	/// Declares no members.
+	/// </summary>
+	public class Book : UnityEngine.MonoBehaviour {
+	}
+}

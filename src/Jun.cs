@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace Wish
+{
+    /// <summary>
+    /// Holds no state or behaviour.
+    /// </summary>
+    public class Jun : MonoBehaviour
+    { }
+}

@@ -1,0 +1,20 @@
+using UnityEngine;
+using UnityEngine.UI;
+using System.Collections.Generic;
+
+namespace Wish
+{
+    using TMPro;
+
+    /// <summary>
+    /// Widgets for the mailbox panel. itemImages needs at least as many entries as any letter has
+    /// items.
+    /// </summary>
+    public class MailUI : MonoBehaviour
+    {
+        public TextMeshProUGUI messageTMP;
+        public GameObject mailBubble;
+        public Button nextButton;
+        public List<ItemImage> itemImages;      
+    }
+}

@@ -1,0 +1,10 @@
+namespace Wish
+{
+    /// <summary>
+    /// Adds no behaviour beyond UseItem.
+    /// </summary>
+    public class PetLeash : UseItem
+    {
+        
+    }
+}

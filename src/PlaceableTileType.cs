@@ -1,0 +1,13 @@
+namespace Wish
+{
+    /// <summary>
+    /// Grass is zero, the default for an unset tile type.
+    /// </summary>
+    public enum PlaceableTileType
+    {
+        Grass,
+        Dirt,
+        Stone,
+        Wood
+    }
+}

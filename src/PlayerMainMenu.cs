@@ -1,0 +1,11 @@
+namespace Wish
+{
+	using UnityEngine;
+
+	/// <summary>
+	/// Holds no logic.
+	/// </summary>
+	public class PlayerMainMenu : MonoBehaviour
+    {
+    }
+}

@@ -1,0 +1,49 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Wish
+{
+    /// <summary>
+    /// ExecuteInEditMode makes Start, and with it the mesh change, run in the editor too.
+    /// </summary>
+    [ExecuteInEditMode]
+    public class WishRenderer1 : MonoBehaviour
+    {
+        public bool angled;
+
+        SpriteRenderer spriteRenderer;
+
+        private void Start()
+        {
+            if (angled)
+                GenerateSpriteMesh();
+        }
+
+        private void OnValidate()
+        {
+        }
+
+        void GenerateSpriteMesh()
+        {
+            spriteRenderer = GetComponent<SpriteRenderer>();
+
+            Sprite currentSprite = spriteRenderer.sprite;
+
+            List<Vector2> vertices = new List<Vector2>();
+
+            // Flattens y by √2/2. Example: a vertex at y = 1 moves to 0.7071.
+            float zScale = Mathf.Sqrt(2f) / 2f;
+
+            for (int i = 0; i < currentSprite.vertices.Length; i++)
+            {
+                if (angled)
+                {
+                    vertices.Add(new Vector2(currentSprite.vertices[i].x, currentSprite.vertices[i].y * zScale));
+                }
+            }
+            // OverrideGeometry edits the Sprite object, so every renderer using this sprite
+            // changes. Each call squashes the current shape again.
+            currentSprite.OverrideGeometry(vertices.ToArray(), currentSprite.triangles);
+        }
+    }
+}
