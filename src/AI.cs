@@ -7,7 +7,6 @@ using Sirenix.Utilities;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.Serialization;
-using Utils;
 
 namespace Wish
 {

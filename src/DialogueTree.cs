@@ -6,7 +6,6 @@ using DG.Tweening;
 using QFSW.QC.Actions;
 using QFSW.QC.Utilities;
 using UnityEngine;
-using UnityEngine.Assertions;
 using UnityEngine.Events;
 using Sirenix.Utilities;
 

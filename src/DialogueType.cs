@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.Events;
 using Sirenix.Serialization;
 using ForgeSteamworksNETExample;
-using UnityEngine.UIElements.Experimental;
 using Wish;
 using BeardedManStudios.Forge.Networking.Unity;
 using UnityEngine.UI;

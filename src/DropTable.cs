@@ -1,4 +1,3 @@
-using AIDynamicFogOfWar;
 using BeardedManStudios.Forge.Networking.Unity;
 using DarkTonic.MasterAudio;
 using System;

@@ -3,7 +3,6 @@ using UnityEngine;
 using ZeroFormatter;
 using System;
 using Sirenix.OdinInspector;
-using static PlayerStat;
 using DG.Tweening;
 using static UnityEngine.GraphicsBuffer;
 using QFSW.QC.Actions;

@@ -1,6 +1,5 @@
 namespace Wish
 {
-    using PolyPerfect;
     using System.Collections.Generic;
     using UnityEngine;
 

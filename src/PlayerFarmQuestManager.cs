@@ -1,7 +1,6 @@
 namespace Wish
 {
     using DG.Tweening;
-    using PolyPerfect;
     using UnityEngine;
     using UnityEngine.Events;
 

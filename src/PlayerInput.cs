@@ -3,7 +3,6 @@ namespace Wish
 	using System;
 	using UnityEngine;
     using System.Collections.Generic;
-	using EnumAttribute;
 	using UnityEngine.EventSystems;
 	using Sirenix.OdinInspector;
 	using Sirenix.Utilities;

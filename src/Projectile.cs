@@ -1,6 +1,5 @@
 namespace Wish
 {
-	using EnumAttribute;
 	using Sirenix.OdinInspector;
 	using UnityEngine;
 	using UnityEngine.Serialization;

@@ -1,6 +1,5 @@
 namespace Wish
 {
-    using PolyPerfect;
     using Sirenix.OdinInspector;
     using Sirenix.Utilities;
     using System.Collections.Generic;

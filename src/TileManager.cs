@@ -4,7 +4,6 @@ using Sirenix.OdinInspector;
 using UnityEngine;
 using UnityEngine.Tilemaps;
 using UnityEngine.Events;
-using WishDLC;
 
 namespace Wish
 {

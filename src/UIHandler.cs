@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using BeardedManStudios.Forge.Networking.Unity;
 using DG.Tweening;
-using DialogueEditor;
 using QFSW.QC;
 using UnityEngine;
 using UnityEngine.Events;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.Tilemaps;
-using QuadTree;
 using System;
 using Sirenix.OdinInspector;
 using UnityEngine.UI;

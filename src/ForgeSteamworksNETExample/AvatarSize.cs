@@ -1,6 +1,5 @@
 using BeardedManStudios.Forge.Networking.Unity;
 using Steamworks;
-using UIShapes;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -77,7 +77,7 @@ namespace ZeroFormatter.DynamicObjectSegments.Wish {
 		static readonly int[] __elementSizes = new int[] { 2, 4, 4, 2, 0, 1, 4, 1, 4 };
 
 		readonly global::System.ArraySegment<byte> __originalBytes;
-		readonly global::ZeroFormatter.DynamicObjectSegments.DirtyTracker __tracker;
+		readonly global::ZeroFormatter.DirtyTracker __tracker;
 		readonly int __binaryLastIndex;
 		/// <summary>
 		/// Non-null when the helper built extra fixed bytes for the stored data. In that case
@@ -133,7 +133,7 @@ namespace ZeroFormatter.DynamicObjectSegments.Wish {
 			set => ObjectSegmentHelper.SetFixedProperty<TTypeResolver, global::System.Int32>(__originalBytes, 8, __binaryLastIndex, __extraFixedBytes, value, __tracker);
 		}
 
-		public AnimalPositionDataObjectSegment(global::ZeroFormatter.DynamicObjectSegments.DirtyTracker dirtyTracker, global::System.ArraySegment<byte> originalBytes)
+		public AnimalPositionDataObjectSegment(global::ZeroFormatter.DirtyTracker dirtyTracker, global::System.ArraySegment<byte> originalBytes)
 		{
 			var bytes = originalBytes.Array;
 			__originalBytes = originalBytes;
@@ -241,7 +241,7 @@ namespace ZeroFormatter.DynamicObjectSegments.Wish {
 		static readonly int[] __elementSizes = new int[] { 4, 0 };
 
 		readonly global::System.ArraySegment<byte> __originalBytes;
-		readonly global::ZeroFormatter.DynamicObjectSegments.DirtyTracker __tracker;
+		readonly global::ZeroFormatter.DirtyTracker __tracker;
 		readonly int __binaryLastIndex;
 		readonly byte[] __extraFixedBytes;
 		
@@ -268,7 +268,7 @@ namespace ZeroFormatter.DynamicObjectSegments.Wish {
 			}
 		}
 
-		public AnimalItemObjectSegment(global::ZeroFormatter.DynamicObjectSegments.DirtyTracker dirtyTracker, global::System.ArraySegment<byte> originalBytes)
+		public AnimalItemObjectSegment(global::ZeroFormatter.DirtyTracker dirtyTracker, global::System.ArraySegment<byte> originalBytes)
 		{
 			var bytes = originalBytes.Array;
 			__originalBytes = originalBytes;
@@ -367,7 +367,7 @@ namespace ZeroFormatter.DynamicObjectSegments.Wish {
 		static readonly int[] __elementSizes = new int[] { 2, 4, 4, 2, 0, 1, 4, 1 };
 
 		readonly global::System.ArraySegment<byte> __originalBytes;
-		readonly global::ZeroFormatter.DynamicObjectSegments.DirtyTracker __tracker;
+		readonly global::ZeroFormatter.DirtyTracker __tracker;
 		readonly int __binaryLastIndex;
 		readonly byte[] __extraFixedBytes;
 		
@@ -414,7 +414,7 @@ namespace ZeroFormatter.DynamicObjectSegments.Wish {
 			set => ObjectSegmentHelper.SetFixedProperty<TTypeResolver, global::System.Byte>(__originalBytes, 7, __binaryLastIndex, __extraFixedBytes, value, __tracker);
 		}
 
-		public PetPositionDataObjectSegment(global::ZeroFormatter.DynamicObjectSegments.DirtyTracker dirtyTracker, global::System.ArraySegment<byte> originalBytes)
+		public PetPositionDataObjectSegment(global::ZeroFormatter.DirtyTracker dirtyTracker, global::System.ArraySegment<byte> originalBytes)
 		{
 			var bytes = originalBytes.Array;
 			__originalBytes = originalBytes;
@@ -504,7 +504,7 @@ namespace ZeroFormatter.DynamicObjectSegments.Wish {
 		static readonly int[] __elementSizes = new int[] { 4, 0 };
 
 		readonly global::System.ArraySegment<byte> __originalBytes;
-		readonly global::ZeroFormatter.DynamicObjectSegments.DirtyTracker __tracker;
+		readonly global::ZeroFormatter.DirtyTracker __tracker;
 		readonly int __binaryLastIndex;
 		readonly byte[] __extraFixedBytes;
 		
@@ -527,7 +527,7 @@ namespace ZeroFormatter.DynamicObjectSegments.Wish {
 			}
 		}
 
-		public PetItemObjectSegment(global::ZeroFormatter.DynamicObjectSegments.DirtyTracker dirtyTracker, global::System.ArraySegment<byte> originalBytes)
+		public PetItemObjectSegment(global::ZeroFormatter.DirtyTracker dirtyTracker, global::System.ArraySegment<byte> originalBytes)
 		{
 			var bytes = originalBytes.Array;
 			__originalBytes = originalBytes;
