@@ -37,6 +37,25 @@ namespace Wish
         }
     }
 
+    /// <summary>
+    /// The fixed data of one kind of item, shared by every Item with its id; ItemDatabase holds
+    /// one per id.
+    /// </summary>
+    [Serializable]
+    public class ItemData : SerializedScriptableObject
+    {
+        public int id;
+        public string description;
+        public Sprite icon;
+        public ItemRarity rarity;
+        public ItemCategory category;
+        public bool canTrash = true;
+        public int stackSize = 99;
+        public float sellPrice;
+        public float ticketSellPrice;
+        public bool isForageable;
+    }
+
     [Serializable]
     public class ItemInfo
     {

@@ -1,0 +1,10 @@
+using System;
+
+namespace Wish
+{
+    [Serializable]
+    public class WateringCanData : ItemData
+    {
+        public int waterCapacity;
+    }
+}
