@@ -2,6 +2,8 @@ using QFSW.QC;
 using Sirenix.OdinInspector;
 using Sirenix.Serialization;
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using ZeroFormatter;
 using ZeroFormatter.Segments;
@@ -54,6 +56,83 @@ namespace Wish
         public float sellPrice;
         public float ticketSellPrice;
         public bool isForageable;
+
+        /// <summary>
+        /// The name in its rarity's colour, for dialogue and tooltips.
+        /// </summary>
+        public string FormattedName
+        {
+            get
+            {
+                switch (rarity)
+                {
+                    case ItemRarity.Uncommon:
+                        return "<color=#5FD35F>" + name + "</color>";
+                    case ItemRarity.Rare:
+                        return "<color=#4F8FE8>" + name + "</color>";
+                    case ItemRarity.Epic:
+                        return "<color=#B25FE8>" + name + "</color>";
+                    case ItemRarity.Legendary:
+                        return "<color=#F0A020>" + name + "</color>";
+                    default:
+                        return name;
+                }
+            }
+        }
+
+        /// <summary>
+        /// A new item of this kind, as an Item of the class that matches the data.
+        /// </summary>
+        public Item GenerateItem()
+        {
+            switch (this)
+            {
+                case ArmorData armorData:
+                    return armorData.GenerateArmorItem();
+                case FoodData _:
+                    return new FoodItem(id);
+                case WateringCanData _:
+                    return new WateringCanItem(id);
+                case FishData _:
+                    return new FishItem(id);
+                case AnimalData _:
+                    return new AnimalItem(id);
+                case PetData _:
+                    return new PetItem(id);
+                default:
+                    return new NormalItem(id);
+            }
+        }
+
+        /// <summary>
+        /// A crafted item: food made from ingredients of a quality takes the average quality of
+        /// the ingredients that have one.
+        /// </summary>
+        public Item GenerateItem(List<ItemAmount> inputs)
+        {
+            Item item = GenerateItem();
+            List<ItemQuality> qualities = new List<ItemQuality>();
+            foreach (ItemAmount input in inputs)
+            {
+                switch (input.item)
+                {
+                    case FoodItem food:
+                        qualities.Add(food.Quality);
+                        break;
+                    case CropItem crop:
+                        qualities.Add(crop.Quality);
+                        break;
+                    case FishItem fish:
+                        qualities.Add(fish.Quality);
+                        break;
+                }
+            }
+            if (item is FoodItem foodItem && qualities.Count > 0)
+            {
+                foodItem.Quality = (ItemQuality)(int)qualities.Average(q => (int)q);
+            }
+            return item;
+        }
     }
 
     [Serializable]
