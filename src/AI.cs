@@ -86,10 +86,10 @@ namespace Wish
 		public bool diagonal = false;
 
 		[SerializeField]
-		protected AnimationClip _extraAnimation;
+		protected UnityEngine.AnimationClip _extraAnimation;
 
 		[SerializeField]
-		protected AnimationClip _deathAnimation;
+		protected UnityEngine.AnimationClip _deathAnimation;
 		[SerializeField]
 		protected Direction _facingDirection = Direction.South;
 
@@ -184,7 +184,7 @@ namespace Wish
 
 		}
 
-		public void SetAnimationState( int animationState, Direction direction, AnimationClip clip, UnityAction onComplete = null ) {
+		public void SetAnimationState( int animationState, Direction direction, UnityEngine.AnimationClip clip, UnityAction onComplete = null ) {
 			OverrideFacingDirection = true;
 			_facingDirection = direction;
 
@@ -208,7 +208,7 @@ namespace Wish
 		/// <summary>
 		/// Restores the animation that was active before this call instead of 0.
 		/// </summary>
-		public void SetAnimationStateAndBackToPreviousAnimation( int animationState, Direction direction, AnimationClip clip, UnityAction onComplete = null ) {
+		public void SetAnimationStateAndBackToPreviousAnimation( int animationState, Direction direction, UnityEngine.AnimationClip clip, UnityAction onComplete = null ) {
 			var prevAnimationState = animation;
 
 			OverrideFacingDirection = true;
@@ -529,7 +529,7 @@ namespace Wish
 								}
 							}
 
-							Pickup.Spawn( transform.position.x, transform.position.y, transform.position.z, item.id, amount, bounceHeight: 0.4f, animation: Pickup.BounceAnimation.Normal, horDividier: 0.3f, sparkleRate: 250f );
+							Pickup.Spawn( transform.position.x, transform.position.y, transform.position.z, item.id, amount, bounceAnimation: Pickup.BounceAnimation.Normal );
 						}
 					}
 				}

@@ -31,7 +31,7 @@ namespace Wish
         public Direction direction;
         public bool loop;
         [HideIf("loop", true)]
-        public AnimationClip animationClip;
+        public UnityEngine.AnimationClip animationClip;
 
         [HideInInspector]
         public AI ai;

@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using Sirenix.Utilities;
 using TMPro;
 using DG.Tweening;
 using UnityEngine.Events;
@@ -167,7 +168,7 @@ namespace Wish
                 {
                     // Each spawn carries amountToDrop items, so the player receives amountDropped
                     // * amountToDrop.
-                    Pickup.Spawn(graphics.position.x, graphics.position.y, graphics.position.z, itemToDrop.id, amountToDrop, false, velocityRandom: 0.4f, animation: Pickup.BounceAnimation.Normal, spriteYOffset: 0.3f, zoomOffset: 250f, overrideLayerOrder: false);
+                    Pickup.Spawn(graphics.position.x, graphics.position.y, graphics.position.z, itemToDrop.id, amountToDrop, false, bounceAnimation: Pickup.BounceAnimation.Normal);
                 }
                 animalItem.animalData.relationship = Mathf.Clamp(animalItem.animalData.relationship + 1f, 0f, 10f);
                 animalItem.animalData.droppedItem = true;

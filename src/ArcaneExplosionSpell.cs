@@ -13,10 +13,10 @@ namespace Wish
             var mousePosition = GetOffset();
             // Mana is checked and Attack must succeed before anything is spent; a failed Attack
             // costs nothing.
-            if (Wish.Player.Instance.Mana < manaCost || !Attack(mousePosition)) return;
+            if (global::Wish.Player.Instance.Mana < manaCost || !Attack(mousePosition)) return;
 
             StartCoroutine(Cast());
-            Wish.Player.Instance.UseMana(manaCost);
+            global::Wish.Player.Instance.UseMana(manaCost);
             SpellEvent(mousePosition);
         }
 

@@ -11,7 +11,7 @@ namespace Wish
     public class Bird : Entity
     {
         [SerializeField]
-        private AnimationClip _landAnimation;
+        private UnityEngine.AnimationClip _landAnimation;
         [SerializeField]
         private bool _flyAway = true;
 

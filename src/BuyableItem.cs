@@ -14,6 +14,6 @@ namespace Wish
         public TextMeshProUGUI itemNameTMP;
         public TextMeshProUGUI priceTMP;
         public TextMeshProUGUI amountTMP;
-        public Button buyButton;
+        public UnityEngine.UI.Button buyButton;
     }
 }

@@ -29,7 +29,7 @@ namespace Wish
         [SerializeField] private GameObject colorsText;
         [SerializeField] private TextMeshProUGUI currentLayerText;
         [SerializeField] public TextMeshProUGUI currentClothingTMP;
-        [SerializeField] private List<Button> layerButtons;
+        [SerializeField] private List<UnityEngine.UI.Button> layerButtons;
         
         [SerializeField] private Sprite activeClothingLayerImageSprite = default;
         [SerializeField] private Sprite unactiveClothingLayerImageSprite = default;
@@ -525,7 +525,7 @@ namespace Wish
             
             // A null entry for the equipped name clears the layer instead of drawing a style.
             if (CharacterClothingStyles.Instance.ClothingStyles[layer][CurrentCharacter.StyleData[(byte) layer]] == null)
-                _layers.SetClothingLayer(layer);
+                _layers.SetClothingLayer(layer, null, null, null);
             else
                 _layers.SetClothingLayer(CharacterClothingStyles.Instance.ClothingStyles[layer][CurrentCharacter.StyleData[(byte) layer]]);
 

@@ -11,12 +11,12 @@ namespace Wish
         {
             var mousePosition = GetOffset();
             
-            if (Wish.Player.Instance.Mana < manaCost || !Attack(mousePosition)) return;
+            if (global::Wish.Player.Instance.Mana < manaCost || !Attack(mousePosition)) return;
 
             // Direction is taken when casting starts, so turning during the charge does not steer
             // the cloud.
             StartCoroutine(Cast(player.facingDirection));
-            Wish.Player.Instance.UseMana(manaCost);
+            global::Wish.Player.Instance.UseMana(manaCost);
             SpellEvent(mousePosition);
         }
 

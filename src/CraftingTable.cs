@@ -879,8 +879,8 @@ namespace Wish
         public Slider worldProgressSlider;
         public Slider screenProgressSlider;
         public Transform craftingPane;
-        public Button cancelButton;
-        public Button closeButton;
+        public UnityEngine.UI.Button cancelButton;
+        public UnityEngine.UI.Button closeButton;
 
         public List<ItemImage> craftingQueueImages;
     }

@@ -437,9 +437,7 @@ namespace Wish
                     z: transform.position.z,
                     id: _cropItem.id,
                     amount: 1,
-                    skipResursiveChecking: false,
-                    yOffset: 0.4f,
-                    setBouceAnimation: Pickup.BounceAnimation.Normal);
+                    bounceAnimation: Pickup.BounceAnimation.Normal);
             }
             
             Player.Instance.AddEXP(ProfessionType.Farming, _seedItem.exp);
@@ -466,9 +464,7 @@ namespace Wish
                 z: transform.position.z,
                 id: _seedItem.id,
                 amount: 1,
-                skipResursiveChecking: false,
-                yOffset: 0.4f,
-                setBouceAnimation: Pickup.BounceAnimation.Normal);
+                bounceAnimation: Pickup.BounceAnimation.Normal);
             
             SingletonBehaviour<GameManager>.Instance.DeleteObjectSubTile(Position, size, (int)ScenePortalManager.ActiveSceneIndex, false, true);
         }

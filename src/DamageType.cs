@@ -14,6 +14,9 @@ namespace Wish
 		Enemy,
         Heal,
 		PlayerBleed,
-        UseMana
+        UseMana,
+        Normal,
+        PlayerNormal,
+        PlayerThorn
     }
 }

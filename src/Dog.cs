@@ -8,7 +8,7 @@ namespace Wish
     public class Dog : AI
     { 
 
-        [SerializeField] private AnimationClip _lickAnimation;
+        [SerializeField] private UnityEngine.AnimationClip _lickAnimation;
 
         protected override void FixedUpdate()
         {

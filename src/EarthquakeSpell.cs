@@ -16,10 +16,10 @@ namespace Wish
             // measured from the sprite's body instead of its feet.
             var mousePosition = Utilities.DirectionFromMouse(Input.mousePosition, player.transform.position + new Vector3(0, Mathf.Sqrt(2.0f)/2 - player.Graphics.position.z, 0f));
             
-            if (Wish.Player.Instance.Mana < manaCost || !Attack(mousePosition)) return;
+            if (global::Wish.Player.Instance.Mana < manaCost || !Attack(mousePosition)) return;
 
             StartCoroutine(Cast());
-            Wish.Player.Instance.UseMana(manaCost);
+            global::Wish.Player.Instance.UseMana(manaCost);
             SpellEvent(mousePosition);
         }
 

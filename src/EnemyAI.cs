@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Collections;
 using UnityEngine;
+using Sirenix.Utilities;
 using UnityEngine.UI;
 using UnityEngine.Events;
 using TMPro;

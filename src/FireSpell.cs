@@ -44,11 +44,11 @@ namespace Wish
         {
             var mousePosition = GetOffset();
                 
-            if (Wish.Player.Instance.Mana < manaCost || !Attack(mousePosition)) return;
+            if (global::Wish.Player.Instance.Mana < manaCost || !Attack(mousePosition)) return;
 
             StartCoroutine(Cast(player.facingDirection));
             
-            Wish.Player.Instance.UseMana(manaCost);
+            global::Wish.Player.Instance.UseMana(manaCost);
             
             SpellEvent(mousePosition);
         }

@@ -15,11 +15,11 @@ namespace Wish
             // to remote clients.
             var mousePosition = Utilities.DirectionFromMouse(Input.mousePosition, player.transform.position + new Vector3(0, Mathf.Sqrt(2.0f)/2 - player.Graphics.position.z, 0f)); // Convert from point to ortho
             
-            if (Wish.Player.Instance.Mana < manaCost || !Attack(mousePosition)) return;
+            if (global::Wish.Player.Instance.Mana < manaCost || !Attack(mousePosition)) return;
 
             // Here mana is spent before the cast starts, unlike the other spells, though both
             // follow a successful Attack.
-            Wish.Player.Instance.UseMana(manaCost);
+            global::Wish.Player.Instance.UseMana(manaCost);
             StartCoroutine(Cast(mousePosition));
             
             SpellEvent(mousePosition);
@@ -65,7 +65,7 @@ namespace Wish
 
             if (localPlayer)
             {
-                fireballInstance.GetComponent<DamageSource>().SetStatUser(Wish.Player.Instance);
+                fireballInstance.GetComponent<DamageSource>().SetStatUser(global::Wish.Player.Instance);
             }
             else
             {

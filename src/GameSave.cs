@@ -263,6 +263,23 @@ namespace Wish
             }
         }
 
+        /// <summary>
+        /// Spawns the active scene's saved decorations, with their meta, where they were placed.
+        /// </summary>
+        public void LoadDecorations()
+        {
+            short scene = ScenePortalManager.ActiveSceneIndex;
+            if (!CurrentWorld.decorations.TryGetValue(scene, out var decorations))
+            {
+                return;
+            }
+            foreach (DecorationPositionData decoration in decorations.Values.ToList())
+            {
+                GameManager.Instance.SetDecorationSubTile(new Vector3Int(decoration.x, decoration.y, decoration.z), decoration.id, scene, decoration.meta,
+                    add: false, send: false, netSpawn: true, force: true, canDestroyDecorations: false);
+            }
+        }
+
         public void AddCoins(uint playerID, int coins, bool sendToNetwork = true)
         {
             CurrentWorld.coins += coins;

@@ -85,7 +85,7 @@ namespace Wish
             // Emmett is registered as interactable before Interact and OpenUI so the shop opens
             // straight away. Complete runs only once the UI is up.
             Player.Instance.Interactions.AddInteractable(emmett);
-            emmett.Interact();
+            emmett.Interact(0);
             emmett.OpenUI();
             Complete();
         }

@@ -7,6 +7,8 @@ namespace Wish
 	{
 		Normal,
 		Projectile,
-		Scythe
+		Scythe,
+		Mine,
+		Weapon
 	}
 }

@@ -18,6 +18,7 @@ namespace Wish
     {
         HitboxOnly,
         MouseOnly,
-        Both
+        Both,
+        None
     }
 }

@@ -56,6 +56,14 @@ namespace Wish
         public float sellPrice;
         public float ticketSellPrice;
         public bool isForageable;
+        /// <summary>
+        /// How much an NPC's relationship moves when given this item.
+        /// </summary>
+        public int hearts;
+        /// <summary>
+        /// The held-item prefab the player uses when this item is selected, if any.
+        /// </summary>
+        public UseItem useItem;
 
         /// <summary>
         /// The name in its rarity's colour, for dialogue and tooltips.

@@ -6,7 +6,6 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using Event = UnityEngine.Event;
 using Object = UnityEngine.Object;
 using UnityEngine.Events;
 
@@ -136,7 +135,7 @@ namespace Wish
 
             //Setup Displayer
             Tooltip.Instance.gameObject.SetActive(true);
-            item.GetToolTip(Tooltip.Instance,amount);
+            item.GetToolTip(Tooltip.Instance,amount, false);
             Tooltip.Instance.transform.position = Input.mousePosition + new Vector3(20, 12 + Tooltip.Instance.Size*1.5f, 0);
 
             //Update Hovering

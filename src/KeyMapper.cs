@@ -23,6 +23,7 @@ namespace Wish
 	public enum ButtonType
 	{
 		Key, 
-		MouseButton
+		MouseButton,
+		None
 	}
 }

@@ -14,7 +14,7 @@ namespace Wish
     {
         public TextMeshProUGUI messageTMP;
         public GameObject mailBubble;
-        public Button nextButton;
+        public UnityEngine.UI.Button nextButton;
         public List<ItemImage> itemImages;      
     }
 }

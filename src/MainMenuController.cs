@@ -40,8 +40,8 @@ namespace Wish
         public Transform playerList;
         public SteamworksMultiplayerMenu steamMenu;
         public MultiplayerMenu nativeMenu;
-        public Button confirmCharacterButton;
-        public Button backCharacterButton;
+        public UnityEngine.UI.Button confirmCharacterButton;
+        public UnityEngine.UI.Button backCharacterButton;
 
         private Callback<GameLobbyJoinRequested_t> gameLobbyJoinRequested;
 

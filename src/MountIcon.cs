@@ -26,7 +26,7 @@ namespace Wish
 
         public void NoPet()
         {
-            SingletonBehaviour<PetManager>.Instance.DespawnPet(Wish.Player.Instance);
+            SingletonBehaviour<PetManager>.Instance.DespawnPet(global::Wish.Player.Instance);
             petPanel.UpdatePetImages();
         }
 

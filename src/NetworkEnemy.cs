@@ -97,7 +97,7 @@ namespace Wish
             {
                 if (args.Info.SendingPlayer != NetworkManager.Instance.Networker.Me)
                 {
-                    enemy.SendDamage(args.GetNext<float>(), args.GetNext<Vector3>(), args.GetNext<float>(), (DamageType)args.GetNext<byte>(), args.GetNext<bool>(), args.GetNext<bool>(), applyDirection:false);
+                    enemy.SendDamage(args.GetNext<float>(), args.GetNext<Vector3>(), args.GetNext<float>(), (DamageType)args.GetNext<byte>(), args.GetNext<bool>(), args.GetNext<bool>(), fromLocalPlayer:false);
                 }
             });
         }

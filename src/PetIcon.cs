@@ -21,13 +21,13 @@ namespace Wish
             if (!Unlocked)
                 return;
             
-            SingletonBehaviour<PetManager>.Instance.SpawnPet(pet, Wish.Player.Instance);
+            SingletonBehaviour<PetManager>.Instance.SpawnPet(pet, global::Wish.Player.Instance, null);
             petPanel.UpdatePetImages();
         }
 
         public void NoPet()
         {
-            SingletonBehaviour<PetManager>.Instance.DespawnPet(Wish.Player.Instance);
+            SingletonBehaviour<PetManager>.Instance.DespawnPet(global::Wish.Player.Instance);
             petPanel.UpdatePetImages();
         }
 

@@ -73,7 +73,7 @@ namespace Wish
             if (!player.IsOwner)
                 return;
             
-            Wish.Player.Instance.RemovePauseObject("placeable");
+            global::Wish.Player.Instance.RemovePauseObject("placeable");
         }
 
         public override void Use1()
@@ -92,7 +92,7 @@ namespace Wish
 
         void PlaceDecoration()
         {
-            CreateNewPet((PetItem)Wish.Player.Instance.CurrentItem, true);
+            CreateNewPet((PetItem)global::Wish.Player.Instance.CurrentItem, true);
         }
         
         private void MakeDecorationPreview()
@@ -169,7 +169,7 @@ namespace Wish
                 ParticleManager.Instance.InstantiateParticle(SingletonBehaviour<Prefabs>.Instance.spawnParticles, position);
             }
 
-            PetItem petItem = (PetItem)ItemDatabase.GetItemData<Wish.PetData>(itemData.id).GenerateItem();
+            PetItem petItem = (PetItem)ItemDatabase.GetItemData<global::Wish.PetData>(itemData.id).GenerateItem();
             petItem.petData = petPositionData;
             spawnedPet.SetPetItem(petItem);
 

@@ -77,7 +77,8 @@ namespace Wish
 		Mask,
 		MaskCover,
         Halo,
-        Horns
+        Horns,
+        None
 	}
 
 	[System.Serializable]

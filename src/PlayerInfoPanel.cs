@@ -8,8 +8,8 @@ namespace Wish
 {
     public class PlayerInfoPanel : PlayerInfoPanelBehavior
     {
-        [SerializeField] private Button _readyButton;
-        [SerializeField] private Button _editButton;
+        [SerializeField] private UnityEngine.UI.Button _readyButton;
+        [SerializeField] private UnityEngine.UI.Button _editButton;
         [SerializeField] private PlayerAnimationLayersMainMenu playerAnimations;
 
         /// <summary>

@@ -24,12 +24,42 @@ namespace Wish
         /// Every caller that currently blocks all input; input is allowed only while this set is
         /// empty.
         /// </summary>
-        public static HashSet<string> disableInputObjects;
+        public static HashSet<string> disableInputObjects = new HashSet<string>();
 		
-		static readonly Dictionary<Button, ButtonData> _keyBinds;
+		static readonly Dictionary<Button, ButtonData> _keyBinds = DefaultKeyBinds();
+
+		/// <summary>
+		/// Every button has an entry; the emotes start unbound.
+		/// </summary>
+		static Dictionary<Button, ButtonData> DefaultKeyBinds()
+		{
+			var binds = new Dictionary<Button, ButtonData>();
+			foreach (Button button in Enum.GetValues(typeof(Button)))
+			{
+				binds[button] = new ButtonData { buttonType = ButtonType.None };
+			}
+			binds[Button.Swing] = new ButtonData { buttonType = ButtonType.MouseButton, mouseButton = UnityEngine.UIElements.MouseButton.LeftMouse };
+			binds[Button.Use2] = new ButtonData { buttonType = ButtonType.MouseButton, mouseButton = UnityEngine.UIElements.MouseButton.RightMouse };
+			binds[Button.Jump] = new ButtonData { keyCode = KeyCode.Space };
+			binds[Button.Inventory] = new ButtonData { keyCode = KeyCode.E, secondKeyCode = KeyCode.I };
+			binds[Button.Interact] = new ButtonData { keyCode = KeyCode.F };
+			binds[Button.Continue] = new ButtonData { keyCode = KeyCode.Space, secondKeyCode = KeyCode.Return };
+			binds[Button.Back] = new ButtonData { keyCode = KeyCode.Escape };
+			binds[Button.Escape] = new ButtonData { keyCode = KeyCode.Escape };
+			binds[Button.Skills] = new ButtonData { keyCode = KeyCode.K };
+			binds[Button.Quests] = new ButtonData { keyCode = KeyCode.Q };
+			binds[Button.Spell1] = new ButtonData { keyCode = KeyCode.Z };
+			binds[Button.Spell2] = new ButtonData { keyCode = KeyCode.X };
+			binds[Button.SwapActionbar] = new ButtonData { keyCode = KeyCode.Tab };
+			for (int i = 0; i < 10; i++)
+			{
+				binds[Button.InventorySlot1 + i] = new ButtonData { keyCode = i == 9 ? KeyCode.Alpha0 : KeyCode.Alpha1 + i };
+			}
+			return binds;
+		}
 
         [HideInInspector]
-        public static System.Collections.Generic.Dictionary<Button, HashSet<string>> DisabledButtons { get; set; }
+        public static System.Collections.Generic.Dictionary<Button, HashSet<string>> DisabledButtons { get; set; } = new Dictionary<Button, HashSet<string>>();
 
         public static bool AllowChangeActionBarItem { get; set; }
 

@@ -230,7 +230,7 @@ namespace Wish
 			if (interactable != null && interactable.InteractionPoint.interactionType != InteractionType.MouseOnly && RemoveInteractable(interactable))
 			{
 				interactable.UnTarget();
-				interactable.EndInteract(InteractionType.None);
+				interactable.EndInteract((int)InteractionType.None);
 			}
 		}
 

@@ -17,7 +17,7 @@ namespace Wish
         private GameObject _podAndDog;
 
         [SerializeField]
-        private AnimationClip _podAndDogAnimation;
+        private UnityEngine.AnimationClip _podAndDogAnimation;
 
         [SerializeField]
         private AI _dog;

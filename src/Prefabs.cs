@@ -24,7 +24,7 @@ namespace Wish
 
         [Header("Emotes")]
         public GameObject Heart;
-        public AnimationClip HeartAnimation;
+        public UnityEngine.AnimationClip HeartAnimation;
 
         public GameObject WeddingHeart;
 

@@ -12,7 +12,7 @@ namespace Wish
             // Once the startPresent flag is saved as true, the present is removed at load, so the
             // gift is given once per save.
             if (SingletonBehaviour<GameSave>.Instance.CurrentSave.characterData.progress.
-                TryGetValue(Wish.Utilities.GetStableHashCode("startPresent"), out byte[] bytes)
+                TryGetValue(global::Wish.Utilities.GetStableHashCode("startPresent"), out byte[] bytes)
                 && BitConverter.ToBoolean(bytes, 0))
             {
                 Debug.Log("Already opened present!");
@@ -37,7 +37,7 @@ namespace Wish
             _opened = true;
             // Written after the items are added. The flag is stored as BitConverter bytes, which
             // Start reads back from index 0.
-            SingletonBehaviour<GameSave>.Instance.CurrentSave.characterData.Progress[Wish.Utilities.GetStableHashCode("startPresent")] = BitConverter.GetBytes(true);
+            SingletonBehaviour<GameSave>.Instance.CurrentSave.characterData.Progress[global::Wish.Utilities.GetStableHashCode("startPresent")] = BitConverter.GetBytes(true);
         }
 
         public void EndInteract(int interactType)

@@ -346,8 +346,8 @@ namespace Wish
         public GameObject npcPortrait;
 
         public Image trackingImage;
-        public Button abandonButton;
-        public Button trackingButton;
+        public UnityEngine.UI.Button abandonButton;
+        public UnityEngine.UI.Button trackingButton;
 
         public Sprite checkBoxOff;
         public Sprite checkBoxOn;

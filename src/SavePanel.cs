@@ -16,7 +16,7 @@ namespace Wish
         public TextMeshProUGUI timeOfDayText;
         public TextMeshProUGUI coinText;
         public TextMeshProUGUI wishCountText;
-        public Button deleteButton;
-        public Button selectButton;
+        public UnityEngine.UI.Button deleteButton;
+        public UnityEngine.UI.Button selectButton;
     }
 }

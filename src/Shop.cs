@@ -78,7 +78,7 @@ namespace Wish
 				}
 
 				BuyableItem buyableItem = Instantiate(_buyableItemPrefab, _shopPanel);
-				buyableItem.itemImage.Initialize(startingItem.item.GetItem());
+				buyableItem.itemImage.Initialize(startingItem.item.GenerateItem());
 				buyableItem.itemImage.ShopItem = true;
 				buyableItem.itemNameTMP.text = startingItem.item.name;
 				buyableItem.buyButton.onClick.AddListener(delegate { BuyItem(startingItem); });
@@ -117,7 +117,7 @@ namespace Wish
 				foreach (ShopLoot startingItem in shopItemList)
 				{
 					BuyableItem buyableItem = Instantiate(_buyableItemPrefab, _shopPanel);
-					buyableItem.itemImage.Initialize(startingItem.item.GetItem());
+					buyableItem.itemImage.Initialize(startingItem.item.GenerateItem());
 					buyableItem.itemImage.ShopItem = true;
 					buyableItem.itemNameTMP.text = startingItem.item.name;
 					// Rotating items buy one unit per click, so the amount field's range is not
@@ -162,7 +162,7 @@ namespace Wish
 				randomShopTable.GenerateShopItemList();
 				ShopLoot randomItem = randomShopTable.RandomItem();
 				BuyableItem buyableItem = Instantiate(_buyableItemPrefab, _shopPanel);
-				buyableItem.itemImage.Initialize(randomItem.item.GetItem());
+				buyableItem.itemImage.Initialize(randomItem.item.GenerateItem());
 				buyableItem.itemImage.ShopItem = true;
 				buyableItem.itemNameTMP.text = randomItem.item.name;
 				buyableItem.buyButton.onClick.AddListener(delegate { BuyItem(randomItem); });

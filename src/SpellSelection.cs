@@ -90,7 +90,7 @@ namespace Wish
 		private void SetupSpellSelection(int item, bool active = true)
 		{
 			ItemImage itemImage = Instantiate(spellSelectionPrefab, transform);
-			itemImage.Initialize(ItemDatabase.GetItemData(item).GetItem());
+			itemImage.Initialize(ItemDatabase.GetItemData(item).GenerateItem());
 
 			if (active)
 			{

@@ -16,6 +16,8 @@ namespace Wish
         Water,
         Pull,
         UseItem,
-        Push
+        Push,
+        DiagUp,
+        BirdFlyHigh
     }
 }

@@ -21,7 +21,7 @@ namespace Wish
         [SerializeField]
         private TextMeshProUGUI questReceiverTMP;
         [SerializeField]
-        private Button button;
+        private UnityEngine.UI.Button button;
         [SerializeField]
         private List<ItemImage> itemIcons;
         [SerializeField]

@@ -127,7 +127,7 @@ namespace Wish
             // Only element 0 of playerPath2, lynnPath2, luciaPath and nathanielPath is used as a
             // spawn point, so each list must hold at least one entry or this throws.
             SingletonBehaviour<ScenePortalManager>.Instance.ChangeScene(playerPath2[0].location, playerPath2[0].sceneToLoadString,
-            callEvent: () =>
+            onComplete: () =>
             {
                 // Continue is called first so the WaitForContinue after ChangeScene resumes once
                 // the new scene has loaded; the NPCs below are created in that loaded scene, after
@@ -144,7 +144,7 @@ namespace Wish
                 nathaniel = SingletonBehaviour<NPCManager>.Instance.InstantiateTemporaryNPC("Nathaniel", nathanielPath[0].location, nathanielPath[0].sceneToLoadString);
                 nathaniel.FacingDirection = Direction.West;
                 Player.Instance.facingDirection = Direction.East;
-            }, disablePlayerOnPortal: true);
+            });
             yield return WaitForContinue();
 
             yield return new WaitForSeconds(1f);
@@ -266,7 +266,7 @@ namespace Wish
             // The farm arrival point and scene name are fixed here rather than taken from a
             // serialized path.
             SingletonBehaviour<ScenePortalManager>.Instance.ChangeScene(new Vector2(355.9167f, 124.1562f), "2playerfarm",
-            callEvent: () =>
+            onComplete: () =>
             {
                 Continue();
 
@@ -303,7 +303,7 @@ namespace Wish
                 // Facing is set inside the callback so it applies after the player is placed in
                 // the farm scene.
                 Player.Instance.facingDirection = Direction.West;
-            }, disablePlayerOnPortal: true);
+            });
             yield return WaitForContinue();
 
             // Complete marks the intro and the three introductions as done only after the farm

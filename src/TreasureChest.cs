@@ -79,7 +79,7 @@ namespace Wish
             //random amount of drops
             if (foragingEXP > 0)
             {
-                Player.Instance.AddEXP(Wish.ProfessionType.Exploration, foragingEXP);
+                Player.Instance.AddEXP(global::Wish.ProfessionType.Exploration, foragingEXP);
             }
             // Ten drops spawn 0.15 s apart. The last Spawn argument goes from 0.3 + 9 × 0.15 =
             // 1.65 for the first drop down to 0.3 for the last.

@@ -297,9 +297,9 @@ namespace Wish
                     if (data != null)
                     {
                         if (data.mushroom)
-                            Pickup.Spawn(Position.x / 6f, Position.y / 6f * 1.4142135f, transform.position.z, 3001, randomColor: false);
+                            Pickup.Spawn(Position.x / 6f, Position.y / 6f * 1.4142135f, transform.position.z, 3001);
                         if (data.cobweb)
-                            Pickup.Spawn(Position.x / 6f, Position.y / 6f * 1.4142135f, transform.position.z, 2005, randomColor: false);
+                            Pickup.Spawn(Position.x / 6f, Position.y / 6f * 1.4142135f, transform.position.z, 2005);
                         data.cobweb = false;
                         data.mushroom = false;
                         SetupForageables();
@@ -422,7 +422,7 @@ namespace Wish
             for (int i = 0; i < amount; i++)
             {
                 Vector2 randomOffset = new Vector2(Random.Range(-2f, 2f), Random.Range(-0.3f, 0.3f));
-                Pickup.Spawn(fallPosition.x + randomOffset.x, (fallPosition.y + randomOffset.y) * 1.4142135f, transform.position.z,_itemData.id, randomColor: false);
+                Pickup.Spawn(fallPosition.x + randomOffset.x, (fallPosition.y + randomOffset.y) * 1.4142135f, transform.position.z,_itemData.id);
             }
             
             if (nelvariTree)
@@ -433,13 +433,13 @@ namespace Wish
                 {
                     Vector2 randomOffset = new Vector2(Random.Range(-2f, 2f), Random.Range(-0.3f, 0.3f));
                     Pickup.Spawn(fallPosition.x + randomOffset.x, (fallPosition.y + randomOffset.y) * 1.4142135f,
-                        transform.position.z, 60001, randomColor: false);
+                        transform.position.z, 60001);
                 }
             }
             else if (Utilities.Chance(0.3f))
             {
                 Pickup.Spawn(fallPosition.x, fallPosition.y * 1.4142135f,
-                    transform.position.z, 60001, randomColor: false);
+                    transform.position.z, 60001);
             }
         }
 

@@ -39,12 +39,12 @@ namespace Wish
             {
                 return;
             }
-            Pickup.Spawn(transform.position.x + 0.25f, transform.position.y, transform.position.z, 2005, randomColor: false, animation: Pickup.BounceAnimation.Fall, animationScalar: 1, animationAngle: -75);
+            Pickup.Spawn(transform.position.x + 0.25f, transform.position.y, transform.position.z, 2005, bounceAnimation: Pickup.BounceAnimation.Fall);
             if (isCobweb &&
                 GameSave.Instance.CurrentSave.characterData.Professions[ProfessionType.Exploration].GetNode("Foraging6b"))
             {
                 Debug.Log("Drop silk");
-                Pickup.Spawn(transform.position.x + 0.35f, transform.position.y, transform.position.z, 2005, randomColor: false, animation: Pickup.BounceAnimation.Fall, animationScalar: 1, animationAngle: -75);
+                Pickup.Spawn(transform.position.x + 0.35f, transform.position.y, transform.position.z, 2005, bounceAnimation: Pickup.BounceAnimation.Fall);
             }
 
             tree.data.cobweb = false;

@@ -12,7 +12,7 @@ namespace Wish
     public class Wish : UseItem
     {
         [SerializeField]
-        private AnimationClip _wishJarAnimation;
+        private UnityEngine.AnimationClip _wishJarAnimation;
 
         [SerializeField]
         private GameObject _wishStarPrefab;

@@ -203,7 +203,7 @@ namespace UnityEngine
                 return LiveGameObjects().Where(g => includeInactive || g.activeInHierarchy).ToList();
             }
             return behavioursAndComponents()
-                .Where(c => type.IsInstanceOfType(c) && (includeInactive || (c.gameObject.activeInHierarchy && (!(c is Behaviour b) || b.enabled))))
+                .Where(c => type.IsInstanceOfType(c) && (includeInactive || c.gameObject.activeInHierarchy))
                 .ToList();
         }
 
@@ -437,7 +437,10 @@ namespace UnityEngine
             c.destroyed = true;
         }
 
-        /// <summary>Calls the named message on every enabled behaviour of the object, as the engine's SendMessage.</summary>
+        /// <summary>
+        /// Calls the named message on every MonoBehaviour of the object, as the engine's SendMessage
+        /// (disabled ones too, as the engine does for trigger and collision messages).
+        /// </summary>
         public static void Send(GameObject go, string message, object arg)
         {
             if (go == null)
@@ -446,7 +449,7 @@ namespace UnityEngine
             }
             foreach (Component c in go.components.ToList())
             {
-                if (c is MonoBehaviour m && !m.destroyed && m.enabledValue)
+                if (c is MonoBehaviour m && !m.destroyed)
                 {
                     Call(m, message, arg);
                 }

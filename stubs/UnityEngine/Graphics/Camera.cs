@@ -42,6 +42,12 @@ namespace UnityEngine
             return transform.position + transform.rotation * local;
         }
 
+        // A ray from the screen point straight into the scene along the camera's forward axis.
+        public Ray ScreenPointToRay(Vector3 position)
+        {
+            return new Ray(ScreenToWorldPoint(new Vector3(position.x, position.y, 0f)), transform.rotation * Vector3.forward);
+        }
+
         // The inverse of ScreenToWorldPoint: pixels, with z the distance in front of the camera.
         public Vector3 WorldToScreenPoint(Vector3 position)
         {
