@@ -16,7 +16,10 @@ namespace Wish.Tests
         public void Dispose()
         {
             Environment.SetEnvironmentVariable("WISH_DATA_PATH", null);
-            Directory.Delete(dataPath, true);
+            if (Directory.Exists(dataPath))
+            {
+                Directory.Delete(dataPath, true);
+            }
         }
 
         [Fact]
