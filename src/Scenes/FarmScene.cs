@@ -1,0 +1,214 @@
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.Tilemaps;
+
+namespace Wish
+{
+    /// <summary>
+    /// A small farm: a 24x20 data layer (farmable ground on x 0-19, a pond on x 20-23), the four
+    /// BottomLayer tilemaps TileManager finds by name, GameManager with the decoration prefabs the
+    /// placing jobs spawn, TileManager, a well by the field, and the shipping crate.
+    /// </summary>
+    public static class FarmScene
+    {
+        public const int BuildIndex = 2;
+        public const string Name = "Farm";
+
+        public const int Width = 24;
+        public const int Height = 20;
+        public const int PondStart = 20;
+
+        public static void Build()
+        {
+            Sprite blank = Blank();
+            GameObject grid = new GameObject("Grid");
+            Tilemap dataLayer = Tilemap(grid, "DataLayer");
+            for (int x = 0; x < Width; x++)
+            {
+                for (int y = 0; y < Height; y++)
+                {
+                    DataTile tile = ScriptableObject.CreateInstance<DataTile>();
+                    bool pond = x >= PondStart;
+                    tile.farmable = !pond;
+                    tile.waterType = pond ? WaterType.Water : WaterType.None;
+                    tile.placementType = pond ? PlacementType.None : PlacementType.Ground;
+                    dataLayer.SetTile(new Vector3Int(x, y, 0), tile);
+                }
+            }
+            Tilemap(grid, "BottomLayer: 0 -Hoe");
+            Tilemap(grid, "BottomLayer: 0 -Water");
+            Tilemap(grid, "BottomLayer: 0 -Farm");
+            Tilemap(grid, "BottomLayer: 0 -Tiles");
+
+            GameManager gameManager = new GameObject("GameManager").AddComponent<GameManager>();
+            gameManager.dataLayer = dataLayer;
+            gameManager.dataTileSprite = blank;
+            Dictionary<int, Decoration> prefabs = new Dictionary<int, Decoration>
+            {
+                { 12000, CropPrefab(12000, 11000) },
+                { 12100, CropPrefab(12100, 11000) },
+                { 10110, ChestPrefab<Chest>("Chest") },
+                { 10990, ChestPrefab<FarmSellingCrate>("Shipping Crate") },
+                { 10112, FencePrefab("Wooden Fence") },
+                { 10991, FencePrefab("Stone Wall") },
+                { 10003, TablePrefab() },
+                { 14000, RockPrefab() },
+                { 10992, HousePrefab() },
+            };
+            Set(gameManager, "decorationPrefabs", prefabs);
+
+            TileManager tileManager = new GameObject("TileManager").AddComponent<TileManager>();
+            tileManager.farmableTiles = Tiles(blank);
+            tileManager.withergatefarmableTiles = Tiles(blank);
+            tileManager.hoedTiles = Tiles(blank);
+            tileManager.wateredTiles = Tiles(blank);
+            tileManager.tiles = new List<List<TileBase>> { Tiles(blank), Tiles(blank), Tiles(blank) };
+
+            GameObject well = new GameObject("Well");
+            well.transform.position = new Vector3(18f, 2f * Constants.SQRT_TWO, 0f);
+            well.AddComponent<BoxCollider2D>().size = new Vector2(1f, 1f);
+            well.AddComponent<Well>().size = new Vector2Int(6, 6);
+        }
+
+        private static Sprite Blank()
+        {
+            return Sprite.Create(new Texture2D(24, 24), new Rect(0, 0, 24, 24), new Vector2(0.5f, 0.5f), 24);
+        }
+
+        private static Tilemap Tilemap(GameObject grid, string name)
+        {
+            GameObject go = new GameObject(name);
+            go.transform.SetParent(grid.transform);
+            return go.AddComponent<Tilemap>();
+        }
+
+        /// <summary>
+        /// The 16 neighbour variants of an autotiled layer.
+        /// </summary>
+        private static List<TileBase> Tiles(Sprite sprite)
+        {
+            List<TileBase> tiles = new List<TileBase>();
+            for (int i = 0; i < 16; i++)
+            {
+                Tile tile = ScriptableObject.CreateInstance<Tile>();
+                tile.sprite = sprite;
+                tiles.Add(tile);
+            }
+            return tiles;
+        }
+
+        /// <summary>
+        /// A prefab root with a Graphics child holding a mesh of the blank sprite.
+        /// </summary>
+        private static T Prefab<T>(string name, Vector2Int size) where T : Decoration
+        {
+            GameObject root = Engine.Prefab(name);
+            GameObject graphics = new GameObject("Graphics");
+            graphics.transform.SetParent(root.transform);
+            graphics.AddComponent<MeshFilter>();
+            graphics.AddComponent<MeshRenderer>();
+            graphics.AddComponent<MeshGenerator>().sprite = Blank();
+            T decoration = root.AddComponent<T>();
+            decoration.size = size;
+            decoration.placementSize = size;
+            return decoration;
+        }
+
+        private static Crop CropPrefab(int seedId, int produceId)
+        {
+            Crop crop = Prefab<Crop>("Crop " + seedId, new Vector2Int(6, 6));
+            GameObject shadow = new GameObject("Shadow");
+            shadow.transform.SetParent(crop.transform);
+            Set(crop, "_growthStage", crop.transform.Find("Graphics").GetComponent<MeshGenerator>());
+            Set(crop, "_shadow", shadow);
+            Set(crop, "_seedItem", ItemDatabase.GetItemData<SeedData>(seedId));
+            Set(crop, "_cropItem", ItemDatabase.GetItemData(produceId));
+            return crop;
+        }
+
+        /// <summary>
+        /// A chest (or crate) with its hidden UI and the stash inventory of 10 slots.
+        /// </summary>
+        private static T ChestPrefab<T>(string name) where T : Chest
+        {
+            T chest = Prefab<T>(name, new Vector2Int(6, 6));
+            GameObject ui = new GameObject("UI");
+            ui.transform.SetParent(chest.transform);
+            Inventory stash = new GameObject("Stash").AddComponent<Inventory>();
+            stash.transform.SetParent(ui.transform);
+            for (int i = 0; i < 10; i++)
+            {
+                Slot slot = new GameObject("Slot " + i).AddComponent<Slot>();
+                slot.transform.SetParent(stash.transform);
+                slot.inventory = stash;
+                slot.slotNumber = i;
+            }
+            Set(chest, "ui", ui);
+            Set(chest, "sellingInventory", stash);
+            return chest;
+        }
+
+        private static Fence FencePrefab(string name)
+        {
+            Fence fence = Prefab<Fence>(name, new Vector2Int(6, 6));
+            foreach (string connector in new[] { "leftConnector", "rightConnector", "topConnector", "bottomConnector" })
+            {
+                GameObject go = new GameObject(connector);
+                go.transform.SetParent(fence.transform);
+                Set(fence, connector, go);
+            }
+            return fence;
+        }
+
+        private static Table TablePrefab()
+        {
+            Table table = Prefab<Table>("Wooden Table", new Vector2Int(12, 6));
+            table.tableSize = new Vector2Int(12, 6);
+            return table;
+        }
+
+        private static Rock RockPrefab()
+        {
+            Rock rock = Prefab<Rock>("Copper Rock", new Vector2Int(6, 6));
+            Set(rock, "_itemData", ItemDatabase.GetItemData(1100));
+            Set(rock, "_health", 2f);
+            Set(rock, "_experience", 3f);
+            return rock;
+        }
+
+        private static PlayerHouse HousePrefab()
+        {
+            PlayerHouse house = Prefab<PlayerHouse>("Player House", new Vector2Int(24, 18));
+            GameObject[] tiers = new GameObject[3];
+            for (int i = 0; i < tiers.Length; i++)
+            {
+                tiers[i] = new GameObject("Tier " + i);
+                tiers[i].transform.SetParent(house.transform);
+            }
+            GameObject portal = new GameObject("Door");
+            portal.transform.SetParent(house.transform);
+            portal.transform.localPosition = new Vector3(2f, 0f, 0f);
+            Set(house, "_builtHouseGraphics", tiers);
+            Set(house, "_portal", portal.AddComponent<ScenePortalSpot>());
+            return house;
+        }
+
+        /// <summary>
+        /// Sets a serialized field that has no setter, as the editor's inspector would.
+        /// </summary>
+        private static void Set(object target, string field, object value)
+        {
+            for (System.Type type = target.GetType(); type != null; type = type.BaseType)
+            {
+                FieldInfo info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+                if (info != null)
+                {
+                    info.SetValue(target, value);
+                    return;
+                }
+            }
+            throw new System.MissingFieldException(target.GetType().Name + "." + field);
+        }
+    }
+}

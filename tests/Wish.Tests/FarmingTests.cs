@@ -1,0 +1,218 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Wish;
+using Xunit;
+using ZeroFormatter;
+
+namespace Wish.Tests
+{
+    public class FarmingTests : IDisposable
+    {
+        readonly string dataPath = Path.Combine(Path.GetTempPath(), "wish-farm-" + Guid.NewGuid().ToString("N"));
+
+        public FarmingTests()
+        {
+            Environment.SetEnvironmentVariable("WISH_DATA_PATH", dataPath);
+            Engine.Reset();
+        }
+
+        public void Dispose()
+        {
+            Engine.Reset();
+            Environment.SetEnvironmentVariable("WISH_DATA_PATH", null);
+            if (Directory.Exists(dataPath))
+            {
+                Directory.Delete(dataPath, true);
+            }
+        }
+
+        /// <summary>
+        /// The persistent scene with the managers the farm needs (until the Player scene lands),
+        /// then the farm loaded on top and initialised as a scene change does.
+        /// </summary>
+        static Player StartFarm(bool newCharacter = true)
+        {
+            global::Wish.Scenes.Register();
+            SceneManager.LoadScene("Player");
+            GameSave save;
+            Player player;
+            using (Engine.Build())
+            {
+                save = new GameObject("GameSave").AddComponent<GameSave>();
+                new GameObject("DayCycle").AddComponent<DayCycle>();
+                Prefabs prefabs = new GameObject("Prefabs").AddComponent<Prefabs>();
+                prefabs.fertilizedParticles = Engine.Prefab("Fertilized").AddComponent<ParticleSystem>();
+                prefabs.bronzeQuality = Engine.Prefab("Bronze");
+                prefabs.ItemIcon = IconPrefab();
+                new GameObject("AudioManager").AddComponent<AudioManager>();
+                player = new GameObject("Player").AddComponent<Player>();
+                PlayerInventory inventory = new GameObject("Inventory").AddComponent<PlayerInventory>();
+                inventory.transform.SetParent(player.transform);
+                for (int i = 0; i < 20; i++)
+                {
+                    Slot slot = new GameObject("Slot " + i).AddComponent<Slot>();
+                    slot.transform.SetParent(inventory.transform);
+                    slot.inventory = inventory;
+                    slot.slotNumber = i;
+                }
+            }
+            if (newCharacter)
+            {
+                save.AddNewCharacter(new CharacterData { characterName = "Ana" });
+            }
+            else
+            {
+                save.LoadCharacter(0);
+            }
+            save.CurrentWorld.time = new DateTime(1, 1, 1, 6, 0, 0);
+            SceneManager.LoadScene(FarmScene.Name, LoadSceneMode.Additive);
+            SceneManager.SetActiveScene(SceneManager.GetSceneByName(FarmScene.Name));
+            GameManager.onGameManagerInitialized += () => { SingletonBehaviour<GameSave>.Instance.LoadDecorations(); };
+            Scene farm = SceneManager.GetSceneByName(FarmScene.Name);
+            foreach (IInitializeOnSceneLoad script in Utilities.Find<IInitializeOnSceneLoad>().Where(s => ((Component)s).gameObject.scene == farm).OrderBy(s => s.Order))
+            {
+                script.Initialize();
+            }
+            save.LoadFarmingInfo();
+            Engine.Step();
+            return player;
+        }
+
+        /// <summary>
+        /// The slot icon the inventories show (the Player scene's UI will bring its own).
+        /// </summary>
+        static ItemIcon IconPrefab()
+        {
+            GameObject root = Engine.Prefab("ItemIcon");
+            ItemIcon icon = root.AddComponent<ItemIcon>();
+            GameObject extra = new GameObject("Extra");
+            extra.transform.SetParent(root.transform);
+            foreach (var field in new[] { ("_image", (object)root.AddComponent<UnityEngine.UI.Image>()), ("_rarityBackground", new GameObject("Rarity").AddComponent<UnityEngine.UI.Image>()), ("_amountTMP", root.AddComponent<TMPro.TextMeshProUGUI>()), ("_extra", extra.transform) })
+            {
+                typeof(ItemIcon).GetField(field.Item1, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(icon, field.Item2);
+            }
+            return icon;
+        }
+
+        /// <summary>
+        /// The night: the clock moves to the next morning, then the world's overnight pass runs.
+        /// </summary>
+        static void Overnight()
+        {
+            WorldData world = GameSave.Instance.CurrentWorld;
+            world.time = world.time.AddDays(1);
+            GameManager.Instance.UpdateWaterOvernight();
+            GameManager.Instance.UpdateDecorationsOvernight();
+            Engine.Run(0.5f);
+        }
+
+        static short Farm => ScenePortalManager.ActiveSceneIndex;
+
+        static Crop Plant(Vector2Int tile)
+        {
+            TileManager.Instance.Farm(tile);
+            TileManager.Instance.Hoe(tile, Farm);
+            GameManager.Instance.SetDecorationSubTile(new Vector3Int(tile.x * 6, tile.y * 6, 0), 12000, new byte[0]);
+            Assert.True(GameManager.Instance.TryGetObject(new Vector3Int(tile.x, tile.y, 0), out Crop crop));
+            return crop;
+        }
+
+        static int Stage(Vector2Int tile)
+        {
+            byte[] meta = GameSave.Instance.CurrentWorld.decorations[Farm][new KeyTuple<ushort, ushort, sbyte>((ushort)(tile.x * 6), (ushort)(tile.y * 6), 0)].meta;
+            return ZeroFormatterSerializer.Deserialize<CropSaveData>(meta).stage;
+        }
+
+        [Fact]
+        public void AWateredCropGrowsAStageEachWateredDay()
+        {
+            StartFarm();
+            Vector2Int tile = new Vector2Int(3, 4);
+            Plant(tile);
+            for (int day = 0; day < 3; day++)
+            {
+                Assert.True(TileManager.Instance.Water(tile, Farm));
+                Engine.Run(0.5f);
+                Assert.Equal(day, Stage(tile));
+                Overnight();
+                Assert.False(TileManager.Instance.IsWatered(tile));
+            }
+        }
+
+        [Fact]
+        public void ADryDayFreezesGrowth()
+        {
+            StartFarm();
+            Vector2Int tile = new Vector2Int(5, 5);
+            Plant(tile);
+            TileManager.Instance.Water(tile, Farm);
+            Overnight();
+            Overnight();
+            TileManager.Instance.Water(tile, Farm);
+            Engine.Run(0.5f);
+            Assert.Equal(0, Stage(tile));
+            Overnight();
+            TileManager.Instance.Water(tile, Farm);
+            Engine.Run(0.5f);
+            Assert.Equal(1, Stage(tile));
+        }
+
+        [Fact]
+        public void AChestKeepsItsItemsThroughSaveAndLoad()
+        {
+            StartFarm();
+            Vector3Int spot = new Vector3Int(12, 12, 0);
+            Chest chest = (Chest)GameManager.Instance.SetDecorationSubTile(spot, 10110, null);
+            Inventory stash = chest.GetComponentInChildren<Inventory>(true);
+            stash.AddItem(11000, 7);
+            chest.SaveMeta();
+            chest.SendNewMeta(chest.meta);
+            GameSave.Instance.SaveGame();
+
+            Engine.Reset();
+            StartFarm(newCharacter: false);
+            Assert.True(GameManager.Instance.TryGetObjectSubTile(spot, out Chest loaded));
+            Assert.True(loaded.GetComponentInChildren<Inventory>(true).HasEnough(11000, 7));
+            Assert.False(loaded.Breakable);
+        }
+
+        [Fact]
+        public void TheShippingCrateSellsItsItemsOvernight()
+        {
+            StartFarm();
+            FarmSellingCrate crate = (FarmSellingCrate)GameManager.Instance.SetDecorationSubTile(new Vector3Int(30, 30, 0), 10990, null);
+            Inventory stash = crate.GetComponentInChildren<Inventory>(true);
+            stash.AddItem(11000, 3);
+            stash.AddItem(2001, 10);
+            crate.SaveMeta();
+            crate.SendNewMeta(crate.meta);
+            int coins = GameSave.Instance.CurrentWorld.coins;
+
+            Overnight();
+
+            Assert.Equal(coins + 3 * 20 + 10 * 2, GameSave.Instance.CurrentWorld.coins);
+            Assert.True(stash.Empty());
+        }
+
+        [Fact]
+        public void DecorationsStandOnFreeGroundOnly()
+        {
+            StartFarm();
+            GameManager gm = GameManager.Instance;
+            Assert.NotNull(gm.SetDecorationSubTile(new Vector3Int(0, 0, 0), 10112, null));
+            Assert.NotNull(gm.SetDecorationSubTile(new Vector3Int(6, 0, 0), 10991, null));
+            Assert.NotNull(gm.SetDecorationSubTile(new Vector3Int(0, 12, 0), 10003, null));
+            Assert.Null(gm.SetDecorationSubTile(new Vector3Int(3, 0, 0), 10110, null));
+            Assert.Equal(3, GameSave.Instance.CurrentWorld.decorations[Farm].Count);
+
+            Vector3Int pond = new Vector3Int(FarmScene.PondStart * 6, 0, 0);
+            bool canBePlaced = true;
+            gm.InvalidDecorationPlacement(ref pond, gm.objects[new Vector3Int(0, 0, 0)], false, false, ref canBePlaced);
+            Assert.False(canBePlaced);
+            Assert.True(gm.HasWater(new Vector2Int(FarmScene.PondStart, 0)));
+        }
+    }
+}
