@@ -57,6 +57,7 @@ namespace Wish
                 { 10992, HousePrefab() },
             };
             Set(gameManager, "decorationPrefabs", prefabs);
+            HoldItems(prefabs);
 
             TileManager tileManager = new GameObject("TileManager").AddComponent<TileManager>();
             tileManager.farmableTiles = Tiles(blank);
@@ -69,6 +70,54 @@ namespace Wish
             well.transform.position = new Vector3(18f, 2f * Constants.SQRT_TWO, 0f);
             well.AddComponent<BoxCollider2D>().size = new Vector2(1f, 1f);
             well.AddComponent<Well>().size = new Vector2Int(6, 6);
+        }
+
+        /// <summary>
+        /// The held-item prefab of each farming item: what the player holds and uses.
+        /// </summary>
+        private static void HoldItems(Dictionary<int, Decoration> decorations)
+        {
+            Hold(3200, Tool<Hoe>("Hoe"));
+            Hold(3100, Tool<Pickaxe>("Rusty Pickaxe"));
+            Hold(3500, Tool<WateringCan>("Rusty Watering Can"));
+            foreach (int seed in new[] { 12000, 12100 })
+            {
+                Seeds seeds = HeldPrefab<Seeds>("Seeds " + seed);
+                Set(seeds, "_crop", decorations[seed]);
+                Set(seeds, "_selection", seeds.transform.Find("Selection").gameObject);
+                Set(seeds, "_seedItem", ItemDatabase.GetItemData<SeedData>(seed));
+                Hold(seed, seeds);
+            }
+            Fertilizer fertilizer = HeldPrefab<Fertilizer>("Earth Fertilizer I");
+            fertilizer.fertilizerType = FertilizerType.Earth1;
+            Hold(4501, fertilizer);
+            Hold(10101, HeldPrefab<HouseUpgrade>("House Upgrade Kit"));
+        }
+
+        private static void Hold(int id, UseItem prefab)
+        {
+            ItemDatabase.GetItemData(id).useItem = prefab;
+        }
+
+        /// <summary>
+        /// A held item with its target outline child named Selection.
+        /// </summary>
+        private static T HeldPrefab<T>(string name) where T : UseItem
+        {
+            GameObject root = Engine.Prefab(name);
+            root.AddComponent<Animator>();
+            GameObject selection = new GameObject("Selection");
+            selection.transform.SetParent(root.transform);
+            selection.AddComponent<SpriteRenderer>();
+            return root.AddComponent<T>();
+        }
+
+        private static T Tool<T>(string name) where T : Tool
+        {
+            T tool = HeldPrefab<T>(name);
+            Set(tool, "_selection", tool.transform.Find("Selection").gameObject);
+            Set(tool, "_actionDelay", 0.2f);
+            return tool;
         }
 
         private static Sprite Blank()

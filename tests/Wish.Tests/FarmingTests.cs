@@ -46,9 +46,16 @@ namespace Wish.Tests
                 Prefabs prefabs = new GameObject("Prefabs").AddComponent<Prefabs>();
                 prefabs.fertilizedParticles = Engine.Prefab("Fertilized").AddComponent<ParticleSystem>();
                 prefabs.bronzeQuality = Engine.Prefab("Bronze");
+                prefabs.wateringCanSlider = Engine.Prefab("Water Gauge");
+                prefabs.wateringCanSlider.AddComponent<UnityEngine.UI.Slider>();
                 prefabs.ItemIcon = IconPrefab();
                 new GameObject("AudioManager").AddComponent<AudioManager>();
+                GameObject camera = new GameObject("Main Camera");
+                camera.tag = "MainCamera";
+                camera.AddComponent<Camera>();
+                camera.transform.position = new Vector3(5f, 5f, -10f);
                 player = new GameObject("Player").AddComponent<Player>();
+                player.tag = "Player";
                 PlayerInventory inventory = new GameObject("Inventory").AddComponent<PlayerInventory>();
                 inventory.transform.SetParent(player.transform);
                 for (int i = 0; i < 20; i++)
@@ -61,7 +68,12 @@ namespace Wish.Tests
             }
             if (newCharacter)
             {
-                save.AddNewCharacter(new CharacterData { characterName = "Ana" });
+                CharacterData character = new CharacterData { characterName = "Ana" };
+                foreach (ProfessionType type in Enum.GetValues(typeof(ProfessionType)))
+                {
+                    character.Professions[type] = new Profession();
+                }
+                save.AddNewCharacter(character);
             }
             else
             {
@@ -109,6 +121,37 @@ namespace Wish.Tests
             Engine.Run(0.5f);
         }
 
+        /// <summary>
+        /// Points the mouse at the centre of a tile.
+        /// </summary>
+        static void Aim(Vector2Int tile)
+        {
+            Input.mousePosition = Camera.main.WorldToScreenPoint(new Vector3(tile.x + 0.5f, (tile.y + 0.5f) * Constants.SQRT_TWO, 0f));
+            Engine.Step();
+        }
+
+        static void Press(KeyCode key)
+        {
+            Input.Press(key);
+            Engine.Step();
+            Input.Release(key);
+            Engine.Run(0.5f);
+        }
+
+        static Player Farmer(params (int id, int amount)[] items)
+        {
+            Player player = StartFarm();
+            player.transform.position = new Vector3(4f, 4f, 0f);
+            for (int i = 0; i < items.Length; i++)
+            {
+                player.Inventory.AddItem(items[i].id, items[i].amount, i, false);
+            }
+            Engine.Step();
+            return player;
+        }
+
+        static float Exp(ProfessionType profession) => GameSave.Instance.CurrentSave.characterData.Professions[profession].experience;
+
         static short Farm => ScenePortalManager.ActiveSceneIndex;
 
         static Crop Plant(Vector2Int tile)
@@ -140,6 +183,30 @@ namespace Wish.Tests
                 Overnight();
                 Assert.False(TileManager.Instance.IsWatered(tile));
             }
+        }
+
+        [Fact]
+        public void ThePlayerHoesPlantsAndWatersATile()
+        {
+            Player player = Farmer((3200, 1), (12000, 5), (3500, 1));
+            Vector2Int tile = new Vector2Int(3, 4);
+            Aim(tile);
+            Press(KeyCode.Mouse0);
+            Assert.True(TileManager.Instance.IsHoed(tile));
+
+            Press(KeyCode.Alpha2);
+            Press(KeyCode.Mouse0);
+            Assert.True(GameManager.Instance.TryGetObject(new Vector3Int(tile.x, tile.y, 0), out Crop crop));
+            Assert.True(player.Inventory.HasEnough(12000, 4));
+            Assert.False(player.Inventory.HasEnough(12000, 5));
+
+            Press(KeyCode.Alpha3);
+            Press(KeyCode.Mouse0);
+            Assert.True(TileManager.Instance.IsWatered(tile));
+            Assert.Equal(1f, Exp(ProfessionType.Farming));
+            Overnight();
+            Press(KeyCode.Mouse0);
+            Assert.Equal(1, Stage(tile));
         }
 
         [Fact]
