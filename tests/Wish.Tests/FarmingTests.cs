@@ -50,6 +50,16 @@ namespace Wish.Tests
                 prefabs.wateringCanSlider.AddComponent<UnityEngine.UI.Slider>();
                 prefabs.ItemIcon = IconPrefab();
                 new GameObject("AudioManager").AddComponent<AudioManager>();
+                Field(new GameObject("MouseVisualManager").AddComponent<MouseVisualManager>(), "_cursorImage", new GameObject("Cursor").AddComponent<UnityEngine.UI.Image>());
+                Notification note = Engine.Prefab("Notification").AddComponent<Notification>();
+                Field(note, "notificationTextTMP", note.gameObject.AddComponent<TMPro.TextMeshProUGUI>());
+                Field(note, "amountTMP", new GameObject("Amount").AddComponent<TMPro.TextMeshProUGUI>());
+                Field(note, "notificationImageGameObject", new GameObject("Icon"));
+                Field(note, "notificationImage", new GameObject("Image").AddComponent<UnityEngine.UI.Image>());
+                Field(new GameObject("NotificationStack").AddComponent<NotificationStack>(), "notificationPrefab", note);
+                SceneSettingsManager scenes = new GameObject("SceneSettingsManager").AddComponent<SceneSettingsManager>();
+                scenes.sceneIndexDictionary["Tier1House0"] = 3;
+                scenes.sceneIndexDictionary["Tier2House0"] = 4;
                 GameObject camera = new GameObject("Main Camera");
                 camera.tag = "MainCamera";
                 camera.AddComponent<Camera>();
@@ -102,11 +112,24 @@ namespace Wish.Tests
             ItemIcon icon = root.AddComponent<ItemIcon>();
             GameObject extra = new GameObject("Extra");
             extra.transform.SetParent(root.transform);
-            foreach (var field in new[] { ("_image", (object)root.AddComponent<UnityEngine.UI.Image>()), ("_rarityBackground", new GameObject("Rarity").AddComponent<UnityEngine.UI.Image>()), ("_amountTMP", root.AddComponent<TMPro.TextMeshProUGUI>()), ("_extra", extra.transform) })
-            {
-                typeof(ItemIcon).GetField(field.Item1, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(icon, field.Item2);
-            }
+            Field(icon, "_image", root.AddComponent<UnityEngine.UI.Image>());
+            Field(icon, "_rarityBackground", new GameObject("Rarity").AddComponent<UnityEngine.UI.Image>());
+            Field(icon, "_amountTMP", root.AddComponent<TMPro.TextMeshProUGUI>());
+            Field(icon, "_extra", extra.transform);
             return icon;
+        }
+
+        static void Field(object target, string name, object value)
+        {
+            target.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(target, value);
+        }
+
+        static bool Notified(string text) => NotificationStack.Instance.GetComponentsInChildren<TMPro.TextMeshProUGUI>().Any(t => t.text == text);
+
+        static CropSaveData CropData(Vector2Int tile)
+        {
+            byte[] meta = GameSave.Instance.CurrentWorld.decorations[Farm][new KeyTuple<ushort, ushort, sbyte>((ushort)(tile.x * 6), (ushort)(tile.y * 6), 0)].meta;
+            return ZeroFormatterSerializer.Deserialize<CropSaveData>(meta);
         }
 
         /// <summary>
@@ -163,11 +186,7 @@ namespace Wish.Tests
             return crop;
         }
 
-        static int Stage(Vector2Int tile)
-        {
-            byte[] meta = GameSave.Instance.CurrentWorld.decorations[Farm][new KeyTuple<ushort, ushort, sbyte>((ushort)(tile.x * 6), (ushort)(tile.y * 6), 0)].meta;
-            return ZeroFormatterSerializer.Deserialize<CropSaveData>(meta).stage;
-        }
+        static int Stage(Vector2Int tile) => CropData(tile).stage;
 
         [Fact]
         public void AWateredCropGrowsAStageEachWateredDay()
@@ -207,6 +226,78 @@ namespace Wish.Tests
             Overnight();
             Press(KeyCode.Mouse0);
             Assert.Equal(1, Stage(tile));
+        }
+
+        [Fact]
+        public void ASeedOfAnotherFarmTypeIsRefused()
+        {
+            Player player = Farmer((12100, 3));
+            Vector2Int tile = new Vector2Int(3, 4);
+            TileManager.Instance.Farm(tile);
+            TileManager.Instance.Hoe(tile, Farm);
+            Aim(tile);
+            Press(KeyCode.Mouse0);
+            Assert.False(GameManager.Instance.TryGetObject(new Vector3Int(tile.x, tile.y, 0), out Crop _));
+            Assert.True(player.Inventory.HasEnough(12100, 3));
+            Assert.True(Notified("This can't be planted here"));
+        }
+
+        [Fact]
+        public void TheCanRefillsAtTheWellOrThePondAndAnEmptyCanDoesNotWater()
+        {
+            Player player = Farmer((3500, 1));
+            WateringCanItem can = (WateringCanItem)player.CurrentItem;
+            can.WaterAmount = 0;
+            player.transform.position = new Vector3(18f, 4f, 0f);
+            Vector2Int tile = new Vector2Int(17, 4);
+            TileManager.Instance.Farm(tile);
+            TileManager.Instance.Hoe(tile, Farm);
+            Aim(tile);
+            Press(KeyCode.Mouse0);
+            Assert.False(TileManager.Instance.IsWatered(tile));
+
+            Aim(new Vector2Int(FarmScene.PondStart, 4));
+            Press(KeyCode.Mouse0);
+            Assert.Equal(20, can.WaterAmount);
+
+            Aim(tile);
+            Press(KeyCode.Mouse0);
+            Assert.True(TileManager.Instance.IsWatered(tile));
+            Assert.Equal(19, can.WaterAmount);
+
+            can.WaterAmount = 0;
+            GameObject well = GameObject.Find("Well");
+            Engine.Send(well, "OnMouseOver", null);
+            Press(KeyCode.Mouse0);
+            Assert.Equal(20, can.WaterAmount);
+        }
+
+        [Fact]
+        public void FertilizerGoesOnAYoungCropOnce()
+        {
+            Player player = Farmer((4501, 2));
+            Vector2Int tile = new Vector2Int(3, 4);
+            Plant(tile);
+            Aim(tile);
+            Press(KeyCode.Mouse0);
+            Assert.Equal(FertilizerType.Earth1, CropData(tile).fertilizerType);
+            Assert.False(player.Inventory.HasEnough(4501, 2));
+            Press(KeyCode.Mouse0);
+            Assert.True(player.Inventory.HasEnough(4501, 1));
+        }
+
+        [Fact]
+        public void TheHouseUpgradeKitUpgradesTheHouse()
+        {
+            Player player = Farmer((10101, 1));
+            GameManager.Instance.SetDecorationSubTile(new Vector3Int(30, 36, 0), 10992, null);
+            GameManager.Instance.SetDecorationSubTile(new Vector3Int(10, 140, 0), 10110, 3, null, true, false, false, false, false);
+            Aim(new Vector2Int(5, 6));
+            Press(KeyCode.Mouse0);
+            Assert.False(player.Inventory.HasEnough(10101, 1));
+            Assert.Equal(10110, GameSave.Instance.CurrentWorld.decorations[4][new KeyTuple<ushort, ushort, sbyte>(292, 8, 0)].id);
+            byte[] house = GameSave.Instance.CurrentWorld.decorations[Farm][new KeyTuple<ushort, ushort, sbyte>(30, 36, 0)].meta;
+            Assert.Equal(2, ZeroFormatterSerializer.Deserialize<HouseData>(house).tier);
         }
 
         [Fact]
