@@ -193,7 +193,7 @@ namespace Wish
 
                 if (!r.localOnly)
                 {
-                    onPickaxeHit.Invoke(new Vector2Int(_currentDecoration.Position.x, _currentDecoration.Position.y), r.Dying ? 10000 : damage, _breakingPower, crit);
+                    onPickaxeHit?.Invoke(new Vector2Int(_currentDecoration.Position.x, _currentDecoration.Position.y), r.Dying ? 10000 : damage, _breakingPower, crit);
                 }
             }
             else if (_currentDecoration && _currentDecoration is Forageable forageable && forageable.Pickaxeable) //1.1) Pickup Decoration that needs pic

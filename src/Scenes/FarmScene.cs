@@ -58,6 +58,8 @@ namespace Wish
             };
             Set(gameManager, "decorationPrefabs", prefabs);
             HoldItems(prefabs);
+            Icon(ItemDatabase.GetItemData(11000));
+            Icon(ItemDatabase.GetItemData(1100));
 
             TileManager tileManager = new GameObject("TileManager").AddComponent<TileManager>();
             tileManager.farmableTiles = Tiles(blank);
@@ -92,11 +94,38 @@ namespace Wish
             fertilizer.fertilizerType = FertilizerType.Earth1;
             Hold(4501, fertilizer);
             Hold(10101, HeldPrefab<HouseUpgrade>("House Upgrade Kit"));
+            foreach (int id in new[] { 10110, 10990, 10112, 10991, 10003 })
+            {
+                Placeable placeable = HeldPrefab<Placeable>(ItemDatabase.GetItemData(id).name);
+                placeable._decoration = decorations[id];
+                placeable._itemData = ItemDatabase.GetItemData(id);
+                placeable._previewSprite = Blank();
+                placeable.snapToTile = true;
+                Hold(id, placeable);
+            }
+            TilePlaceable floor = HeldPrefab<TilePlaceable>("Wood Floor Tile");
+            Set(floor, "_selection", floor.transform.Find("Selection").gameObject);
+            Set(floor, "_tileItem", ItemDatabase.GetItemData(17000));
+            Set(floor, "tileInfo", TileInfo.Wood);
+            Hold(17000, floor);
         }
 
+        /// <summary>
+        /// Sets the held item, and a blank icon where the item has none (pickups and slots draw it).
+        /// </summary>
         private static void Hold(int id, UseItem prefab)
         {
-            ItemDatabase.GetItemData(id).useItem = prefab;
+            ItemData data = ItemDatabase.GetItemData(id);
+            data.useItem = prefab;
+            Icon(data);
+        }
+
+        private static void Icon(ItemData data)
+        {
+            if (!data.icon)
+            {
+                data.icon = Blank();
+            }
         }
 
         /// <summary>

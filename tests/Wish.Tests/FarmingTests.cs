@@ -60,12 +60,19 @@ namespace Wish.Tests
                 SceneSettingsManager scenes = new GameObject("SceneSettingsManager").AddComponent<SceneSettingsManager>();
                 scenes.sceneIndexDictionary["Tier1House0"] = 3;
                 scenes.sceneIndexDictionary["Tier2House0"] = 4;
+                SceneSettings farmSettings = ScriptableObject.CreateInstance<SceneSettings>();
+                farmSettings.mapType = MapType.Farm;
+                scenes.sceneDictionary[FarmScene.BuildIndex] = farmSettings;
+                Field(new GameObject("FloatingTextManager").AddComponent<FloatingTextManager>(), "_floatingTextPrefab", Engine.Prefab("Floating Text").AddComponent<TMPro.TextMeshProUGUI>());
+                prefabs.Pickup = PickupPrefab();
                 GameObject camera = new GameObject("Main Camera");
                 camera.tag = "MainCamera";
                 camera.AddComponent<Camera>();
                 camera.transform.position = new Vector3(5f, 5f, -10f);
                 player = new GameObject("Player").AddComponent<Player>();
                 player.tag = "Player";
+                player.gameObject.AddComponent<Rigidbody2D>();
+                player.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(0.5f, 0.5f);
                 PlayerInventory inventory = new GameObject("Inventory").AddComponent<PlayerInventory>();
                 inventory.transform.SetParent(player.transform);
                 for (int i = 0; i < 20; i++)
@@ -117,6 +124,20 @@ namespace Wish.Tests
             Field(icon, "_amountTMP", root.AddComponent<TMPro.TextMeshProUGUI>());
             Field(icon, "_extra", extra.transform);
             return icon;
+        }
+
+        static GameObject PickupPrefab()
+        {
+            GameObject root = Engine.Prefab("Pickup");
+            GameObject graphics = new GameObject("Graphics");
+            graphics.transform.SetParent(root.transform);
+            Pickup pickup = root.AddComponent<Pickup>();
+            Field(pickup, "meshGenerator", graphics.AddComponent<SpriteRenderer>());
+            root.AddComponent<Rigidbody2D>();
+            CircleCollider2D magnet = root.AddComponent<CircleCollider2D>();
+            magnet.isTrigger = true;
+            magnet.radius = 3f;
+            return root;
         }
 
         static void Field(object target, string name, object value)
@@ -298,6 +319,54 @@ namespace Wish.Tests
             Assert.Equal(10110, GameSave.Instance.CurrentWorld.decorations[4][new KeyTuple<ushort, ushort, sbyte>(292, 8, 0)].id);
             byte[] house = GameSave.Instance.CurrentWorld.decorations[Farm][new KeyTuple<ushort, ushort, sbyte>(30, 36, 0)].meta;
             Assert.Equal(2, ZeroFormatterSerializer.Deserialize<HouseData>(house).tier);
+        }
+
+        [Fact]
+        public void ThePickaxeBreaksARockForOreAndMiningExp()
+        {
+            Player player = Farmer((3100, 1));
+            GameManager.Instance.SetDecorationSubTile(new Vector3Int(30, 24, 0), 14000, null);
+            Aim(new Vector2Int(5, 4));
+            for (int i = 0; i < 4 && GameManager.Instance.TryGetObjectSubTile(new Vector3Int(30, 24, 0), out Rock _); i++)
+            {
+                Press(KeyCode.Mouse0);
+            }
+            Engine.Run(3f);
+            Assert.False(GameManager.Instance.TryGetObjectSubTile(new Vector3Int(30, 24, 0), out Rock _));
+            Assert.True(player.Inventory.HasEnough(1100, 1));
+            Assert.Equal(3f, Exp(ProfessionType.Mining));
+        }
+
+        [Fact]
+        public void PlacedFurnitureStandsAndThePickaxePicksItUp()
+        {
+            Player player = Farmer((10112, 1), (10991, 1), (10003, 1), (17000, 1), (3100, 1));
+            Aim(new Vector2Int(3, 4));
+            Press(KeyCode.Mouse0);
+            Press(KeyCode.Alpha2);
+            Aim(new Vector2Int(5, 4));
+            Press(KeyCode.Mouse0);
+            Press(KeyCode.Alpha3);
+            Aim(new Vector2Int(4, 2));
+            Press(KeyCode.Mouse0);
+            Press(KeyCode.Alpha4);
+            Aim(new Vector2Int(4, 5));
+            Press(KeyCode.Mouse0);
+
+            GameManager gm = GameManager.Instance;
+            Assert.True(gm.TryGetObject(new Vector3Int(3, 4, 0), out Fence fence));
+            Assert.True(gm.TryGetObject(new Vector3Int(5, 4, 0), out Fence wall));
+            Assert.Equal(10991, wall.id);
+            Assert.True(gm.TryGetObject(new Vector3Int(4, 2, 0), out Table _));
+            Assert.Equal(TileInfo.Wood, TileManager.Instance.GetTileInfo(new Vector2Int(4, 5)));
+            Assert.True(player.Inventory.Empty() == false && !player.Inventory.HasEnough(10112, 1));
+
+            Press(KeyCode.Alpha5);
+            Aim(new Vector2Int(3, 4));
+            Press(KeyCode.Mouse0);
+            Engine.Run(3f);
+            Assert.False(gm.TryGetObject(new Vector3Int(3, 4, 0), out Fence _));
+            Assert.True(player.Inventory.HasEnough(10112, 1));
         }
 
         [Fact]
