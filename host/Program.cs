@@ -15,6 +15,7 @@ namespace Wish.Host
 
         public static int Main(string[] args)
         {
+            Scenes.Register();
             SceneManager.LoadScene(FirstScene);
             Engine.Step();
             string line;
@@ -47,7 +48,7 @@ namespace Wish.Host
             switch (command)
             {
                 case "click":
-                    if (!EventSystem.Click(Named(args[0])))
+                    if (!EventSystem.Click(Named(args[0], args.Length > 1 ? int.Parse(args[1], CultureInfo.InvariantCulture) : 1)))
                     {
                         Console.WriteLine("? nothing to click: " + args[0]);
                     }
@@ -66,6 +67,13 @@ namespace Wish.Host
                 case "hold":
                     Hold(Key(args[0]), Seconds(args[1]));
                     break;
+                case "set":
+                    if (!Set(Named(args[0]), args[1]))
+                    {
+                        Console.WriteLine("? no slider, toggle or dropdown: " + args[0]);
+                    }
+                    Engine.Step();
+                    break;
                 case "wait":
                     Engine.Run(Seconds(args[0]));
                     break;
@@ -73,14 +81,40 @@ namespace Wish.Host
                     Look();
                     break;
                 default:
-                    Console.WriteLine("? commands: click NAME, type NAME TEXT, key KEYCODE, hold KEYCODE SECONDS, wait SECONDS, look, quit");
+                    Console.WriteLine("? commands: click NAME [N], type NAME TEXT, set NAME VALUE, key KEYCODE, hold KEYCODE SECONDS, wait SECONDS, look, quit");
                     break;
             }
         }
 
-        static GameObject Named(string name)
+        /// <summary>The n-th active object of that name (1 = the first), in the order they were made.</summary>
+        static GameObject Named(string name, int n = 1)
         {
-            return Object.FindObjectsOfType<GameObject>().FirstOrDefault(g => g.name == name);
+            return Object.FindObjectsOfType<GameObject>().Where(g => g.name == name).Skip(n - 1).FirstOrDefault();
+        }
+
+        /// <summary>Drags a slider to a value, turns a toggle on or off, or picks a dropdown option by index.</summary>
+        static bool Set(GameObject go, string value)
+        {
+            if (go == null)
+            {
+                return false;
+            }
+            if (go.GetComponent<UnityEngine.UI.Slider>() is UnityEngine.UI.Slider slider && slider)
+            {
+                slider.value = Seconds(value);
+                return true;
+            }
+            if (go.GetComponent<UnityEngine.UI.Toggle>() is UnityEngine.UI.Toggle toggle && toggle)
+            {
+                toggle.isOn = bool.Parse(value);
+                return true;
+            }
+            if (go.GetComponent<TMPro.TMP_Dropdown>() is TMPro.TMP_Dropdown dropdown && dropdown)
+            {
+                dropdown.value = int.Parse(value, CultureInfo.InvariantCulture);
+                return true;
+            }
+            return false;
         }
 
         static KeyCode Key(string name)
@@ -106,6 +140,10 @@ namespace Wish.Host
             foreach (TMPro.TMP_Text text in Object.FindObjectsOfType<TMPro.TMP_Text>())
             {
                 Console.WriteLine(text.name + ": " + text.text);
+            }
+            foreach (UnityEngine.UI.Slider slider in Object.FindObjectsOfType<UnityEngine.UI.Slider>())
+            {
+                Console.WriteLine(slider.name + ": " + slider.value.ToString("0.##", CultureInfo.InvariantCulture));
             }
         }
     }

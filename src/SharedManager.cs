@@ -28,6 +28,7 @@ namespace Wish
             Shader.SetGlobalFloat("_GlobalLightIntensity", 1f);
 
             ItemDatabase.ConstructDatabase();
+            Settings.LoadSettings();
 
             SteamAPI.Init();
             // Without Steam no stats are requested. The callback is kept in a field so it stays

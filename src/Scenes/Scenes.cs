@@ -1,0 +1,15 @@
+using UnityEngine.SceneManagement;
+
+namespace Wish
+{
+    /// <summary>
+    /// The scenes of the build, by build index and name, each built in code.
+    /// </summary>
+    public static class Scenes
+    {
+        public static void Register()
+        {
+            SceneManager.Register(0, MainMenuScene.Name, MainMenuScene.Build);
+        }
+    }
+}
