@@ -37,6 +37,9 @@ namespace Wish
         /// </summary>
         private static void BuildBoot(Dictionary<ClothingLayer, List<ClothingLayerData>> styles)
         {
+            // The player layers fall back to these when a style has no material of its own.
+            Resources.Register("Materials/PlayerMaterial_Breath", new Material(Shader.Find("Sprites/Default")));
+            Resources.Register("Materials/PlayerMaterial_NoBreath", new Material(Shader.Find("Sprites/Default")));
             GameObject boot = new GameObject("SharedManager");
             boot.AddComponent<SharedManager>();
             boot.AddComponent<GameSave>();

@@ -1,0 +1,201 @@
+using System;
+using System.IO;
+using System.Linq;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Wish.Tests
+{
+    public class MainMenuTests : IDisposable
+    {
+        readonly string dataPath = Path.Combine(Path.GetTempPath(), "wish-tests-" + Guid.NewGuid().ToString("N"));
+
+        public MainMenuTests()
+        {
+            Environment.SetEnvironmentVariable("WISH_DATA_PATH", dataPath);
+            StartProgram();
+        }
+
+        public void Dispose()
+        {
+            Engine.Reset();
+            Environment.SetEnvironmentVariable("WISH_DATA_PATH", null);
+            Directory.Delete(dataPath, true);
+        }
+
+        /// <summary>As the host starts: a fresh world, then the first scene.</summary>
+        static void StartProgram()
+        {
+            Engine.Reset();
+            Scenes.Register();
+            SceneManager.LoadScene(MainMenuScene.Name);
+            Engine.Step();
+        }
+
+        static GameObject Named(string name, int n = 1)
+        {
+            return Object.FindObjectsOfType<GameObject>().Where(g => g.name == name).Skip(n - 1).FirstOrDefault();
+        }
+
+        static void Click(string name, int n = 1)
+        {
+            Assert.True(EventSystem.Click(Named(name, n)), "nothing to click: " + name);
+            Engine.Step();
+        }
+
+        static void Type(string name, string text)
+        {
+            Assert.True(EventSystem.TypeText(Named(name), text));
+            Engine.Step();
+        }
+
+        static string[] Shown(string name)
+        {
+            return Object.FindObjectsOfType<TMP_Text>().Where(t => t.name == name).Select(t => t.text).ToArray();
+        }
+
+        static void OpenNewCharacter()
+        {
+            Click("Play");
+            Click("SinglePlayer");
+            Click("NewCharacter");
+        }
+
+        static CharacterData SavedCharacter(int index)
+        {
+            return GameSave.Instance.Saves[index].characterData;
+        }
+
+        [Fact]
+        public void TheProgramStartsOnTheHomeMenuAndTheButtonsSwitchMenus()
+        {
+            Assert.Equal(new[] { "Main Menu" }, Shown("HomeMenuTitle"));
+            Click("Play");
+            Assert.Empty(Shown("HomeMenuTitle"));
+            Click("SinglePlayer");
+            Assert.Equal(new[] { "Characters" }, Shown("CharacterMenuTitle"));
+            Click("Back");
+            Click("Multiplayer");
+            Assert.Equal(new[] { "Multiplayer" }, Shown("MultiplayerMenuTitle"));
+            Assert.True(GameManager.Multiplayer);
+            Click("Back");
+            Click("Back");
+            Click("Options");
+            Assert.Equal(new[] { "Options" }, Shown("OptionsMenuTitle"));
+            Assert.Single(Shown("OptionsMenuTitle").Concat(Shown("HomeMenuTitle")).Concat(Shown("ModeMenuTitle")));
+        }
+
+        [Fact]
+        public void ANewCharacterIsSavedWithItsNameRaceStylesAndColours()
+        {
+            OpenNewCharacter();
+            Type("NameInput", "Ada");
+            Click("RaceButton(Clone)", 2);
+            Click("Female");
+            Click("HairTab");
+            Click("ClothingButton(Clone)", 2);
+            Click("ColorButton(Clone)", 1);
+            Assert.Equal(new[] { "Hair2Red" }, Shown("CurrentClothing"));
+            Click("Confirm");
+
+            StartProgram();
+            CharacterData saved = SavedCharacter(0);
+            Assert.Equal("Ada", saved.characterName);
+            Assert.Equal((byte)Race.Elf, saved.race);
+            Assert.False(saved.male);
+            Assert.Equal("Hair2Red", saved.StyleData[(byte)ClothingLayer.Hair]);
+            Assert.Equal("Body1", saved.StyleData[(byte)ClothingLayer.Body]);
+        }
+
+        [Fact]
+        public void AnEmptyNameIsPlayerUntilTypedAndBobOnceEmptiedByHand()
+        {
+            OpenNewCharacter();
+            Click("Confirm");
+            StartProgram();
+            OpenNewCharacter();
+            Type("NameInput", "");
+            Click("Confirm");
+
+            StartProgram();
+            Assert.Equal(new[] { "Player", "Bob" }, GameSave.Instance.Saves.Select(s => s.characterData.characterName));
+        }
+
+        [Fact]
+        public void TheLoadMenuListsSavesAfterARestartAndADeletedOneStaysGone()
+        {
+            foreach (string name in new[] { "Ada", "Bo" })
+            {
+                OpenNewCharacter();
+                Type("NameInput", name);
+                Click("Confirm");
+                StartProgram();
+            }
+            Click("Play");
+            Click("SinglePlayer");
+            Click("LoadCharacter");
+            Assert.Equal(new[] { "Ada", "Bo" }, Shown("PlayerName"));
+            Assert.Equal(new[] { "Day 1", "Day 1" }, Shown("DayYear"));
+
+            Click("Delete", 1);
+            Assert.Equal(new[] { "Bo" }, Shown("PlayerName"));
+            StartProgram();
+            Assert.Equal(new[] { "Bo" }, GameSave.Instance.Saves.Select(s => s.characterData.characterName));
+        }
+
+        [Fact]
+        public void OptionsAreSavedAndAppliedOnTheNextStart()
+        {
+            Click("Options");
+            Named("MasterVolume").GetComponent<Slider>().value = 0.8f;
+            Named("MusicVolume").GetComponent<Slider>().value = 0.2f;
+            Named("Zoom").GetComponent<Slider>().value = 0.9f;
+            Assert.Equal(new[] { "4x" }, Shown("ZoomLevel"));
+
+            StartProgram();
+            Engine.Run(8f);
+            Assert.Equal(0.8f * 0.2f, Named("MenuMusic").GetComponent<AudioSource>().volume, 3);
+            Click("Options");
+            Assert.Equal(0.8f, Named("MasterVolume").GetComponent<Slider>().value);
+            Assert.Equal(1f, Named("Zoom").GetComponent<Slider>().value);
+            Assert.Equal(new[] { "4x" }, Shown("ZoomLevel"));
+        }
+
+        [Fact]
+        public void PlayLoadsThePlayerSceneAndTheTrainForANewCharacterWithNoAddOnFlags()
+        {
+            OpenNewCharacter();
+            Click("Confirm");
+            Engine.Run(0.5f);
+
+            Assert.Equal("Player", SceneManager.GetSceneAt(0).name);
+            Assert.Equal("TrainInterior", SceneManager.GetSceneAt(1).name);
+            Assert.Null(Named("MenuPlayer"));
+            Assert.True(GameSave.Instance.GetProgressBoolCharacter("Slept"));
+            Assert.False(GameSave.Instance.GetProgressBoolCharacter("BabyDragon"));
+        }
+
+        [Fact]
+        public void ACharacterPastTheIntroWithAPlacedHouseStartsInTheHouse()
+        {
+            OpenNewCharacter();
+            GameSave.Instance.AddNewCharacter(MainMenuController.Instance.characterCreation.CurrentCharacter);
+            GameSave.Instance.SetProgressBoolCharacter("Intro", true);
+            GameSave.Instance.SetProgressBoolWorld("PlacedHouse", true);
+            GameSave.Instance.WriteCharacterToFile();
+
+            StartProgram();
+            Click("Play");
+            Click("SinglePlayer");
+            Click("LoadCharacter");
+            Click("Select");
+            Engine.Run(0.5f);
+            Assert.Equal("Tier1House0", SceneManager.GetSceneAt(1).name);
+        }
+    }
+}
