@@ -4,8 +4,8 @@ using Steamworks;
 namespace Wish
 {
     /// <summary>
-    /// Runs before nearly every other script, so the item database and Steam are set up before
-    /// anything reads them.
+    /// Runs before nearly every other script, so the item database, the settings and Steam are
+    /// set up before anything reads them.
     /// </summary>
     [DefaultExecutionOrder(-10000000)]
     public class SharedManager : MonoBehaviour
