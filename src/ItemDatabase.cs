@@ -10,12 +10,16 @@ namespace Wish
     /// <summary>
     /// Every item's data by id, built once from the item table (Data/Items.json, shipped inside
     /// the assembly). Each entry names its data class in "type" and sets that class's fields by
-    /// name; "name" is the asset's name.
+    /// name; "name" is the asset's name. A field holding an asset (the held-item prefab, art)
+    /// names its Resources path and is loaded from there when the data is read; an item without
+    /// an icon gets a blank one.
     /// </summary>
     public static class ItemDatabase
     {
         private static Dictionary<int, ItemData> _items;
         private static Dictionary<string, int> _ids;
+        private static Dictionary<ItemData, List<KeyValuePair<FieldInfo, string>>> _assetPaths;
+        private static Sprite _blankIcon;
 
         private static Dictionary<int, ItemData> Items
         {
@@ -33,6 +37,11 @@ namespace Wish
         {
             _items = new Dictionary<int, ItemData>();
             _ids = new Dictionary<string, int>();
+            _assetPaths = new Dictionary<ItemData, List<KeyValuePair<FieldInfo, string>>>();
+            if (!_blankIcon)
+            {
+                _blankIcon = Sprite.Create(new Texture2D(24, 24), new Rect(0, 0, 24, 24), new Vector2(0.5f, 0.5f));
+            }
             Assembly assembly = typeof(ItemDatabase).Assembly;
             using (Stream stream = assembly.GetManifestResourceStream("Wish.Data.Items.json"))
             using (JsonDocument table = JsonDocument.Parse(stream))
@@ -53,10 +62,23 @@ namespace Wish
                             continue;
                         }
                         FieldInfo field = type.GetField(property.Name, BindingFlags.Public | BindingFlags.Instance);
+                        if (typeof(UnityEngine.Object).IsAssignableFrom(field.FieldType))
+                        {
+                            if (!_assetPaths.ContainsKey(data))
+                            {
+                                _assetPaths[data] = new List<KeyValuePair<FieldInfo, string>>();
+                            }
+                            _assetPaths[data].Add(new KeyValuePair<FieldInfo, string>(field, property.Value.GetString()));
+                            continue;
+                        }
                         object value = field.FieldType.IsEnum
                             ? Enum.Parse(field.FieldType, property.Value.GetString())
                             : JsonSerializer.Deserialize(property.Value.GetRawText(), field.FieldType, new JsonSerializerOptions { IncludeFields = true });
                         field.SetValue(data, value);
+                    }
+                    if (!data.icon)
+                    {
+                        data.icon = _blankIcon;
                     }
                     _items[data.id] = data;
                     _ids[data.name] = data.id;
@@ -87,7 +109,36 @@ namespace Wish
         public static ItemData GetItemData(int id)
         {
             Items.TryGetValue(id, out ItemData data);
+            if (data != null)
+            {
+                LoadAssets(data);
+            }
             return data;
+        }
+
+        /// <summary>
+        /// Loads each named asset that is not loaded yet (or was destroyed with its scene).
+        /// </summary>
+        private static void LoadAssets(ItemData data)
+        {
+            if (!_assetPaths.TryGetValue(data, out List<KeyValuePair<FieldInfo, string>> paths))
+            {
+                return;
+            }
+            foreach (KeyValuePair<FieldInfo, string> path in paths)
+            {
+                if ((UnityEngine.Object)path.Key.GetValue(data) == null)
+                {
+                    foreach (UnityEngine.Object asset in Resources.LoadAll<UnityEngine.Object>(path.Value))
+                    {
+                        if (path.Key.FieldType.IsInstanceOfType(asset))
+                        {
+                            path.Key.SetValue(data, asset);
+                            break;
+                        }
+                    }
+                }
+            }
         }
 
         public static ItemData GetItemData(Item item)

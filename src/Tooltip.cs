@@ -34,7 +34,7 @@ namespace Wish
             DisableTooltip(this);
             // The offset is 20 right and 12 + 1.5 × height up. For example, a height of 100 gives
             // 162.
-            transform.position = Input.mousePosition + new Vector3(20, 12 + Instance.Size * 1.5f);
+            transform.position = Input.mousePosition + new Vector3(20, 12 + Size * 1.5f);
         }
 
         void LateUpdate()

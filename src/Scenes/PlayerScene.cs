@@ -1,0 +1,309 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Wish
+{
+    /// <summary>
+    /// The persistent "Player" scene that ScenePortalManager.StartGame loads first: the player
+    /// with its input, interactions, camera and in-game UI hub (inventory slots, action bar,
+    /// tooltip, notifications), and the managers its jobs reach (Prefabs, GameSave,
+    /// AudioManager, FloatingTextManager, DialogueController). Art is blank.
+    /// </summary>
+    public static class PlayerScene
+    {
+        public const int BuildIndex = 1;
+        public const string Name = "Player";
+
+        public const int HotbarSlots = 10;
+        public const int BackpackSlots = 30;
+
+        /// <summary>
+        /// The small area "PlayerTest" that tests load next to "Player": an empty area with the
+        /// scene's GameManager, so pickups have ground depth and a scene index to live in.
+        /// </summary>
+        public const int TestBuildIndex = 90;
+        public const string TestName = "PlayerTest";
+
+        /// <summary>
+        /// Where the held-item prefabs that Items.json names (its "useItem" paths) are found.
+        /// </summary>
+        public const string UseItemFolder = "UseItems";
+
+        public static void Build()
+        {
+            BuildUseItems();
+            Prefabs prefabs = BuildPrefabs();
+
+            new GameObject("GameSave").AddComponent<GameSave>();
+            new GameObject("AudioManager").AddComponent<AudioManager>();
+            FloatingTextManager floatingText = new GameObject("FloatingTextManager").AddComponent<FloatingTextManager>();
+            Set(floatingText, "_floatingTextPrefab", Engine.Prefab("FloatingText").AddComponent<TextMeshProUGUI>());
+            new GameObject("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>();
+            BuildDialogue();
+
+            GameObject player = new GameObject("Player");
+            player.tag = "Player";
+            player.AddComponent<Rigidbody2D>();
+            player.AddComponent<CircleCollider2D>().radius = 0.3f;
+            player.AddComponent<Player>();
+
+            Child(player, "Graphics").AddComponent<SpriteRenderer>();
+            Child(player, "PlayerInput").AddComponent<PlayerInput>();
+
+            // The trigger in front of the player that finds interactables.
+            GameObject interactions = Child(player, "PlayerInteractions");
+            CircleCollider2D reach = interactions.AddComponent<CircleCollider2D>();
+            reach.isTrigger = true;
+            reach.radius = 1f;
+            interactions.AddComponent<PlayerInteractions>();
+
+            GameObject cameraObject = Child(player, "Camera");
+            cameraObject.tag = "MainCamera";
+            cameraObject.transform.localPosition = new Vector3(0, 0, -10);
+            cameraObject.AddComponent<Camera>().orthographicSize = 22.5f;
+            cameraObject.AddComponent<CameraController>();
+
+            BuildUI(player);
+        }
+
+        /// <summary>
+        /// The test area: its scene's GameManager and nothing else.
+        /// </summary>
+        public static void BuildTestArea()
+        {
+            new GameObject("GameManager").AddComponent<GameManager>();
+        }
+
+        #region UI
+
+        private static void BuildUI(GameObject player)
+        {
+            GameObject ui = Child(player, "UI", typeof(RectTransform));
+            ui.AddComponent<Canvas>();
+            PlayerInventory inventory = ui.AddComponent<PlayerInventory>();
+            UIHandler handler = ui.AddComponent<UIHandler>();
+
+            // Action bar: slots 0-9, always shown.
+            GameObject actionBar = Child(ui, "ActionBar", typeof(RectTransform));
+            for (int i = 0; i < HotbarSlots; i++)
+            {
+                AddSlot(actionBar, inventory, i);
+            }
+
+            // The inventory screen: one panel per MajorInventoryPanel; the first holds the
+            // backpack, the equipment and vanity slots, and the trash.
+            GameObject inventoryUI = Child(ui, "InventoryUI", typeof(RectTransform));
+            List<GameObject> panels = new List<GameObject>();
+            foreach (MajorInventoryPanel panel in Enum.GetValues(typeof(MajorInventoryPanel)))
+            {
+                panels.Add(Child(inventoryUI, panel + "Panel", typeof(RectTransform)));
+            }
+            GameObject backpack = panels[(int)MajorInventoryPanel.Inventory];
+            for (int i = HotbarSlots; i < HotbarSlots + BackpackSlots; i++)
+            {
+                AddSlot(backpack, inventory, i);
+            }
+            foreach (ArmorType armorType in Enum.GetValues(typeof(ArmorType)))
+            {
+                Slot armor = AddSlot(backpack, inventory, PlayerInventory.GetIndexByArmorType(armorType));
+                armor.gameObject.name = armorType + "Slot";
+                armor.requireArmorType = true;
+                armor.acceptableArmorType = armorType;
+                Slot vanity = AddSlot(backpack, inventory, PlayerInventory.GetVanityIndexByArmorType(armorType));
+                vanity.gameObject.name = armorType + "VanitySlot";
+                vanity.requireArmorType = true;
+                vanity.acceptableArmorType = armorType;
+            }
+            Child(backpack, "TrashSlot", typeof(RectTransform)).AddComponent<TrashSlot>().inventory = inventory;
+            Set(inventory, "_panels", panels);
+
+            Set(handler, "_inventoryUI", inventoryUI);
+            Set(handler, "_actionBar", (RectTransform)actionBar.transform);
+            Set(handler, "_craftingTableUI", Child(ui, "CraftingTableUI", typeof(RectTransform)));
+            Set(handler, "_externalUI", Child(ui, "ExternalUI", typeof(RectTransform)));
+            Set(handler, "_wishBottle", Child(ui, "WishBottle", typeof(RectTransform)));
+            handler._cookingUI = Child(ui, "CookingUI", typeof(RectTransform));
+            GameObject overnight = Child(ui, "OvernightUI", typeof(RectTransform));
+            overnight.SetActive(false);
+            Set(handler, "_overnightUI", overnight);
+            handler.ExternalUI.SetActive(false);
+
+            GameObject tooltip = Child(ui, "Tooltip", typeof(RectTransform));
+            Set(tooltip.AddComponent<Tooltip>(), "_descriptionTMP", Child(tooltip, "Text", typeof(RectTransform)).AddComponent<TextMeshProUGUI>());
+
+            GameObject notifications = Child(ui, "NotificationStack", typeof(RectTransform));
+            Set(notifications.AddComponent<NotificationStack>(), "notificationPrefab", BuildNotificationPrefab());
+        }
+
+        private static Slot AddSlot(GameObject parent, Inventory inventory, int number)
+        {
+            Slot slot = Child(parent, "Slot" + number, typeof(RectTransform)).AddComponent<Slot>();
+            slot.inventory = inventory;
+            slot.slotNumber = number;
+            return slot;
+        }
+
+        private static Notification BuildNotificationPrefab()
+        {
+            GameObject root = Engine.Prefab("Notification");
+            root.AddComponent<CanvasGroup>();
+            Notification notification = root.AddComponent<Notification>();
+            Set(notification, "notificationTextTMP", Child(root, "Text", typeof(RectTransform)).AddComponent<TextMeshProUGUI>());
+            Set(notification, "amountTMP", Child(root, "Amount", typeof(RectTransform)).AddComponent<TextMeshProUGUI>());
+            GameObject image = Child(root, "Image", typeof(RectTransform));
+            Set(notification, "notificationImageGameObject", image);
+            Set(notification, "notificationImage", image.AddComponent<Image>());
+            return notification;
+        }
+
+        private static void BuildDialogue()
+        {
+            GameObject dialogue = new GameObject("DialogueController");
+            DialogueController controller = dialogue.AddComponent<DialogueController>();
+            GameObject box = Child(dialogue, "DialogueBox", typeof(RectTransform));
+            Set(controller, "dialogueBox", box);
+            Set(controller, "dialogueText", Child(box, "Text", typeof(RectTransform)).AddComponent<TextMeshProUGUI>());
+            Set(controller, "nameText", Child(box, "Name", typeof(RectTransform)).AddComponent<TextMeshProUGUI>());
+            Set(controller, "bustImage", Child(box, "Bust", typeof(RectTransform)).AddComponent<Image>());
+        }
+
+        #endregion
+
+        #region Prefabs
+
+        private static Prefabs BuildPrefabs()
+        {
+            Prefabs prefabs = new GameObject("Prefabs").AddComponent<Prefabs>();
+            prefabs.ItemIcon = BuildItemIconPrefab();
+            prefabs.Pickup = BuildPickupPrefab();
+            prefabs.interaction = BuildWorldInteractionPrefab();
+
+            prefabs.coins = BlankSprite();
+            prefabs.heartUIEmote = BlankSprite();
+            prefabs.commonRarityBackground = BlankSprite();
+            prefabs.uncommonRarityBackground = BlankSprite();
+            prefabs.rareRarityBackground = BlankSprite();
+            prefabs.epicRarityBackground = BlankSprite();
+            prefabs.legendaryRarityBackground = BlankSprite();
+            prefabs.redRarityBackground = BlankSprite();
+
+            // Every sound the player's jobs play gets a silent clip.
+            foreach (FieldInfo field in typeof(Prefabs).GetFields())
+            {
+                if (field.FieldType == typeof(AudioClip))
+                {
+                    field.SetValue(prefabs, AudioClip.Create(field.Name, 1, 1, 44100, false));
+                }
+            }
+            prefabs.interactables = LayerMask.GetMask("Default");
+            return prefabs;
+        }
+
+        private static ItemIcon BuildItemIconPrefab()
+        {
+            GameObject root = Engine.Prefab("ItemIcon");
+            root.AddComponent<CanvasGroup>();
+            ItemIcon icon = root.AddComponent<ItemIcon>();
+            GameObject rarity = Child(root, "RarityBackground", typeof(RectTransform));
+            GameObject image = Child(root, "Image", typeof(RectTransform));
+            GameObject amount = Child(root, "Amount", typeof(RectTransform));
+            GameObject extra = Child(root, "Extra", typeof(RectTransform));
+            Set(icon, "_rarityBackground", rarity.AddComponent<Image>());
+            Set(icon, "_image", image.AddComponent<Image>());
+            Set(icon, "_amountTMP", amount.AddComponent<TextMeshProUGUI>());
+            Set(icon, "_extra", extra.transform);
+            Set(icon, "rarityBackgroundCanvas", rarity.AddComponent<Canvas>());
+            Set(icon, "itemImageCanvas", image.AddComponent<Canvas>());
+            Set(icon, "amountCanvas", amount.AddComponent<Canvas>());
+            Set(icon, "extraCanvas", extra.AddComponent<Canvas>());
+            return icon;
+        }
+
+        /// <summary>
+        /// A pickup: a body with a trigger the player walks into, child 0 the bobbing picture,
+        /// and a "Hitbox" child.
+        /// </summary>
+        private static GameObject BuildPickupPrefab()
+        {
+            GameObject root = Engine.Prefab("Pickup");
+            root.AddComponent<Rigidbody2D>();
+            CircleCollider2D trigger = root.AddComponent<CircleCollider2D>();
+            trigger.isTrigger = true;
+            trigger.radius = 0.25f;
+            Pickup pickup = root.AddComponent<Pickup>();
+            Set(pickup, "meshGenerator", Child(root, "Graphics").AddComponent<SpriteRenderer>());
+            Set(pickup, "_pickupSound", AudioClip.Create("pickup", 1, 1, 44100, false));
+            Set(pickup, "_dropSound", AudioClip.Create("drop", 1, 1, 44100, false));
+            Child(root, "Hitbox");
+            return root;
+        }
+
+        /// <summary>
+        /// The prompt: child 0 the faded group with the key image and the text.
+        /// </summary>
+        private static WorldInteraction BuildWorldInteractionPrefab()
+        {
+            GameObject root = Engine.Prefab("WorldInteraction");
+            WorldInteraction interaction = root.AddComponent<WorldInteraction>();
+            GameObject group = Child(root, "Group", typeof(RectTransform));
+            group.AddComponent<CanvasGroup>();
+            GameObject key = Child(group, "Key", typeof(RectTransform));
+            interaction.interactionObject = key;
+            Set(interaction, "_interactionImage", key.AddComponent<Image>());
+            Set(interaction, "_interactionSprites", new List<Sprite> { BlankSprite() });
+            Set(interaction, "_interactionText", Child(group, "Text", typeof(RectTransform)).AddComponent<TextMeshProUGUI>());
+            return interaction;
+        }
+
+        /// <summary>
+        /// The held-item prefabs the item table names, each registered under UseItems/&lt;name&gt;.
+        /// Consumables are set up for the item whose entry names them.
+        /// </summary>
+        private static void BuildUseItems()
+        {
+            Register("UseItem", Engine.Prefab("UseItem").AddComponent<UseItem>());
+        }
+
+        private static void Register(string name, UseItem useItem)
+        {
+            Resources.Register(UseItemFolder + "/" + name, useItem);
+        }
+
+        #endregion
+
+        #region Helpers
+
+        private static GameObject Child(GameObject parent, string name, params Type[] components)
+        {
+            GameObject child = new GameObject(name, components);
+            child.transform.SetParent(parent.transform, false);
+            return child;
+        }
+
+        private static Sprite BlankSprite()
+        {
+            return Sprite.Create(new Texture2D(24, 24), new Rect(0, 0, 24, 24), new Vector2(0.5f, 0.5f));
+        }
+
+        /// <summary>
+        /// Sets a serialized private field, as the scene file would.
+        /// </summary>
+        private static void Set(object target, string field, object value)
+        {
+            Type type = target.GetType();
+            FieldInfo info = null;
+            while (info == null && type != null)
+            {
+                info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                type = type.BaseType;
+            }
+            info.SetValue(target, value);
+        }
+
+        #endregion
+    }
+}

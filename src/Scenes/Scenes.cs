@@ -1,0 +1,16 @@
+using UnityEngine.SceneManagement;
+
+namespace Wish
+{
+    /// <summary>
+    /// Registers every scene built in code with the scene manager, by build index and name.
+    /// </summary>
+    public static class Scenes
+    {
+        public static void Register()
+        {
+            SceneManager.Register(PlayerScene.BuildIndex, PlayerScene.Name, PlayerScene.Build);
+            SceneManager.Register(PlayerScene.TestBuildIndex, PlayerScene.TestName, PlayerScene.BuildTestArea);
+        }
+    }
+}
