@@ -90,16 +90,17 @@ namespace Wish
         }
 
         /// <summary>
-        /// Equipment slots only take items placed there on purpose, never bulk adds.
+        /// Equipment slots only take items placed there on purpose, never bulk adds; a number
+        /// between slots (no Slot has it) takes nothing.
         /// </summary>
         private static bool TakesBulkAdds(Slot slot, Item item)
         {
-            return !slot || (!slot.requireArmorType && slot.ValidateItem(item.ID()));
+            return slot && !slot.requireArmorType && slot.ValidateItem(item.ID());
         }
 
         private static bool IsPlain(Slot slot)
         {
-            return !slot || (!slot.requireArmorType && !slot.onlyAcceptSingleItem && !slot.onlyAcceptSpecificItem);
+            return slot && !slot.requireArmorType && !slot.onlyAcceptSingleItem && !slot.onlyAcceptSpecificItem;
         }
 
         /// <summary>

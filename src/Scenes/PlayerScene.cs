@@ -11,7 +11,7 @@ namespace Wish
     /// The persistent "Player" scene that ScenePortalManager.StartGame loads first: the player
     /// with its input, interactions, camera and in-game UI hub (inventory slots, action bar,
     /// tooltip, notifications), and the managers its jobs reach (Prefabs, GameSave,
-    /// AudioManager, FloatingTextManager, DialogueController). Art is blank.
+    /// AudioManager, FloatingTextManager, ParticleManager, DialogueController). Art is blank.
     /// </summary>
     public static class PlayerScene
     {
@@ -42,6 +42,9 @@ namespace Wish
             new GameObject("AudioManager").AddComponent<AudioManager>();
             FloatingTextManager floatingText = new GameObject("FloatingTextManager").AddComponent<FloatingTextManager>();
             Set(floatingText, "_floatingTextPrefab", Engine.Prefab("FloatingText").AddComponent<TextMeshProUGUI>());
+            ParticleManager particles = new GameObject("ParticleManager").AddComponent<ParticleManager>();
+            particles.testParticle = ParticlePrefab("TestParticle");
+            particles.expParticle = ParticlePrefab("ExpParticle");
             new GameObject("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>();
             BuildDialogue();
 
@@ -123,14 +126,11 @@ namespace Wish
 
             Set(handler, "_inventoryUI", inventoryUI);
             Set(handler, "_actionBar", (RectTransform)actionBar.transform);
-            Set(handler, "_craftingTableUI", Child(ui, "CraftingTableUI", typeof(RectTransform)));
-            Set(handler, "_externalUI", Child(ui, "ExternalUI", typeof(RectTransform)));
-            Set(handler, "_wishBottle", Child(ui, "WishBottle", typeof(RectTransform)));
+            Set(handler, "_craftingTableUI", Hidden(Child(ui, "CraftingTableUI", typeof(RectTransform))));
+            Set(handler, "_externalUI", Hidden(Child(ui, "ExternalUI", typeof(RectTransform))));
+            Set(handler, "_wishBottle", Hidden(Child(ui, "WishBottle", typeof(RectTransform))));
             handler._cookingUI = Child(ui, "CookingUI", typeof(RectTransform));
-            GameObject overnight = Child(ui, "OvernightUI", typeof(RectTransform));
-            overnight.SetActive(false);
-            Set(handler, "_overnightUI", overnight);
-            handler.ExternalUI.SetActive(false);
+            Set(handler, "_overnightUI", Hidden(Child(ui, "OvernightUI", typeof(RectTransform))));
 
             GameObject tooltip = Child(ui, "Tooltip", typeof(RectTransform));
             Set(tooltip.AddComponent<Tooltip>(), "_descriptionTMP", Child(tooltip, "Text", typeof(RectTransform)).AddComponent<TextMeshProUGUI>());
@@ -182,6 +182,14 @@ namespace Wish
             prefabs.Pickup = BuildPickupPrefab();
             prefabs.interaction = BuildWorldInteractionPrefab();
 
+            // The badges and the water gauge an item adds to its icon.
+            prefabs.bronzeQuality = ImagePrefab("BronzeQuality");
+            prefabs.silverQuality = ImagePrefab("SilverQuality");
+            prefabs.goldQuality = ImagePrefab("GoldQuality");
+            prefabs.legendaryQuality = ImagePrefab("LegendaryQuality");
+            prefabs.wateringCanSlider = Engine.Prefab("WateringCanSlider");
+            prefabs.wateringCanSlider.AddComponent<Slider>();
+
             prefabs.coins = BlankSprite();
             prefabs.heartUIEmote = BlankSprite();
             prefabs.commonRarityBackground = BlankSprite();
@@ -191,16 +199,32 @@ namespace Wish
             prefabs.legendaryRarityBackground = BlankSprite();
             prefabs.redRarityBackground = BlankSprite();
 
-            // Every sound the player's jobs play gets a silent clip.
+            // Every sound gets a silent clip and every particle effect an empty system.
             foreach (FieldInfo field in typeof(Prefabs).GetFields())
             {
                 if (field.FieldType == typeof(AudioClip))
                 {
                     field.SetValue(prefabs, AudioClip.Create(field.Name, 1, 1, 44100, false));
                 }
+                else if (field.FieldType == typeof(ParticleSystem))
+                {
+                    field.SetValue(prefabs, ParticlePrefab(field.Name));
+                }
             }
             prefabs.interactables = LayerMask.GetMask("Default");
             return prefabs;
+        }
+
+        private static ParticleSystem ParticlePrefab(string name)
+        {
+            return Engine.Prefab(name).AddComponent<ParticleSystem>();
+        }
+
+        private static GameObject ImagePrefab(string name)
+        {
+            GameObject root = Engine.Prefab(name);
+            root.AddComponent<Image>().sprite = BlankSprite();
+            return root;
         }
 
         private static ItemIcon BuildItemIconPrefab()
@@ -260,17 +284,44 @@ namespace Wish
         }
 
         /// <summary>
-        /// The held-item prefabs the item table names, each registered under UseItems/&lt;name&gt;.
-        /// Consumables are set up for the item whose entry names them.
+        /// The held-item prefabs the item table names, each registered at the path its entry
+        /// gives (UseItems/&lt;item name&gt;) and set up for that item.
         /// </summary>
         private static void BuildUseItems()
         {
-            Register("UseItem", Engine.Prefab("UseItem").AddComponent<UseItem>());
+            ConsumableStat tome = Engine.Prefab("Tome of Vitality").AddComponent<ConsumableStat>();
+            Set(tome, "itemData", ItemDatabase.GetItemData(18100));
+            Set(tome, "stat", StatType.Health);
+            Set(tome, "statRange", new Vector2Int(5, 6));
+            Register(tome);
+
+            // One drop from each table: stones, and an apple or a bread.
+            ConsumableBag bag = Engine.Prefab("Loot Bag").AddComponent<ConsumableBag>();
+            Set(bag, "itemData", ItemDatabase.GetItemData(18001));
+            Set(bag, "_drops", new List<RandomArray>
+            {
+                new RandomArray { drops = new List<Loot> { new Loot { drop = ItemDatabase.GetItemData(2001), dropChance = 1, dropAmount = new Vector2Int(2, 3) } } },
+                new RandomArray
+                {
+                    drops = new List<Loot>
+                    {
+                        new Loot { drop = ItemDatabase.GetItemData(3044), dropChance = 1, dropAmount = new Vector2Int(1, 1) },
+                        new Loot { drop = ItemDatabase.GetItemData(3032), dropChance = 1, dropAmount = new Vector2Int(1, 1) }
+                    }
+                }
+            });
+            Register(bag);
+
+            GameObject stick = Engine.Prefab("Stick");
+            stick.AddComponent<Animator>();
+            Tool tool = stick.AddComponent<Tool>();
+            Set(tool, "_attackAnimation", new UnityEngine.AnimationClip { length = 0.5f });
+            Register(tool);
         }
 
-        private static void Register(string name, UseItem useItem)
+        private static void Register(UseItem useItem)
         {
-            Resources.Register(UseItemFolder + "/" + name, useItem);
+            Resources.Register(UseItemFolder + "/" + useItem.gameObject.name, useItem);
         }
 
         #endregion
@@ -282,6 +333,12 @@ namespace Wish
             GameObject child = new GameObject(name, components);
             child.transform.SetParent(parent.transform, false);
             return child;
+        }
+
+        private static GameObject Hidden(GameObject go)
+        {
+            go.SetActive(false);
+            return go;
         }
 
         private static Sprite BlankSprite()
