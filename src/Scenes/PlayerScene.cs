@@ -36,7 +36,7 @@ namespace Wish
         public static void Build()
         {
             BuildUseItems();
-            Prefabs prefabs = BuildPrefabs();
+            BuildPrefabs();
 
             new GameObject("GameSave").AddComponent<GameSave>();
             new GameObject("AudioManager").AddComponent<AudioManager>();
@@ -57,7 +57,7 @@ namespace Wish
             Child(player, "Graphics").AddComponent<SpriteRenderer>();
             Child(player, "PlayerInput").AddComponent<PlayerInput>();
 
-            // The trigger in front of the player that finds interactables.
+            // The trigger around the player that finds the interactables in reach.
             GameObject interactions = Child(player, "PlayerInteractions");
             CircleCollider2D reach = interactions.AddComponent<CircleCollider2D>();
             reach.isTrigger = true;
@@ -190,8 +190,11 @@ namespace Wish
             prefabs.wateringCanSlider = Engine.Prefab("WateringCanSlider");
             prefabs.wateringCanSlider.AddComponent<Slider>();
 
+            prefabs.Heart = Engine.Prefab("Heart");
+            prefabs.Heart.AddComponent<SpriteRenderer>().sprite = prefabs.heartUIEmote = BlankSprite();
+            prefabs.HeartAnimation = new UnityEngine.AnimationClip { length = 1f };
+
             prefabs.coins = BlankSprite();
-            prefabs.heartUIEmote = BlankSprite();
             prefabs.commonRarityBackground = BlankSprite();
             prefabs.uncommonRarityBackground = BlankSprite();
             prefabs.rareRarityBackground = BlankSprite();

@@ -252,6 +252,24 @@ namespace Wish.Tests
         }
 
         [Fact]
+        public void TheNumberKeysChooseTheHeldItemAndAnOpenInventoryBlocksItsUse()
+        {
+            Inventory.AddItem(2001, 1);
+            Inventory.AddItem(3100, 1);
+            Engine.Step();
+            Assert.Null(Player.Instance.UseItem);
+
+            Key(KeyCode.Alpha2);
+            Assert.Equal(1, Player.Instance.ItemIndex);
+            Tool tool = Assert.IsType<Tool>(Player.Instance.UseItem);
+
+            OpenInventory();
+            Input.Press(KeyCode.Mouse0);
+            Engine.Step();
+            Assert.False(tool.Attacking);
+        }
+
+        [Fact]
         public void TheInteractKeyReachesTheObjectInFront()
         {
             GameObject fountainObject = new GameObject("Fountain");
