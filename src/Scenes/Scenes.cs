@@ -10,6 +10,8 @@ namespace Wish
         public static void Register()
         {
             SceneManager.Register(0, MainMenuScene.Name, MainMenuScene.Build);
+            SceneManager.Register(PlayerScene.BuildIndex, PlayerScene.Name, PlayerScene.Build);
+            SceneManager.Register(PlayerScene.TestBuildIndex, PlayerScene.TestName, PlayerScene.BuildTestArea);
         }
     }
 }
