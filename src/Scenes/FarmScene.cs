@@ -22,8 +22,11 @@ namespace Wish
         public static void Build()
         {
             Sprite blank = Blank();
+            GameManager gameManager = new GameObject("GameManager").AddComponent<GameManager>();
+            gameManager.dataTileSprite = blank;
             GameObject grid = new GameObject("Grid");
             Tilemap dataLayer = Tilemap(grid, "DataLayer");
+            gameManager.dataLayer = dataLayer;
             for (int x = 0; x < Width; x++)
             {
                 for (int y = 0; y < Height; y++)
@@ -41,9 +44,6 @@ namespace Wish
             Tilemap(grid, "BottomLayer: 0 -Farm");
             Tilemap(grid, "BottomLayer: 0 -Tiles");
 
-            GameManager gameManager = new GameObject("GameManager").AddComponent<GameManager>();
-            gameManager.dataLayer = dataLayer;
-            gameManager.dataTileSprite = blank;
             Dictionary<int, Decoration> prefabs = new Dictionary<int, Decoration>
             {
                 { 12000, CropPrefab(12000, 11000) },
@@ -80,7 +80,7 @@ namespace Wish
         private static void HoldItems(Dictionary<int, Decoration> decorations)
         {
             Hold(3200, Tool<Hoe>("Hoe"));
-            Hold(3100, Tool<Pickaxe>("Rusty Pickaxe"));
+            Hold(3101, Tool<Pickaxe>("Copper Pickaxe"));
             Hold(3500, Tool<WateringCan>("Rusty Watering Can"));
             foreach (int seed in new[] { 12000, 12100 })
             {
@@ -186,7 +186,9 @@ namespace Wish
             graphics.transform.SetParent(root.transform);
             graphics.AddComponent<MeshFilter>();
             graphics.AddComponent<MeshRenderer>();
-            graphics.AddComponent<MeshGenerator>().sprite = Blank();
+            MeshGenerator mesh = graphics.AddComponent<MeshGenerator>();
+            mesh.sprite = Blank();
+            mesh.shader = new Material(Shader.Find("Sprites/Default"));
             T decoration = root.AddComponent<T>();
             decoration.size = size;
             decoration.placementSize = size;

@@ -3,12 +3,15 @@ using UnityEngine.SceneManagement;
 namespace Wish
 {
     /// <summary>
-    /// Registers every scene built in code under its build index and name.
+    /// The scenes of the build, by build index and name, each built in code.
     /// </summary>
     public static class Scenes
     {
         public static void Register()
         {
+            SceneManager.Register(0, MainMenuScene.Name, MainMenuScene.Build);
+            SceneManager.Register(PlayerScene.BuildIndex, PlayerScene.Name, PlayerScene.Build);
+            SceneManager.Register(PlayerScene.TestBuildIndex, PlayerScene.TestName, PlayerScene.BuildTestArea);
             SceneManager.Register(FarmScene.BuildIndex, FarmScene.Name, FarmScene.Build);
         }
     }

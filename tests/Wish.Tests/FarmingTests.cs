@@ -30,59 +30,27 @@ namespace Wish.Tests
         }
 
         /// <summary>
-        /// The persistent scene with the managers the farm needs (until the Player scene lands),
-        /// then the farm loaded on top and initialised as a scene change does.
+        /// The Player scene, then the farm loaded on top and initialised as a scene change does.
+        /// DayCycle, the cursor and the scene settings are not in the Player scene yet, so they
+        /// are added here.
         /// </summary>
         static Player StartFarm(bool newCharacter = true)
         {
+            Settings.LoadSettings();
             global::Wish.Scenes.Register();
-            SceneManager.LoadScene("Player");
-            GameSave save;
-            Player player;
+            SceneManager.LoadScene(PlayerScene.Name);
             using (Engine.Build())
             {
-                save = new GameObject("GameSave").AddComponent<GameSave>();
-                new GameObject("DayCycle").AddComponent<DayCycle>();
-                Prefabs prefabs = new GameObject("Prefabs").AddComponent<Prefabs>();
-                prefabs.fertilizedParticles = Engine.Prefab("Fertilized").AddComponent<ParticleSystem>();
-                prefabs.bronzeQuality = Engine.Prefab("Bronze");
-                prefabs.wateringCanSlider = Engine.Prefab("Water Gauge");
-                prefabs.wateringCanSlider.AddComponent<UnityEngine.UI.Slider>();
-                prefabs.ItemIcon = IconPrefab();
-                new GameObject("AudioManager").AddComponent<AudioManager>();
+                Field(new GameObject("DayCycle").AddComponent<DayCycle>(), "_timeTMP", new GameObject("Time").AddComponent<TMPro.TextMeshProUGUI>());
                 Field(new GameObject("MouseVisualManager").AddComponent<MouseVisualManager>(), "_cursorImage", new GameObject("Cursor").AddComponent<UnityEngine.UI.Image>());
-                Notification note = Engine.Prefab("Notification").AddComponent<Notification>();
-                Field(note, "notificationTextTMP", note.gameObject.AddComponent<TMPro.TextMeshProUGUI>());
-                Field(note, "amountTMP", new GameObject("Amount").AddComponent<TMPro.TextMeshProUGUI>());
-                Field(note, "notificationImageGameObject", new GameObject("Icon"));
-                Field(note, "notificationImage", new GameObject("Image").AddComponent<UnityEngine.UI.Image>());
-                Field(new GameObject("NotificationStack").AddComponent<NotificationStack>(), "notificationPrefab", note);
                 SceneSettingsManager scenes = new GameObject("SceneSettingsManager").AddComponent<SceneSettingsManager>();
                 scenes.sceneIndexDictionary["Tier1House0"] = 3;
                 scenes.sceneIndexDictionary["Tier2House0"] = 4;
                 SceneSettings farmSettings = ScriptableObject.CreateInstance<SceneSettings>();
                 farmSettings.mapType = MapType.Farm;
                 scenes.sceneDictionary[FarmScene.BuildIndex] = farmSettings;
-                Field(new GameObject("FloatingTextManager").AddComponent<FloatingTextManager>(), "_floatingTextPrefab", Engine.Prefab("Floating Text").AddComponent<TMPro.TextMeshProUGUI>());
-                prefabs.Pickup = PickupPrefab();
-                GameObject camera = new GameObject("Main Camera");
-                camera.tag = "MainCamera";
-                camera.AddComponent<Camera>();
-                camera.transform.position = new Vector3(5f, 5f, -10f);
-                player = new GameObject("Player").AddComponent<Player>();
-                player.tag = "Player";
-                player.gameObject.AddComponent<Rigidbody2D>();
-                player.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(0.5f, 0.5f);
-                PlayerInventory inventory = new GameObject("Inventory").AddComponent<PlayerInventory>();
-                inventory.transform.SetParent(player.transform);
-                for (int i = 0; i < 20; i++)
-                {
-                    Slot slot = new GameObject("Slot " + i).AddComponent<Slot>();
-                    slot.transform.SetParent(inventory.transform);
-                    slot.inventory = inventory;
-                    slot.slotNumber = i;
-                }
             }
+            GameSave save = GameSave.Instance;
             if (newCharacter)
             {
                 CharacterData character = new CharacterData { characterName = "Ana" };
@@ -106,38 +74,10 @@ namespace Wish.Tests
                 script.Initialize();
             }
             save.LoadFarmingInfo();
+            // A scene change ends with the transition flag down (a test elsewhere may leave it up).
+            GameManager.SceneTransitioning = false;
             Engine.Step();
-            return player;
-        }
-
-        /// <summary>
-        /// The slot icon the inventories show (the Player scene's UI will bring its own).
-        /// </summary>
-        static ItemIcon IconPrefab()
-        {
-            GameObject root = Engine.Prefab("ItemIcon");
-            ItemIcon icon = root.AddComponent<ItemIcon>();
-            GameObject extra = new GameObject("Extra");
-            extra.transform.SetParent(root.transform);
-            Field(icon, "_image", root.AddComponent<UnityEngine.UI.Image>());
-            Field(icon, "_rarityBackground", new GameObject("Rarity").AddComponent<UnityEngine.UI.Image>());
-            Field(icon, "_amountTMP", root.AddComponent<TMPro.TextMeshProUGUI>());
-            Field(icon, "_extra", extra.transform);
-            return icon;
-        }
-
-        static GameObject PickupPrefab()
-        {
-            GameObject root = Engine.Prefab("Pickup");
-            GameObject graphics = new GameObject("Graphics");
-            graphics.transform.SetParent(root.transform);
-            Pickup pickup = root.AddComponent<Pickup>();
-            Field(pickup, "meshGenerator", graphics.AddComponent<SpriteRenderer>());
-            root.AddComponent<Rigidbody2D>();
-            CircleCollider2D magnet = root.AddComponent<CircleCollider2D>();
-            magnet.isTrigger = true;
-            magnet.radius = 3f;
-            return root;
+            return Player.Instance;
         }
 
         static void Field(object target, string name, object value)
@@ -179,6 +119,35 @@ namespace Wish.Tests
             Input.Press(key);
             Engine.Step();
             Input.Release(key);
+            Engine.Run(0.5f);
+        }
+
+        /// <summary>
+        /// Walks the player (W/A/S/D) onto each pickup lying about until none is left.
+        /// </summary>
+        static void Collect()
+        {
+            Engine.Run(0.5f);
+            KeyCode[] keys = { KeyCode.W, KeyCode.A, KeyCode.S, KeyCode.D };
+            for (int frame = 0; frame < 1200; frame++)
+            {
+                Pickup pickup = Engine.Objects<Pickup>().FirstOrDefault(p => p && p.gameObject.activeInHierarchy);
+                if (!pickup)
+                {
+                    break;
+                }
+                Vector2 way = pickup.transform.position - Player.Instance.transform.position;
+                bool[] want = { way.y > 0.1f, way.x < -0.1f, way.y < -0.1f, way.x > 0.1f };
+                for (int k = 0; k < keys.Length; k++)
+                {
+                    if (want[k]) Input.Press(keys[k]); else Input.Release(keys[k]);
+                }
+                Engine.Step();
+            }
+            foreach (KeyCode key in keys)
+            {
+                Input.Release(key);
+            }
             Engine.Run(0.5f);
         }
 
@@ -324,15 +293,15 @@ namespace Wish.Tests
         [Fact]
         public void ThePickaxeBreaksARockForOreAndMiningExp()
         {
-            Player player = Farmer((3100, 1));
+            Player player = Farmer((3101, 1));
             GameManager.Instance.SetDecorationSubTile(new Vector3Int(30, 24, 0), 14000, null);
             Aim(new Vector2Int(5, 4));
             for (int i = 0; i < 4 && GameManager.Instance.TryGetObjectSubTile(new Vector3Int(30, 24, 0), out Rock _); i++)
             {
                 Press(KeyCode.Mouse0);
             }
-            Engine.Run(3f);
             Assert.False(GameManager.Instance.TryGetObjectSubTile(new Vector3Int(30, 24, 0), out Rock _));
+            Collect();
             Assert.True(player.Inventory.HasEnough(1100, 1));
             Assert.Equal(3f, Exp(ProfessionType.Mining));
         }
@@ -340,7 +309,7 @@ namespace Wish.Tests
         [Fact]
         public void PlacedFurnitureStandsAndThePickaxePicksItUp()
         {
-            Player player = Farmer((10112, 1), (10991, 1), (10003, 1), (17000, 1), (3100, 1));
+            Player player = Farmer((10112, 1), (10991, 1), (10003, 1), (17000, 1), (3101, 1));
             Aim(new Vector2Int(3, 4));
             Press(KeyCode.Mouse0);
             Press(KeyCode.Alpha2);
@@ -364,8 +333,8 @@ namespace Wish.Tests
             Press(KeyCode.Alpha5);
             Aim(new Vector2Int(3, 4));
             Press(KeyCode.Mouse0);
-            Engine.Run(3f);
             Assert.False(gm.TryGetObject(new Vector3Int(3, 4, 0), out Fence _));
+            Collect();
             Assert.True(player.Inventory.HasEnough(10112, 1));
         }
 
