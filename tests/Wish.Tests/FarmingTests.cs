@@ -74,7 +74,10 @@ namespace Wish.Tests
                 script.Initialize();
             }
             save.LoadFarmingInfo();
-            // A scene change ends with the transition flag down (a test elsewhere may leave it up).
+            // A single-player game, as the menu's single-player choice sets it, and a scene change
+            // ends with the transition flag down.
+            GameManager.Multiplayer = false;
+            GameManager.Host = true;
             GameManager.SceneTransitioning = false;
             Engine.Step();
             return Player.Instance;

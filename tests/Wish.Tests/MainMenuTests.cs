@@ -24,6 +24,10 @@ namespace Wish.Tests
         public void Dispose()
         {
             Engine.Reset();
+            // The session flags the menu sets are static: clear them for the tests that follow.
+            GameManager.Multiplayer = false;
+            GameManager.Host = false;
+            GameManager.SceneTransitioning = false;
             Environment.SetEnvironmentVariable("WISH_DATA_PATH", null);
             Directory.Delete(dataPath, true);
         }
