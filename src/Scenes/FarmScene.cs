@@ -208,25 +208,35 @@ namespace Wish
         }
 
         /// <summary>
-        /// A chest (or crate) with its hidden UI and the stash inventory of 10 slots.
+        /// A chest (or crate): a solid box the player's reach finds, and its hidden UI holding
+        /// the stash (10 slots) and the copy of the player's bag shown beside it (40 slots).
         /// </summary>
         private static T ChestPrefab<T>(string name) where T : Chest
         {
             T chest = Prefab<T>(name, new Vector2Int(6, 6));
+            BoxCollider2D box = chest.gameObject.AddComponent<BoxCollider2D>();
+            box.size = new Vector2(1f, 0.7f);
+            box.offset = new Vector2(0.5f, 0.35f);
             GameObject ui = new GameObject("UI");
             ui.transform.SetParent(chest.transform);
-            Inventory stash = new GameObject("Stash").AddComponent<Inventory>();
-            stash.transform.SetParent(ui.transform);
-            for (int i = 0; i < 10; i++)
+            Set(chest, "ui", ui);
+            Set(chest, "sellingInventory", SlotInventory(ui, "Stash", 10));
+            Set(chest, "playerInventory", SlotInventory(ui, "Bag", PlayerScene.HotbarSlots + PlayerScene.BackpackSlots));
+            return chest;
+        }
+
+        private static Inventory SlotInventory(GameObject ui, string name, int slots)
+        {
+            Inventory inventory = new GameObject(name).AddComponent<Inventory>();
+            inventory.transform.SetParent(ui.transform);
+            for (int i = 0; i < slots; i++)
             {
-                Slot slot = new GameObject("Slot " + i).AddComponent<Slot>();
-                slot.transform.SetParent(stash.transform);
-                slot.inventory = stash;
+                Slot slot = new GameObject(name + " Slot " + i).AddComponent<Slot>();
+                slot.transform.SetParent(inventory.transform);
+                slot.inventory = inventory;
                 slot.slotNumber = i;
             }
-            Set(chest, "ui", ui);
-            Set(chest, "sellingInventory", stash);
-            return chest;
+            return inventory;
         }
 
         private static Fence FencePrefab(string name)

@@ -4,6 +4,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Wish;
+using UnityEngine.EventSystems;
 using Xunit;
 using ZeroFormatter;
 
@@ -126,6 +127,29 @@ namespace Wish.Tests
         }
 
         /// <summary>
+        /// Walks the player (W/A/S/D) toward a point until the condition holds.
+        /// </summary>
+        static void Approach(Vector3 point, Func<bool> arrived)
+        {
+            KeyCode[] keys = { KeyCode.W, KeyCode.A, KeyCode.S, KeyCode.D };
+            for (int frame = 0; frame < 300 && !arrived(); frame++)
+            {
+                Vector2 way = point - Player.Instance.transform.position;
+                bool[] want = { way.y > 0.1f, way.x < -0.1f, way.y < -0.1f, way.x > 0.1f };
+                for (int k = 0; k < keys.Length; k++)
+                {
+                    if (want[k]) Input.Press(keys[k]); else Input.Release(keys[k]);
+                }
+                Engine.Step();
+            }
+            foreach (KeyCode key in keys)
+            {
+                Input.Release(key);
+            }
+            Engine.Step();
+        }
+
+        /// <summary>
         /// Walks the player (W/A/S/D) onto each pickup lying about until none is left.
         /// </summary>
         static void Collect()
@@ -152,6 +176,39 @@ namespace Wish.Tests
                 Input.Release(key);
             }
             Engine.Run(0.5f);
+        }
+
+        /// <summary>
+        /// Walks up to the chest, opens it with F, shift-clicks the stack of the item from the bag
+        /// into the chest and walks away, which closes it.
+        /// </summary>
+        static void PutInto(Chest chest, params int[] ids)
+        {
+            Approach(chest.transform.position + new Vector3(0.5f, 0.35f, 0f), () => Player.Instance.Interactions.Interactables.Count > 0);
+            GameObject ui = chest.transform.Find("UI").gameObject;
+            Press(KeyCode.F);
+            Assert.True(ui.activeInHierarchy);
+            Input.Press(KeyCode.LeftShift);
+            Engine.Step();
+            foreach (int id in ids)
+            {
+                ItemIcon icon = ui.transform.Find("Bag").GetComponentsInChildren<ItemIcon>().First(i => i.item.ID() == id);
+                Input.Press(KeyCode.Mouse0);
+                EventSystem.Click(icon.gameObject, PointerEventData.InputButton.Left);
+                Input.Release(KeyCode.Mouse0);
+                Engine.Step();
+            }
+            Input.Release(KeyCode.LeftShift);
+            Walk(KeyCode.A, 1f);
+            Assert.False(ui.activeInHierarchy);
+        }
+
+        static void Walk(KeyCode key, float seconds)
+        {
+            Input.Press(key);
+            Engine.Run(seconds);
+            Input.Release(key);
+            Engine.Step();
         }
 
         static Player Farmer(params (int id, int amount)[] items)
@@ -362,38 +419,37 @@ namespace Wish.Tests
         [Fact]
         public void AChestKeepsItsItemsThroughSaveAndLoad()
         {
-            StartFarm();
-            Vector3Int spot = new Vector3Int(12, 12, 0);
-            Chest chest = (Chest)GameManager.Instance.SetDecorationSubTile(spot, 10110, null);
-            Inventory stash = chest.GetComponentInChildren<Inventory>(true);
-            stash.AddItem(11000, 7);
-            chest.SaveMeta();
-            chest.SendNewMeta(chest.meta);
+            Player player = Farmer((10110, 1), (11000, 7));
+            Aim(new Vector2Int(5, 4));
+            Press(KeyCode.Mouse0);
+            Assert.True(GameManager.Instance.TryGetObject(new Vector3Int(5, 4, 0), out Chest chest));
+
+            PutInto(chest, 11000);
+            Assert.False(player.Inventory.HasEnough(11000, 1));
             GameSave.Instance.SaveGame();
 
             Engine.Reset();
             StartFarm(newCharacter: false);
-            Assert.True(GameManager.Instance.TryGetObjectSubTile(spot, out Chest loaded));
-            Assert.True(loaded.GetComponentInChildren<Inventory>(true).HasEnough(11000, 7));
+            Assert.True(GameManager.Instance.TryGetObject(new Vector3Int(5, 4, 0), out Chest loaded));
+            Assert.True(loaded.transform.Find("UI/Stash").GetComponent<Inventory>().HasEnough(11000, 7));
             Assert.False(loaded.Breakable);
         }
 
         [Fact]
         public void TheShippingCrateSellsItsItemsOvernight()
         {
-            StartFarm();
-            FarmSellingCrate crate = (FarmSellingCrate)GameManager.Instance.SetDecorationSubTile(new Vector3Int(30, 30, 0), 10990, null);
-            Inventory stash = crate.GetComponentInChildren<Inventory>(true);
-            stash.AddItem(11000, 3);
-            stash.AddItem(2001, 10);
-            crate.SaveMeta();
-            crate.SendNewMeta(crate.meta);
+            Player player = Farmer((10990, 1), (11000, 3), (2001, 10));
+            Aim(new Vector2Int(5, 4));
+            Press(KeyCode.Mouse0);
+            Assert.True(GameManager.Instance.TryGetObject(new Vector3Int(5, 4, 0), out FarmSellingCrate crate));
+            PutInto(crate, 11000, 2001);
             int coins = GameSave.Instance.CurrentWorld.coins;
 
             Overnight();
 
             Assert.Equal(coins + 3 * 20 + 10 * 2, GameSave.Instance.CurrentWorld.coins);
-            Assert.True(stash.Empty());
+            Assert.True(crate.transform.Find("UI/Stash").GetComponent<Inventory>().Empty());
+            Assert.False(player.Inventory.HasEnough(11000, 1));
         }
 
         [Fact]
