@@ -10,8 +10,9 @@ namespace Wish
     /// <summary>
     /// The persistent "Player" scene that ScenePortalManager.StartGame loads first: the player
     /// with its input, interactions, camera and in-game UI hub (inventory slots, action bar,
-    /// tooltip, notifications), and the managers its jobs reach (Prefabs, GameSave,
-    /// AudioManager, FloatingTextManager, ParticleManager, DialogueController). Art is blank.
+    /// tooltip, notifications), and the managers its jobs reach (Prefabs, AudioManager,
+    /// FloatingTextManager, ParticleManager, DialogueController). GameSave is not here: it lives on
+    /// the boot object of the first scene. Art is blank.
     /// </summary>
     public static class PlayerScene
     {
@@ -38,7 +39,6 @@ namespace Wish
             BuildUseItems();
             BuildPrefabs();
 
-            new GameObject("GameSave").AddComponent<GameSave>();
             new GameObject("AudioManager").AddComponent<AudioManager>();
             FloatingTextManager floatingText = new GameObject("FloatingTextManager").AddComponent<FloatingTextManager>();
             Set(floatingText, "_floatingTextPrefab", Engine.Prefab("FloatingText").AddComponent<TextMeshProUGUI>());

@@ -17,7 +17,7 @@ namespace Wish.Tests
 
         public ItemTests()
         {
-            Engine.Reset();
+            TestWorld.Reset();
             GameSave save = new GameObject("GameSave").AddComponent<GameSave>();
             save.CurrentSave = new GameSaveData
             {
@@ -28,7 +28,7 @@ namespace Wish.Tests
 
         public void Dispose()
         {
-            Engine.Reset();
+            TestWorld.Reset();
         }
 
         void Learn(ProfessionType profession, string node)

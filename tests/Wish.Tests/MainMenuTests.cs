@@ -23,7 +23,7 @@ namespace Wish.Tests
 
         public void Dispose()
         {
-            Engine.Reset();
+            TestWorld.Reset();
             Environment.SetEnvironmentVariable("WISH_DATA_PATH", null);
             Directory.Delete(dataPath, true);
         }
@@ -31,7 +31,7 @@ namespace Wish.Tests
         /// <summary>As the host starts: a fresh world, then the first scene.</summary>
         static void StartProgram()
         {
-            Engine.Reset();
+            TestWorld.Reset();
             Scenes.Register();
             SceneManager.LoadScene(MainMenuScene.Name);
             Engine.Step();
@@ -178,6 +178,10 @@ namespace Wish.Tests
             Assert.Null(Named("MenuPlayer"));
             Assert.True(GameSave.Instance.GetProgressBoolCharacter("Slept"));
             Assert.False(GameSave.Instance.GetProgressBoolCharacter("BabyDragon"));
+            Engine.Run(3f);
+            Assert.NotNull(Player.Instance);
+            Assert.Equal(76.83f, Player.Instance.transform.position.x, 2);
+            Assert.Equal(62.52f, Player.Instance.transform.position.y, 2);
         }
 
         [Fact]
@@ -194,8 +198,10 @@ namespace Wish.Tests
             Click("SinglePlayer");
             Click("LoadCharacter");
             Click("Select");
-            Engine.Run(0.5f);
+            Engine.Run(3f);
             Assert.Equal("Tier1House0", SceneManager.GetSceneAt(1).name);
+            Assert.Equal(48f, Player.Instance.transform.position.x, 2);
+            Assert.Equal(68f, Player.Instance.transform.position.y, 2);
         }
     }
 }

@@ -30,10 +30,12 @@ namespace Wish.Tests
 
         public PlayerTests()
         {
-            Engine.Reset();
+            TestWorld.Reset();
             Environment.SetEnvironmentVariable("WISH_DATA_PATH", dataPath);
             Settings.LoadSettings();
             Scenes.Register();
+            // The save lives on the boot object of the first scene, which outlasts scene loads.
+            UnityEngine.Object.DontDestroyOnLoad(new GameObject("GameSave").AddComponent<GameSave>());
             SceneManager.LoadScene(PlayerScene.Name);
             SceneManager.LoadScene(PlayerScene.TestName, LoadSceneMode.Additive);
             GameSave.Instance.CurrentSave = new GameSaveData { characterData = character, worldData = new WorldData() };
@@ -42,7 +44,7 @@ namespace Wish.Tests
 
         public void Dispose()
         {
-            Engine.Reset();
+            TestWorld.Reset();
             if (Directory.Exists(dataPath))
             {
                 Directory.Delete(dataPath, true);

@@ -15,12 +15,12 @@ namespace Wish.Tests
         public SaveTests()
         {
             Environment.SetEnvironmentVariable("WISH_DATA_PATH", dataPath);
-            Engine.Reset();
+            TestWorld.Reset();
         }
 
         public void Dispose()
         {
-            Engine.Reset();
+            TestWorld.Reset();
             Environment.SetEnvironmentVariable("WISH_DATA_PATH", null);
             if (Directory.Exists(dataPath))
             {
@@ -53,7 +53,7 @@ namespace Wish.Tests
             };
             save.WriteCharacterToFile();
 
-            Engine.Reset();
+            TestWorld.Reset();
             GameSave reloaded = NewGameSave();
             Assert.Single(reloaded.Saves);
             reloaded.LoadCharacter(0);
@@ -86,7 +86,7 @@ namespace Wish.Tests
             save.AddNewCharacter(new CharacterData { characterName = "Cy" });
             save.DeleteCharacter(0);
 
-            Engine.Reset();
+            TestWorld.Reset();
             GameSave reloaded = NewGameSave();
             Assert.Single(reloaded.Saves);
             Assert.Equal("Cy", reloaded.Saves[0].characterData.characterName);

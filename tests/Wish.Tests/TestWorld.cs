@@ -1,0 +1,19 @@
+using UnityEngine;
+
+namespace Wish.Tests
+{
+    /// <summary>
+    /// A fresh world for each test: the engine's objects, and the game's static flags that a
+    /// restarted program would have at their start values.
+    /// </summary>
+    static class TestWorld
+    {
+        public static void Reset()
+        {
+            Engine.Reset();
+            GameManager.Multiplayer = false;
+            GameManager.Host = false;
+            GameManager.SceneTransitioning = false;
+        }
+    }
+}
