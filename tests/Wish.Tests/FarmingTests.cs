@@ -17,12 +17,12 @@ namespace Wish.Tests
         public FarmingTests()
         {
             Environment.SetEnvironmentVariable("WISH_DATA_PATH", dataPath);
-            Engine.Reset();
+            TestWorld.Reset();
         }
 
         public void Dispose()
         {
-            Engine.Reset();
+            TestWorld.Reset();
             Environment.SetEnvironmentVariable("WISH_DATA_PATH", null);
             if (Directory.Exists(dataPath))
             {
@@ -31,14 +31,15 @@ namespace Wish.Tests
         }
 
         /// <summary>
-        /// The Player scene, then the farm loaded on top and initialised as a scene change does.
-        /// DayCycle, the cursor and the scene settings are not in the Player scene yet, so they
-        /// are added here.
+        /// The save store (the boot object's), the Player scene, then the farm loaded on top and
+        /// initialised as a scene change does. DayCycle, the cursor and the scene settings are not
+        /// in the Player scene yet, so they are added here.
         /// </summary>
         static Player StartFarm(bool newCharacter = true)
         {
             Settings.LoadSettings();
             global::Wish.Scenes.Register();
+            UnityEngine.Object.DontDestroyOnLoad(new GameObject("GameSave").AddComponent<GameSave>());
             SceneManager.LoadScene(PlayerScene.Name);
             using (Engine.Build())
             {
@@ -75,11 +76,8 @@ namespace Wish.Tests
                 script.Initialize();
             }
             save.LoadFarmingInfo();
-            // A single-player game, as the menu's single-player choice sets it, and a scene change
-            // ends with the transition flag down.
-            GameManager.Multiplayer = false;
+            // A single-player game counts as hosting, as the menu's single-player choice sets it.
             GameManager.Host = true;
-            GameManager.SceneTransitioning = false;
             Engine.Step();
             return Player.Instance;
         }
@@ -428,7 +426,7 @@ namespace Wish.Tests
             Assert.False(player.Inventory.HasEnough(11000, 1));
             GameSave.Instance.SaveGame();
 
-            Engine.Reset();
+            TestWorld.Reset();
             StartFarm(newCharacter: false);
             Assert.True(GameManager.Instance.TryGetObject(new Vector3Int(5, 4, 0), out Chest loaded));
             Assert.True(loaded.transform.Find("UI/Stash").GetComponent<Inventory>().HasEnough(11000, 7));
