@@ -198,6 +198,11 @@ namespace Wish
         private static Crop CropPrefab(int seedId, int produceId)
         {
             Crop crop = Prefab<Crop>("Crop " + seedId, new Vector2Int(6, 6));
+            // The body a scythe's swing touches.
+            BoxCollider2D body = crop.gameObject.AddComponent<BoxCollider2D>();
+            body.isTrigger = true;
+            body.size = new Vector2(1f, 0.7f);
+            body.offset = new Vector2(0.5f, 0.35f);
             GameObject shadow = new GameObject("Shadow");
             shadow.transform.SetParent(crop.transform);
             Set(crop, "_growthStage", crop.transform.Find("Graphics").GetComponent<MeshGenerator>());
