@@ -146,9 +146,9 @@ namespace Wish
 
         public DamageHit ReceiveDamage(DamageInfo damageInfo)
         {
-            // Mining or scythe hits on a Breakable count as hits and play the sound even after it
-            // is depleted. Loot drops only while active.
-            if (collectionType == ForageCollectType.Breakable && damageInfo.damageType == DamageType.Normal && (damageInfo.hitType == HitType.Mine || damageInfo.hitType == HitType.Scythe))
+            // Mining or scythe hits (the player's too) on a Breakable count as hits and play the
+            // sound even after it is depleted. Loot drops only while active.
+            if (collectionType == ForageCollectType.Breakable && (damageInfo.damageType == DamageType.Normal || damageInfo.damageType == DamageType.Player) && (damageInfo.hitType == HitType.Mine || damageInfo.hitType == HitType.Scythe))
             {
                 if (data.active == true)
                 {

@@ -304,6 +304,8 @@ namespace Wish
                         data.mushroom = false;
                         SetupForageables();
                     }
+                    SaveMeta();
+                    SendNewMeta(meta);
 
                     // Drops spawn 0.2 seconds before the fall ends, landing 3 units on the side
                     // the trunk falls toward.
