@@ -416,7 +416,7 @@ namespace Wish
             }
 
             FishData fishItem = CurrentFish.fishData;
-            var fishPickup = Pickup.Spawn(CurrentFish.transform.position.x, CurrentFish.transform.position.y, CurrentFish.transform.position.z, fishItem.id, 1, bounceAnimation: Pickup.BounceAnimation.Fish);
+            var fishPickup = Pickup.Spawn(CurrentFish.transform.position.x, CurrentFish.transform.position.y, CurrentFish.transform.position.z, fishItem.id, 1, homeIn: true, bounceAnimation: Pickup.BounceAnimation.Fish);
             // The message and experience only apply for the local player; closing the message
             // unlocks the rod, the action bar, movement and pausing.
             fishPickup.OnReachedPlayer += () =>
