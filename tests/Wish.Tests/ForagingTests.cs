@@ -32,10 +32,11 @@ namespace Wish.Tests
 
         public ForestFixture()
         {
-            Engine.Reset();
+            TestWorld.Reset();
             Environment.SetEnvironmentVariable("WISH_DATA_PATH", dataPath);
             Settings.LoadSettings();
             Scenes.Register();
+            UnityEngine.Object.DontDestroyOnLoad(new GameObject("GameSave").AddComponent<GameSave>());
             SceneManager.LoadScene(PlayerScene.Name);
             SceneManager.LoadScene(ForestScene.Name, LoadSceneMode.Additive);
             GameSave.Instance.CurrentSave = new GameSaveData { characterData = Character, worldData = new WorldData() };
@@ -44,14 +45,12 @@ namespace Wish.Tests
             {
                 script.Initialize();
             }
-            GameManager.Multiplayer = false;
-            GameManager.SceneTransitioning = false;
             Engine.Step();
         }
 
         public void Dispose()
         {
-            Engine.Reset();
+            TestWorld.Reset();
             FishSpawnManager.CanSpawnFish = true;
             if (Directory.Exists(dataPath))
             {
