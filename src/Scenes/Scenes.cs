@@ -12,6 +12,7 @@ namespace Wish
             SceneManager.Register(0, MainMenuScene.Name, MainMenuScene.Build);
             SceneManager.Register(PlayerScene.BuildIndex, PlayerScene.Name, PlayerScene.Build);
             SceneManager.Register(PlayerScene.TestBuildIndex, PlayerScene.TestName, PlayerScene.BuildTestArea);
+            SceneManager.Register(RanchScene.BuildIndex, RanchScene.Name, RanchScene.Build);
         }
     }
 }
