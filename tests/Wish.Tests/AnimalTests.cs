@@ -227,6 +227,25 @@ namespace Wish.Tests
         }
 
         [Fact]
+        public void AfterANightTheCowIsHungrierAndGivesMilkAgain()
+        {
+            Inventory.AddItem(13050, 1);
+            Animal cow = PlaceCow();
+            AnimalPositionData data = cow.animalItem.animalData;
+            data.droppedItem = true;
+
+            NPCManager.Instance.UpdateAnimalsOvernight();
+            Assert.Equal(4, data.hunger);
+            Assert.False(data.droppedItem);
+
+            Engine.Run(1f);
+            StandBy(cow.transform.position);
+            Key(KeyCode.F);
+            Assert.True(data.droppedItem);
+            Assert.Contains(Engine.Objects<Pickup>(), p => p.Item.ID() == 3006);
+        }
+
+        [Fact]
         public void ARightClickOnACowPutsItBackInTheInventory()
         {
             Inventory.AddItem(13050, 1);
