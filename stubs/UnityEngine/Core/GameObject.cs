@@ -124,6 +124,13 @@ namespace UnityEngine
                 transformComponent = rect;
                 return rect;
             }
+            foreach (RequireComponent require in componentType.GetCustomAttributes(typeof(RequireComponent), true))
+            {
+                if (GetComponent(require.m_Type0) == null)
+                {
+                    AddComponent(require.m_Type0);
+                }
+            }
             Component component = (Component)Activator.CreateInstance(componentType, true);
             component.gameObjectValue = this;
             Cloner.InitSerialized(component, 0);

@@ -12,6 +12,7 @@ namespace UnityEngine
         protected Collider2D()
         {
             PhysicsWorld2D.EnsureHooked();
+            MouseOver.EnsureHooked();
         }
 
         public bool isTrigger
