@@ -1,8 +1,11 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using BeardedManStudios.Forge.Logging;
 using BeardedManStudios.Forge.Networking.Frame;
 using BeardedManStudios.Forge.Networking.Generated;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 namespace BeardedManStudios.Forge.Networking.Unity
 {
@@ -28,6 +31,11 @@ namespace BeardedManStudios.Forge.Networking.Unity
 
 		public NetWorker Networker { get; private set; }
 
+		/// <summary>
+		/// Behaviours that have their network object on this side (made here or announced).
+		/// </summary>
+		private readonly HashSet<INetworkBehavior> _started = new HashSet<INetworkBehavior>();
+
 		public bool IsServer
 		{
 			get { return Networker != null && Networker.IsServer; }
@@ -51,17 +59,49 @@ namespace BeardedManStudios.Forge.Networking.Unity
 			{
 				Instance = null;
 			}
+			SceneManager.sceneLoaded -= OnSceneLoaded;
 		}
 
 		/// <summary>
 		/// Takes over a started server or client: objects the other side announces are built
-		/// from the prefab lists from now on.
+		/// from the prefab lists from now on, and the network behaviours placed in the loaded
+		/// scenes get their objects now and whenever a scene loads.
 		/// </summary>
 		public void Initialize(NetWorker networker)
 		{
 			Networker = networker;
 			NetworkObject.Factory = this;
 			MainThreadManager.Create();
+			SceneManager.sceneLoaded -= OnSceneLoaded;
+			SceneManager.sceneLoaded += OnSceneLoaded;
+			InitializeSceneObjects();
+		}
+
+		private void OnSceneLoaded(Scene scene, LoadSceneMode mode)
+		{
+			InitializeSceneObjects();
+		}
+
+		/// <summary>
+		/// Behaviours placed in a scene rather than spawned: the host makes the object of each one,
+		/// owned by itself; a client makes only its own player, the host's objects reach it as
+		/// announcements built from the prefab lists.
+		/// </summary>
+		private void InitializeSceneObjects()
+		{
+			if (Networker == null)
+			{
+				return;
+			}
+			_started.UnionWith(Networker.NetworkObjects.Values.Select(o => o.AttachedBehavior));
+			foreach (NetworkBehavior behavior in FindObjectsOfType<NetworkBehavior>())
+			{
+				if (!_started.Contains(behavior) && (Networker.IsServer || behavior is PlayerBehavior))
+				{
+					_started.Add(behavior);
+					behavior.Initialize(Networker);
+				}
+			}
 		}
 
 		/// <summary>
@@ -168,9 +208,10 @@ namespace BeardedManStudios.Forge.Networking.Unity
 			callback(obj);
 		}
 
-		private static T Spawn<T>(GameObject[] prefabs, int index, Vector3? position, Quaternion? rotation) where T : NetworkBehavior
+		private T Spawn<T>(GameObject[] prefabs, int index, Vector3? position, Quaternion? rotation) where T : NetworkBehavior
 		{
 			GameObject go = Instantiate(prefabs[index]);
+			_started.Add(go.GetComponent<T>());
 			if (position.HasValue)
 			{
 				go.transform.position = position.Value;
