@@ -6,9 +6,10 @@ using UnityEngine.Events;
 namespace Wish
 {
     /// <summary>
-    /// Carries a Player over the network. On the owner's machine it writes the player's position
-    /// and sleep state into the network object each frame and announces scene changes; on the
-    /// other machines the copy follows the received position and remembers the owner's scene.
+    /// Carries a Player over the network. On the owner's machine it writes the player's position,
+    /// facing, movement input, ground contact and sleep state into the network object each frame
+    /// and announces scene changes; on the other machines the copy follows the received position
+    /// and facing and remembers the owner's scene.
     /// </summary>
     public class NetworkPlayer : PlayerBehavior
     {
@@ -59,6 +60,9 @@ namespace Wish
                 networkObject.sleeping = _player.Sleeping;
                 networkObject.readyToSleep = _player.ReadyToSleep;
                 networkObject.completeOvernight = _player.CompleteOvernight;
+                networkObject.direction = (byte)_player.facingDirection;
+                networkObject.input = _player.input;
+                networkObject.grounded = _player.Grounded;
 
                 // Buffered, so a player who joins later still learns where this one is.
                 byte scene = (byte)ScenePortalManager.ActiveSceneIndex;
@@ -76,6 +80,7 @@ namespace Wish
                 {
                     _player.Graphics.position = networkObject.graphicsPosition;
                 }
+                _player.facingDirection = (Direction)networkObject.direction;
             }
         }
 

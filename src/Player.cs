@@ -119,13 +119,22 @@ namespace Wish
         /// <summary>
         /// The id the network knows this player by; 0 for the single-player character.
         /// </summary>
-        public uint ID { get; }
+        public uint ID => NetworkObject != null ? NetworkObject.Owner.NetworkId : 0;
 
         /// <summary>
         /// Whether this machine controls the character. The single-player character is always
-        /// local.
+        /// local; a networked one is controlled by the machine that owns its network object.
         /// </summary>
-        public bool IsOwner => true;
+        public bool IsOwner => NetworkObject == null || NetworkObject.IsOwner;
+
+        private BeardedManStudios.Forge.Networking.Generated.PlayerNetworkObject NetworkObject
+        {
+            get
+            {
+                NetworkPlayer networkPlayer = GetComponent<NetworkPlayer>();
+                return networkPlayer ? networkPlayer.networkObject : null;
+            }
+        }
 
         public PlayerInventory Inventory
         {

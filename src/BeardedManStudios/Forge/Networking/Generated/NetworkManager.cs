@@ -197,14 +197,19 @@ namespace BeardedManStudios.Forge.Networking.Unity
 				return;
 			}
 
+			// The copy lives as long as its network object, across scene loads, like the manager;
+			// it goes when the object is destroyed or the session ends.
 			GameObject go = Instantiate(prefabs[obj.CreateCode]);
+			DontDestroyOnLoad(go);
 			if (obj.Metadata != null)
 			{
 				BMSByte metadata = new BMSByte().Append(obj.Metadata);
 				go.transform.position = UnityObjectMapper.Instance.Map<Vector3>(metadata);
 				go.transform.rotation = UnityObjectMapper.Instance.Map<Quaternion>(metadata);
 			}
-			go.GetComponent<NetworkBehavior>().Initialize(obj);
+			NetworkBehavior behavior = go.GetComponent<NetworkBehavior>();
+			_started.Add(behavior);
+			behavior.Initialize(obj);
 			callback(obj);
 		}
 
