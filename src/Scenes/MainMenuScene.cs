@@ -123,6 +123,9 @@ namespace Wish
 
             menu.lobbyMenu = Menu("LobbyMenu", root, "Lobby");
             menu.playerList = Child("PlayerList", menu.lobbyMenu.transform).transform;
+            // The host starts the game once every player's panel in the list is ready.
+            menu.playerList.gameObject.AddComponent<Lobby>();
+            menu.nativeMenu.networkManager = NetworkPrefabs.NetworkManager(PlayerInfoPanelPrefab());
             Button("Start", menu.lobbyMenu, "Start", menu.PlayGame);
             Button("Back", menu.lobbyMenu, "Back", menu.HomeMenu);
 
@@ -225,6 +228,22 @@ namespace Wish
             Text("FullscreenLabel", fullscreen.transform, "Fullscreen");
             fullscreen.isOn = true;
             fullscreen.onValueChanged.AddListener(settings.SetFullscreen);
+        }
+
+        /// <summary>
+        /// A player's entry in the lobby: a ready toggle, an edit button and a preview of the
+        /// character.
+        /// </summary>
+        private static GameObject PlayerInfoPanelPrefab()
+        {
+            GameObject prefab = Engine.Prefab("PlayerInfoPanel");
+            PlayerInfoPanel panel = prefab.AddComponent<PlayerInfoPanel>();
+            SetField(panel, "_readyButton", Button("Ready", prefab, "Ready", panel.ChangeReady));
+            SetField(panel, "_editButton", Button("Edit", prefab, "Edit", panel.EditAppearance));
+            PlayerAnimationLayersMainMenu preview = Child("Preview", prefab.transform).AddComponent<PlayerAnimationLayersMainMenu>();
+            Rig(preview);
+            SetField(panel, "playerAnimations", preview);
+            return prefab;
         }
 
         private static SavePanel SavePanelPrefab()

@@ -10,12 +10,13 @@ namespace Wish
     /// </summary>
     public static class NetworkPrefabs
     {
-        public static GameObject NetworkManager()
+        public static GameObject NetworkManager(GameObject playerInfoPanel)
         {
             using (Engine.Build())
             {
                 GameObject go = Engine.Prefab("NetworkManager");
                 NetworkManager manager = go.AddComponent<NetworkManager>();
+                manager.PlayerInfoPanelNetworkObject = new[] { playerInfoPanel };
                 manager.WorldNetworkObject = new[] { World() };
                 return go;
             }

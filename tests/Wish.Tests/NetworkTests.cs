@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -8,6 +9,8 @@ using BeardedManStudios.Forge.Networking;
 using BeardedManStudios.Forge.Networking.Unity;
 using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
 using Xunit;
 using Object = UnityEngine.Object;
 
@@ -44,6 +47,83 @@ namespace Wish.Tests
             return port;
         }
 
+        static void StartProgram()
+        {
+            Scenes.Register();
+            SceneManager.LoadScene(MainMenuScene.Name);
+            Engine.Step();
+        }
+
+        static void Click(string name)
+        {
+            Assert.True(EventSystem.Click(Object.FindObjectsOfType<GameObject>().FirstOrDefault(g => g.name == name)), "nothing to click: " + name);
+            Engine.Step();
+        }
+
+        // Host (or join) a multiplayer game with a new character, as a player does from the main menu.
+        static readonly string[] HostClicks = { "Play", "Multiplayer", "Host", "NewCharacter", "Confirm" };
+        static readonly string[] JoinClicks = { "Play", "Multiplayer", "Join", "NewCharacter", "Confirm", "Connect" };
+
+        static PlayerInfoPanel[] Panels()
+        {
+            return MainMenuController.Instance.playerList.GetComponentsInChildren<PlayerInfoPanel>();
+        }
+
+        /// <summary>
+        /// Starts the start program as a second process on this machine, pointed at this host.
+        /// </summary>
+        static Process StartSecondProgram(int port)
+        {
+            ProcessStartInfo start = new ProcessStartInfo("dotnet", "\"" + typeof(global::Wish.Host.Program).Assembly.Location + "\"")
+            {
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true,
+                UseShellExecute = false
+            };
+            start.Environment["WISH_HOST"] = "127.0.0.1";
+            start.Environment["WISH_PORT"] = port.ToString();
+            start.Environment["WISH_DATA_PATH"] = Path.Combine(Path.GetTempPath(), "wish-tests-" + Guid.NewGuid().ToString("N"));
+            return Process.Start(start);
+        }
+
+        /// <summary>
+        /// Gives the second program its commands, one every tenth of a second of real time, while
+        /// this program keeps running frames.
+        /// </summary>
+        static void Send(Process second, params string[] commands)
+        {
+            foreach (string command in commands)
+            {
+                second.StandardInput.WriteLine(command);
+                second.StandardInput.Flush();
+                RunRealTime(0.1f);
+            }
+        }
+
+        /// <summary>Ends the second program's input and answers what it printed.</summary>
+        static string Finish(Process second)
+        {
+            System.Threading.Tasks.Task<string> output = second.StandardOutput.ReadToEndAsync();
+            second.StandardInput.Close();
+            while (!second.WaitForExit(10))
+            {
+                Engine.Step();
+            }
+            Directory.Delete(second.StartInfo.Environment["WISH_DATA_PATH"], true);
+            second.Dispose();
+            return output.Result;
+        }
+
+        static void RunRealTime(float seconds)
+        {
+            Stopwatch clock = Stopwatch.StartNew();
+            while (clock.Elapsed.TotalSeconds < seconds)
+            {
+                Engine.Step();
+                System.Threading.Thread.Sleep(2);
+            }
+        }
+
         static GameSave NewWorld()
         {
             GameSave save = new GameObject("GameSave").AddComponent<GameSave>();
@@ -72,7 +152,7 @@ namespace Wish.Tests
             new GameObject("Network Game Manager").AddComponent<NetworkGameManager>();
             TCPServer server = new TCPServer(3);
             server.Connect("127.0.0.1", 0);
-            NetworkManager manager = Object.Instantiate(NetworkPrefabs.NetworkManager()).GetComponent<NetworkManager>();
+            NetworkManager manager = Object.Instantiate(NetworkPrefabs.NetworkManager(null)).GetComponent<NetworkManager>();
             manager.Initialize(server);
             NetworkWorld hostWorld = Object.Instantiate(manager.WorldNetworkObject[0]).GetComponent<NetworkWorld>();
             hostWorld.Initialize(server);
@@ -116,12 +196,56 @@ namespace Wish.Tests
         }
 
         [Fact]
+        public void HostingFromTheMainMenuStartsTheSessionAndListsTheHostsOwnPanel()
+        {
+            Environment.SetEnvironmentVariable("WISH_PORT", FreePort().ToString());
+            StartProgram();
+            foreach (string name in HostClicks)
+            {
+                Click(name);
+            }
+            Engine.Run(0.2f);
+
+            Assert.True(NetworkManager.Instance.IsServer);
+            Assert.True(MainMenuController.Instance.lobbyMenu.activeSelf);
+            PlayerInfoPanel panel = Assert.Single(Panels());
+            Assert.True(panel.networkObject.IsOwner);
+            Assert.True(SingletonBehaviour<NetworkGameManager>.Instance);
+        }
+
+        [Fact]
+        public void ASecondProgramJoinsTheHostOverLoopbackAndBothListTwoPanels()
+        {
+            int port = FreePort();
+            Environment.SetEnvironmentVariable("WISH_PORT", port.ToString());
+            StartProgram();
+            foreach (string name in HostClicks)
+            {
+                Click(name);
+            }
+
+            Process second = StartSecondProgram(port);
+            Send(second, JoinClicks.Select(name => "click " + name).ToArray());
+            Send(second, "wait 0.5", "click Ready", "wait 0.5");
+            RunRealTime(0.3f);
+            PlayerInfoPanel[] panels = Panels();
+            Send(second, "look");
+            string seen = Finish(second);
+
+            Assert.Contains("Connecting to 127.0.0.1:" + port, seen);
+            Assert.Equal(2, seen.Split('\n').Count(line => line.Trim() == "Ready: Ready"));
+            Assert.Equal(2, panels.Length);
+            Assert.True(panels.Single(p => !p.networkObject.IsOwner).networkObject.ready);
+            Assert.False(panels.Single(p => p.networkObject.IsOwner).networkObject.ready);
+        }
+
+        [Fact]
         public void JoiningWhereNoHostListensFailsCleanly()
         {
             Environment.SetEnvironmentVariable("WISH_HOST", "127.0.0.1");
             Environment.SetEnvironmentVariable("WISH_PORT", FreePort().ToString());
             MultiplayerMenu menu = new GameObject("Native Connect").AddComponent<MultiplayerMenu>();
-            menu.networkManager = NetworkPrefabs.NetworkManager();
+            menu.networkManager = NetworkPrefabs.NetworkManager(null);
 
             menu.Connect();
             Engine.Run(0.5f);
