@@ -14,6 +14,11 @@ namespace Steamworks
         public static bool Init()
         {
             initialized = SteamClientIsRunning();
+            if (!initialized)
+            {
+                // The real library says so on standard output too.
+                System.Console.WriteLine("[S_API FAIL] SteamAPI_Init() failed; SteamAPI_IsSteamRunning() failed.");
+            }
             return initialized;
         }
 

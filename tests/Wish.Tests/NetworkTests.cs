@@ -145,6 +145,50 @@ namespace Wish.Tests
         }
 
         [Fact]
+        public void BootKeepsOneSharedManagerAcrossScenesBuildsTheItemsAndFindsNoSteam()
+        {
+            StringWriter printed = new StringWriter();
+            TextWriter console = Console.Out;
+            Console.SetOut(printed);
+            try
+            {
+                StartProgram();
+                SharedManager first = SharedManager.Instance;
+                SceneManager.LoadScene(MainMenuScene.Name);
+                Engine.Step();
+
+                Assert.Same(first, Assert.Single(Object.FindObjectsOfType<SharedManager>()));
+                Assert.True(ItemDatabase.ValidID(2001));
+                Assert.False(SteamManager.Initialized);
+                Assert.Contains("SteamAPI_Init() failed", printed.ToString());
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+        }
+
+        [Fact]
+        public void WithoutSteamNoLobbyIsListedAndTheNativeConnectMenuIsUsed()
+        {
+            StartProgram();
+            foreach (string name in JoinClicks.Take(5))
+            {
+                Click(name);
+            }
+
+            MainMenuController menu = MainMenuController.Instance;
+            Assert.True(menu.connectMenu.activeSelf);
+            Assert.True(menu.nativeConnectMenu.activeInHierarchy);
+            Assert.False(menu.steamConnectMenu.activeInHierarchy);
+            Assert.Empty(Object.FindObjectsOfType<ForgeSteamworksNETExample.ServerListEntry>(true));
+            Assert.Equal(Steamworks.CSteamID.Nil, ForgeSteamworksNETExample.SteamworksMultiplayerMenu.selectedLobby);
+            menu.steamMenu.ConnectToServer();
+            Engine.Step();
+            Assert.False(NetworkManager.Instance);
+        }
+
+        [Fact]
         public void WorldTimeFlagsAndMoneySentByTheHostsWorldReachTheClientsHandlers()
         {
             GameSave save = NewWorld();
