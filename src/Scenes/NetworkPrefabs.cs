@@ -5,8 +5,9 @@ namespace Wish
 {
     /// <summary>
     /// The session's prefabs: the NetworkManager with its prefab lists (a network object's create
-    /// code is its prefab's index there, so host and clients build the same lists) and the world
-    /// object that carries world time, progress flags and money.
+    /// code is its prefab's index there, so host and clients build the same lists), the copy of
+    /// another machine's player, and the world object that carries world time, progress flags
+    /// and money.
     /// </summary>
     public static class NetworkPrefabs
     {
@@ -17,7 +18,27 @@ namespace Wish
                 GameObject go = Engine.Prefab("NetworkManager");
                 NetworkManager manager = go.AddComponent<NetworkManager>();
                 manager.PlayerInfoPanelNetworkObject = new[] { playerInfoPanel };
+                manager.PlayerNetworkObject = new[] { RemotePlayer() };
                 manager.WorldNetworkObject = new[] { World() };
+                return go;
+            }
+        }
+
+        /// <summary>
+        /// Another machine's player as seen here: it follows the position and facing its owner
+        /// sends.
+        /// </summary>
+        public static GameObject RemotePlayer()
+        {
+            using (Engine.Build())
+            {
+                GameObject go = Engine.Prefab("RemotePlayer");
+                go.tag = "Player";
+                go.AddComponent<Player>();
+                GameObject graphics = new GameObject("Graphics");
+                graphics.transform.SetParent(go.transform, false);
+                graphics.AddComponent<SpriteRenderer>();
+                go.AddComponent<NetworkPlayer>();
                 return go;
             }
         }

@@ -39,6 +39,8 @@ namespace Wish
             BuildPrefabs();
 
             new GameObject("GameSave").AddComponent<GameSave>();
+            // The session's world: the host makes its network object when this scene loads.
+            new GameObject("NetworkWorld").AddComponent<NetworkWorld>();
             new GameObject("AudioManager").AddComponent<AudioManager>();
             FloatingTextManager floatingText = new GameObject("FloatingTextManager").AddComponent<FloatingTextManager>();
             Set(floatingText, "_floatingTextPrefab", Engine.Prefab("FloatingText").AddComponent<TextMeshProUGUI>());
@@ -53,6 +55,8 @@ namespace Wish
             player.AddComponent<Rigidbody2D>();
             player.AddComponent<CircleCollider2D>().radius = 0.3f;
             player.AddComponent<Player>();
+            // Idle in single player; in a session the NetworkManager gives it its network object.
+            player.AddComponent<NetworkPlayer>();
 
             Child(player, "Graphics").AddComponent<SpriteRenderer>();
             Child(player, "PlayerInput").AddComponent<PlayerInput>();

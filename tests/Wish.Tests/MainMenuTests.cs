@@ -24,6 +24,9 @@ namespace Wish.Tests
         public void Dispose()
         {
             Engine.Reset();
+            // The mode buttons set these statics; a fresh program starts in single player.
+            GameManager.Multiplayer = false;
+            GameManager.Host = false;
             Environment.SetEnvironmentVariable("WISH_DATA_PATH", null);
             Directory.Delete(dataPath, true);
         }

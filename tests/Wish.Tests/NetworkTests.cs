@@ -29,6 +29,9 @@ namespace Wish.Tests
         public void Dispose()
         {
             Engine.Reset();
+            // A fresh program starts in single player.
+            GameManager.Multiplayer = false;
+            GameManager.Host = false;
             Environment.SetEnvironmentVariable("WISH_DATA_PATH", null);
             Environment.SetEnvironmentVariable("WISH_HOST", null);
             Environment.SetEnvironmentVariable("WISH_PORT", null);
@@ -116,8 +119,13 @@ namespace Wish.Tests
 
         static void RunRealTime(float seconds)
         {
+            RunRealTimeUntil(() => false, seconds);
+        }
+
+        static void RunRealTimeUntil(Func<bool> condition, float seconds)
+        {
             Stopwatch clock = Stopwatch.StartNew();
-            while (clock.Elapsed.TotalSeconds < seconds)
+            while (!condition() && clock.Elapsed.TotalSeconds < seconds)
             {
                 Engine.Step();
                 System.Threading.Thread.Sleep(2);
@@ -258,6 +266,41 @@ namespace Wish.Tests
         }
 
         [Fact]
+        public void AGameHostedFromTheMainMenuSendsItsPlayersPositionAndAnimationToAJoiner()
+        {
+            Environment.SetEnvironmentVariable("WISH_PORT", FreePort().ToString());
+            StartProgram();
+            foreach (string name in HostClicks)
+            {
+                Click(name);
+            }
+            Click("Start");
+            Engine.Run(0.5f);
+            Player host = Player.Instance;
+            NetworkPlayer hostNetwork = host.GetComponent<NetworkPlayer>();
+            Assert.True(hostNetwork.networkObject.IsOwner);
+            Assert.True(host.IsOwner);
+            Assert.NotEqual(0u, hostNetwork.networkObject.NetworkId);
+            Assert.Same(host, NetworkGameManager.Instance.players[host.ID]);
+
+            TCPClient client = new TCPClient();
+            client.Connect("127.0.0.1", ((TCPServer)NetworkManager.Instance.Networker).Port);
+            NetworkPlayer copy = null;
+            Assert.True(Engine.RunUntil(() => (copy = Object.FindObjectsOfType<NetworkPlayer>()
+                .FirstOrDefault(p => p.networkObject != null && p.networkObject.Networker == client)) != null, 5));
+            host.transform.position = new Vector3(12, 7, 0);
+            host.facingDirection = Direction.West;
+            Assert.True(Engine.RunUntil(() => Vector2.Distance(copy.transform.position, new Vector2(12, 7)) < 0.01f
+                && copy.networkObject.direction == (byte)Direction.West, 5));
+
+            Assert.Equal(Direction.West, copy.GetComponent<Player>().facingDirection);
+            Assert.True(copy.networkObject.grounded);
+            Assert.False(copy.GetComponent<Player>().IsOwner);
+            Assert.Same(host, Player.Instance);
+            client.Disconnect(false);
+        }
+
+        [Fact]
         public void ASecondProgramJoinsTheHostOverLoopbackAndBothListTwoPanels()
         {
             int port = FreePort();
@@ -271,7 +314,7 @@ namespace Wish.Tests
             Process second = StartSecondProgram(port);
             Send(second, JoinClicks.Select(name => "click " + name).ToArray());
             Send(second, "wait 0.5", "click Ready", "wait 0.5");
-            RunRealTime(0.3f);
+            RunRealTimeUntil(() => Panels().Length == 2 && Panels().Any(p => p.networkObject.ready), 5);
             PlayerInfoPanel[] panels = Panels();
             Send(second, "look");
             string seen = Finish(second);
