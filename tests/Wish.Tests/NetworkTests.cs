@@ -327,6 +327,43 @@ namespace Wish.Tests
         }
 
         [Fact]
+        public void JoiningAGameAnotherProgramHostsShowsTheHostsPlayerAndWorld()
+        {
+            int port = FreePort();
+            Environment.SetEnvironmentVariable("WISH_PORT", port.ToString());
+            Process second = StartSecondProgram(port);
+            Send(second, HostClicks.Select(name => "click " + name).ToArray());
+            Send(second, "click Start", "wait 1");
+            StartProgram();
+            foreach (string name in JoinClicks)
+            {
+                Click(name);
+            }
+
+            // The host runs its frames as this program runs its own.
+            NetworkPlayer hostPlayer = null;
+            NetworkWorld hostWorld = null;
+            Stopwatch clock = Stopwatch.StartNew();
+            while ((hostPlayer == null || hostWorld == null) && clock.Elapsed.TotalSeconds < 10)
+            {
+                Send(second, "wait 0.05");
+                hostPlayer = Object.FindObjectsOfType<NetworkPlayer>().FirstOrDefault(p => p.networkObject != null && !p.networkObject.IsOwner);
+                hostWorld = Object.FindObjectsOfType<NetworkWorld>().FirstOrDefault(w => w.networkObject != null);
+            }
+            string seen = Finish(second);
+
+            Assert.Contains("Hosting at 127.0.0.1:" + port, seen);
+            Assert.NotNull(hostPlayer);
+            Assert.True(hostPlayer.networkObject.Owner.IsHost);
+            // A new game starts on the train, on the world's first morning.
+            Assert.True(Vector2.Distance(hostPlayer.transform.position, new Vector2(76.833336f, 62.520020f)) < 0.01f);
+            // The host's world object reaches the joiner; its clock follows once the Player scene
+            // has a DayCycle (NetworkWorld waits for one).
+            Assert.True(hostWorld.networkObject.Owner.IsHost);
+            Assert.False(hostWorld.networkObject.IsOwner);
+        }
+
+        [Fact]
         public void JoiningWhereNoHostListensFailsCleanly()
         {
             Environment.SetEnvironmentVariable("WISH_HOST", "127.0.0.1");
