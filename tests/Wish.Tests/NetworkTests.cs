@@ -23,15 +23,12 @@ namespace Wish.Tests
         public NetworkTests()
         {
             Environment.SetEnvironmentVariable("WISH_DATA_PATH", dataPath);
-            Engine.Reset();
+            TestWorld.Reset();
         }
 
         public void Dispose()
         {
-            Engine.Reset();
-            // A fresh program starts in single player.
-            GameManager.Multiplayer = false;
-            GameManager.Host = false;
+            TestWorld.Reset();
             Environment.SetEnvironmentVariable("WISH_DATA_PATH", null);
             Environment.SetEnvironmentVariable("WISH_HOST", null);
             Environment.SetEnvironmentVariable("WISH_PORT", null);
@@ -86,7 +83,29 @@ namespace Wish.Tests
             start.Environment["WISH_HOST"] = "127.0.0.1";
             start.Environment["WISH_PORT"] = port.ToString();
             start.Environment["WISH_DATA_PATH"] = Path.Combine(Path.GetTempPath(), "wish-tests-" + Guid.NewGuid().ToString("N"));
-            return Process.Start(start);
+            Process second = new Process { StartInfo = start };
+            printed[second] = new System.Text.StringBuilder();
+            second.OutputDataReceived += (sender, line) =>
+            {
+                lock (printed[second])
+                {
+                    printed[second].AppendLine(line.Data);
+                }
+            };
+            second.Start();
+            second.BeginOutputReadLine();
+            return second;
+        }
+
+        static readonly System.Collections.Concurrent.ConcurrentDictionary<Process, System.Text.StringBuilder> printed =
+            new System.Collections.Concurrent.ConcurrentDictionary<Process, System.Text.StringBuilder>();
+
+        static string Printed(Process second)
+        {
+            lock (printed[second])
+            {
+                return printed[second].ToString();
+            }
         }
 
         /// <summary>
@@ -106,15 +125,17 @@ namespace Wish.Tests
         /// <summary>Ends the second program's input and answers what it printed.</summary>
         static string Finish(Process second)
         {
-            System.Threading.Tasks.Task<string> output = second.StandardOutput.ReadToEndAsync();
             second.StandardInput.Close();
             while (!second.WaitForExit(10))
             {
                 Engine.Step();
             }
+            second.WaitForExit();
             Directory.Delete(second.StartInfo.Environment["WISH_DATA_PATH"], true);
+            string seen = Printed(second);
+            printed.TryRemove(second, out _);
             second.Dispose();
-            return output.Result;
+            return seen;
         }
 
         static void RunRealTime(float seconds)
@@ -122,7 +143,8 @@ namespace Wish.Tests
             RunRealTimeUntil(() => false, seconds);
         }
 
-        static void RunRealTimeUntil(Func<bool> condition, float seconds)
+        // Frames in real time, so what travels between the two ends has time to arrive.
+        static bool RunRealTimeUntil(Func<bool> condition, float seconds)
         {
             Stopwatch clock = Stopwatch.StartNew();
             while (!condition() && clock.Elapsed.TotalSeconds < seconds)
@@ -130,6 +152,7 @@ namespace Wish.Tests
                 Engine.Step();
                 System.Threading.Thread.Sleep(2);
             }
+            return condition();
         }
 
         static GameSave NewWorld()
@@ -212,7 +235,7 @@ namespace Wish.Tests
             TCPClient client = new TCPClient();
             client.Connect("127.0.0.1", server.Port);
             NetworkWorld clientWorld = null;
-            Assert.True(Engine.RunUntil(() => (clientWorld = Object.FindObjectsOfType<NetworkWorld>()
+            Assert.True(RunRealTimeUntil(() => (clientWorld = Object.FindObjectsOfType<NetworkWorld>()
                 .FirstOrDefault(w => w.networkObject != null && w.networkObject.Networker == client)) != null, 5));
             Assert.True(hostWorld.networkObject.IsOwner);
             Assert.False(clientWorld.networkObject.IsOwner);
@@ -232,7 +255,7 @@ namespace Wish.Tests
             hostWorld.SendSetProgressFloatWorldRPC("Rain", 0.5f);
             hostWorld.SendSetProgressStringWorldRPC("Mayor", "Ana");
             hostWorld.SendSetProgressIntWorldRPC("Bells", 4);
-            Assert.True(Engine.RunUntil(() => save.GetProgressIntWorld("Bells") == 4 && clientWorld.networkObject.hour == 14, 5));
+            Assert.True(RunRealTimeUntil(() => save.GetProgressIntWorld("Bells") == 4 && clientWorld.networkObject.hour == 14, 5));
 
             // Sent to the others only, each change is applied once, by the client's handler.
             Assert.Equal(coins + 50, save.CurrentWorld.coins);
@@ -286,11 +309,11 @@ namespace Wish.Tests
             TCPClient client = new TCPClient();
             client.Connect("127.0.0.1", ((TCPServer)NetworkManager.Instance.Networker).Port);
             NetworkPlayer copy = null;
-            Assert.True(Engine.RunUntil(() => (copy = Object.FindObjectsOfType<NetworkPlayer>()
+            Assert.True(RunRealTimeUntil(() => (copy = Object.FindObjectsOfType<NetworkPlayer>()
                 .FirstOrDefault(p => p.networkObject != null && p.networkObject.Networker == client)) != null, 5));
             host.transform.position = new Vector3(12, 7, 0);
             host.facingDirection = Direction.West;
-            Assert.True(Engine.RunUntil(() => Vector2.Distance(copy.transform.position, new Vector2(12, 7)) < 0.01f
+            Assert.True(RunRealTimeUntil(() => Vector2.Distance(copy.transform.position, new Vector2(12, 7)) < 0.01f
                 && copy.networkObject.direction == (byte)Direction.West, 5));
 
             Assert.Equal(Direction.West, copy.GetComponent<Player>().facingDirection);
@@ -334,17 +357,24 @@ namespace Wish.Tests
             Process second = StartSecondProgram(port);
             Send(second, HostClicks.Select(name => "click " + name).ToArray());
             Send(second, "click Start", "wait 1");
+            Stopwatch starting = Stopwatch.StartNew();
+            while (!Printed(second).Contains("Hosting at") && starting.Elapsed.TotalSeconds < 20)
+            {
+                System.Threading.Thread.Sleep(20);
+            }
             StartProgram();
             foreach (string name in JoinClicks)
             {
                 Click(name);
             }
 
-            // The host runs its frames as this program runs its own.
+            // The host runs its frames as this program runs its own. A new game starts on the
+            // train.
+            Vector2 train = new Vector2(76.833336f, 62.520020f);
             NetworkPlayer hostPlayer = null;
             NetworkWorld hostWorld = null;
             Stopwatch clock = Stopwatch.StartNew();
-            while ((hostPlayer == null || hostWorld == null) && clock.Elapsed.TotalSeconds < 10)
+            while ((hostPlayer == null || hostWorld == null || Vector2.Distance(hostPlayer.transform.position, train) > 0.01f) && clock.Elapsed.TotalSeconds < 10)
             {
                 Send(second, "wait 0.05");
                 hostPlayer = Object.FindObjectsOfType<NetworkPlayer>().FirstOrDefault(p => p.networkObject != null && !p.networkObject.IsOwner);
@@ -355,8 +385,7 @@ namespace Wish.Tests
             Assert.Contains("Hosting at 127.0.0.1:" + port, seen);
             Assert.NotNull(hostPlayer);
             Assert.True(hostPlayer.networkObject.Owner.IsHost);
-            // A new game starts on the train, on the world's first morning.
-            Assert.True(Vector2.Distance(hostPlayer.transform.position, new Vector2(76.833336f, 62.520020f)) < 0.01f);
+            Assert.True(Vector2.Distance(hostPlayer.transform.position, train) < 0.01f);
             // The host's world object reaches the joiner; its clock follows once the Player scene
             // has a DayCycle (NetworkWorld waits for one).
             Assert.True(hostWorld.networkObject.Owner.IsHost);
