@@ -58,8 +58,6 @@ namespace Wish
             };
             Set(gameManager, "decorationPrefabs", prefabs);
             HoldItems(prefabs);
-            Icon(ItemDatabase.GetItemData(11000));
-            Icon(ItemDatabase.GetItemData(1100));
 
             TileManager tileManager = new GameObject("TileManager").AddComponent<TileManager>();
             tileManager.farmableTiles = Tiles(blank);
@@ -75,25 +73,27 @@ namespace Wish
         }
 
         /// <summary>
-        /// The held-item prefab of each farming item: what the player holds and uses.
+        /// The held-item prefab of each farming item, registered at the path its item names,
+        /// and the forest's tools (the scythe harvests crops here).
         /// </summary>
         private static void HoldItems(Dictionary<int, Decoration> decorations)
         {
-            Hold(3200, Tool<Hoe>("Hoe"));
-            Hold(3101, Tool<Pickaxe>("Copper Pickaxe"));
-            Hold(3500, Tool<WateringCan>("Rusty Watering Can"));
+            ForestScene.BuildHeldItems();
+            Hold(Tool<Hoe>("Rusty Hoe"));
+            Hold(Tool<Pickaxe>("Copper Pickaxe"));
+            Hold(Tool<WateringCan>("Rusty Watering Can"));
             foreach (int seed in new[] { 12000, 12100 })
             {
-                Seeds seeds = HeldPrefab<Seeds>("Seeds " + seed);
+                Seeds seeds = HeldPrefab<Seeds>(ItemDatabase.GetItemData(seed).name);
                 Set(seeds, "_crop", decorations[seed]);
                 Set(seeds, "_selection", seeds.transform.Find("Selection").gameObject);
                 Set(seeds, "_seedItem", ItemDatabase.GetItemData<SeedData>(seed));
-                Hold(seed, seeds);
+                Hold(seeds);
             }
             Fertilizer fertilizer = HeldPrefab<Fertilizer>("Earth Fertilizer I");
             fertilizer.fertilizerType = FertilizerType.Earth1;
-            Hold(4501, fertilizer);
-            Hold(10101, HeldPrefab<HouseUpgrade>("House Upgrade Kit"));
+            Hold(fertilizer);
+            Hold(HeldPrefab<HouseUpgrade>("House Upgrade Kit"));
             foreach (int id in new[] { 10110, 10990, 10112, 10991, 10003 })
             {
                 Placeable placeable = HeldPrefab<Placeable>(ItemDatabase.GetItemData(id).name);
@@ -101,31 +101,21 @@ namespace Wish
                 placeable._itemData = ItemDatabase.GetItemData(id);
                 placeable._previewSprite = Blank();
                 placeable.snapToTile = true;
-                Hold(id, placeable);
+                Hold(placeable);
             }
             TilePlaceable floor = HeldPrefab<TilePlaceable>("Wood Floor Tile");
             Set(floor, "_selection", floor.transform.Find("Selection").gameObject);
             Set(floor, "_tileItem", ItemDatabase.GetItemData(17000));
             Set(floor, "tileInfo", TileInfo.Wood);
-            Hold(17000, floor);
+            Hold(floor);
         }
 
         /// <summary>
-        /// Sets the held item, and a blank icon where the item has none (pickups and slots draw it).
+        /// Registers the held item at the path its item names.
         /// </summary>
-        private static void Hold(int id, UseItem prefab)
+        private static void Hold(UseItem prefab)
         {
-            ItemData data = ItemDatabase.GetItemData(id);
-            data.useItem = prefab;
-            Icon(data);
-        }
-
-        private static void Icon(ItemData data)
-        {
-            if (!data.icon)
-            {
-                data.icon = Blank();
-            }
+            Resources.Register(PlayerScene.UseItemFolder + "/" + prefab.gameObject.name, prefab);
         }
 
         /// <summary>
