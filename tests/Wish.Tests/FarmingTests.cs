@@ -277,6 +277,32 @@ namespace Wish.Tests
         }
 
         [Fact]
+        public void TheScytheHarvestsARipeCropAndMissesAnUnripeOne()
+        {
+            Player player = Farmer((3000, 1));
+            Vector2Int tile = new Vector2Int(4, 3);
+            Crop crop = Plant(tile);
+            TileManager.Instance.Water(tile, Farm);
+            Overnight();
+            TileManager.Instance.Water(tile, Farm);
+            Engine.Run(1f);
+            Aim(tile);
+            Press(KeyCode.Mouse0);
+            Assert.True(crop);
+            Assert.Equal(0f, Exp(ProfessionType.Farming));
+
+            Overnight();
+            Engine.Run(3f);
+            Assert.Equal(2, Stage(tile));
+            Press(KeyCode.Mouse0);
+            Assert.False(crop);
+            Assert.True(TileManager.Instance.IsFarmOrHoed(tile));
+            Collect();
+            Assert.True(player.Inventory.HasEnough(11000, 2));
+            Assert.Equal(5f, Exp(ProfessionType.Farming));
+        }
+
+        [Fact]
         public void ASeedOfAnotherFarmTypeIsRefused()
         {
             Player player = Farmer((12100, 3));
@@ -314,8 +340,8 @@ namespace Wish.Tests
             Assert.Equal(19, can.WaterAmount);
 
             can.WaterAmount = 0;
-            GameObject well = GameObject.Find("Well");
-            Engine.Send(well, "OnMouseOver", null);
+            Input.mousePosition = Camera.main.WorldToScreenPoint(GameObject.Find("Well").transform.position);
+            Engine.Step();
             Press(KeyCode.Mouse0);
             Assert.Equal(20, can.WaterAmount);
         }
