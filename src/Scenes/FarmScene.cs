@@ -8,7 +8,8 @@ namespace Wish
     /// <summary>
     /// A small farm: a 24x20 data layer (farmable ground on x 0-19, a pond on x 20-23), the four
     /// BottomLayer tilemaps TileManager finds by name, GameManager with the decoration prefabs the
-    /// placing jobs spawn, TileManager, a well by the field, and the shipping crate.
+    /// placing jobs spawn, TileManager, the scene settings, the cursor and a well by the field;
+    /// and the held items of the farm's items.
     /// </summary>
     public static class FarmScene
     {
@@ -18,6 +19,13 @@ namespace Wish
         public const int Width = 24;
         public const int Height = 20;
         public const int PondStart = 20;
+
+        /// <summary>
+        /// Build indices of the first player's house interiors (tier 1 and tier 2), which the
+        /// house upgrade copies between; the interiors themselves are not built here.
+        /// </summary>
+        public const int Tier1HouseIndex = 40;
+        public const int Tier2HouseIndex = 41;
 
         public static void Build()
         {
@@ -65,6 +73,22 @@ namespace Wish
             tileManager.hoedTiles = Tiles(blank);
             tileManager.wateredTiles = Tiles(blank);
             tileManager.tiles = new List<List<TileBase>> { Tiles(blank), Tiles(blank), Tiles(blank) };
+
+            SceneSettingsManager sceneSettings = new GameObject("SceneSettingsManager").AddComponent<SceneSettingsManager>();
+            SceneSettings farm = ScriptableObject.CreateInstance<SceneSettings>();
+            farm.sceneName = Name;
+            farm.mapType = MapType.Farm;
+            sceneSettings.sceneDictionary[BuildIndex] = farm;
+            sceneSettings.sceneNameDictionary[Name] = farm;
+            sceneSettings.sceneIndexDictionary[Name] = BuildIndex;
+            sceneSettings.sceneIndexDictionary["Tier1House0"] = Tier1HouseIndex;
+            sceneSettings.sceneIndexDictionary["Tier2House0"] = Tier2HouseIndex;
+
+            GameObject cursor = new GameObject("Cursor", typeof(RectTransform));
+            MouseVisualManager mouse = cursor.AddComponent<MouseVisualManager>();
+            Set(mouse, "_cursorImage", cursor.AddComponent<UnityEngine.UI.Image>());
+            Set(mouse, "_defaultCursor", blank);
+            Set(mouse, "_useCursor", blank);
 
             GameObject well = new GameObject("Well");
             well.transform.position = new Vector3(18f, 2f * Constants.SQRT_TWO, 0f);

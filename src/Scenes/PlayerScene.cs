@@ -278,7 +278,9 @@ namespace Wish
         private static GameObject BuildPickupPrefab()
         {
             GameObject root = Engine.Prefab("Pickup");
-            root.AddComponent<Rigidbody2D>();
+            // Drag settles a dropped item near where it fell, as the spawn push would otherwise
+            // carry it on forever.
+            root.AddComponent<Rigidbody2D>().drag = 8f;
             CircleCollider2D trigger = root.AddComponent<CircleCollider2D>();
             trigger.isTrigger = true;
             trigger.radius = 0.25f;

@@ -32,8 +32,8 @@ namespace Wish.Tests
 
         /// <summary>
         /// The save store (the boot object's), the Player scene, then the farm loaded on top and
-        /// initialised as a scene change does. DayCycle, the cursor and the scene settings are not
-        /// in the Player scene yet, so they are added here.
+        /// initialised as a scene change does. DayCycle is not in the Player scene yet, so it is
+        /// added here.
         /// </summary>
         static Player StartFarm(bool newCharacter = true)
         {
@@ -44,13 +44,6 @@ namespace Wish.Tests
             using (Engine.Build())
             {
                 Field(new GameObject("DayCycle").AddComponent<DayCycle>(), "_timeTMP", new GameObject("Time").AddComponent<TMPro.TextMeshProUGUI>());
-                Field(new GameObject("MouseVisualManager").AddComponent<MouseVisualManager>(), "_cursorImage", new GameObject("Cursor").AddComponent<UnityEngine.UI.Image>());
-                SceneSettingsManager scenes = new GameObject("SceneSettingsManager").AddComponent<SceneSettingsManager>();
-                scenes.sceneIndexDictionary["Tier1House0"] = 3;
-                scenes.sceneIndexDictionary["Tier2House0"] = 4;
-                SceneSettings farmSettings = ScriptableObject.CreateInstance<SceneSettings>();
-                farmSettings.mapType = MapType.Farm;
-                scenes.sceneDictionary[FarmScene.BuildIndex] = farmSettings;
             }
             GameSave save = GameSave.Instance;
             if (newCharacter)
@@ -127,12 +120,12 @@ namespace Wish.Tests
         /// <summary>
         /// Walks the player (W/A/S/D) toward a point until the condition holds.
         /// </summary>
-        static void Approach(Vector3 point, Func<bool> arrived)
+        static void Approach(Func<Vector3> point, Func<bool> arrived, int frames = 300)
         {
             KeyCode[] keys = { KeyCode.W, KeyCode.A, KeyCode.S, KeyCode.D };
-            for (int frame = 0; frame < 300 && !arrived(); frame++)
+            for (int frame = 0; frame < frames && !arrived(); frame++)
             {
-                Vector2 way = point - Player.Instance.transform.position;
+                Vector2 way = point() - Player.Instance.transform.position;
                 bool[] want = { way.y > 0.1f, way.x < -0.1f, way.y < -0.1f, way.x > 0.1f };
                 for (int k = 0; k < keys.Length; k++)
                 {
@@ -147,32 +140,15 @@ namespace Wish.Tests
             Engine.Step();
         }
 
+        static Pickup LyingPickup => Engine.Objects<Pickup>().FirstOrDefault(p => p && p.gameObject.activeInHierarchy);
+
         /// <summary>
-        /// Walks the player (W/A/S/D) onto each pickup lying about until none is left.
+        /// Walks the player onto each pickup lying about until none is left.
         /// </summary>
         static void Collect()
         {
             Engine.Run(0.5f);
-            KeyCode[] keys = { KeyCode.W, KeyCode.A, KeyCode.S, KeyCode.D };
-            for (int frame = 0; frame < 1200; frame++)
-            {
-                Pickup pickup = Engine.Objects<Pickup>().FirstOrDefault(p => p && p.gameObject.activeInHierarchy);
-                if (!pickup)
-                {
-                    break;
-                }
-                Vector2 way = pickup.transform.position - Player.Instance.transform.position;
-                bool[] want = { way.y > 0.1f, way.x < -0.1f, way.y < -0.1f, way.x > 0.1f };
-                for (int k = 0; k < keys.Length; k++)
-                {
-                    if (want[k]) Input.Press(keys[k]); else Input.Release(keys[k]);
-                }
-                Engine.Step();
-            }
-            foreach (KeyCode key in keys)
-            {
-                Input.Release(key);
-            }
+            Approach(() => LyingPickup.transform.position, () => !LyingPickup, 1200);
             Engine.Run(0.5f);
         }
 
@@ -182,7 +158,7 @@ namespace Wish.Tests
         /// </summary>
         static void PutInto(Chest chest, params int[] ids)
         {
-            Approach(chest.transform.position + new Vector3(0.5f, 0.35f, 0f), () => Player.Instance.Interactions.Interactables.Count > 0);
+            Approach(() => chest.transform.position + new Vector3(0.5f, 0.35f, 0f), () => Player.Instance.Interactions.Interactables.Count > 0);
             GameObject ui = chest.transform.Find("UI").gameObject;
             Press(KeyCode.F);
             Assert.True(ui.activeInHierarchy);
@@ -365,11 +341,11 @@ namespace Wish.Tests
         {
             Player player = Farmer((10101, 1));
             GameManager.Instance.SetDecorationSubTile(new Vector3Int(30, 36, 0), 10992, null);
-            GameManager.Instance.SetDecorationSubTile(new Vector3Int(10, 140, 0), 10110, 3, null, true, false, false, false, false);
+            GameManager.Instance.SetDecorationSubTile(new Vector3Int(10, 140, 0), 10110, FarmScene.Tier1HouseIndex, null, true, false, false, false, false);
             Aim(new Vector2Int(5, 6));
             Press(KeyCode.Mouse0);
             Assert.False(player.Inventory.HasEnough(10101, 1));
-            Assert.Equal(10110, GameSave.Instance.CurrentWorld.decorations[4][new KeyTuple<ushort, ushort, sbyte>(292, 8, 0)].id);
+            Assert.Equal(10110, GameSave.Instance.CurrentWorld.decorations[FarmScene.Tier2HouseIndex][new KeyTuple<ushort, ushort, sbyte>(292, 8, 0)].id);
             byte[] house = GameSave.Instance.CurrentWorld.decorations[Farm][new KeyTuple<ushort, ushort, sbyte>(30, 36, 0)].meta;
             Assert.Equal(2, ZeroFormatterSerializer.Deserialize<HouseData>(house).tier);
         }
