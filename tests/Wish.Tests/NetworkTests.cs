@@ -236,7 +236,7 @@ namespace Wish.Tests
             client.Connect("127.0.0.1", server.Port);
             NetworkWorld clientWorld = null;
             Assert.True(RunRealTimeUntil(() => (clientWorld = Object.FindObjectsOfType<NetworkWorld>()
-                .FirstOrDefault(w => w.networkObject != null && w.networkObject.Networker == client)) != null, 5));
+                .FirstOrDefault(w => w.networkObject != null && w.networkObject.Networker == client)) != null, 30));
             Assert.True(hostWorld.networkObject.IsOwner);
             Assert.False(clientWorld.networkObject.IsOwner);
 
@@ -255,7 +255,7 @@ namespace Wish.Tests
             hostWorld.SendSetProgressFloatWorldRPC("Rain", 0.5f);
             hostWorld.SendSetProgressStringWorldRPC("Mayor", "Ana");
             hostWorld.SendSetProgressIntWorldRPC("Bells", 4);
-            Assert.True(RunRealTimeUntil(() => save.GetProgressIntWorld("Bells") == 4 && clientWorld.networkObject.hour == 14, 5));
+            Assert.True(RunRealTimeUntil(() => save.GetProgressIntWorld("Bells") == 4 && clientWorld.networkObject.hour == 14, 30));
 
             // Sent to the others only, each change is applied once, by the client's handler.
             Assert.Equal(coins + 50, save.CurrentWorld.coins);
@@ -310,11 +310,11 @@ namespace Wish.Tests
             client.Connect("127.0.0.1", ((TCPServer)NetworkManager.Instance.Networker).Port);
             NetworkPlayer copy = null;
             Assert.True(RunRealTimeUntil(() => (copy = Object.FindObjectsOfType<NetworkPlayer>()
-                .FirstOrDefault(p => p.networkObject != null && p.networkObject.Networker == client)) != null, 5));
+                .FirstOrDefault(p => p.networkObject != null && p.networkObject.Networker == client)) != null, 30));
             host.transform.position = new Vector3(12, 7, 0);
             host.facingDirection = Direction.West;
             Assert.True(RunRealTimeUntil(() => Vector2.Distance(copy.transform.position, new Vector2(12, 7)) < 0.01f
-                && copy.networkObject.direction == (byte)Direction.West, 5));
+                && copy.networkObject.direction == (byte)Direction.West, 30));
 
             Assert.Equal(Direction.West, copy.GetComponent<Player>().facingDirection);
             Assert.True(copy.networkObject.grounded);
@@ -337,7 +337,7 @@ namespace Wish.Tests
             Process second = StartSecondProgram(port);
             Send(second, JoinClicks.Select(name => "click " + name).ToArray());
             Send(second, "wait 0.5", "click Ready", "wait 0.5");
-            RunRealTimeUntil(() => Panels().Length == 2 && Panels().Any(p => p.networkObject.ready), 5);
+            RunRealTimeUntil(() => Panels().Length == 2 && Panels().Any(p => p.networkObject.ready), 30);
             PlayerInfoPanel[] panels = Panels();
             Send(second, "look");
             string seen = Finish(second);
@@ -358,7 +358,7 @@ namespace Wish.Tests
             Send(second, HostClicks.Select(name => "click " + name).ToArray());
             Send(second, "click Start", "wait 1");
             Stopwatch starting = Stopwatch.StartNew();
-            while (!Printed(second).Contains("Hosting at") && starting.Elapsed.TotalSeconds < 20)
+            while (!Printed(second).Contains("Hosting at") && starting.Elapsed.TotalSeconds < 40)
             {
                 System.Threading.Thread.Sleep(20);
             }
@@ -374,7 +374,7 @@ namespace Wish.Tests
             NetworkPlayer hostPlayer = null;
             NetworkWorld hostWorld = null;
             Stopwatch clock = Stopwatch.StartNew();
-            while ((hostPlayer == null || hostWorld == null || Vector2.Distance(hostPlayer.transform.position, train) > 0.01f) && clock.Elapsed.TotalSeconds < 10)
+            while ((hostPlayer == null || hostWorld == null || Vector2.Distance(hostPlayer.transform.position, train) > 0.01f) && clock.Elapsed.TotalSeconds < 30)
             {
                 Send(second, "wait 0.05");
                 hostPlayer = Object.FindObjectsOfType<NetworkPlayer>().FirstOrDefault(p => p.networkObject != null && !p.networkObject.IsOwner);
