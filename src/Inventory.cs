@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using ZeroFormatter;
 using UnityEngine.EventSystems;
 using UnityEngine.Events;
 
@@ -331,6 +332,15 @@ namespace Wish
             {
                 return;
             }
+            if (data.stackSize <= 1)
+            {
+                // Items that do not stack are each made anew, so no two slots share one item.
+                for (int i = 0; i < amount; i++)
+                {
+                    AddItem(data.GenerateItem(), 1, slot, notify);
+                }
+                return;
+            }
             AddItem(data.GenerateItem(), amount, slot, notify);
         }
 
@@ -413,6 +423,11 @@ namespace Wish
                 if (IsEmpty(entry))
                 {
                     left -= PutInto(entry, item, left);
+                    if (entry.item == item)
+                    {
+                        // The next slot gets its own copy of the item.
+                        item = ZeroFormatterSerializer.Deserialize<Item>(ZeroFormatterSerializer.Serialize(item));
+                    }
                 }
             }
             UpdateInventory();
