@@ -1,0 +1,75 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Wish
+{
+    /// <summary>
+    /// The quest and dialogue content the jobs use, in its plainest form: quest assets and the
+    /// NPC dialogue scripts (the script format DialogueTree.ParseTextAsset reads).
+    /// </summary>
+    public static class QuestContent
+    {
+        public const string NPCName = "Mira";
+
+        /// <summary>
+        /// Mira's daily dialogue: a greeting on two pages and two choices.
+        /// </summary>
+        public const string MiraCycle =
+            "Dialogue::Hello! I'm Mira.[]I look after the town garden.\n" +
+            "Option1::What grows here?\n" +
+            "Option2::Nice to meet you.\n" +
+            "Response1::Wheat, mostly. And apples!\n" +
+            "Response2::Likewise!\n" +
+            "End\n";
+
+        /// <summary>
+        /// The dialogue offering Mira's quest.
+        /// </summary>
+        public const string MiraWheatQuestDialogue =
+            "Dialogue::Could you bring me 3 wheat?\n" +
+            "Option1::Sure!//Quest none WheatForMiraQuest\n" +
+            "Option2::Not now.\n" +
+            "Response1::Thank you so much!\n" +
+            "Response2::Maybe later then.\n" +
+            "End\n";
+
+        public const string MiraOneLiner = "Dialogue::The garden needs rain.\nEnd\n";
+
+        public static List<QuestAsset> Quests()
+        {
+            return new List<QuestAsset>
+            {
+                Quest("WheatForMiraQuest", "Wheat for Mira", "Mira needs 3 wheat for her bread.", NPCName, "Thank you for the wheat!", new ItemInfo[] { Info(11000, 3) }, new ItemInfo[] { Info(3044, 2) }, Text("MiraWheatQuestDialogue", MiraWheatQuestDialogue)),
+                // The two tasks the SunHaven board posts before its second cutscene.
+                Quest("FireCrystalDeliveryQuest", "Stone Delivery", "Bring Mira a stone.", NPCName, "", new ItemInfo[] { Info(2001, 1) }, new ItemInfo[] { Info(3032, 1) }, null),
+                Quest("PracticeApplesQuest", "Practice Apples", "Bring Mira an apple.", NPCName, "", new ItemInfo[] { Info(3044, 1) }, new ItemInfo[] { Info(3001, 1) }, null),
+            };
+        }
+
+        public static TextAsset Text(string name, string text)
+        {
+            return new TextAsset(text) { name = name };
+        }
+
+        private static QuestAsset Quest(string name, string questName, string description, string npc, string endText, ItemInfo[] required, ItemInfo[] rewards, TextAsset dialogue)
+        {
+            QuestAsset quest = ScriptableObject.CreateInstance<QuestAsset>();
+            quest.name = name;
+            quest.questName = questName;
+            quest.questDescription = description;
+            quest.bulletinBoardDescription = description;
+            quest.npcToTurnInTo = npc;
+            quest.endTex = endText;
+            quest.questType = QuestType.Normal;
+            quest.requiredItems.AddRange(required);
+            quest.guaranteeRewards.AddRange(rewards);
+            quest.questDialogueText = dialogue;
+            return quest;
+        }
+
+        private static ItemInfo Info(int id, int amount)
+        {
+            return new ItemInfo { item = ItemDatabase.GetItemData(id), amount = amount };
+        }
+    }
+}

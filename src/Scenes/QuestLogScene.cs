@@ -1,0 +1,63 @@
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Wish
+{
+    /// <summary>
+    /// The quest log that QuestList drives, placed under the player's UI (Player finds its
+    /// QuestList among its children): the list panel of quest panels, the tracker's lines, and the
+    /// "quest started" banner. Art is blank.
+    /// </summary>
+    public static class QuestLogScene
+    {
+        public static QuestList BuildQuestList(GameObject parent)
+        {
+            GameObject root = DialogueScene.Child(parent, "QuestList", typeof(RectTransform));
+            QuestList questList = root.AddComponent<QuestList>();
+            DialogueScene.Set(questList, "questPanelPrefab", BuildQuestPanelPrefab());
+            DialogueScene.Set(questList, "questTrackingDescriptionPrefab", BuildTrackingPrefab());
+            DialogueScene.Set(questList, "questListPanel", DialogueScene.Child(root, "QuestListPanel", typeof(RectTransform)).transform);
+            GameObject tracker = DialogueScene.Child(root, "QuestTrackingPanel", typeof(RectTransform));
+            DialogueScene.Child(tracker, "Header", typeof(RectTransform));
+            DialogueScene.Set(questList, "questTrackingPanel", tracker.transform);
+            GameObject banner = DialogueScene.Child(root, "QuestStart", typeof(RectTransform));
+            DialogueScene.Set(questList, "questStart", banner.AddComponent<CanvasGroup>());
+            DialogueScene.Set(questList, "questStartNameTMP", DialogueScene.Child(banner, "Name", typeof(RectTransform)).AddComponent<TextMeshProUGUI>());
+            return questList;
+        }
+
+        private static QuestPanel BuildQuestPanelPrefab()
+        {
+            GameObject root = Engine.Prefab("QuestPanel");
+            QuestPanel panel = root.AddComponent<QuestPanel>();
+            panel.questNameTMP = Text(root, "Name");
+            panel.questDescription = Text(root, "Description");
+            panel.questProgress = Text(root, "Progress");
+            panel.npcPortrait = DialogueScene.Child(root, "NPCPortrait", typeof(RectTransform));
+            panel.npcImage = panel.npcPortrait.AddComponent<Image>();
+            panel.npcName = Text(root, "NPCName");
+            panel.abandonButton = DialogueScene.Child(root, "Abandon", typeof(RectTransform)).AddComponent<UnityEngine.UI.Button>();
+            GameObject tracking = DialogueScene.Child(root, "Tracking", typeof(RectTransform));
+            panel.trackingButton = tracking.AddComponent<UnityEngine.UI.Button>();
+            panel.trackingImage = tracking.AddComponent<Image>();
+            panel.checkBoxOff = DialogueScene.BlankSprite();
+            panel.checkBoxOn = DialogueScene.BlankSprite();
+            return panel;
+        }
+
+        private static QuestTrackingDescription BuildTrackingPrefab()
+        {
+            GameObject root = Engine.Prefab("QuestTrackingDescription");
+            QuestTrackingDescription description = root.AddComponent<QuestTrackingDescription>();
+            description.questName = Text(root, "Text");
+            root.AddComponent<TextSizer>().text = description.questName;
+            return description;
+        }
+
+        private static TextMeshProUGUI Text(GameObject parent, string name)
+        {
+            return DialogueScene.Child(parent, name, typeof(RectTransform)).AddComponent<TextMeshProUGUI>();
+        }
+    }
+}

@@ -1,0 +1,242 @@
+using System.Collections.Generic;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Wish
+{
+    /// <summary>
+    /// The town area the dialogue, quest and board jobs play in: the NPC, quest and board managers,
+    /// the resident NPC Mira (from her prefab, with her dialogue, quest and gift table), the rewards
+    /// popup, the relationship hearts, the SunHaven bulletin board with its task popup, a quest NPC
+    /// spawner, a sign and an inspectable. Art is blank.
+    /// </summary>
+    public static class TownScene
+    {
+        public const int BuildIndex = 30;
+        public const string Name = "Town";
+
+        /// <summary>
+        /// Where the resident NPCs stand and the bulletin board, sign and inspectable are placed.
+        /// </summary>
+        public static readonly Vector2 MiraPosition = new Vector2(10f, 10f);
+        public static readonly Vector2 MiraWalkTarget = new Vector2(14f, 10f);
+
+        public static void Build()
+        {
+            List<QuestAsset> quests = QuestContent.Quests();
+
+            QuestManager questManager = new GameObject("QuestManager").AddComponent<QuestManager>();
+            DialogueScene.Set(questManager, "quests", quests);
+
+            NPCManager npcManager = new GameObject("NPCManager").AddComponent<NPCManager>();
+            DialogueScene.Set(npcManager, "npcPrefabs", new List<NPCAI> { BuildMiraPrefab(quests[0]) });
+            npcManager.npcImages[QuestContent.NPCName] = DialogueScene.BlankSprite();
+
+            BulletinBoardManager boardManager = new GameObject("BulletinBoardManager").AddComponent<BulletinBoardManager>();
+            DialogueScene.Set(boardManager, "sunHavenBulletinBoardQuests", new List<QuestAsset> { quests[1], quests[2] });
+
+            BuildRelationshipHUD();
+            BuildQuestRewards();
+            BuildBulletinBoard();
+            BuildSpawner(quests[0]);
+
+            GameObject sign = new GameObject("Sign");
+            sign.transform.position = new Vector3(20f, 10f, 0f);
+            DialogueScene.Set(sign.AddComponent<Sign>(), "chatBubble", DialogueScene.Child(sign, "ChatBubble"));
+
+            GameObject inspectable = new GameObject("Well");
+            inspectable.transform.position = new Vector3(22f, 10f, 0f);
+            Inspectable well = inspectable.AddComponent<Inspectable>();
+            well.inspectionText = "An old stone well.";
+        }
+
+        /// <summary>
+        /// Mira: a villager with a body, graphics with an animator, quest icons, a daily dialogue
+        /// cycle and a one-liner, the wheat quest, a gift table (loves apples, dislikes stone) and a
+        /// walk route to MiraWalkTarget.
+        /// </summary>
+        public static NPCAI BuildMiraPrefab(QuestAsset quest)
+        {
+            GameObject root = Engine.Prefab(QuestContent.NPCName);
+            root.transform.position = MiraPosition;
+            root.AddComponent<Rigidbody2D>();
+            root.AddComponent<BoxCollider2D>();
+            NPCAI npc = root.AddComponent<NPCAI>();
+
+            GameObject graphics = DialogueScene.Child(root, "Graphics");
+            graphics.AddComponent<SpriteRenderer>();
+            graphics.AddComponent<Animator>();
+
+            GameObject icons = DialogueScene.Child(root, "QuestIcons");
+            NPCQuestIcons questIcons = icons.AddComponent<NPCQuestIcons>();
+            DialogueScene.Set(questIcons, "questReadyIcon", DialogueScene.Child(icons, "QuestReady"));
+            DialogueScene.Set(questIcons, "questCompleteIcon", DialogueScene.Child(icons, "QuestComplete"));
+
+            DialogueScene.Set(npc, "_npcName", QuestContent.NPCName);
+            npc.title = "Gardener";
+            DialogueScene.Set(npc, "_romanceable", true);
+            DialogueScene.Set(npc, "_bust", DialogueScene.BlankSprite());
+            DialogueScene.Set(npc, "npcImage", DialogueScene.BlankSprite());
+            DialogueScene.Set(npc, "_dialogueCycles", new List<DialogueCycle>
+            {
+                new DialogueCycle { text = QuestContent.Text("MiraCycle1", QuestContent.MiraCycle), oneLiners = new List<DialogueSelection>() }
+            });
+            DialogueScene.Set(npc, "_oneLiners", new List<DialogueSelection>
+            {
+                new DialogueSelection { characterProgressTokens = new List<Progress>(), worldProgressTokens = new List<Progress>(), text = new List<TextAsset> { QuestContent.Text("MiraOneLiner", QuestContent.MiraOneLiner) } }
+            });
+            DialogueScene.Set(npc, "_quests", new List<QuestAsset> { quest });
+
+            NPCGiftTable giftTable = ScriptableObject.CreateInstance<NPCGiftTable>();
+            giftTable.love = new List<ItemData> { ItemDatabase.GetItemData(3044) };
+            giftTable.loveResponses = new List<string> { "An ITEM! My favourite!" };
+            giftTable.like = new List<ItemData>();
+            giftTable.likeResponses = new List<string>();
+            giftTable.good = new List<ItemData>();
+            giftTable.goodResponses = new List<string>();
+            giftTable.dislike = new List<ItemData> { ItemDatabase.GetItemData(2001) };
+            giftTable.dislikeResponses = new List<string> { "A ITEM? Really?" };
+            DialogueScene.Set(npc, "giftTable", giftTable);
+
+            NPCWalkCycle walkCycle = ScriptableObject.CreateInstance<NPCWalkCycle>();
+            walkCycle.paths.Add(new NPCPath
+            {
+                path = new List<PathDescription> { new PathDescription { location = MiraPosition }, new PathDescription { location = MiraWalkTarget } }
+            });
+            DialogueScene.Set(npc, "walkCycle", walkCycle);
+            return npc;
+        }
+
+        private static void BuildRelationshipHUD()
+        {
+            GameObject hud = new GameObject("RelationshipHUD", typeof(RectTransform));
+            RelationshipHUD relationshipHUD = hud.AddComponent<RelationshipHUD>();
+            GameObject heart = Engine.Prefab("HeartIcon");
+            heart.AddComponent<Image>();
+            heart.AddComponent<Animator>();
+            DialogueScene.Set(relationshipHUD, "heartIconPrefab", heart);
+            DialogueScene.Set(relationshipHUD, "heartIconPanel", DialogueScene.Child(hud, "Hearts", typeof(RectTransform)).transform);
+        }
+
+        private static void BuildQuestRewards()
+        {
+            GameObject root = new GameObject("QuestRewards", typeof(RectTransform));
+            QuestRewards rewards = root.AddComponent<QuestRewards>();
+            GameObject popup = DialogueScene.Child(root, "RewardsPopup", typeof(RectTransform));
+            popup.SetActive(false);
+            DialogueScene.Set(rewards, "rewardsPopup", popup);
+            DialogueScene.Set(rewards, "guaranteedRewardsPanel", DialogueScene.Child(popup, "GuaranteedRewards", typeof(RectTransform)).transform);
+            DialogueScene.Set(rewards, "choiceRewardsPanel", DialogueScene.Child(popup, "ChoiceRewards", typeof(RectTransform)).transform);
+            DialogueScene.Set(rewards, "itemImagePrefab", BuildItemImagePrefab());
+            DialogueScene.Set(rewards, "acceptButton", DialogueScene.Child(popup, "AcceptRewards", typeof(RectTransform)).AddComponent<UnityEngine.UI.Button>());
+        }
+
+        public static ItemImage BuildItemImagePrefab()
+        {
+            GameObject root = Engine.Prefab("ItemImage");
+            ItemImage image = root.AddComponent<ItemImage>();
+            ItemImageFields(image, root);
+            return image;
+        }
+
+        private static void ItemImageFields(ItemImage image, GameObject root)
+        {
+            DialogueScene.Set(image, "_image", DialogueScene.Child(root, "Image", typeof(RectTransform)).AddComponent<Image>());
+            DialogueScene.Set(image, "_rarityBackground", DialogueScene.Child(root, "Rarity", typeof(RectTransform)).AddComponent<Image>());
+            DialogueScene.Set(image, "_amountTMP", DialogueScene.Child(root, "Amount", typeof(RectTransform)).AddComponent<TextMeshProUGUI>());
+            DialogueScene.Set(image, "_extra", DialogueScene.Child(root, "Extra", typeof(RectTransform)).transform);
+        }
+
+        /// <summary>
+        /// The SunHaven board: its quest icons, the board UI with two post-its (two reward icons
+        /// each) and the task popup with Accept and Close buttons.
+        /// </summary>
+        private static void BuildBulletinBoard()
+        {
+            GameObject root = new GameObject("BulletinBoard");
+            root.transform.position = new Vector3(16f, 12f, 0f);
+            BulletinBoard board = root.AddComponent<BulletinBoard>();
+            DialogueScene.Set(board, "bulletinBoardType", BulletinBoardType.SunHaven);
+            DialogueScene.Set(board, "inOrder", true);
+
+            GameObject icons = DialogueScene.Child(root, "QuestIcons");
+            NPCQuestIcons questIcons = icons.AddComponent<NPCQuestIcons>();
+            DialogueScene.Set(questIcons, "questReadyIcon", DialogueScene.Child(icons, "QuestReady"));
+            DialogueScene.Set(questIcons, "questCompleteIcon", DialogueScene.Child(icons, "QuestComplete"));
+
+            GameObject ui = DialogueScene.Child(root, "BulletinBoardUI", typeof(RectTransform));
+            DialogueScene.Set(board, "ui", ui);
+            DialogueScene.Set(board, "task1", BuildPostit(ui, "Task0"));
+            DialogueScene.Set(board, "task2", BuildPostit(ui, "Task1"));
+
+            GameObject popupObject = DialogueScene.Child(ui, "TaskPopup", typeof(RectTransform));
+            TaskPopup popup = popupObject.AddComponent<TaskPopup>();
+            DialogueScene.Set(popup, "questNameTMP", Text(popupObject, "Name"));
+            DialogueScene.Set(popup, "questDecriptionTMP", Text(popupObject, "Description"));
+            DialogueScene.Set(popup, "questReceiverTMP", Text(popupObject, "Receiver"));
+            DialogueScene.Set(popup, "npcImage", DialogueScene.Child(popupObject, "NPCImage", typeof(RectTransform)).AddComponent<Image>());
+            DialogueScene.Set(popup, "rewardsTMP", DialogueScene.Child(popupObject, "Rewards", typeof(RectTransform)).transform);
+            DialogueScene.Set(popup, "itemIcons", Icons(popupObject, 2));
+            UnityEngine.UI.Button accept = DialogueScene.Child(popupObject, "AcceptTask", typeof(RectTransform)).AddComponent<UnityEngine.UI.Button>();
+            accept.onClick.AddListener(popup.AcceptQuest);
+            DialogueScene.Set(popup, "button", accept);
+            DialogueScene.Child(popupObject, "ClosePopup", typeof(RectTransform)).AddComponent<UnityEngine.UI.Button>().onClick.AddListener(popup.ClosePopup);
+            DialogueScene.Set(board, "taskPopup", popup);
+
+            DialogueScene.Child(ui, "CloseBoard", typeof(RectTransform)).AddComponent<UnityEngine.UI.Button>().onClick.AddListener(board.CloseUI);
+        }
+
+        private static TaskPostit BuildPostit(GameObject ui, string name)
+        {
+            GameObject root = DialogueScene.Child(ui, name, typeof(RectTransform));
+            TaskPostit postit = root.AddComponent<TaskPostit>();
+            DialogueScene.Set(postit, "canvasGroup", root.AddComponent<CanvasGroup>());
+            DialogueScene.Set(postit, "questNameTMP", Text(root, "Name"));
+            DialogueScene.Set(postit, "questReceiverTMP", Text(root, "Receiver"));
+            DialogueScene.Set(postit, "questPointsTMP", Text(root, "Points"));
+            DialogueScene.Set(postit, "coinsTMP", Text(root, "Coins"));
+            DialogueScene.Set(postit, "rewardsTMP", DialogueScene.Child(root, "Rewards", typeof(RectTransform)).transform);
+            DialogueScene.Set(postit, "rewardIcons", Icons(root, 2));
+            return postit;
+        }
+
+        private static List<ItemImage> Icons(GameObject parent, int count)
+        {
+            List<ItemImage> icons = new List<ItemImage>();
+            for (int i = 0; i < count; i++)
+            {
+                GameObject icon = DialogueScene.Child(parent, "Reward" + i, typeof(RectTransform));
+                ItemImage image = icon.AddComponent<ItemImage>();
+                ItemImageFields(image, icon);
+                icons.Add(image);
+            }
+            return icons;
+        }
+
+        /// <summary>
+        /// Spawns Mira's temporary copy by the town square from 10:00 to 14:00 once her quest has
+        /// been held for a day; talking to her there turns the quest in.
+        /// </summary>
+        private static void BuildSpawner(QuestAsset quest)
+        {
+            NPCSpawnManager spawner = new GameObject("NPCSpawnManager").AddComponent<NPCSpawnManager>();
+            DialogueScene.Set(spawner, "npcSpawnInfos", new List<NPCSpawnInfo>
+            {
+                new NPCSpawnInfo
+                {
+                    npcName = QuestContent.NPCName,
+                    npcLocation = new PathDescription { location = new Vector2(30f, 10f) },
+                    npcDialogueText = "Did you bring the wheat?",
+                    quest = quest,
+                    spawnTime = new Vector2Int(10, 14)
+                }
+            });
+        }
+
+        private static TextMeshProUGUI Text(GameObject parent, string name)
+        {
+            return DialogueScene.Child(parent, name, typeof(RectTransform)).AddComponent<TextMeshProUGUI>();
+        }
+    }
+}
