@@ -46,7 +46,7 @@ namespace Wish
             particles.testParticle = ParticlePrefab("TestParticle");
             particles.expParticle = ParticlePrefab("ExpParticle");
             new GameObject("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>();
-            BuildDialogue();
+            DialogueScene.BuildDialogueController();
 
             GameObject player = new GameObject("Player");
             player.tag = "Player";
@@ -131,6 +131,7 @@ namespace Wish
             Set(handler, "_wishBottle", Hidden(Child(ui, "WishBottle", typeof(RectTransform))));
             handler._cookingUI = Child(ui, "CookingUI", typeof(RectTransform));
             Set(handler, "_overnightUI", Hidden(Child(ui, "OvernightUI", typeof(RectTransform))));
+            QuestLogScene.BuildQuestList(ui);
 
             GameObject tooltip = Child(ui, "Tooltip", typeof(RectTransform));
             Set(tooltip.AddComponent<Tooltip>(), "_descriptionTMP", Child(tooltip, "Text", typeof(RectTransform)).AddComponent<TextMeshProUGUI>());
@@ -158,17 +159,6 @@ namespace Wish
             Set(notification, "notificationImageGameObject", image);
             Set(notification, "notificationImage", image.AddComponent<Image>());
             return notification;
-        }
-
-        private static void BuildDialogue()
-        {
-            GameObject dialogue = new GameObject("DialogueController");
-            DialogueController controller = dialogue.AddComponent<DialogueController>();
-            GameObject box = Child(dialogue, "DialogueBox", typeof(RectTransform));
-            Set(controller, "dialogueBox", box);
-            Set(controller, "dialogueText", Child(box, "Text", typeof(RectTransform)).AddComponent<TextMeshProUGUI>());
-            Set(controller, "nameText", Child(box, "Name", typeof(RectTransform)).AddComponent<TextMeshProUGUI>());
-            Set(controller, "bustImage", Child(box, "Bust", typeof(RectTransform)).AddComponent<Image>());
         }
 
         #endregion

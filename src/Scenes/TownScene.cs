@@ -24,6 +24,7 @@ namespace Wish
 
         public static void Build()
         {
+            new GameObject("GameManager").AddComponent<GameManager>();
             List<QuestAsset> quests = QuestContent.Quests();
 
             QuestManager questManager = new GameObject("QuestManager").AddComponent<QuestManager>();

@@ -1,76 +1,60 @@
-using System;
-using System.Linq;
-using TMPro;
 using UnityEngine;
-using UnityEngine.EventSystems;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Wish.Tests
 {
-    public class DialogueTests : IDisposable
+    public class DialogueTests : TownRig
     {
-        public DialogueTests()
+        [Fact]
+        public void TalkingToAnNPCShowsItsNodeContinuesAndRunsTheChosenResponse()
         {
-            Engine.Reset();
-            Scenes.Register();
-            using (Engine.Build())
-            {
-                GameSave save = new GameObject("GameSave").AddComponent<GameSave>();
-                save.CurrentSave = new GameSaveData { characterData = new CharacterData(), worldData = new WorldData() };
-                DialogueScene.BuildDialogueController();
-            }
-            SceneManager.LoadScene(TownScene.Name, LoadSceneMode.Additive);
-            Engine.Step();
-        }
+            Interact(Mira.transform);
 
-        public void Dispose()
-        {
-            Engine.Reset();
-        }
+            Assert.Equal("Hello! I'm Mira.", Shown());
+            Assert.Equal("Mira", Shown("NamePlate/Name"));
+            Assert.False(Box("Response0").activeSelf);
+            Assert.True(Player.Instance.Paused);
 
-        static GameObject Box(string path)
-        {
-            return DialogueController.Instance.transform.Find("DialogueBox/" + path).gameObject;
-        }
+            Key(KeyCode.Space);
+            Assert.Equal("I look after the town garden.", Shown());
+            Assert.Equal("What grows here?", Shown("Response0/Text"));
 
-        static string Shown(string path)
-        {
-            return Box(path).GetComponent<TextMeshProUGUI>().text;
-        }
+            Choose("What grows here?");
+            Assert.Equal("Wheat, mostly. And apples!", Shown());
+            Assert.True(GameSave.Instance.GetProgressBoolCharacter("MiraCycle1"));
+            Assert.True(GameSave.Instance.GetProgressBoolCharacter("TalkedToMira"));
 
-        static void Press(KeyCode key)
-        {
-            Input.Press(key);
-            Engine.Step();
-            Input.Release(key);
-            Engine.Step();
+            Choose("See ya!");
+            Engine.Run(0.5f);
+            Assert.False(Box("Text").activeInHierarchy);
+            Assert.False(DialogueController.Instance.DialogueOnGoing);
+            Assert.False(Player.Instance.Paused);
         }
 
         [Fact]
-        public void ATreeNodeShowsPageByPageThenItsResponsesRunTheirAction()
+        public void AGiftChangesTheRelationshipByTheGiftTableAndOnlyOnePerDay()
         {
-            NPCAI mira = NPCManager.Instance.GetRealNPC(QuestContent.NPCName);
-            mira.dialogueTree.ParseTextAsset(QuestContent.Text("MiraCycle1", QuestContent.MiraCycle));
-            mira.dialogueTree.Talk("00");
-            Engine.Step();
+            PlayerInventory inventory = Player.Instance.Inventory;
+            inventory.AddItem(3044, 2);
+            Interact(Mira.transform);
+            Key(KeyCode.Space);
 
-            Assert.Equal("Hello! I'm Mira.", Shown("Text"));
-            Assert.False(Box("Response0").activeSelf);
+            Choose("Give gift");
+            Click(inventory.Items[0].slot.GetComponentInChildren<ItemIcon>().gameObject);
+            Engine.Run(0.6f);
 
-            Press(KeyCode.Space);
-            Assert.Equal("I look after the town garden.", Shown("Text"));
-            Assert.Equal("What grows here?", Shown("Response0/Text"));
-            Assert.Equal("Nice to meet you.", Shown("Response1/Text"));
+            Assert.Equal(4f, GameSave.Instance.CurrentSave.characterData.Relationships["Mira"]);
+            Assert.Equal(1, inventory.Items[0].amount);
+            Assert.Equal("An Apple! My favourite!", Shown());
+            Assert.True(GameSave.Instance.GetProgressBoolCharacter("GaveGiftMira"));
+            Assert.Equal(4, RelationshipHUD.Instance.transform.Find("Hearts").childCount);
 
-            EventSystem.Click(Box("Response0"));
-            Engine.Step();
-            Assert.Equal("Wheat, mostly. And apples!", Shown("Text"));
-            Assert.True(GameSave.Instance.GetProgressBoolCharacter("MiraCycle1"));
-            Assert.Equal(DayCycle.Day, GameSave.Instance.GetProgressIntCharacter("UsedDialogueCycleMira"));
-            // The picked choice is not offered again; the others and "See ya!" remain.
-            Assert.Equal("Nice to meet you.", Shown("Response0/Text"));
-            Assert.Equal("Give gift", Shown("Response1/Text"));
+            Choose("See ya!");
+            Engine.Run(2f);
+            Interact(Mira.transform);
+            Key(KeyCode.Space);
+            Assert.Throws<System.InvalidOperationException>(() => Choose("Give gift"));
+            Assert.Equal(4f, GameSave.Instance.CurrentSave.characterData.Relationships["Mira"]);
         }
     }
 }
