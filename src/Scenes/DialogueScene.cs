@@ -65,7 +65,7 @@ namespace Wish
         /// <summary>
         /// Sets a serialized private field, as the scene file would.
         /// </summary>
-        internal static void Set(object target, string field, object value)
+        public static void Set(object target, string field, object value)
         {
             Type type = target.GetType();
             FieldInfo info = null;

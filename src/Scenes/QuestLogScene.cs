@@ -30,6 +30,7 @@ namespace Wish
         private static QuestPanel BuildQuestPanelPrefab()
         {
             GameObject root = Engine.Prefab("QuestPanel");
+            root.AddComponent<RectTransform>();
             QuestPanel panel = root.AddComponent<QuestPanel>();
             panel.questNameTMP = Text(root, "Name");
             panel.questDescription = Text(root, "Description");
@@ -49,6 +50,7 @@ namespace Wish
         private static QuestTrackingDescription BuildTrackingPrefab()
         {
             GameObject root = Engine.Prefab("QuestTrackingDescription");
+            root.AddComponent<RectTransform>();
             QuestTrackingDescription description = root.AddComponent<QuestTrackingDescription>();
             description.questName = Text(root, "Text");
             root.AddComponent<TextSizer>().text = description.questName;

@@ -136,6 +136,7 @@ namespace Wish
         public static ItemImage BuildItemImagePrefab()
         {
             GameObject root = Engine.Prefab("ItemImage");
+            root.AddComponent<RectTransform>();
             ItemImage image = root.AddComponent<ItemImage>();
             ItemImageFields(image, root);
             return image;

@@ -24,6 +24,11 @@ namespace Wish.Tests
             Settings.LoadSettings();
             Scenes.Register();
             SceneManager.LoadScene(PlayerScene.Name);
+            using (Engine.Build())
+            {
+                // The day and hour the spawners read; the clock itself is not run here.
+                DialogueScene.Set(new GameObject("DayCycle").AddComponent<DayCycle>(), "_timeTMP", new GameObject("Time").AddComponent<TextMeshProUGUI>());
+            }
             GameSave.Instance.CurrentSave = new GameSaveData
             {
                 characterData = new CharacterData
@@ -38,8 +43,22 @@ namespace Wish.Tests
                 },
                 worldData = new WorldData()
             };
-            SceneManager.LoadScene(TownScene.Name, LoadSceneMode.Additive);
             Engine.Step();
+            SceneManager.LoadScene(TownScene.Name, LoadSceneMode.Additive);
+            InitializeTown();
+            Engine.Step();
+        }
+
+        /// <summary>
+        /// Runs the area's scene-load scripts in their order, as ScenePortalManager.InitializeScene
+        /// does after an area loads.
+        /// </summary>
+        protected static void InitializeTown()
+        {
+            foreach (IInitializeOnSceneLoad script in Engine.Objects<MonoBehaviour>().Where(x => x.gameObject.scene.name == TownScene.Name).OfType<IInitializeOnSceneLoad>().OrderBy(x => x.Order).ToList())
+            {
+                script.Initialize();
+            }
         }
 
         public void Dispose()

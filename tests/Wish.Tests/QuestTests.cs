@@ -1,0 +1,81 @@
+using System;
+using System.Linq;
+using TMPro;
+using UnityEngine;
+using Xunit;
+
+namespace Wish.Tests
+{
+    public class QuestTests : TownRig
+    {
+        const string Wheat = "WheatForMiraQuest";
+
+        static QuestList QuestList => Player.Instance.QuestList;
+
+        static string Tracked => QuestList.questLog[Wheat].questTrackingDescription.questName.text;
+
+        /// <summary>
+        /// Mira offers her quest (as on a day she rolls it) and the player takes it in dialogue.
+        /// </summary>
+        static void AcceptFromMira()
+        {
+            GameSave.Instance.SetProgressBoolCharacter("TalkedToMira");
+            Mira.GenerateQuestAndCycle(true);
+            Interact(Mira.transform);
+            Assert.Equal("Could you bring me 3 wheat?", Shown());
+            Choose("Sure!");
+        }
+
+        [Fact]
+        public void AQuestTakenInDialogueIsLoggedTrackedCountsAndPaysOnTurnIn()
+        {
+            AcceptFromMira();
+            Assert.Equal("Thank you so much!", Shown());
+            Choose("See ya!");
+            Engine.Run(2f);
+
+            Assert.True(QuestList.HasQuest(Wheat));
+            Assert.Equal("Wheat for Mira", UI("QuestStart").GetComponentInChildren<TextMeshProUGUI>().text);
+            Assert.True(QuestList.questLog[Wheat].questTrackingDescription.gameObject.activeSelf);
+            Assert.Contains("Wheat 0/3", Tracked);
+
+            Player.Instance.Inventory.AddItem(11000, 2);
+            Engine.Step();
+            Assert.Contains("Wheat 2/3", Tracked);
+            Assert.False(QuestList.QuestComplete(Wheat));
+            Player.Instance.Inventory.AddItem(11000, 1);
+            Engine.Step();
+            Assert.True(QuestList.QuestComplete(Wheat));
+            Assert.Equal(Wheat, Mira.QuestToTurnIn);
+
+            Interact(Mira.transform);
+            Assert.Equal("Thank you for the wheat!", Shown());
+            Choose("No problem.");
+            Click(GameObject.Find("QuestRewards/RewardsPopup/AcceptRewards"));
+            Engine.Run(2f);
+
+            Assert.False(QuestList.HasQuest(Wheat));
+            Assert.True(GameSave.Instance.GetProgressBoolCharacter(Wheat));
+            Assert.False(Player.Instance.Inventory.HasEnough(11000, 1));
+            Assert.True(Player.Instance.Inventory.HasEnough(3044, 2));
+            Assert.Equal(2f, GameSave.Instance.CurrentSave.characterData.Relationships["Mira"]);
+            Assert.Empty(QuestList.questLog);
+        }
+
+        [Fact]
+        public void AbandoningFromThePanelDropsTheQuestAndCountsItDone()
+        {
+            AcceptFromMira();
+            Choose("See ya!");
+            Engine.Run(2f);
+
+            Click(QuestList.questLog[Wheat].questPanel.abandonButton.gameObject);
+            Engine.Step();
+
+            Assert.False(QuestList.HasQuest(Wheat));
+            Assert.True(QuestList.HasQuestOrCompletedQuest(Wheat));
+            Assert.Empty(QuestList.questLog);
+            Assert.Null(Mira.QuestToTurnIn);
+        }
+    }
+}
