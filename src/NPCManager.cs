@@ -57,7 +57,8 @@ namespace Wish
         }
 
         /// <summary>
-        /// A new day rolls every resident's gift flag, dialogue cycle, quest offer and walk route.
+        /// A new day rolls every resident's gift flag, dialogue cycle, quest offer and walk route,
+        /// and each resident sets off along its route.
         /// </summary>
         private void OnDayStart()
         {
@@ -67,6 +68,10 @@ namespace Wish
                 {
                     npc.GenerateQuestAndCycle(false, true);
                     npc.GeneratePath();
+                    if (npc.NPCPath != null)
+                    {
+                        npc.SetFullPath(npc.NPCPath.path, null);
+                    }
                 }
             }
         }

@@ -44,10 +44,12 @@ namespace Wish
 
             GameObject sign = new GameObject("Sign");
             sign.transform.position = new Vector3(20f, 10f, 0f);
+            sign.AddComponent<BoxCollider2D>();
             DialogueScene.Set(sign.AddComponent<Sign>(), "chatBubble", DialogueScene.Child(sign, "ChatBubble"));
 
             GameObject inspectable = new GameObject("Well");
-            inspectable.transform.position = new Vector3(22f, 10f, 0f);
+            inspectable.transform.position = new Vector3(25f, 10f, 0f);
+            inspectable.AddComponent<BoxCollider2D>();
             Inspectable well = inspectable.AddComponent<Inspectable>();
             well.inspectionText = "An old stone well.";
         }
@@ -158,6 +160,7 @@ namespace Wish
         {
             GameObject root = new GameObject("BulletinBoard");
             root.transform.position = new Vector3(16f, 12f, 0f);
+            root.AddComponent<BoxCollider2D>();
             BulletinBoard board = root.AddComponent<BulletinBoard>();
             DialogueScene.Set(board, "bulletinBoardType", BulletinBoardType.SunHaven);
             DialogueScene.Set(board, "inOrder", true);
@@ -193,6 +196,7 @@ namespace Wish
         {
             GameObject root = DialogueScene.Child(ui, name, typeof(RectTransform));
             TaskPostit postit = root.AddComponent<TaskPostit>();
+            root.AddComponent<Image>();
             DialogueScene.Set(postit, "canvasGroup", root.AddComponent<CanvasGroup>());
             DialogueScene.Set(postit, "questNameTMP", Text(root, "Name"));
             DialogueScene.Set(postit, "questReceiverTMP", Text(root, "Receiver"));

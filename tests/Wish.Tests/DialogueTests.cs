@@ -1,3 +1,5 @@
+using System;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -55,6 +57,50 @@ namespace Wish.Tests
             Key(KeyCode.Space);
             Assert.Throws<System.InvalidOperationException>(() => Choose("Give gift"));
             Assert.Equal(4f, GameSave.Instance.CurrentSave.characterData.Relationships["Mira"]);
+        }
+
+        [Fact]
+        public void NPCsWalkTheirRouteAndAQuestNPCSpawnsOnItsHours()
+        {
+            DayCycle.OnDayStart();
+            Engine.Run(4f);
+            Assert.Equal(TownScene.MiraWalkTarget.x, Mira.transform.position.x, 1);
+
+            GameSave.Instance.SetProgressBoolCharacter("TalkedToMira");
+            Mira.GenerateQuestAndCycle(true);
+            Interact(Mira.transform);
+            Choose("Sure!");
+            Choose("See ya!");
+            Engine.Run(2f);
+
+            DayCycle.Instance.Time = new DateTime(1, 1, 2, 10, 0, 0);
+            DayCycle.OnHourChange(10, 0);
+            NPCAI visitor = Engine.Objects<NPCAI>().First(x => x.temporary);
+            Assert.Equal(new Vector3(30f, 10f, 0f), visitor.transform.position);
+            Interact(visitor.transform);
+            Assert.Equal("Did you bring the wheat?", Shown());
+            Choose("not ready");
+            Engine.Run(2f);
+
+            DayCycle.OnHourChange(15, 0);
+            Engine.Step();
+            Assert.DoesNotContain(Engine.Objects<NPCAI>(), x => x.temporary);
+        }
+
+        [Fact]
+        public void ASignShowsItsBubbleAndAnInspectableItsText()
+        {
+            GameObject sign = GameObject.Find("Sign");
+            Player.Instance.transform.position = sign.transform.position + new Vector3(-0.8f, 0f, 0f);
+            Engine.Run(1f);
+            Assert.True(sign.transform.Find("ChatBubble").gameObject.activeSelf);
+
+            Interact(GameObject.Find("Well").transform);
+            Assert.Equal("An old stone well.", Shown());
+            Key(KeyCode.Space);
+            Engine.Run(1f);
+            Assert.False(DialogueController.Instance.DialogueOnGoing);
+            Assert.False(Player.Instance.Paused);
         }
     }
 }

@@ -77,5 +77,38 @@ namespace Wish.Tests
             Assert.Empty(QuestList.questLog);
             Assert.Null(Mira.QuestToTurnIn);
         }
+
+        [Fact]
+        public void TheBoardOffersTheDaysTasksAndOneIsAcceptedAndCompleted()
+        {
+            GameObject board = GameObject.Find("BulletinBoard");
+            Interact(board.transform);
+            Transform ui = board.transform.Find("BulletinBoardUI");
+            Assert.True(ui.gameObject.activeSelf);
+            Assert.Equal("Stone Delivery", ui.Find("Task0/Name").GetComponent<TextMeshProUGUI>().text);
+            Assert.Equal("Practice Apples", ui.Find("Task1/Name").GetComponent<TextMeshProUGUI>().text);
+            Assert.True(board.transform.Find("QuestIcons/QuestReady").gameObject.activeSelf);
+
+            Click(ui.Find("Task0").gameObject);
+            Assert.Equal("Bring Mira a stone.", ui.Find("TaskPopup/Description").GetComponent<TextMeshProUGUI>().text);
+            Click(ui.Find("TaskPopup/AcceptTask").gameObject);
+
+            Assert.True(QuestList.HasQuest("FireCrystalDeliveryQuest"));
+            Assert.True(GameSave.Instance.GetProgressBoolCharacter("AcceptedSunHavenTask0"));
+            Assert.False(ui.Find("TaskPopup").gameObject.activeSelf);
+            Assert.Equal(0.66f, ui.Find("Task0").GetComponent<CanvasGroup>().alpha, 2);
+            Click(ui.Find("CloseBoard").gameObject);
+            Assert.False(ui.gameObject.activeSelf);
+
+            Player.Instance.Inventory.AddItem(2001, 1);
+            Engine.Step();
+            Interact(Mira.transform);
+            Click(GameObject.Find("QuestRewards/RewardsPopup/AcceptRewards"));
+            Engine.Step();
+
+            Assert.True(GameSave.Instance.GetProgressBoolCharacter("FireCrystalDeliveryQuest"));
+            Assert.True(Player.Instance.Inventory.HasEnough(3032, 1));
+            Assert.False(Player.Instance.Inventory.HasEnough(2001, 1));
+        }
     }
 }

@@ -24,10 +24,17 @@ namespace Wish.Tests
             Settings.LoadSettings();
             Scenes.Register();
             SceneManager.LoadScene(PlayerScene.Name);
-            using (Engine.Build())
+            if (!DayCycle.Instance)
             {
-                // The day and hour the spawners read; the clock itself is not run here.
-                DialogueScene.Set(new GameObject("DayCycle").AddComponent<DayCycle>(), "_timeTMP", new GameObject("Time").AddComponent<TextMeshProUGUI>());
+                // The clock the spawners read the day and hour from (not run here: tests raise its
+                // hour and day events), and the play settings that set walking speed.
+                using (Engine.Build())
+                {
+                    DialogueScene.Set(new GameObject("DayCycle").AddComponent<DayCycle>(), "_timeTMP", new GameObject("Time").AddComponent<TextMeshProUGUI>());
+                    PlaySettings play = ScriptableObject.CreateInstance<PlaySettings>();
+                    play.DayCycleSpeed = Speed.x1;
+                    DialogueScene.Set(new GameObject("PlaySettingsManager").AddComponent<PlaySettingsManager>(), "_playSettings", play);
+                }
             }
             GameSave.Instance.CurrentSave = new GameSaveData
             {
