@@ -13,6 +13,7 @@ namespace Wish
             SceneManager.Register(PlayerScene.BuildIndex, PlayerScene.Name, PlayerScene.Build);
             SceneManager.Register(PlayerScene.TestBuildIndex, PlayerScene.TestName, PlayerScene.BuildTestArea);
             SceneManager.Register(TownScene.BuildIndex, TownScene.Name, TownScene.Build);
+            SceneManager.Register(WheatFieldScene.BuildIndex, WheatFieldScene.Name, WheatFieldScene.Build);
         }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using TMPro;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Wish.Tests
@@ -109,6 +110,35 @@ namespace Wish.Tests
             Assert.True(GameSave.Instance.GetProgressBoolCharacter("FireCrystalDeliveryQuest"));
             Assert.True(Player.Instance.Inventory.HasEnough(3032, 1));
             Assert.False(Player.Instance.Inventory.HasEnough(2001, 1));
+        }
+
+        [Fact]
+        public void TheWheatFieldGuardTurnsThePlayerBackUntilTheWeaponFlagIsSetOnLoad()
+        {
+            SceneManager.LoadScene(WheatFieldScene.Name, LoadSceneMode.Additive);
+            InitializeArea(WheatFieldScene.Name);
+            Player.Instance.transform.position = new Vector3(3f, 0f, 0f);
+            Engine.Step();
+
+            Input.Press(KeyCode.D);
+            Assert.True(Engine.RunUntil(() => Player.Instance.Paused, 3f));
+            Input.Release(KeyCode.D);
+            Engine.Run(3f);
+            Assert.Equal("Sorry, you can't go there without a weapon.", Shown());
+            Assert.Equal(WheatFieldScene.ResetSpot.x, Player.Instance.transform.position.x, 0);
+            // The guard's line waits for a click on the box; the continue key does not skip it.
+            Key(KeyCode.Space);
+            Assert.True(Player.Instance.Paused);
+            Click(DialogueController.Instance.transform.Find("DialogueBox").gameObject);
+            Engine.Run(1f);
+            Assert.False(Player.Instance.Paused);
+
+            GameSave.Instance.SetProgressBoolCharacter("ObtainedWeapon");
+            SceneManager.UnloadSceneAsync(WheatFieldScene.Name);
+            Engine.Step();
+            SceneManager.LoadScene(WheatFieldScene.Name, LoadSceneMode.Additive);
+            InitializeArea(WheatFieldScene.Name);
+            Assert.Null(GameObject.Find("StopPlayer"));
         }
     }
 }

@@ -52,7 +52,7 @@ namespace Wish.Tests
             };
             Engine.Step();
             SceneManager.LoadScene(TownScene.Name, LoadSceneMode.Additive);
-            InitializeTown();
+            InitializeArea(TownScene.Name);
             Engine.Step();
         }
 
@@ -60,9 +60,9 @@ namespace Wish.Tests
         /// Runs the area's scene-load scripts in their order, as ScenePortalManager.InitializeScene
         /// does after an area loads.
         /// </summary>
-        protected static void InitializeTown()
+        protected static void InitializeArea(string area)
         {
-            foreach (IInitializeOnSceneLoad script in Engine.Objects<MonoBehaviour>().Where(x => x.gameObject.scene.name == TownScene.Name).OfType<IInitializeOnSceneLoad>().OrderBy(x => x.Order).ToList())
+            foreach (IInitializeOnSceneLoad script in Engine.Objects<MonoBehaviour>().Where(x => x.gameObject.scene.name == area).OfType<IInitializeOnSceneLoad>().OrderBy(x => x.Order).ToList())
             {
                 script.Initialize();
             }
