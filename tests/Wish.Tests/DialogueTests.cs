@@ -102,5 +102,17 @@ namespace Wish.Tests
             Assert.False(DialogueController.Instance.DialogueOnGoing);
             Assert.False(Player.Instance.Paused);
         }
+
+        [Fact]
+        public void AnUnknownNodeEndsTheTalkAndReleasesThePlayer()
+        {
+            Interact(Mira.transform);
+            Mira.dialogueTree.Talk("99");
+            Engine.Run(2f);
+
+            Assert.False(DialogueController.Instance.DialogueOnGoing);
+            Assert.False(Box("Text").activeInHierarchy);
+            Assert.False(Player.Instance.Paused);
+        }
     }
 }

@@ -140,5 +140,18 @@ namespace Wish.Tests
             InitializeArea(WheatFieldScene.Name);
             Assert.Null(GameObject.Find("StopPlayer"));
         }
+
+        [Fact]
+        public void AHeldQuestIsNotStartedTwiceNorOfferedOnTheBoard()
+        {
+            QuestList.StartQuest("FireCrystalDeliveryQuest");
+            QuestList.StartQuest("FireCrystalDeliveryQuest");
+            Assert.Single(QuestList.questLog);
+
+            GameObject board = GameObject.Find("BulletinBoard");
+            Interact(board.transform);
+            Click(board.transform.Find("BulletinBoardUI/Task0").gameObject);
+            Assert.False(board.transform.Find("BulletinBoardUI/TaskPopup/AcceptTask").GetComponent<UnityEngine.UI.Button>().interactable);
+        }
     }
 }
