@@ -47,6 +47,7 @@ namespace Wish
             particles.expParticle = ParticlePrefab("ExpParticle");
             new GameObject("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>();
             DialogueScene.BuildDialogueController();
+            TownScene.BuildManagers();
 
             GameObject player = new GameObject("Player");
             player.tag = "Player";

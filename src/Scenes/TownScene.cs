@@ -6,10 +6,10 @@ using UnityEngine.UI;
 namespace Wish
 {
     /// <summary>
-    /// The town area the dialogue, quest and board jobs play in: the NPC, quest and board managers,
-    /// the resident NPC Mira (from her prefab, with her dialogue, quest and gift table), the rewards
-    /// popup, the relationship hearts, the SunHaven bulletin board with its task popup, a quest NPC
-    /// spawner, a sign and an inspectable. Art is blank.
+    /// The town area the dialogue, quest and board jobs play in: the SunHaven bulletin board with
+    /// its task popup, a quest NPC spawner, a sign and an inspectable; and the quest and NPC
+    /// managers (with the resident Mira: her dialogue, quest and gift table) that the "Player"
+    /// scene holds. Art is blank.
     /// </summary>
     public static class TownScene
     {
@@ -17,7 +17,7 @@ namespace Wish
         public const string Name = "Town";
 
         /// <summary>
-        /// Where the resident NPCs stand and the bulletin board, sign and inspectable are placed.
+        /// Where Mira stands at first and where her route ends.
         /// </summary>
         public static readonly Vector2 MiraPosition = new Vector2(10f, 10f);
         public static readonly Vector2 MiraWalkTarget = new Vector2(14f, 10f);
@@ -25,6 +25,28 @@ namespace Wish
         public static void Build()
         {
             new GameObject("GameManager").AddComponent<GameManager>();
+            BuildBulletinBoard();
+            BuildSpawner(QuestManager.Instance.GetQuest("WheatForMiraQuest"));
+
+            GameObject sign = new GameObject("Sign");
+            sign.transform.position = new Vector3(20f, 10f, 0f);
+            sign.AddComponent<BoxCollider2D>();
+            DialogueScene.Set(sign.AddComponent<Sign>(), "chatBubble", DialogueScene.Child(sign, "ChatBubble"));
+
+            GameObject inspectable = new GameObject("Well");
+            inspectable.transform.position = new Vector3(25f, 10f, 0f);
+            inspectable.AddComponent<BoxCollider2D>();
+            Inspectable well = inspectable.AddComponent<Inspectable>();
+            well.inspectionText = "An old stone well.";
+        }
+
+        /// <summary>
+        /// The managers the quest log and the NPCs reach from every area, which live in the
+        /// "Player" scene: the quest assets, the resident NPCs (Mira) with their portraits, the
+        /// board task lists, the relationship hearts and the rewards popup.
+        /// </summary>
+        public static void BuildManagers()
+        {
             List<QuestAsset> quests = QuestContent.Quests();
 
             QuestManager questManager = new GameObject("QuestManager").AddComponent<QuestManager>();
@@ -39,19 +61,6 @@ namespace Wish
 
             BuildRelationshipHUD();
             BuildQuestRewards();
-            BuildBulletinBoard();
-            BuildSpawner(quests[0]);
-
-            GameObject sign = new GameObject("Sign");
-            sign.transform.position = new Vector3(20f, 10f, 0f);
-            sign.AddComponent<BoxCollider2D>();
-            DialogueScene.Set(sign.AddComponent<Sign>(), "chatBubble", DialogueScene.Child(sign, "ChatBubble"));
-
-            GameObject inspectable = new GameObject("Well");
-            inspectable.transform.position = new Vector3(25f, 10f, 0f);
-            inspectable.AddComponent<BoxCollider2D>();
-            Inspectable well = inspectable.AddComponent<Inspectable>();
-            well.inspectionText = "An old stone well.";
         }
 
         /// <summary>

@@ -20,6 +20,11 @@ namespace Wish.Tests
         protected TownRig()
         {
             Engine.Reset();
+            // A fresh game: the game's static events hold no handlers of earlier tests' objects.
+            Player.OnPlayerInitializedAsOwner = null;
+            DayCycle.OnDayStart = null;
+            DayCycle.OnHourChange = null;
+            QuestList.OnAcceptQuest = null;
             Environment.SetEnvironmentVariable("WISH_DATA_PATH", dataPath);
             Settings.LoadSettings();
             Scenes.Register();
