@@ -10,8 +10,9 @@ namespace Wish
     /// <summary>
     /// The persistent "Player" scene that ScenePortalManager.StartGame loads first: the player
     /// with its input, interactions, camera and in-game UI hub (inventory slots, action bar,
-    /// tooltip, notifications), and the managers its jobs reach (Prefabs, GameSave,
-    /// AudioManager, FloatingTextManager, ParticleManager, DialogueController). Art is blank.
+    /// tooltip, notifications), and the managers its jobs reach (Prefabs, AudioManager,
+    /// FloatingTextManager, ParticleManager, DialogueController). GameSave is not here: it lives on
+    /// the boot object of the first scene. Art is blank.
     /// </summary>
     public static class PlayerScene
     {
@@ -38,7 +39,8 @@ namespace Wish
             BuildUseItems();
             BuildPrefabs();
 
-            new GameObject("GameSave").AddComponent<GameSave>();
+            // The session's world: the host makes its network object when this scene loads.
+            new GameObject("NetworkWorld").AddComponent<NetworkWorld>();
             new GameObject("AudioManager").AddComponent<AudioManager>();
             FloatingTextManager floatingText = new GameObject("FloatingTextManager").AddComponent<FloatingTextManager>();
             Set(floatingText, "_floatingTextPrefab", Engine.Prefab("FloatingText").AddComponent<TextMeshProUGUI>());
@@ -54,8 +56,15 @@ namespace Wish
             player.AddComponent<Rigidbody2D>();
             player.AddComponent<CircleCollider2D>().radius = 0.3f;
             player.AddComponent<Player>();
+            // Idle in single player; in a session the NetworkManager gives it its network object.
+            player.AddComponent<NetworkPlayer>();
 
-            Child(player, "Graphics").AddComponent<SpriteRenderer>();
+            GameObject graphics = Child(player, "Graphics");
+            graphics.AddComponent<SpriteRenderer>();
+            // The body layers; a mount shifts them by its rider offset.
+            PlayerAnimationLayers layers = Child(graphics, "AnimationLayers").AddComponent<PlayerAnimationLayers>();
+            Set(layers, "_player", player.GetComponent<Player>());
+            MainMenuScene.Rig(layers);
             Child(player, "PlayerInput").AddComponent<PlayerInput>();
 
             // The trigger around the player that finds the interactables in reach.

@@ -19,7 +19,7 @@ namespace Wish.Tests
 
         protected TownRig()
         {
-            Engine.Reset();
+            TestWorld.Reset();
             // A fresh game: the game's static events hold no handlers of earlier tests' objects.
             Player.OnPlayerInitializedAsOwner = null;
             DayCycle.OnDayStart = null;
@@ -28,6 +28,7 @@ namespace Wish.Tests
             Environment.SetEnvironmentVariable("WISH_DATA_PATH", dataPath);
             Settings.LoadSettings();
             Scenes.Register();
+            UnityEngine.Object.DontDestroyOnLoad(new GameObject("GameSave").AddComponent<GameSave>());
             SceneManager.LoadScene(PlayerScene.Name);
             if (!DayCycle.Instance)
             {
@@ -75,7 +76,7 @@ namespace Wish.Tests
 
         public void Dispose()
         {
-            Engine.Reset();
+            TestWorld.Reset();
             Environment.SetEnvironmentVariable("WISH_DATA_PATH", null);
             if (Directory.Exists(dataPath))
             {
