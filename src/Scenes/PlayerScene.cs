@@ -48,7 +48,8 @@ namespace Wish
             particles.testParticle = ParticlePrefab("TestParticle");
             particles.expParticle = ParticlePrefab("ExpParticle");
             new GameObject("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>();
-            BuildDialogue();
+            DialogueScene.BuildDialogueController();
+            TownScene.BuildManagers();
 
             GameObject player = new GameObject("Player");
             player.tag = "Player";
@@ -140,6 +141,7 @@ namespace Wish
             Set(handler, "_wishBottle", Hidden(Child(ui, "WishBottle", typeof(RectTransform))));
             handler._cookingUI = Child(ui, "CookingUI", typeof(RectTransform));
             Set(handler, "_overnightUI", Hidden(Child(ui, "OvernightUI", typeof(RectTransform))));
+            QuestLogScene.BuildQuestList(ui);
 
             GameObject tooltip = Child(ui, "Tooltip", typeof(RectTransform));
             Set(tooltip.AddComponent<Tooltip>(), "_descriptionTMP", Child(tooltip, "Text", typeof(RectTransform)).AddComponent<TextMeshProUGUI>());
@@ -167,29 +169,6 @@ namespace Wish
             Set(notification, "notificationImageGameObject", image);
             Set(notification, "notificationImage", image.AddComponent<Image>());
             return notification;
-        }
-
-        private static void BuildDialogue()
-        {
-            GameObject dialogue = new GameObject("DialogueController");
-            DialogueController controller = dialogue.AddComponent<DialogueController>();
-            GameObject box = Child(dialogue, "DialogueBox", typeof(RectTransform));
-            Set(controller, "dialogueBox", box);
-            Set(controller, "dialogueText", Child(box, "Text", typeof(RectTransform)).AddComponent<TextMeshProUGUI>());
-            Set(controller, "nameText", Child(box, "Name", typeof(RectTransform)).AddComponent<TextMeshProUGUI>());
-            Set(controller, "bustImage", Child(box, "Bust", typeof(RectTransform)).AddComponent<Image>());
-
-            // The response buttons, Response0..3, each with its text.
-            List<UnityEngine.UI.Button> buttons = new List<UnityEngine.UI.Button>();
-            List<TextMeshProUGUI> texts = new List<TextMeshProUGUI>();
-            for (int i = 0; i < 4; i++)
-            {
-                GameObject response = Child(box, "Response" + i, typeof(RectTransform));
-                buttons.Add(response.AddComponent<UnityEngine.UI.Button>());
-                texts.Add(Child(response, "Text", typeof(RectTransform)).AddComponent<TextMeshProUGUI>());
-            }
-            Set(controller, "responseButtons", buttons);
-            Set(controller, "responseTexts", texts);
         }
 
         #endregion

@@ -1,0 +1,157 @@
+using System;
+using System.Linq;
+using TMPro;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Wish.Tests
+{
+    public class QuestTests : TownRig
+    {
+        const string Wheat = "WheatForMiraQuest";
+
+        static QuestList QuestList => Player.Instance.QuestList;
+
+        static string Tracked => QuestList.questLog[Wheat].questTrackingDescription.questName.text;
+
+        /// <summary>
+        /// Mira offers her quest (as on a day she rolls it) and the player takes it in dialogue.
+        /// </summary>
+        static void AcceptFromMira()
+        {
+            GameSave.Instance.SetProgressBoolCharacter("TalkedToMira");
+            Mira.GenerateQuestAndCycle(true);
+            Interact(Mira.transform);
+            Assert.Equal("Could you bring me 3 wheat?", Shown());
+            Choose("Sure!");
+        }
+
+        [Fact]
+        public void AQuestTakenInDialogueIsLoggedTrackedCountsAndPaysOnTurnIn()
+        {
+            AcceptFromMira();
+            Assert.Equal("Thank you so much!", Shown());
+            Choose("See ya!");
+            Engine.Run(2f);
+
+            Assert.True(QuestList.HasQuest(Wheat));
+            Assert.Equal("Wheat for Mira", UI("QuestStart").GetComponentInChildren<TextMeshProUGUI>().text);
+            Assert.True(QuestList.questLog[Wheat].questTrackingDescription.gameObject.activeSelf);
+            Assert.Contains("Wheat 0/3", Tracked);
+
+            Player.Instance.Inventory.AddItem(11000, 2);
+            Engine.Step();
+            Assert.Contains("Wheat 2/3", Tracked);
+            Assert.False(QuestList.QuestComplete(Wheat));
+            Player.Instance.Inventory.AddItem(11000, 1);
+            Engine.Step();
+            Assert.True(QuestList.QuestComplete(Wheat));
+            Assert.Equal(Wheat, Mira.QuestToTurnIn);
+
+            Interact(Mira.transform);
+            Assert.Equal("Thank you for the wheat!", Shown());
+            Choose("No problem.");
+            Click(GameObject.Find("QuestRewards/RewardsPopup/AcceptRewards"));
+            Engine.Run(2f);
+
+            Assert.False(QuestList.HasQuest(Wheat));
+            Assert.True(GameSave.Instance.GetProgressBoolCharacter(Wheat));
+            Assert.False(Player.Instance.Inventory.HasEnough(11000, 1));
+            Assert.True(Player.Instance.Inventory.HasEnough(3044, 2));
+            Assert.Equal(2f, GameSave.Instance.CurrentSave.characterData.Relationships["Mira"]);
+            Assert.Empty(QuestList.questLog);
+        }
+
+        [Fact]
+        public void AbandoningFromThePanelDropsTheQuestAndCountsItDone()
+        {
+            AcceptFromMira();
+            Choose("See ya!");
+            Engine.Run(2f);
+
+            Click(QuestList.questLog[Wheat].questPanel.abandonButton.gameObject);
+            Engine.Step();
+
+            Assert.False(QuestList.HasQuest(Wheat));
+            Assert.True(QuestList.HasQuestOrCompletedQuest(Wheat));
+            Assert.Empty(QuestList.questLog);
+            Assert.Null(Mira.QuestToTurnIn);
+        }
+
+        [Fact]
+        public void TheBoardOffersTheDaysTasksAndOneIsAcceptedAndCompleted()
+        {
+            GameObject board = GameObject.Find("BulletinBoard");
+            Interact(board.transform);
+            Transform ui = board.transform.Find("BulletinBoardUI");
+            Assert.True(ui.gameObject.activeSelf);
+            Assert.Equal("Stone Delivery", ui.Find("Task0/Name").GetComponent<TextMeshProUGUI>().text);
+            Assert.Equal("Practice Apples", ui.Find("Task1/Name").GetComponent<TextMeshProUGUI>().text);
+            Assert.True(board.transform.Find("QuestIcons/QuestReady").gameObject.activeSelf);
+
+            Click(ui.Find("Task0").gameObject);
+            Assert.Equal("Bring Mira a stone.", ui.Find("TaskPopup/Description").GetComponent<TextMeshProUGUI>().text);
+            Click(ui.Find("TaskPopup/AcceptTask").gameObject);
+
+            Assert.True(QuestList.HasQuest("FireCrystalDeliveryQuest"));
+            Assert.True(GameSave.Instance.GetProgressBoolCharacter("AcceptedSunHavenTask0"));
+            Assert.False(ui.Find("TaskPopup").gameObject.activeSelf);
+            Assert.Equal(0.66f, ui.Find("Task0").GetComponent<CanvasGroup>().alpha, 2);
+            Click(ui.Find("CloseBoard").gameObject);
+            Assert.False(ui.gameObject.activeSelf);
+
+            Player.Instance.Inventory.AddItem(2001, 1);
+            Engine.Step();
+            Interact(Mira.transform);
+            Click(GameObject.Find("QuestRewards/RewardsPopup/AcceptRewards"));
+            Engine.Step();
+
+            Assert.True(GameSave.Instance.GetProgressBoolCharacter("FireCrystalDeliveryQuest"));
+            Assert.True(Player.Instance.Inventory.HasEnough(3032, 1));
+            Assert.False(Player.Instance.Inventory.HasEnough(2001, 1));
+        }
+
+        [Fact]
+        public void TheWheatFieldGuardTurnsThePlayerBackUntilTheWeaponFlagIsSetOnLoad()
+        {
+            SceneManager.LoadScene(WheatFieldScene.Name, LoadSceneMode.Additive);
+            InitializeArea(WheatFieldScene.Name);
+            Player.Instance.transform.position = new Vector3(3f, 0f, 0f);
+            Engine.Step();
+
+            Input.Press(KeyCode.D);
+            Assert.True(Engine.RunUntil(() => Player.Instance.Paused, 3f));
+            Input.Release(KeyCode.D);
+            Engine.Run(3f);
+            Assert.Equal("Sorry, you can't go there without a weapon.", Shown());
+            Assert.Equal(WheatFieldScene.ResetSpot.x, Player.Instance.transform.position.x, 0);
+            // The guard's line waits for a click on the box; the continue key does not skip it.
+            Key(KeyCode.Space);
+            Assert.True(Player.Instance.Paused);
+            Click(DialogueController.Instance.transform.Find("DialogueBox").gameObject);
+            Engine.Run(1f);
+            Assert.False(Player.Instance.Paused);
+
+            GameSave.Instance.SetProgressBoolCharacter("ObtainedWeapon");
+            SceneManager.UnloadSceneAsync(WheatFieldScene.Name);
+            Engine.Step();
+            SceneManager.LoadScene(WheatFieldScene.Name, LoadSceneMode.Additive);
+            InitializeArea(WheatFieldScene.Name);
+            Assert.Null(GameObject.Find("StopPlayer"));
+        }
+
+        [Fact]
+        public void AHeldQuestIsNotStartedTwiceNorOfferedOnTheBoard()
+        {
+            QuestList.StartQuest("FireCrystalDeliveryQuest");
+            QuestList.StartQuest("FireCrystalDeliveryQuest");
+            Assert.Single(QuestList.questLog);
+
+            GameObject board = GameObject.Find("BulletinBoard");
+            Interact(board.transform);
+            Click(board.transform.Find("BulletinBoardUI/Task0").gameObject);
+            Assert.False(board.transform.Find("BulletinBoardUI/TaskPopup/AcceptTask").GetComponent<UnityEngine.UI.Button>().interactable);
+        }
+    }
+}
