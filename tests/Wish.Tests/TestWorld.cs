@@ -17,6 +17,11 @@ namespace Wish.Tests
             GameManager.Host = false;
             GameManager.SceneTransitioning = false;
             PlayerInput.DisabledButtons.Clear();
+            // The game's static events hold no handlers of earlier tests' objects.
+            Player.OnPlayerInitializedAsOwner = null;
+            DayCycle.OnDayStart = null;
+            DayCycle.OnHourChange = null;
+            QuestList.OnAcceptQuest = null;
         }
     }
 }

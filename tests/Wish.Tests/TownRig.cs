@@ -20,11 +20,6 @@ namespace Wish.Tests
         protected TownRig()
         {
             TestWorld.Reset();
-            // A fresh game: the game's static events hold no handlers of earlier tests' objects.
-            Player.OnPlayerInitializedAsOwner = null;
-            DayCycle.OnDayStart = null;
-            DayCycle.OnHourChange = null;
-            QuestList.OnAcceptQuest = null;
             Environment.SetEnvironmentVariable("WISH_DATA_PATH", dataPath);
             Settings.LoadSettings();
             Scenes.Register();
