@@ -1,0 +1,80 @@
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+
+namespace Wish
+{
+    /// <summary>
+    /// The other interactive objects: the record player and crafting table as placeable
+    /// decorations (by item id), the treasure chest, the starting present and the mana infuser.
+    /// </summary>
+    public static class DecorationScene
+    {
+        /// <summary>
+        /// The record player: graphics with the animator that shows it spinning.
+        /// </summary>
+        public static RecordPlayer RecordPlayerPrefab()
+        {
+            RecordData jazz = ItemDatabase.GetItemData<RecordData>(2200);
+            if (!jazz.recordMusic)
+            {
+                jazz.recordMusic = AudioClip.Create("Jazz", 44100 * 90, 2, 44100, false);
+            }
+            GameObject root = Engine.Prefab("RecordPlayer");
+            RecordPlayer recordPlayer = root.AddComponent<RecordPlayer>();
+            recordPlayer.size = new Vector2Int(6, 6);
+            recordPlayer.placementSize = new Vector2Int(6, 6);
+            new GameObject("Graphics", typeof(SpriteRenderer), typeof(Animator)).transform.SetParent(root.transform, false);
+            return recordPlayer;
+        }
+
+        /// <summary>
+        /// A chest of ten drops, each 1-3 logs or one mushroom, worth 10 exploration experience.
+        /// </summary>
+        public static TreasureChest TreasureChestPrefab()
+        {
+            GameObject root = Engine.Prefab("TreasureChest");
+            TreasureChest chest = root.AddComponent<TreasureChest>();
+            chest.size = new Vector2Int(6, 6);
+            chest.placementSize = new Vector2Int(6, 6);
+            new GameObject("Graphics", typeof(SpriteRenderer), typeof(Animator)).transform.SetParent(root.transform, false);
+            RandomArray drops = new RandomArray();
+            drops.drops.Add(new Loot { drop = ItemDatabase.GetItemData(2002), dropChance = 3, dropAmount = new Vector2Int(1, 3) });
+            drops.drops.Add(new Loot { drop = ItemDatabase.GetItemData(3001), dropChance = 1, dropAmount = new Vector2Int(1, 1) });
+            SceneFields.Set(chest, "drops", drops);
+            SceneFields.Set(chest, "foragingEXP", 10f);
+            return chest;
+        }
+
+        /// <summary>
+        /// The starting present, placed in the player's first house.
+        /// </summary>
+        public static Present AddPresent(Vector3 position)
+        {
+            GameObject go = new GameObject("Present", typeof(SpriteRenderer));
+            go.transform.position = position;
+            return go.AddComponent<Present>();
+        }
+
+        /// <summary>
+        /// The mana infuser that trades mana for orbs.
+        /// </summary>
+        public static ManaInfuser AddManaInfuser(Vector3 position)
+        {
+            GameObject go = new GameObject("ManaInfuser", typeof(SpriteRenderer));
+            go.transform.position = position;
+            return go.AddComponent<ManaInfuser>();
+        }
+
+        /// <summary>
+        /// Lets the GameManager place the record player (item 10116) and crafting table (9350).
+        /// </summary>
+        public static void RegisterDecorations(GameManager gameManager)
+        {
+            FieldInfo field = typeof(GameManager).GetField("decorationPrefabs", BindingFlags.Instance | BindingFlags.NonPublic);
+            Dictionary<int, Decoration> prefabs = (Dictionary<int, Decoration>)field.GetValue(gameManager);
+            prefabs[10116] = RecordPlayerPrefab();
+            prefabs[9350] = CraftingScene.CraftingTablePrefab();
+        }
+    }
+}

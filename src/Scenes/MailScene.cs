@@ -1,0 +1,101 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Wish
+{
+    /// <summary>
+    /// The letters (registered under Resources "Mail Assets", where MailManager loads them), the
+    /// MailManager object, and the mailbox prefab with its letter panel.
+    /// </summary>
+    public static class MailScene
+    {
+        /// <summary>
+        /// The world progress flag that sends the plank letter.
+        /// </summary>
+        public const string ToolShedFlag = "ToolShedBuilt";
+
+        /// <summary>
+        /// Welcome (always, five planks), Plank Order (once the tool shed flag is set, two logs and a
+        /// quest) and Lynn's Thanks (once Lynn's relationship is 10 or more, a mushroom).
+        /// </summary>
+        public static void RegisterMail()
+        {
+            Resources.Register("Mail Assets/Welcome", Letter("Welcome", "Welcome to town, XX!", new List<ItemInfo> { Info(2003, 5) }));
+
+            MailAsset order = Letter("PlankOrder", "XX, could you make me some planks?", new List<ItemInfo> { Info(2002, 2) });
+            Progress shed = ScriptableObject.CreateInstance<Progress>();
+            shed.name = ToolShedFlag;
+            shed.progressID = ToolShedFlag;
+            order.worldProgressIDs.Add(shed);
+            QuestAsset quest = ScriptableObject.CreateInstance<QuestAsset>();
+            quest.name = "PlankOrderQuest";
+            quest.questName = "Plank Order";
+            quest.questDescription = "Make planks at a crafting table.";
+            quest.npcToTurnInTo = "Lynn";
+            order.questToStart = quest;
+            Resources.Register("Mail Assets/PlankOrder", order);
+
+            MailAsset thanks = Letter("LynnThanks", "Thanks for the help, XX.", new List<ItemInfo> { Info(3001, 1) });
+            thanks.hasRelationshipRequirement = true;
+            thanks.npcRelationship = new NPCRelationship { NPCname = "Lynn", relationship = 10 };
+            Resources.Register("Mail Assets/LynnThanks", thanks);
+        }
+
+        private static MailAsset Letter(string name, string message, List<ItemInfo> items)
+        {
+            MailAsset mail = ScriptableObject.CreateInstance<MailAsset>();
+            mail.name = name;
+            mail.message = message;
+            mail.items = items;
+            mail.characterProgressIDs = new List<Progress>();
+            mail.worldProgressIDs = new List<Progress>();
+            return mail;
+        }
+
+        private static ItemInfo Info(int id, int amount)
+        {
+            return new ItemInfo { item = ItemDatabase.GetItemData(id), amount = amount };
+        }
+
+        /// <summary>
+        /// The MailManager of the world; the letters are registered first so its Awake finds them.
+        /// </summary>
+        public static MailManager AddMailManager()
+        {
+            RegisterMail();
+            return new GameObject("MailManager").AddComponent<MailManager>();
+        }
+
+        /// <summary>
+        /// The mailbox: graphics, the bubble shown while letters wait, and the letter panel (message,
+        /// three item images, a next button calling OpenNextMail).
+        /// </summary>
+        public static Mailbox MailboxPrefab()
+        {
+            GameObject root = Engine.Prefab("Mailbox");
+            Mailbox mailbox = root.AddComponent<Mailbox>();
+            mailbox.size = new Vector2Int(6, 6);
+            mailbox.placementSize = new Vector2Int(6, 6);
+            new GameObject("Graphics", typeof(SpriteRenderer)).transform.SetParent(root.transform, false);
+
+            GameObject ui = SceneFields.Child("MailPanel", root.transform);
+            MailUI mailUI = ui.AddComponent<MailUI>();
+            mailUI.messageTMP = SceneFields.Text("Message", ui.transform);
+            mailUI.mailBubble = new GameObject("MailBubble", typeof(SpriteRenderer));
+            mailUI.mailBubble.transform.SetParent(root.transform, false);
+            mailUI.nextButton = SceneFields.Button("Next", ui.transform);
+            mailUI.nextButton.onClick.AddListener(mailbox.OpenNextMail);
+            ItemImage itemImagePrefab = SceneFields.ItemImagePrefab();
+            mailUI.itemImages = new List<ItemImage>();
+            for (int i = 0; i < 3; i++)
+            {
+                ItemImage image = Object.Instantiate(itemImagePrefab, ui.transform);
+                image.name = "MailItem" + i;
+                mailUI.itemImages.Add(image);
+            }
+            SceneFields.Set(mailbox, "ui", ui);
+            SceneFields.Set(mailbox, "mailUI", mailUI);
+            return mailbox;
+        }
+    }
+}
