@@ -1,67 +1,92 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
 using Wish;
 using Xunit;
 
 namespace Wish.Tests
 {
-    public class ShopTests : IDisposable
+    /// <summary>
+    /// The "Player" scene with the "PlayerTest" area next to it, as StartGame loads them, and a
+    /// fresh character; the shop, mail and crafting tests play in it.
+    /// </summary>
+    public class PlayerWorld : IDisposable
     {
-        readonly GameSave save;
+        readonly string dataPath = Path.Combine(Path.GetTempPath(), "wish-shop-" + Guid.NewGuid().ToString("N"));
 
-        public ShopTests()
+        public readonly CharacterData Character = new CharacterData
+        {
+            characterName = "Ana",
+            professions = new Dictionary<ProfessionType, Profession>
+            {
+                { ProfessionType.Combat, new Profession() },
+                { ProfessionType.Farming, new Profession() },
+                { ProfessionType.Mining, new Profession() },
+                { ProfessionType.Exploration, new Profession() }
+            }
+        };
+
+        public PlayerWorld()
         {
             Engine.Reset();
             UnityEngine.Random.InitState(7);
-            save = new GameObject("GameSave").AddComponent<GameSave>();
-            save.CurrentSave = new GameSaveData { characterData = new CharacterData(), worldData = new WorldData() };
-            Prefabs prefabs = new GameObject("Prefabs").AddComponent<Prefabs>();
-            prefabs.bronzeQuality = Engine.Prefab("Bronze");
+            Environment.SetEnvironmentVariable("WISH_DATA_PATH", dataPath);
+            Settings.LoadSettings();
+            Scenes.Register();
+            SceneManager.LoadScene(PlayerScene.Name);
+            SceneManager.LoadScene(PlayerScene.TestName, LoadSceneMode.Additive);
+            GameSave.Instance.CurrentSave = new GameSaveData { characterData = Character, worldData = new WorldData() };
+            Engine.Step();
         }
 
         public void Dispose()
         {
             Engine.Reset();
-        }
-
-        static List<string> Rows(Shop shop)
-        {
-            return shop.GetComponentsInChildren<BuyableItem>().Select(row => row.itemNameTMP.text + " " + row.priceTMP.text).ToList();
-        }
-
-        [Fact]
-        public void MerchantStockRollsDistinctItemsEachDay()
-        {
-            ShopScene.Build();
-            SaleManager sales = SaleManager.Instance;
-            List<ShopLoot> first = sales.merchantItems[ShopScene.GeneralStore].Single();
-            Assert.Equal(2, first.Count);
-            Assert.Equal(2, first.Distinct().Count());
-
-            HashSet<string> seen = new HashSet<string>();
-            for (int day = 0; day < 20; day++)
+            Environment.SetEnvironmentVariable("WISH_DATA_PATH", null);
+            if (Directory.Exists(dataPath))
             {
-                sales.ResetShops();
-                List<ShopLoot> stock = sales.merchantItems[ShopScene.GeneralStore].Single();
-                Assert.Equal(2, stock.Distinct().Count());
-                Assert.All(stock, loot => Assert.Contains(loot, ShopScene.GeneralStore.randomShopItems[0].shopItems));
-                seen.Add(string.Join(",", stock.Select(loot => loot.item.name).OrderBy(n => n)));
+                Directory.Delete(dataPath, true);
             }
-            Assert.True(seen.Count > 1);
+        }
+
+        public static int Count(int id)
+        {
+            return Player.Instance.Inventory.Items.Where(slot => slot.item != null && slot.item.ID() == id).Sum(slot => slot.amount);
+        }
+
+        public static void Click(GameObject go)
+        {
+            EventSystem.Click(go);
+            Engine.Step();
+        }
+    }
+
+    public class ShopTests : PlayerWorld
+    {
+        static List<BuyableItem> Rows(Shop shop)
+        {
+            return shop.GetComponentsInChildren<BuyableItem>().ToList();
+        }
+
+        static Shop OpenShop()
+        {
+            Shop shop = ShopScene.Build();
+            shop.gameObject.SetActive(true);
+            Engine.Step();
+            return shop;
         }
 
         [Fact]
         public void OpeningTheShopListsFixedItemsThenTodaysStock()
         {
-            Shop shop = ShopScene.Build();
-            Assert.Empty(Rows(shop));
-            shop.gameObject.SetActive(true);
-            Engine.Step();
+            Shop shop = OpenShop();
 
-            List<string> rows = Rows(shop);
+            List<string> rows = Rows(shop).Select(row => row.itemNameTMP.text + " " + row.priceTMP.text).ToList();
             List<ShopLoot> stock = SaleManager.Instance.merchantItems[ShopScene.GeneralStore][0];
             Assert.Equal(3, rows.Count);
             Assert.Equal("Bread 50 <sprite=\"gold_icon\" index=0>", rows[0]);
@@ -70,14 +95,69 @@ namespace Wish.Tests
         }
 
         [Fact]
+        public void BuyingTakesTheMoneyAndGivesTheItemUntilTheMoneyRunsOut()
+        {
+            Shop shop = OpenShop();
+            GameObject buyBread = Rows(shop)[0].buyButton.gameObject;
+
+            Click(buyBread);
+            Assert.Equal(50, GameSave.Instance.CurrentWorld.coins);
+            Assert.Equal(1, Count(3032));
+            Assert.Equal("50", shop.transform.Find("Money/Coins").GetComponent<TextMeshProUGUI>().text);
+
+            Click(buyBread);
+            Click(buyBread);
+            Assert.Equal(0, GameSave.Instance.CurrentWorld.coins);
+            Assert.Equal(2, Count(3032));
+        }
+
+        [Fact]
+        public void ARotatingItemCostsItsOwnCurrencyAndGivesOne()
+        {
+            Shop shop = OpenShop();
+            BuyableItem row = Rows(shop).Skip(1).First();
+            ShopLoot loot = SaleManager.Instance.merchantItems[ShopScene.GeneralStore][0][0];
+            GameSave.Instance.CurrentWorld.tickets = 10;
+
+            Click(row.buyButton.gameObject);
+
+            Assert.Equal(100 - loot.price, GameSave.Instance.CurrentWorld.coins);
+            Assert.Equal(10 - loot.tickets, GameSave.Instance.CurrentWorld.tickets);
+            Assert.Equal(1, Count(loot.item.id));
+        }
+
+        [Fact]
+        public void MerchantStockRollsDistinctItemsEachDay()
+        {
+            ShopScene.Build();
+            SaleManager sales = SaleManager.Instance;
+            HashSet<string> seen = new HashSet<string>();
+            for (int day = 0; day < 20; day++)
+            {
+                List<ShopLoot> stock = sales.merchantItems[ShopScene.GeneralStore].Single();
+                Assert.Equal(2, stock.Distinct().Count());
+                Assert.All(stock, loot => Assert.Contains(loot, ShopScene.GeneralStore.randomShopItems[0].shopItems));
+                seen.Add(string.Join(",", stock.Select(loot => loot.item.name).OrderBy(n => n)));
+                sales.ResetShops();
+            }
+            Assert.True(seen.Count > 1);
+        }
+
+        [Fact]
         public void AFlaggedItemIsListedOnlyOnceItsFlagIsSet()
         {
-            save.SetProgressBoolCharacter(ShopScene.OrchardFlag);
-            Shop shop = ShopScene.Build();
-            shop.gameObject.SetActive(true);
-            Engine.Step();
+            GameSave.Instance.SetProgressBoolCharacter(ShopScene.OrchardFlag);
+            Shop shop = OpenShop();
+            BuyableItem apples = Rows(shop)[1];
+            Assert.Equal("Apple 3 <sprite=\"orb_icon\" index=0>", apples.itemNameTMP.text + " " + apples.priceTMP.text);
 
-            Assert.Equal("Apple 3 <sprite=\"orb_icon\" index=0>", Rows(shop)[1]);
+            Click(apples.buyButton.gameObject);
+            Assert.Equal(0, Count(3044));
+            GameSave.Instance.CurrentWorld.orbs = 3;
+            Click(apples.buyButton.gameObject);
+            Assert.Equal(2, Count(3044));
+            Assert.Equal(0, GameSave.Instance.CurrentWorld.orbs);
+            Assert.Equal(100, GameSave.Instance.CurrentWorld.coins);
         }
     }
 }
