@@ -107,6 +107,7 @@ namespace Wish
             table.size = new Vector2Int(12, 6);
             table.placementSize = new Vector2Int(12, 6);
             new GameObject("Graphics", typeof(SpriteRenderer)).transform.SetParent(root.transform, false);
+            SceneFields.Footprint(root, table.size);
 
             GameObject world = SceneFields.Child("WorldUI", root.transform);
             GameObject ui = SceneFields.Child("CraftingPanelUI", root.transform);

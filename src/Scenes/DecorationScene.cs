@@ -25,6 +25,7 @@ namespace Wish
             recordPlayer.size = new Vector2Int(6, 6);
             recordPlayer.placementSize = new Vector2Int(6, 6);
             new GameObject("Graphics", typeof(SpriteRenderer), typeof(Animator)).transform.SetParent(root.transform, false);
+            SceneFields.Footprint(root, recordPlayer.size);
             return recordPlayer;
         }
 
@@ -38,6 +39,7 @@ namespace Wish
             chest.size = new Vector2Int(6, 6);
             chest.placementSize = new Vector2Int(6, 6);
             new GameObject("Graphics", typeof(SpriteRenderer), typeof(Animator)).transform.SetParent(root.transform, false);
+            SceneFields.Footprint(root, chest.size);
             RandomArray drops = new RandomArray();
             drops.drops.Add(new Loot { drop = ItemDatabase.GetItemData(2002), dropChance = 3, dropAmount = new Vector2Int(1, 3) });
             drops.drops.Add(new Loot { drop = ItemDatabase.GetItemData(3001), dropChance = 1, dropAmount = new Vector2Int(1, 1) });
@@ -51,7 +53,7 @@ namespace Wish
         /// </summary>
         public static Present AddPresent(Vector3 position)
         {
-            GameObject go = new GameObject("Present", typeof(SpriteRenderer));
+            GameObject go = new GameObject("Present", typeof(SpriteRenderer), typeof(BoxCollider2D));
             go.transform.position = position;
             return go.AddComponent<Present>();
         }
@@ -61,7 +63,7 @@ namespace Wish
         /// </summary>
         public static ManaInfuser AddManaInfuser(Vector3 position)
         {
-            GameObject go = new GameObject("ManaInfuser", typeof(SpriteRenderer));
+            GameObject go = new GameObject("ManaInfuser", typeof(SpriteRenderer), typeof(BoxCollider2D));
             go.transform.position = position;
             return go.AddComponent<ManaInfuser>();
         }

@@ -77,6 +77,7 @@ namespace Wish
             mailbox.size = new Vector2Int(6, 6);
             mailbox.placementSize = new Vector2Int(6, 6);
             new GameObject("Graphics", typeof(SpriteRenderer)).transform.SetParent(root.transform, false);
+            SceneFields.Footprint(root, mailbox.size);
 
             GameObject ui = SceneFields.Child("MailPanel", root.transform);
             MailUI mailUI = ui.AddComponent<MailUI>();
