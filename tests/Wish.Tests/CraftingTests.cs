@@ -1,0 +1,112 @@
+using System.Linq;
+using TMPro;
+using UnityEngine;
+using Wish;
+using Xunit;
+
+namespace Wish.Tests
+{
+    public class CraftingTests : PlayerWorld
+    {
+        readonly CraftingTable table;
+        readonly Transform ui;
+
+        public CraftingTests()
+        {
+            using (Engine.Build())
+            {
+                SceneFields.Set(new GameObject("DayCycle").AddComponent<DayCycle>(), "_timeTMP", new GameObject("Time").AddComponent<TextMeshProUGUI>());
+            }
+            DecorationScene.RegisterDecorations(GameManager.Instance);
+            table = (CraftingTable)GameManager.Instance.SetDecorationSubTile(new Vector3Int(3, 0, 0), 9350, null);
+            ui = table.transform.Find("CraftingPanelUI");
+            Engine.Step();
+        }
+
+        static void PressInteract()
+        {
+            Input.Press(KeyCode.F);
+            Engine.Step();
+            Input.Release(KeyCode.F);
+            Engine.Step();
+        }
+
+        CraftingPanel[] Panels()
+        {
+            return ui.GetComponentsInChildren<CraftingPanel>().ToArray();
+        }
+
+        static void CollectPickups()
+        {
+            foreach (Pickup pickup in Engine.Objects<Pickup>().ToList())
+            {
+                Player.Instance.SetPosition(pickup.transform.position);
+                Engine.Run(1f);
+            }
+        }
+
+        [Fact]
+        public void ACraftTakesItsInputsAndItsOutputIsCollectedWhenDone()
+        {
+            Player.Instance.Inventory.AddItem(2002, 3);
+            PressInteract();
+            CraftingPanel planks = Assert.Single(Panels());
+            Assert.Equal("Wood Plank", planks.GetComponentsInChildren<TextMeshProUGUI>().First(t => t.name == "OutputName").text);
+
+            Click(planks.transform.Find("Craft").gameObject);
+            Assert.Equal(1, Count(2002));
+            Assert.False(planks.transform.Find("Craft").GetComponent<UnityEngine.UI.Button>().interactable);
+            Assert.Equal("Craft", table.InteractionPoint.interactionText[0]);
+
+            Engine.Run(5.5f);
+            Assert.Equal("Craft", table.InteractionPoint.interactionText[0]);
+            Engine.Run(1f);
+            Assert.Equal("Pickup Items", table.InteractionPoint.interactionText[0]);
+            Assert.Equal("x1", table.GetComponentsInChildren<CraftingNotificationBubble>().Single().notificationText.text);
+
+            Click(ui.Find("Close").gameObject);
+            PressInteract();
+            Engine.Run(2f);
+            CollectPickups();
+            Assert.Equal(1, Count(2003));
+            Assert.Equal("Craft", table.InteractionPoint.interactionText[0]);
+        }
+
+        [Fact]
+        public void MissingInputsRefuseTheCraft()
+        {
+            Player.Instance.Inventory.AddItem(2002, 1);
+            PressInteract();
+            CraftingPanel planks = Assert.Single(Panels());
+            Assert.False(planks.transform.Find("Craft").GetComponent<UnityEngine.UI.Button>().interactable);
+
+            table.Craft(CraftingScene.Planks, 1);
+            Engine.Run(7f);
+            Assert.Equal(1, Count(2002));
+            Assert.Equal("Craft", table.InteractionPoint.interactionText[0]);
+        }
+
+        [Fact]
+        public void ALockedRecipeIsShownOnceItsTokenIsSet()
+        {
+            GameSave.Instance.SetProgressBoolCharacter(CraftingScene.BakingFlag);
+            PressInteract();
+            Assert.Equal(2, Panels().Length);
+        }
+
+        [Fact]
+        public void CancellingReturnsTheQueuedInputs()
+        {
+            Player.Instance.Inventory.AddItem(2002, 4);
+            PressInteract();
+            table.Craft(CraftingScene.Planks, 2);
+            Assert.Equal(0, Count(2002));
+
+            Click(ui.Find("Cancel").gameObject);
+            Engine.Run(13f);
+            Assert.Equal(4, Count(2002));
+            Assert.Equal(0, Count(2003));
+            Assert.True(table.Breakable);
+        }
+    }
+}
