@@ -169,6 +169,17 @@ namespace Wish
             Set(controller, "dialogueText", Child(box, "Text", typeof(RectTransform)).AddComponent<TextMeshProUGUI>());
             Set(controller, "nameText", Child(box, "Name", typeof(RectTransform)).AddComponent<TextMeshProUGUI>());
             Set(controller, "bustImage", Child(box, "Bust", typeof(RectTransform)).AddComponent<Image>());
+            // Four response buttons, for menus such as the mana infuser's.
+            List<UnityEngine.UI.Button> responses = new List<UnityEngine.UI.Button>();
+            List<TextMeshProUGUI> responseTexts = new List<TextMeshProUGUI>();
+            for (int i = 0; i < 4; i++)
+            {
+                GameObject response = Child(box, "Response" + i, typeof(RectTransform), typeof(Image));
+                responses.Add(response.AddComponent<UnityEngine.UI.Button>());
+                responseTexts.Add(Child(response, "Text", typeof(RectTransform)).AddComponent<TextMeshProUGUI>());
+            }
+            Set(controller, "responseButtons", responses);
+            Set(controller, "responseTexts", responseTexts);
         }
 
         #endregion
