@@ -15,10 +15,10 @@ namespace Wish
         /// </summary>
         public static RecordPlayer RecordPlayerPrefab()
         {
-            RecordData jazz = ItemDatabase.GetItemData<RecordData>(2200);
-            if (!jazz.recordMusic)
+            // The music the jazz record's entry in the item table names.
+            if (!Resources.Load<AudioClip>("Records/Jazz"))
             {
-                jazz.recordMusic = AudioClip.Create("Jazz", 44100 * 90, 2, 44100, false);
+                Resources.Register("Records/Jazz", AudioClip.Create("Jazz", 44100 * 90, 2, 44100, false));
             }
             GameObject root = Engine.Prefab("RecordPlayer");
             RecordPlayer recordPlayer = root.AddComponent<RecordPlayer>();
@@ -66,6 +66,21 @@ namespace Wish
             GameObject go = new GameObject("ManaInfuser", typeof(SpriteRenderer), typeof(BoxCollider2D));
             go.transform.position = position;
             return go.AddComponent<ManaInfuser>();
+        }
+
+        /// <summary>
+        /// The wish jar held in the hand: child 0 holds the jar's animator; the star it releases
+        /// and the colour the screen fades to.
+        /// </summary>
+        public static global::Wish.Wish WishJarPrefab()
+        {
+            GameObject root = Engine.Prefab("Wish Bottle");
+            new GameObject("Jar", typeof(SpriteRenderer), typeof(Animator)).transform.SetParent(root.transform, false);
+            global::Wish.Wish jar = root.AddComponent<global::Wish.Wish>();
+            SceneFields.Set(jar, "_wishJarAnimation", new UnityEngine.AnimationClip { length = 2f });
+            SceneFields.Set(jar, "_wishStarPrefab", Engine.Prefab("WishStar").AddComponent<SpriteRenderer>().gameObject);
+            SceneFields.Set(jar, "_screenFadeColor", Color.white);
+            return jar;
         }
 
         /// <summary>

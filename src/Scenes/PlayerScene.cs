@@ -331,6 +331,8 @@ namespace Wish
             Tool tool = stick.AddComponent<Tool>();
             Set(tool, "_attackAnimation", new UnityEngine.AnimationClip { length = 0.5f });
             Register(tool);
+
+            Register(DecorationScene.WishJarPrefab());
         }
 
         private static void Register(UseItem useItem)

@@ -140,5 +140,38 @@ namespace Wish.Tests
             Click(infuseHundred);
             Assert.Equal(1, GameSave.Instance.CurrentWorld.orbs);
         }
+    
+        [Fact]
+        public void TheWishJarReleasesAStarThenFadesItAwayOncePerWish()
+        {
+            using (Engine.Build())
+            {
+                ScenePortalManager portals = new GameObject("ScenePortalManager").AddComponent<ScenePortalManager>();
+                portals.screenFade = new GameObject("ScreenFade").AddComponent<UnityEngine.UI.Image>();
+                portals.loadingGameTMP = new GameObject("LoadingGame").AddComponent<TextMeshProUGUI>();
+            }
+            GameObject bottleUI = Player.Instance.transform.Find("UI/WishBottle").gameObject;
+            Player.Instance.Inventory.AddItem(42001, 1);
+            Engine.Step();
+            Wish jar = Assert.IsType<Wish>(Player.Instance.UseItem);
+            Assert.True(bottleUI.activeSelf);
+
+            Input.Press(KeyCode.Mouse0);
+            Engine.Step();
+            Input.Release(KeyCode.Mouse0);
+            Engine.Step();
+            Assert.True(jar.Wishing);
+            Assert.False(bottleUI.activeSelf);
+            Input.Press(KeyCode.Mouse0);
+            Engine.Step();
+            Input.Release(KeyCode.Mouse0);
+
+            Engine.Run(1.4f);
+            Assert.Single(UnityEngine.Object.FindObjectsOfType<SpriteRenderer>(), r => r.name == "WishStar(Clone)");
+            Engine.Run(2f);
+            Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<SpriteRenderer>(), r => r.name == "WishStar(Clone)");
+            Assert.False(jar.Wishing);
+            Assert.True(jar.CompletedWish);
+        }
     }
 }
