@@ -49,6 +49,51 @@ namespace Wish
         }
 
         /// <summary>
+        /// The hungry monster: a chest whose three-slot belly is fed from a copy of the player's
+        /// bag (every slot number the player has), and the world flag it sets once full.
+        /// </summary>
+        public static HungryMonster HungryMonsterPrefab(string fullFlag)
+        {
+            GameObject root = Engine.Prefab("HungryMonster");
+            new GameObject("Graphics", typeof(SpriteRenderer)).transform.SetParent(root.transform, false);
+            HungryMonster monster = root.AddComponent<HungryMonster>();
+            monster.size = new Vector2Int(12, 6);
+            monster.placementSize = new Vector2Int(12, 6);
+            SceneFields.Footprint(root, monster.size);
+            monster.progressTokenWhenFull = ScriptableObject.CreateInstance<Progress>();
+            monster.progressTokenWhenFull.name = fullFlag;
+            monster.progressTokenWhenFull.progressID = fullFlag;
+
+            GameObject ui = SceneFields.Child("MonsterUI", root.transform);
+            Inventory bag = SceneFields.Child("PlayerBag", ui.transform).AddComponent<Inventory>();
+            for (int i = 0; i < PlayerScene.HotbarSlots + PlayerScene.BackpackSlots; i++)
+            {
+                AddSlot(bag, i);
+            }
+            foreach (ArmorType armorType in System.Enum.GetValues(typeof(ArmorType)))
+            {
+                AddSlot(bag, PlayerInventory.GetIndexByArmorType(armorType));
+                AddSlot(bag, PlayerInventory.GetVanityIndexByArmorType(armorType));
+            }
+            Inventory belly = SceneFields.Child("Belly", ui.transform).AddComponent<Inventory>();
+            for (int i = 0; i < 3; i++)
+            {
+                AddSlot(belly, i);
+            }
+            SceneFields.Set(monster, "ui", ui);
+            SceneFields.Set(monster, "playerInventory", bag);
+            SceneFields.Set(monster, "sellingInventory", belly);
+            return monster;
+        }
+
+        private static void AddSlot(Inventory inventory, int number)
+        {
+            Slot slot = SceneFields.Child("Slot" + number, inventory.transform).AddComponent<Slot>();
+            slot.inventory = inventory;
+            slot.slotNumber = number;
+        }
+
+        /// <summary>
         /// The starting present, placed in the player's first house.
         /// </summary>
         public static Present AddPresent(Vector3 position)

@@ -173,5 +173,37 @@ namespace Wish.Tests
             Assert.False(jar.Wishing);
             Assert.True(jar.CompletedWish);
         }
+            static HungryMonster PlaceMonster()
+        {
+            HungryMonster monster;
+            using (Engine.Build())
+            {
+                monster = UnityEngine.Object.Instantiate(DecorationScene.HungryMonsterPrefab("ForestMonsterFed"), new Vector3(0.5f, 0, 0), Quaternion.identity);
+            }
+            monster.SetMeta(new DecorationPositionData());
+            Engine.Step();
+            return monster;
+        }
+
+        [Fact]
+        public void TheHungryMonsterLeavesOnceEveryBellySlotIsFull()
+        {
+            HungryMonster monster = PlaceMonster();
+            Inventory belly = monster.transform.Find("MonsterUI/Belly").GetComponent<Inventory>();
+            belly.AddItem(2001, 5);
+            belly.AddItem(3301, 1);
+            monster.EndInteract(0);
+            Assert.False(GameSave.Instance.GetProgressBoolWorld("ForestMonsterFed"));
+            Assert.True(monster.gameObject.activeSelf);
+
+            belly.AddItem(3101, 1);
+            belly.RemoveItemAt(0);
+            belly.AddItem(2200, 1);
+            monster.EndInteract(0);
+            Assert.True(GameSave.Instance.GetProgressBoolWorld("ForestMonsterFed"));
+            Assert.False(monster.gameObject.activeSelf);
+
+            Assert.False(PlaceMonster().gameObject.activeSelf);
+        }
     }
 }
