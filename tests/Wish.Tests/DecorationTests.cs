@@ -173,7 +173,8 @@ namespace Wish.Tests
             Assert.False(jar.Wishing);
             Assert.True(jar.CompletedWish);
         }
-            static HungryMonster PlaceMonster()
+
+        static HungryMonster PlaceMonster()
         {
             HungryMonster monster;
             using (Engine.Build())
