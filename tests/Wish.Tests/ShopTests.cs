@@ -33,11 +33,13 @@ namespace Wish.Tests
 
         public PlayerWorld()
         {
-            Engine.Reset();
+            TestWorld.Reset();
             UnityEngine.Random.InitState(7);
             Environment.SetEnvironmentVariable("WISH_DATA_PATH", dataPath);
             Settings.LoadSettings();
             Scenes.Register();
+            // The save lives on the boot object of the first scene, which outlasts scene loads.
+            UnityEngine.Object.DontDestroyOnLoad(new GameObject("GameSave").AddComponent<GameSave>());
             SceneManager.LoadScene(PlayerScene.Name);
             SceneManager.LoadScene(PlayerScene.TestName, LoadSceneMode.Additive);
             GameSave.Instance.CurrentSave = new GameSaveData { characterData = Character, worldData = new WorldData() };
@@ -46,7 +48,7 @@ namespace Wish.Tests
 
         public void Dispose()
         {
-            Engine.Reset();
+            TestWorld.Reset();
             Environment.SetEnvironmentVariable("WISH_DATA_PATH", null);
             if (Directory.Exists(dataPath))
             {
