@@ -39,6 +39,8 @@ namespace Wish
             BuildUseItems();
             BuildPrefabs();
 
+            // The session's world: the host makes its network object when this scene loads.
+            new GameObject("NetworkWorld").AddComponent<NetworkWorld>();
             new GameObject("AudioManager").AddComponent<AudioManager>();
             FloatingTextManager floatingText = new GameObject("FloatingTextManager").AddComponent<FloatingTextManager>();
             Set(floatingText, "_floatingTextPrefab", Engine.Prefab("FloatingText").AddComponent<TextMeshProUGUI>());
@@ -53,8 +55,15 @@ namespace Wish
             player.AddComponent<Rigidbody2D>();
             player.AddComponent<CircleCollider2D>().radius = 0.3f;
             player.AddComponent<Player>();
+            // Idle in single player; in a session the NetworkManager gives it its network object.
+            player.AddComponent<NetworkPlayer>();
 
-            Child(player, "Graphics").AddComponent<SpriteRenderer>();
+            GameObject graphics = Child(player, "Graphics");
+            graphics.AddComponent<SpriteRenderer>();
+            // The body layers; a mount shifts them by its rider offset.
+            PlayerAnimationLayers layers = Child(graphics, "AnimationLayers").AddComponent<PlayerAnimationLayers>();
+            Set(layers, "_player", player.GetComponent<Player>());
+            MainMenuScene.Rig(layers);
             Child(player, "PlayerInput").AddComponent<PlayerInput>();
 
             // The trigger around the player that finds the interactables in reach.
@@ -169,17 +178,18 @@ namespace Wish
             Set(controller, "dialogueText", Child(box, "Text", typeof(RectTransform)).AddComponent<TextMeshProUGUI>());
             Set(controller, "nameText", Child(box, "Name", typeof(RectTransform)).AddComponent<TextMeshProUGUI>());
             Set(controller, "bustImage", Child(box, "Bust", typeof(RectTransform)).AddComponent<Image>());
-            // Four response buttons, for menus such as the mana infuser's.
-            List<UnityEngine.UI.Button> responses = new List<UnityEngine.UI.Button>();
-            List<TextMeshProUGUI> responseTexts = new List<TextMeshProUGUI>();
+
+            // The response buttons, Response0..3, each with its text.
+            List<UnityEngine.UI.Button> buttons = new List<UnityEngine.UI.Button>();
+            List<TextMeshProUGUI> texts = new List<TextMeshProUGUI>();
             for (int i = 0; i < 4; i++)
             {
-                GameObject response = Child(box, "Response" + i, typeof(RectTransform), typeof(Image));
-                responses.Add(response.AddComponent<UnityEngine.UI.Button>());
-                responseTexts.Add(Child(response, "Text", typeof(RectTransform)).AddComponent<TextMeshProUGUI>());
+                GameObject response = Child(box, "Response" + i, typeof(RectTransform));
+                buttons.Add(response.AddComponent<UnityEngine.UI.Button>());
+                texts.Add(Child(response, "Text", typeof(RectTransform)).AddComponent<TextMeshProUGUI>());
             }
-            Set(controller, "responseButtons", responses);
-            Set(controller, "responseTexts", responseTexts);
+            Set(controller, "responseButtons", buttons);
+            Set(controller, "responseTexts", texts);
         }
 
         #endregion

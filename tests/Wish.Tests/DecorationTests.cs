@@ -87,6 +87,8 @@ namespace Wish.Tests
 
             PressInteract();
             PressInteract();
+            // Stepping away so that no drop is picked up before it is counted.
+            Player.Instance.SetPosition(new Vector2(20, 0));
             Assert.Equal(10f, Character.Professions[ProfessionType.Exploration].experience);
             Assert.True(chest.Graphics.GetComponent<Animator>().GetBool("Open"));
             Engine.Run(2f);
