@@ -92,7 +92,7 @@ namespace Wish.Tests
             List<ShopLoot> stock = SaleManager.Instance.merchantItems[ShopScene.GeneralStore][0];
             Assert.Equal(3, rows.Count);
             Assert.Equal("Bread 50 <sprite=\"gold_icon\" index=0>", rows[0]);
-            Assert.Equal(stock.Select(loot => loot.item.name), rows.Skip(1).Select(row => row.Split(' ')[0]));
+            Assert.Equal(stock.Select(loot => loot.item.name), Rows(shop).Skip(1).Select(row => row.itemNameTMP.text));
             Assert.Equal("100", shop.transform.Find("Money/Coins").GetComponent<TextMeshProUGUI>().text);
         }
 
