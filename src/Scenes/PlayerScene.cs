@@ -38,6 +38,8 @@ namespace Wish
         {
             BuildUseItems();
             BuildPrefabs();
+            // The outline PlayerInteractions draws around the object in reach.
+            Resources.Register("Materials/Outline", new Material(Shader.Find("Sprites/Outline")));
 
             // The session's world: the host makes its network object when this scene loads.
             new GameObject("NetworkWorld").AddComponent<NetworkWorld>();

@@ -36,8 +36,12 @@ namespace UnityEngine.Tilemaps
             }
         }
 
+        // Tiles set while the scene is still being built; they are asked for their data once it has loaded.
+        List<Vector3Int> pending = new List<Vector3Int>();
+
         // Setting a tile asks it for its data (TileBase.GetTileData), which gives the cell its sprite,
-        // color, transform and flags; setting null empties the cell.
+        // color, transform and flags; setting null empties the cell. A tilemap that has not woken yet
+        // asks when it wakes, as the engine only asks tiles once the scene is loaded.
         public void SetTile(Vector3Int position, TileBase tile)
         {
             if (tile == null)
@@ -48,6 +52,30 @@ namespace UnityEngine.Tilemaps
             Cell cell = new Cell { tile = tile, color = Color.white, transform = Identity };
             cells[position] = cell;
             Grow(position);
+            if (!awoken)
+            {
+                pending.Add(position);
+                return;
+            }
+            Refresh(position, cell);
+        }
+
+        void Awake()
+        {
+            foreach (Vector3Int position in pending)
+            {
+                Cell cell;
+                if (cells.TryGetValue(position, out cell))
+                {
+                    Refresh(position, cell);
+                }
+            }
+            pending.Clear();
+        }
+
+        void Refresh(Vector3Int position, Cell cell)
+        {
+            TileBase tile = cell.tile;
             TileData data = new TileData { color = Color.white, transform = Identity, flags = TileFlags.None };
             try
             {
