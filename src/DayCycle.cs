@@ -198,9 +198,8 @@ namespace Wish
                 }
             }
 
-            // Compares day-of-month only; UpdateTime keeps every day in month 2 and year rollovers
-            // reset the day, so this check holds.
-            if (Time.Day >= nextDay.Day)
+            // The day is over once the clock reaches midnight of the next day.
+            if (Time >= nextDay.Date)
             {
                 if (GameManager.Multiplayer && NetworkGameManager.Instance.networkPlayers.Count >= 1)
                 {
@@ -382,14 +381,11 @@ namespace Wish
             // Each new day starts at 6:00; leaving month 2 jumps to 1 February of the next year,
             // so a year holds 28 days.
             previousDay = previousDay.AddDays(1);
-            if(previousDay.Month != 2)
+            if(previousDay.Month != 2 || previousDay.Day > 28)
             {
-                Time = new DateTime(previousDay.Year + 1, 2, 1, 6, 0, 0, DateTimeKind.Utc).ToUniversalTime();
+                previousDay = new DateTime(previousDay.Year + 1, 2, 1, 6, 0, 0, DateTimeKind.Utc).ToUniversalTime();
             }
-            else
-            {
-                Time = new DateTime(previousDay.Year, previousDay.Month, previousDay.Day, 6, 0, 0, DateTimeKind.Utc).ToUniversalTime();    
-            }
+            Time = new DateTime(previousDay.Year, previousDay.Month, previousDay.Day, 6, 0, 0, DateTimeKind.Utc).ToUniversalTime();
             nextDay = previousDay.AddDays(1);
             // Only the owner records day-progress flags, marking every day up to today as reached.
             if (GameManager.Owner)

@@ -1220,7 +1220,9 @@ namespace Wish
         }
 
         /// <summary>
-        /// Wakes the player into the new day and raises onCompleteSleep.
+        /// Runs the overnight pass (the world's on the host or in single player, then the
+        /// character's), starts the next day at its morning hour, wakes the player and raises
+        /// onCompleteSleep.
         /// </summary>
         public void FinishSleeping()
         {
@@ -1229,6 +1231,12 @@ namespace Wish
             RemovePauseObject(SleepPause);
             if (SingletonBehaviour<DayCycle>.Instance)
             {
+                if (GameManager.Owner)
+                {
+                    SingletonBehaviour<WorldController>.Instance.UpdateWorldForOverNight();
+                }
+                SingletonBehaviour<WorldController>.Instance.UpdateCharacterOvernight();
+                SingletonBehaviour<DayCycle>.Instance.GoToNextDay();
                 SingletonBehaviour<DayCycle>.Instance.DayEnding = false;
             }
             onCompleteSleep?.Invoke();

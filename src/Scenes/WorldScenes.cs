@@ -1,0 +1,238 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+using TMPro;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+namespace Wish
+{
+    /// <summary>
+    /// The areas the game travels between, in their plainest form: each holds the objects the code
+    /// looks up by name or type (the "GlobalLight", the scene settings table, the area's main
+    /// music) and the portals that lead out of it.
+    /// </summary>
+    public static class WorldScenes
+    {
+        /// <summary>
+        /// Build index, name, map type, town, interior, light multiplier.
+        /// </summary>
+        private static readonly (int index, string name, MapType map, TownType town, bool interior, float light)[] Areas =
+        {
+            (10, "2playerfarm", MapType.Farm, TownType.SunHaven, false, 1f),
+            (11, "Town9", MapType.Normal, TownType.SunHaven, false, 1f),
+            (12, "Bar", MapType.House, TownType.SunHaven, true, 1f),
+            (13, "DragonsMeet", MapType.Normal, TownType.SunHaven, false, 1f),
+            (14, "Sewer", MapType.Normal, TownType.Withergate, true, 0.5f),
+            (15, "Withergate", MapType.Normal, TownType.Withergate, false, 1f),
+            (16, "Withergatecastletransition", MapType.Normal, TownType.Withergate, false, 1f),
+            (17, "TrainInterior", MapType.House, TownType.SunHaven, true, 1f),
+            (18, "Quarry", MapType.Mine, TownType.SunHaven, false, 1f),
+            (19, "Wilderness1", MapType.Forest, TownType.SunHaven, false, 1f),
+            (20, "Leftoffarm", MapType.Normal, TownType.SunHaven, false, 1f),
+            (21, "Tier1House0", MapType.House, TownType.SunHaven, true, 1f),
+            (22, "Tier1House1", MapType.House, TownType.SunHaven, true, 1f),
+            (23, "Tier1House2", MapType.House, TownType.SunHaven, true, 1f),
+            (24, "Tier1House3", MapType.House, TownType.SunHaven, true, 1f),
+            (25, "Tier1House4", MapType.House, TownType.SunHaven, true, 1f),
+            (26, "Tier1House5", MapType.House, TownType.SunHaven, true, 1f),
+            (27, "Tier1House6", MapType.House, TownType.SunHaven, true, 1f),
+            (28, "Tier1House7", MapType.House, TownType.SunHaven, true, 1f),
+        };
+
+        private static readonly Dictionary<TownType, AudioClip> Music = new Dictionary<TownType, AudioClip>();
+
+        public static void Register()
+        {
+            foreach (var area in Areas)
+            {
+                var a = area;
+                SceneManager.Register(a.index, a.name, () => Build(a.name, a.town));
+            }
+        }
+
+        /// <summary>
+        /// The persistent objects of the "Player" scene that keep time and move the player between
+        /// areas: the play settings, the clock with its HUD and light keys, the screen fade and
+        /// the managers of the overnight pass.
+        /// </summary>
+        public static void BuildManagers()
+        {
+            PlaySettings play = ScriptableObject.CreateInstance<PlaySettings>();
+            play.name = "PlaySettings";
+            play.enableDayCycle = true;
+            play.DayCycleSpeed = Speed.x1;
+            Set(new GameObject("PlaySettingsManager").AddComponent<PlaySettingsManager>(), "_playSettings", play);
+
+            GameObject hud = new GameObject("TimeHUD", typeof(RectTransform));
+            DayCycle dayCycle = new GameObject("DayCycle").AddComponent<DayCycle>();
+            foreach (string field in new[] { "_dayTMP", "_weekdayTMP", "_timeTMP", "_moneyTMP", "_ticketsTMP", "_orbsTMP" })
+            {
+                Set(dayCycle, field, Child(hud, field.Trim('_').Replace("TMP", "Text")).AddComponent<TextMeshProUGUI>());
+            }
+            Set(dayCycle, "_money", Child(hud, "Money"));
+            Set(dayCycle, "_tickets", Child(hud, "Tickets"));
+            Set(dayCycle, "_orbs", Child(hud, "Orbs"));
+            Set(dayCycle, "_weatherImage", Child(hud, "Weather").AddComponent<Image>());
+            foreach (string field in new[] { "_dayImage", "_nightImage", "_rainingDayImage", "_rainingNightImage" })
+            {
+                Set(dayCycle, field, Sprite.Create(new Texture2D(8, 8), new Rect(0, 0, 8, 8), new Vector2(0.5f, 0.5f)));
+            }
+            // Bright from morning to afternoon, dim in the evening, dark after midnight.
+            Set(dayCycle, "_lightSettings", new[]
+            {
+                new LightSettings { hour = 6, globalLightColor = Color.white, globalLightIntensity = 1f },
+                new LightSettings { hour = 18, globalLightColor = Color.white, globalLightIntensity = 0.5f },
+                new LightSettings { hour = 30, globalLightColor = Color.black, globalLightIntensity = 0.2f },
+            });
+
+            ScenePortalManager portals = new GameObject("ScenePortalManager").AddComponent<ScenePortalManager>();
+            portals.screenFade = Child(hud, "ScreenFade").AddComponent<Image>();
+            portals.screenFade.color = Color.clear;
+            portals.loadingGameTMP = Child(hud, "LoadingText").AddComponent<TextMeshProUGUI>();
+
+            foreach (Type manager in new[] { typeof(WorldController), typeof(FoliageManager), typeof(MailManager), typeof(NPCManager), typeof(SaleManager) })
+            {
+                new GameObject(manager.Name).AddComponent(manager);
+            }
+            // The boards draw their daily and weekly tasks from these lists each night.
+            BulletinBoardManager boards = new GameObject("BulletinBoardManager").AddComponent<BulletinBoardManager>();
+            List<QuestAsset> tasks = new List<QuestAsset> { Task("FireCrystalDeliveryQuest", 1), Task("PracticeApplesQuest", 1) };
+            Set(boards, "sunHavenBulletinBoardQuests", tasks);
+            Set(boards, "withergateBulletinBoardQuests", tasks);
+            Set(boards, "nelvariBulletinBoardQuests", tasks);
+            Set(boards, "barracksCommissionQuests", new List<QuestAsset> { Task("BarracksCommissionQuest", 7) });
+        }
+
+        private static QuestAsset Task(string name, int days)
+        {
+            QuestAsset task = ScriptableObject.CreateInstance<QuestAsset>();
+            task.name = name;
+            task.questName = name;
+            task.daysToDo = days;
+            return task;
+        }
+
+        private static GameObject Child(GameObject parent, string name)
+        {
+            GameObject child = new GameObject(name, typeof(RectTransform));
+            child.transform.SetParent(parent.transform, false);
+            return child;
+        }
+
+        private static void Build(string name, TownType town)
+        {
+            new GameObject("GlobalLight").AddComponent<Light>();
+            new GameObject("GameManager").AddComponent<GameManager>();
+            SettingsTable();
+            MainMusic(town);
+            switch (name)
+            {
+                case "Town9":
+                    Portal("ToFarm", new Vector2(0, -20), "2playerfarm", new Vector2(30, 40));
+                    ScenePortalSpot bar = Portal("BarDoor", new Vector2(10, 10), "Bar", new Vector2(5, 1));
+                    Set(bar, "hasOpenAndCloseTime", true);
+                    Set(bar, "openTime", 12f);
+                    Set(bar, "closeTime", 24f);
+                    ScenePortalSpot sewer = Portal("SewerGrate", new Vector2(-10, 10), "Sewer", new Vector2(2, 2));
+                    Progress key = ScriptableObject.CreateInstance<Progress>();
+                    key.progressID = "JourneyToWithergateCutscene2";
+                    Set(sewer, "_progessChecks", new List<Progress> { key });
+                    Set(sewer, "_cantEnterNotificiation", "The grate is locked.");
+                    break;
+                case "Bar":
+                    ScenePortalSpot exit = Portal("BarExit", new Vector2(5, -2), "Town9", Vector2.zero);
+                    Set(exit, "_returnPortal", true);
+                    GameObject bard = new GameObject("BardMusic");
+                    bard.transform.position = new Vector3(10, 10, 0);
+                    AudioSource song = bard.AddComponent<AudioSource>();
+                    song.clip = AudioClip.Create("bard", 44100, 1, 44100, false);
+                    song.loop = true;
+                    MusicZone zone = bard.AddComponent<MusicZone>();
+                    zone.minDistance = 2;
+                    zone.maxDistance = 10;
+                    break;
+                case "2playerfarm":
+                    Portal("ToTown", new Vector2(30, 44), "Town9", new Vector2(0, -16));
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// Every area's settings, keyed by build index and by name, as the manager's inspector
+        /// table holds them.
+        /// </summary>
+        private static void SettingsTable()
+        {
+            SceneSettingsManager manager = new GameObject("SceneSettingsManager").AddComponent<SceneSettingsManager>();
+            foreach (var area in Areas)
+            {
+                SceneSettings settings = ScriptableObject.CreateInstance<SceneSettings>();
+                settings.name = area.name;
+                settings.sceneName = area.name;
+                settings.mapType = area.map;
+                settings.townType = area.town;
+                settings.interior = area.interior;
+                settings.globalLightMultiplier = area.light;
+                settings.prePlacedDecorations = new List<DecorationSpot>();
+                manager.sceneDictionary[area.index] = settings;
+                manager.sceneNameDictionary[area.name] = settings;
+                manager.sceneIndexDictionary[area.name] = area.index;
+            }
+        }
+
+        /// <summary>
+        /// Each town has its own day music; the clip is one asset, so moving between areas of
+        /// the same town keeps the playing instance.
+        /// </summary>
+        private static void MainMusic(TownType town)
+        {
+            if (!Music.TryGetValue(town, out AudioClip clip) || !clip)
+            {
+                clip = Music[town] = AudioClip.Create(town + "Music", 44100, 1, 44100, false);
+            }
+            GameObject music = new GameObject("MainMusic");
+            AudioSource source = music.AddComponent<AudioSource>();
+            source.clip = clip;
+            source.volume = 0.5f;
+            source.loop = true;
+            music.AddComponent<MainMusic>();
+        }
+
+        /// <summary>
+        /// A walk-in portal: a trigger box that sends the player to the target scene and spot.
+        /// </summary>
+        private static ScenePortalSpot Portal(string name, Vector2 position, string scene, Vector2 destination)
+        {
+            GameObject go = new GameObject(name);
+            go.transform.position = position;
+            BoxCollider2D box = go.AddComponent<BoxCollider2D>();
+            box.size = new Vector2(2, 2);
+            box.isTrigger = true;
+            ScenePortalSpot portal = go.AddComponent<ScenePortalSpot>();
+            portal.SetScene(scene);
+            portal.SetTeleportDestination(destination);
+            Set(portal, "_facingDirection", Direction.Any);
+            Set(portal, "_progessChecks", new List<Progress>());
+            Set(portal, "_cantEnterNotificiation", "");
+            Set(portal, "enterOverrideText", "");
+            return portal;
+        }
+
+        /// <summary>
+        /// Sets a private serialized field, as the inspector does.
+        /// </summary>
+        private static void Set(object target, string field, object value)
+        {
+            Type type = target.GetType();
+            FieldInfo info = null;
+            while (info == null && type != null)
+            {
+                info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                type = type.BaseType;
+            }
+            info.SetValue(target, value);
+        }
+    }
+}

@@ -1,0 +1,152 @@
+using System;
+using System.IO;
+using System.Reflection;
+using TMPro;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Wish.Tests
+{
+    public class DayCycleTests : IDisposable
+    {
+        readonly string dataPath = Path.Combine(Path.GetTempPath(), "wish-day-" + Guid.NewGuid().ToString("N"));
+
+        public DayCycleTests()
+        {
+            Environment.SetEnvironmentVariable("WISH_DATA_PATH", dataPath);
+            Engine.Reset();
+        }
+
+        public void Dispose()
+        {
+            Engine.Reset();
+            Environment.SetEnvironmentVariable("WISH_DATA_PATH", null);
+            if (Directory.Exists(dataPath))
+            {
+                Directory.Delete(dataPath, true);
+            }
+        }
+
+        static PlaySettings Play => PlaySettingsManager.PlaySettings;
+
+        /// <summary>
+        /// The Player scene with an area loaded beside it, as StartGame leaves them.
+        /// </summary>
+        static DayCycle World(Speed speed, string area = "Town9")
+        {
+            Scenes.Register();
+            SceneManager.Register(1, "Player", () =>
+            {
+                new GameObject("GameSave").AddComponent<GameSave>().AddNewCharacter(new CharacterData { characterName = "Ana" });
+                WorldScenes.BuildManagers();
+                GameObject player = new GameObject("Player");
+                player.AddComponent<Player>();
+                player.AddComponent<QuestList>();
+            });
+            Settings.LoadSettings();
+            SceneManager.LoadScene("Player");
+            Play.DayCycleSpeed = speed;
+            SceneManager.LoadScene(area, LoadSceneMode.Additive);
+            DayCycle dayCycle = DayCycle.Instance;
+            dayCycle.Initialize();
+            Engine.Step();
+            return dayCycle;
+        }
+
+        [Fact]
+        public void TimePassesWithTheFrameLoopAtThePlaySettingsSpeed()
+        {
+            DayCycle dayCycle = World(Speed.x100);
+            DateTime start = dayCycle.Time;
+            Engine.Run(3f);
+            Assert.Equal(300, (dayCycle.Time - start).TotalMinutes, 0);
+            Assert.Equal("Day 1", GameObject.Find("dayText").GetComponent<TextMeshProUGUI>().text);
+        }
+    
+        [Fact]
+        public void TheCalendarRollsTwentyEightDaysAYearAndLeapYearsToo()
+        {
+            DayCycle dayCycle = World(Speed.x1);
+            for (int day = 2; day <= 28 * 4 + 2; day++)
+            {
+                dayCycle.GoToNextDay();
+                Assert.Equal(day, DayCycle.Day);
+                Assert.Equal(6, dayCycle.Time.Hour);
+                Assert.Equal(2, dayCycle.Time.Month);
+            }
+            Assert.Equal(new DateTime(5, 2, 2, 6, 0, 0), dayCycle.Time);
+            Assert.True(GameSave.Instance.GetProgressBoolWorld("Day114"));
+        }
+
+        [Fact]
+        public void TheLastDayOfTheYearRunsItsFullLength()
+        {
+            DayCycle dayCycle = World(Speed.x100);
+            for (int day = 2; day <= 28; day++)
+            {
+                dayCycle.GoToNextDay();
+            }
+            Engine.Run(1f);
+            Assert.Equal(new DateTime(1, 2, 28), dayCycle.Time.Date);
+            Assert.Equal(7 * 60 + 40, dayCycle.Time.TimeOfDay.TotalMinutes, 0);
+        }
+
+        [Fact]
+        public void AtMidnightThePlayerPassesOutAndTheNextDayStartsAfterTheOvernightPass()
+        {
+            DayCycle dayCycle = World(Speed.x1000);
+            Play.skipEndOfDayScreen = true;
+            int dayEnds = 0, dayStarts = 0;
+            DayCycle.OnDayEnd += () => dayEnds++;
+            DayCycle.OnDayStart += () => dayStarts++;
+            Assert.True(Engine.RunUntil(() => dayEnds == 1, 5f));
+            Engine.Step();
+            Assert.Equal(1, dayStarts);
+            Assert.Equal(2, DayCycle.Day);
+            Assert.Equal(6, dayCycle.Time.Hour);
+            Assert.False(Player.Instance.Sleeping);
+            Assert.False(dayCycle.DayEnding);
+        }
+    
+        [Fact]
+        public void TheGlobalLightFollowsTheHourAndTheSceneSettings()
+        {
+            DayCycle dayCycle = World(Speed.x0);
+            dayCycle.Time = new DateTime(1, 2, 1, 12, 0, 0);
+            Engine.Step();
+            Assert.Equal(0.75f, dayCycle.GlobalLight.intensity, 3);
+            Assert.True(GameObject.Find("Money").activeSelf);
+
+            Engine.Reset();
+            dayCycle = World(Speed.x0, "Sewer");
+            GameSave.Instance.SetProgressBoolWorld("Raining", true);
+            dayCycle.Initialize();
+            dayCycle.Time = new DateTime(1, 2, 1, 12, 0, 0);
+            Engine.Step();
+            Assert.Equal(0.375f, dayCycle.GlobalLight.intensity, 3);
+            Assert.False(dayCycle.Raining);
+            Assert.NotNull(GameObject.Find("Tickets"));
+            Assert.Null(GameObject.Find("Money"));
+        }
+
+        [Fact]
+        public void TheAreaMusicFadesInAndAMusicZoneQuietensItNearby()
+        {
+            World(Speed.x0, "Bar");
+            AudioSource music = GameObject.Find("MainMusic").GetComponent<AudioSource>();
+            Assert.Equal("SunHavenMusic", music.clip.name);
+            Engine.Run(8f);
+            Assert.True(music.isPlaying);
+            Player.Instance.transform.position = new Vector3(50, 50, 0);
+            Engine.Step();
+            Assert.Equal(0.5f * Settings.MasterAudioLevel * Settings.MusicAudioLevel, music.volume, 3);
+            Player.Instance.transform.position = new Vector3(10, 11, 0);
+            Engine.Step();
+            Engine.Step();
+            Assert.Equal(0f, music.volume, 3);
+            Assert.True(GameObject.Find("BardMusic").GetComponent<AudioSource>().isPlaying);
+        }
+    }
+}
