@@ -157,7 +157,7 @@ namespace Wish
             SingletonBehaviour<GameSave>.Instance.SetProgressBoolCharacter("TalkedToLucia", true);
             SingletonBehaviour<GameSave>.Instance.SetProgressBoolCharacter("TalkedToAnne", true);
             SingletonBehaviour<GameSave>.Instance.SetProgressBoolCharacter("TalkedToNathaniel", true);
-            SingletonBehaviour<GameSave>.Instance.SetProgressBoolCharacter("intro", true);
+            SingletonBehaviour<GameSave>.Instance.SetProgressBoolCharacter("Intro", true);
             Cutscene.InInstancedCustcene = false;
         }
     }

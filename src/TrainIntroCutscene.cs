@@ -50,7 +50,7 @@ namespace Wish
             SingletonBehaviour<GameSave>.Instance.SetProgressBoolCharacter("TalkedToLucia", true);
             SingletonBehaviour<GameSave>.Instance.SetProgressBoolCharacter("TalkedToNathaniel", true);
             SingletonBehaviour<GameSave>.Instance.SetProgressBoolCharacter("TalkedToLynn", true);
-            SingletonBehaviour<GameSave>.Instance.SetProgressBoolCharacter("intro", true);
+            SingletonBehaviour<GameSave>.Instance.SetProgressBoolCharacter("Intro", true);
         }
 
         protected override IEnumerator SceneRoutine()
