@@ -1,12 +1,15 @@
+using UnityEngine.SceneManagement;
+
 namespace Wish
 {
     /// <summary>
-    /// Registers every scene built in code with the scene manager.
+    /// The scenes of the build, by build index and name, each built in code.
     /// </summary>
     public static class Scenes
     {
         public static void Register()
         {
+            SceneManager.Register(0, MainMenuScene.Name, MainMenuScene.Build);
             WorldScenes.Register();
         }
     }
