@@ -1,58 +1,18 @@
 using System;
-using System.IO;
-using System.Reflection;
 using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 using Xunit;
 
 namespace Wish.Tests
 {
-    public class DayCycleTests : IDisposable
+    public class DayCycleTests : WorldRig
     {
-        readonly string dataPath = Path.Combine(Path.GetTempPath(), "wish-day-" + Guid.NewGuid().ToString("N"));
-
-        public DayCycleTests()
-        {
-            Environment.SetEnvironmentVariable("WISH_DATA_PATH", dataPath);
-            Engine.Reset();
-        }
-
-        public void Dispose()
-        {
-            Engine.Reset();
-            Environment.SetEnvironmentVariable("WISH_DATA_PATH", null);
-            if (Directory.Exists(dataPath))
-            {
-                Directory.Delete(dataPath, true);
-            }
-        }
-
         static PlaySettings Play => PlaySettingsManager.PlaySettings;
 
-        /// <summary>
-        /// The Player scene with an area loaded beside it, as StartGame leaves them.
-        /// </summary>
         static DayCycle World(Speed speed, string area = "Town9")
         {
-            Scenes.Register();
-            SceneManager.Register(1, "Player", () =>
-            {
-                new GameObject("GameSave").AddComponent<GameSave>().AddNewCharacter(new CharacterData { characterName = "Ana" });
-                WorldScenes.BuildManagers();
-                GameObject player = new GameObject("Player");
-                player.AddComponent<Player>();
-                player.AddComponent<QuestList>();
-            });
-            Settings.LoadSettings();
-            SceneManager.LoadScene("Player");
-            Play.DayCycleSpeed = speed;
-            SceneManager.LoadScene(area, LoadSceneMode.Additive);
-            DayCycle dayCycle = DayCycle.Instance;
-            dayCycle.Initialize();
-            Engine.Step();
-            return dayCycle;
+            return Start(speed, area);
         }
 
         [Fact]
