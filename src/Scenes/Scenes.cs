@@ -10,6 +10,12 @@ namespace Wish
         public static void Register()
         {
             SceneManager.Register(0, MainMenuScene.Name, MainMenuScene.Build);
+            SceneManager.Register(PlayerScene.BuildIndex, PlayerScene.Name, () =>
+            {
+                PlayerScene.Build();
+                WorldScenes.BuildManagers();
+            });
+            SceneManager.Register(PlayerScene.TestBuildIndex, PlayerScene.TestName, PlayerScene.BuildTestArea);
             WorldScenes.Register();
         }
     }
