@@ -402,7 +402,7 @@ namespace Wish
             originalTimePosition = _timeTMP.transform.localPosition;
         }
 
-        private static bool _initialized;
+        private bool _initialized;
 
         public void Initialize()
         {

@@ -53,9 +53,9 @@ namespace Wish
         }
 
         /// <summary>
-        /// The persistent objects of the "Player" scene that keep time and move the player between
-        /// areas: the play settings, the clock with its HUD and light keys, the screen fade and
-        /// the managers of the overnight pass.
+        /// The objects of the "Player" scene that keep time: the play settings, the clock with its
+        /// HUD and light keys, and the managers of the overnight pass. (The screen fade and scene
+        /// travel live on the boot object the main menu keeps.)
         /// </summary>
         public static void BuildManagers()
         {
@@ -77,7 +77,7 @@ namespace Wish
             Set(dayCycle, "_weatherImage", Child(hud, "Weather").AddComponent<Image>());
             foreach (string field in new[] { "_dayImage", "_nightImage", "_rainingDayImage", "_rainingNightImage" })
             {
-                Set(dayCycle, field, Sprite.Create(new Texture2D(8, 8), new Rect(0, 0, 8, 8), new Vector2(0.5f, 0.5f)));
+                Set(dayCycle, field, Blank());
             }
             // Bright from morning to afternoon, dim in the evening, dark after midnight.
             Set(dayCycle, "_lightSettings", new[]
@@ -87,15 +87,22 @@ namespace Wish
                 new LightSettings { hour = 30, globalLightColor = Color.black, globalLightIntensity = 0.2f },
             });
 
-            ScenePortalManager portals = new GameObject("ScenePortalManager").AddComponent<ScenePortalManager>();
-            portals.screenFade = Child(hud, "ScreenFade").AddComponent<Image>();
-            portals.screenFade.color = Color.clear;
-            portals.loadingGameTMP = Child(hud, "LoadingText").AddComponent<TextMeshProUGUI>();
-
-            foreach (Type manager in new[] { typeof(WorldController), typeof(FoliageManager), typeof(MailManager), typeof(NPCManager), typeof(SaleManager) })
+            foreach (Type manager in new[] { typeof(WorldController), typeof(FoliageManager), typeof(MailManager), typeof(SaleManager) })
             {
                 new GameObject(manager.Name).AddComponent(manager);
             }
+            // The overnight pass and the boards read the player's quest list; until the quest log
+            // joins the Player scene, a bare list with its start banner stands under the player.
+            GameObject player = GameObject.Find("Player");
+            if (!player.GetComponentInChildren<QuestList>(true))
+            {
+                GameObject quests = Child(player, "QuestList");
+                Set(quests.AddComponent<QuestList>(), "questStart", Child(quests, "QuestStart").AddComponent<CanvasGroup>());
+            }
+
+            // The people the cutscenes bring in for the length of a scene.
+            NPCManager npcs = new GameObject("NPCManager").AddComponent<NPCManager>();
+            Set(npcs, "temporaryNPCPrefabs", new List<NPCAI> { Npc("Lucia"), Npc("Nathaniel"), Npc("Emmett") });
             // The boards draw their daily and weekly tasks from these lists each night.
             BulletinBoardManager boards = new GameObject("BulletinBoardManager").AddComponent<BulletinBoardManager>();
             List<QuestAsset> tasks = new List<QuestAsset> { Task("FireCrystalDeliveryQuest", 1), Task("PracticeApplesQuest", 1) };
@@ -103,6 +110,28 @@ namespace Wish
             Set(boards, "withergateBulletinBoardQuests", tasks);
             Set(boards, "nelvariBulletinBoardQuests", tasks);
             Set(boards, "barracksCommissionQuests", new List<QuestAsset> { Task("BarracksCommissionQuest", 7) });
+        }
+
+        /// <summary>
+        /// A person: a body that walks its paths, with its picture in "Graphics" and its bust.
+        /// </summary>
+        private static NPCAI Npc(string name)
+        {
+            GameObject root = Engine.Prefab(name);
+            root.AddComponent<Rigidbody2D>();
+            root.AddComponent<BoxCollider2D>().size = new Vector2(0.5f, 0.5f);
+            GameObject graphics = new GameObject("Graphics");
+            graphics.transform.SetParent(root.transform, false);
+            graphics.AddComponent<SpriteRenderer>();
+            NPCAI npc = root.AddComponent<NPCAI>();
+            Set(npc, "_npcName", name);
+            Set(npc, "_bust", Blank());
+            return npc;
+        }
+
+        private static Sprite Blank()
+        {
+            return Sprite.Create(new Texture2D(8, 8), new Rect(0, 0, 8, 8), new Vector2(0.5f, 0.5f));
         }
 
         private static QuestAsset Task(string name, int days)
@@ -140,6 +169,9 @@ namespace Wish
                     key.progressID = "JourneyToWithergateCutscene2";
                     Set(sewer, "_progessChecks", new List<Progress> { key });
                     Set(sewer, "_cantEnterNotificiation", "The grate is locked.");
+                    BarCutscene barScene = Scene<BarCutscene>("BarCutscene", new Vector2(20, 0));
+                    Set(barScene, "_playerPath", Path(new Vector2(20, 0), new Vector2(16, 0)));
+                    Set(barScene, "_luciaPath", Path(new Vector2(8, 0), new Vector2(14, 0)));
                     break;
                 case "Bar":
                     ScenePortalSpot exit = Portal("BarExit", new Vector2(5, -2), "Town9", Vector2.zero);
@@ -198,6 +230,41 @@ namespace Wish
             source.volume = 0.5f;
             source.loop = true;
             music.AddComponent<MainMusic>();
+        }
+
+        /// <summary>
+        /// A cutscene with its progress flag, started by a trigger the player walks into.
+        /// </summary>
+        private static T Scene<T>(string name, Vector2 trigger) where T : Cutscene
+        {
+            GameObject go = new GameObject(name);
+            T cutscene = go.AddComponent<T>();
+            Progress progress = ScriptableObject.CreateInstance<Progress>();
+            progress.name = name;
+            progress.progressID = name;
+            Set(cutscene, "_cutsceneProgress", progress);
+
+            GameObject triggerObject = new GameObject(name + "Trigger");
+            triggerObject.transform.position = trigger;
+            BoxCollider2D box = triggerObject.AddComponent<BoxCollider2D>();
+            box.size = new Vector2(2, 2);
+            box.isTrigger = true;
+            ProgressTrigger start = triggerObject.AddComponent<ProgressTrigger>();
+            start.cutscene = cutscene;
+            Set(start, "_progressCompleteTriggers", new List<Progress>());
+            Set(start, "_progessIncompleteTriggers", new List<Progress>());
+            Set(start, "_completeQuests", new List<QuestAsset>());
+            return cutscene;
+        }
+
+        private static List<PathDescription> Path(params Vector2[] points)
+        {
+            List<PathDescription> path = new List<PathDescription>();
+            foreach (Vector2 point in points)
+            {
+                path.Add(new PathDescription { location = point });
+            }
+            return path;
         }
 
         /// <summary>

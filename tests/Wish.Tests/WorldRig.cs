@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -16,15 +17,13 @@ namespace Wish.Tests
         public WorldRig()
         {
             Environment.SetEnvironmentVariable("WISH_DATA_PATH", dataPath);
-            Engine.Reset();
-            GameManager.SceneTransitioning = false;
+            TestWorld.Reset();
             Cutscene.Active = false;
         }
 
         public void Dispose()
         {
-            Engine.Reset();
-            SceneManager.Register(1, "Player", () => { });
+            TestWorld.Reset();
             Environment.SetEnvironmentVariable("WISH_DATA_PATH", null);
             if (Directory.Exists(dataPath))
             {
@@ -34,26 +33,31 @@ namespace Wish.Tests
 
         public static PlaySettings Play => PlaySettingsManager.PlaySettings;
 
+        /// <summary>
+        /// Boots to the main menu and starts a new character's game in the area, as Play does.
+        /// </summary>
         public static DayCycle Start(Speed speed, string area = "Town9")
         {
             Scenes.Register();
-            SceneManager.Register(1, "Player", () =>
+            SceneManager.LoadScene(MainMenuScene.Name);
+            GameSave.Instance.CurrentSave = new GameSaveData
             {
-                new GameObject("GameSave").AddComponent<GameSave>().AddNewCharacter(new CharacterData { characterName = "Ana" });
-                WorldScenes.BuildManagers();
-                GameObject player = new GameObject("Player");
-                player.tag = "Player";
-                player.AddComponent<Rigidbody2D>();
-                player.AddComponent<CircleCollider2D>().radius = 0.3f;
-                player.AddComponent<Player>();
-                player.AddComponent<QuestList>();
-            });
-            Settings.LoadSettings();
-            SceneManager.LoadScene("Player");
+                characterData = new CharacterData
+                {
+                    characterName = "Ana",
+                    professions = new Dictionary<ProfessionType, Profession>
+                    {
+                        { ProfessionType.Combat, new Profession() },
+                        { ProfessionType.Farming, new Profession() },
+                        { ProfessionType.Mining, new Profession() },
+                        { ProfessionType.Exploration, new Profession() }
+                    }
+                },
+                worldData = new WorldData()
+            };
+            ScenePortalManager.Instance.StartGame(Vector2.zero, area);
+            Engine.RunUntil(() => ScenePortalManager.Instance.FinishedLoadingInitialScenes && !GameManager.SceneTransitioning, 5f);
             Play.DayCycleSpeed = speed;
-            SceneManager.LoadScene(area, LoadSceneMode.Additive);
-            ScenePortalManager.Instance.InitializeScene();
-            Engine.Step();
             return DayCycle.Instance;
         }
     }
