@@ -54,22 +54,42 @@ namespace Wish.Tests
         }
 
         [Fact]
-        public void AtMidnightThePlayerPassesOutAndTheNextDayStartsAfterTheOvernightPass()
+        public void AtMidnightThePlayerPassesOutAndAKeyStartsTheNextMorningAfterTheOvernightPass()
+        {
+            DayCycle dayCycle = World(Speed.x1000);
+            int dayStarts = 0;
+            DayCycle.OnDayStart += () => dayStarts++;
+            Assert.True(Engine.RunUntil(() => Player.Instance.Sleeping, 5f));
+            Assert.True(dayCycle.DayEnding);
+            Assert.True(GameObject.Find("OvernightUI").activeSelf);
+            Assert.True(Player.Instance.Paused);
+
+            Engine.Run(1f);
+            Assert.True(Player.Instance.Sleeping);
+            Input.Press(KeyCode.Space);
+            Engine.Step();
+            Input.Release(KeyCode.Space);
+            Engine.Step();
+            Assert.False(Player.Instance.Sleeping);
+            Assert.Null(GameObject.Find("OvernightUI"));
+            Assert.Equal(1, dayStarts);
+            Assert.Equal(new DateTime(1, 2, 2, 6, 0, 0), dayCycle.Time.Date.AddHours(dayCycle.Time.Hour));
+            Assert.Equal(2, DayCycle.Day);
+            Assert.True(GameSave.Instance.GetProgressBoolWorld("Day2"));
+            Assert.NotEqual(0, GameSave.Instance.GetProgressIntWorld("travelingmerchant0"));
+        }
+
+        [Fact]
+        public void WithTheEndOfDayScreenSkippedTheNightPassesAtOnce()
         {
             DayCycle dayCycle = World(Speed.x1000);
             Play.skipEndOfDayScreen = true;
-            int dayEnds = 0, dayStarts = 0;
-            DayCycle.OnDayEnd += () => dayEnds++;
-            DayCycle.OnDayStart += () => dayStarts++;
-            Assert.True(Engine.RunUntil(() => dayEnds == 1, 5f));
-            Engine.Step();
-            Assert.Equal(1, dayStarts);
-            Assert.Equal(2, DayCycle.Day);
+            Assert.True(Engine.RunUntil(() => DayCycle.Day == 2, 5f));
             Assert.Equal(6, dayCycle.Time.Hour);
             Assert.False(Player.Instance.Sleeping);
             Assert.False(dayCycle.DayEnding);
         }
-    
+
         [Fact]
         public void TheGlobalLightFollowsTheHourAndTheSceneSettings()
         {
