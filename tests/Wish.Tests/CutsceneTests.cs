@@ -1,0 +1,50 @@
+using UnityEngine;
+using Xunit;
+
+namespace Wish.Tests
+{
+    public class CutsceneTests : WorldRig
+    {
+        static void WalkInto(string trigger)
+        {
+            Player.Instance.transform.position = GameObject.Find(trigger).transform.position;
+            Engine.Step();
+            Engine.Step();
+        }
+
+        /// <summary>
+        /// Presses Continue until no dialogue is on, or the time runs out.
+        /// </summary>
+        static void ReadThrough(float seconds)
+        {
+            for (float t = 0; t < seconds; t += 0.25f)
+            {
+                if (DialogueController.Instance.DialogueOnGoing)
+                {
+                    Input.Press(KeyCode.Space);
+                    Engine.Step();
+                    Input.Release(KeyCode.Space);
+                }
+                Engine.Run(0.25f);
+            }
+        }
+
+        [Fact]
+        public void TheBarSceneBringsLuciaInAndEndsInTheBar()
+        {
+            Start(Speed.x1);
+            WalkInto("BarCutsceneTrigger");
+            Assert.True(Cutscene.Active);
+            Engine.Run(3f);
+            Assert.Equal(new Vector3(14, 0, 0), GameObject.Find("Lucia (Temporary)").transform.position);
+            Assert.True(DialogueController.Instance.DialogueOnGoing);
+            ReadThrough(5f);
+            Assert.False(Cutscene.Active);
+            Assert.Equal("Bar", ScenePortalManager.ActiveSceneName);
+            Assert.Equal(new Vector2(175.9167f, 97.81644f), (Vector2)Player.Instance.transform.position);
+            Assert.True(GameSave.Instance.GetProgressBoolCharacter("BarCutscene"));
+            Assert.True(GameSave.Instance.GetProgressBoolCharacter("luciacutscene"));
+            Assert.Null(GameObject.Find("Lucia (Temporary)"));
+        }
+    }
+}
