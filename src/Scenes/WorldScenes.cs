@@ -75,6 +75,13 @@ namespace Wish
             Set(dayCycle, "_tickets", Child(hud, "Tickets"));
             Set(dayCycle, "_orbs", Child(hud, "Orbs"));
             Set(dayCycle, "_weatherImage", Child(hud, "Weather").AddComponent<Image>());
+
+            // The help hints the cutscenes leave on screen, one per id.
+            GameObject hint = Engine.Prefab("HelpTitleNotification");
+            HelpTitleNotification hintPrefab = hint.AddComponent<HelpTitleNotification>();
+            GameObject hintText = Child(hint, "Text");
+            Set(hintPrefab, "_text", hintText.AddComponent<TextMeshProUGUI>());
+            Set(Child(hud, "HelpNotification").AddComponent<HelpNotification>(), "_notificationPrefab", hintPrefab);
             foreach (string field in new[] { "_dayImage", "_nightImage", "_rainingDayImage", "_rainingNightImage" })
             {
                 Set(dayCycle, field, Blank());
@@ -187,6 +194,9 @@ namespace Wish
                     break;
                 case "2playerfarm":
                     Portal("ToTown", new Vector2(30, 44), "Town9", new Vector2(0, -16));
+                    GuardForestCutscene guard = Scene<GuardForestCutscene>("GuardForestCutscene", new Vector2(30, 30));
+                    Set(guard, "_playerPath", Path(new Vector2(30, 30), new Vector2(30, 24)));
+                    Set(guard, "_luciaPath", Path(new Vector2(32, 26), new Vector2(32, 22)));
                     break;
             }
         }

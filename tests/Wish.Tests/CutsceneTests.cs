@@ -46,5 +46,23 @@ namespace Wish.Tests
             Assert.True(GameSave.Instance.GetProgressBoolCharacter("luciacutscene"));
             Assert.Null(GameObject.Find("Lucia (Temporary)"));
         }
+    
+        [Fact]
+        public void LuciaMeetsThePlayerOnTheFarmAndHandsOverTheHouse()
+        {
+            Start(Speed.x1, "2playerfarm");
+            Player.Instance.Inventory.AddItem(2001, 5, false);
+            WalkInto("GuardForestCutsceneTrigger");
+            Engine.Run(2f);
+            Assert.Equal(new Vector3(32, 22, 0), GameObject.Find("Lucia (Temporary)").transform.position);
+            ReadThrough(6f);
+            Assert.False(Cutscene.Active);
+            Assert.False(Player.Instance.Inventory.HasEnough(2001, 1));
+            Assert.True(Player.Instance.Inventory.HasEnough(3000, 1));
+            Assert.True(Player.Instance.Inventory.HasEnough(10100, 1));
+            Assert.Equal("Place your house anywhere!", GameObject.Find("HelpNotification").GetComponentInChildren<TMPro.TextMeshProUGUI>().text);
+            Assert.True(GameSave.Instance.GetProgressBoolCharacter("GuardForestCutscene"));
+            Assert.Null(GameObject.Find("Lucia (Temporary)"));
+        }
     }
 }
