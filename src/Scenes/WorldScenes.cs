@@ -172,13 +172,24 @@ namespace Wish
                     Set(bar, "openTime", 12f);
                     Set(bar, "closeTime", 24f);
                     ScenePortalSpot sewer = Portal("SewerGrate", new Vector2(-10, 10), "Sewer", new Vector2(2, 2));
-                    Progress key = ScriptableObject.CreateInstance<Progress>();
-                    key.progressID = "JourneyToWithergateCutscene2";
-                    Set(sewer, "_progessChecks", new List<Progress> { key });
+                    Set(sewer, "_progessChecks", new List<Progress> { Flag("JourneyToWithergateCutscene2") });
                     Set(sewer, "_cantEnterNotificiation", "The grate is locked.");
                     BarCutscene barScene = Scene<BarCutscene>("BarCutscene", new Vector2(20, 0));
                     Set(barScene, "_playerPath", Path(new Vector2(20, 0), new Vector2(16, 0)));
                     Set(barScene, "_luciaPath", Path(new Vector2(8, 0), new Vector2(14, 0)));
+
+                    // The bulletin board's two parts: the second plays once the board was opened.
+                    GameObject barrier = new GameObject("BoardBarrier");
+                    barrier.AddComponent<BoxCollider2D>().size = new Vector2(10, 1);
+                    barrier.SetActive(false);
+                    BulletinBoardCutscene1_Start boardStart = Scene<BulletinBoardCutscene1_Start>("BulletinBoardCutscene1", new Vector2(0, 20));
+                    Set(boardStart, "luciaLocation", new PathDescription { location = new Vector2(0, 26) });
+                    Set(boardStart, "barrier", barrier);
+                    BulletinBoardCutscene2_End boardEnd = Scene<BulletinBoardCutscene2_End>("BulletinBoardCutscene2", new Vector2(0, 22));
+                    Set(boardEnd, "luciaLocation", new PathDescription { location = new Vector2(0, 26) });
+                    Set(boardEnd, "barrier", barrier);
+                    Set(GameObject.Find("BulletinBoardCutscene2Trigger").GetComponent<ProgressTrigger>(), "_progressCompleteTriggers",
+                        new List<Progress> { Flag("BulletinBoardCutscene1"), Flag("OpenedBulletinBoard") });
                     break;
                 case "Bar":
                     ScenePortalSpot exit = Portal("BarExit", new Vector2(5, -2), "Town9", Vector2.zero);
@@ -249,10 +260,7 @@ namespace Wish
         {
             GameObject go = new GameObject(name);
             T cutscene = go.AddComponent<T>();
-            Progress progress = ScriptableObject.CreateInstance<Progress>();
-            progress.name = name;
-            progress.progressID = name;
-            Set(cutscene, "_cutsceneProgress", progress);
+            Set(cutscene, "_cutsceneProgress", Flag(name));
 
             GameObject triggerObject = new GameObject(name + "Trigger");
             triggerObject.transform.position = trigger;
@@ -265,6 +273,14 @@ namespace Wish
             Set(start, "_progessIncompleteTriggers", new List<Progress>());
             Set(start, "_completeQuests", new List<QuestAsset>());
             return cutscene;
+        }
+
+        private static Progress Flag(string id)
+        {
+            Progress progress = ScriptableObject.CreateInstance<Progress>();
+            progress.name = id;
+            progress.progressID = id;
+            return progress;
         }
 
         private static List<PathDescription> Path(params Vector2[] points)

@@ -64,5 +64,24 @@ namespace Wish.Tests
             Assert.True(GameSave.Instance.GetProgressBoolCharacter("GuardForestCutscene"));
             Assert.Null(GameObject.Find("Lucia (Temporary)"));
         }
+    
+        [Fact]
+        public void LuciaIntroducesTheBulletinBoardBehindAFadeAndABarrier()
+        {
+            Start(Speed.x1);
+            GameSave.Instance.SetProgressBoolCharacter("OpenedBulletinBoard", true);
+            WalkInto("BulletinBoardCutscene1Trigger");
+            Engine.Run(2f);
+            Assert.NotNull(GameObject.Find("BoardBarrier"));
+            Assert.Equal(new Vector2(0, 24), (Vector2)Player.Instance.transform.position);
+            ReadThrough(4f);
+            Assert.False(Cutscene.Active);
+            Assert.False(GameSave.Instance.GetProgressBoolCharacter("OpenedBulletinBoard"));
+            Assert.True(GameSave.Instance.GetProgressBoolCharacter("BulletinBoardCutscene1"));
+            Assert.Equal("Open the bulletin board and accept the two tasks.", GameObject.Find("HelpNotification").GetComponentInChildren<TMPro.TextMeshProUGUI>().text);
+
+            WalkInto("BulletinBoardCutscene2Trigger");
+            Assert.False(Cutscene.Active);
+        }
     }
 }
