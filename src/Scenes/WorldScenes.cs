@@ -107,6 +107,21 @@ namespace Wish
                 Set(quests.AddComponent<QuestList>(), "questStart", Child(quests, "QuestStart").AddComponent<CanvasGroup>());
             }
 
+            // The lantern the first night's cutscene lights around the player; off until then.
+            GameObject lantern = new GameObject("Point Light");
+            lantern.transform.SetParent(player.transform, false);
+            lantern.AddComponent<Light>().type = LightType.Point;
+            lantern.AddComponent<LightFlicker>();
+            lantern.SetActive(false);
+
+            // Scenes that change area halfway live here, beside the player, so they outlast the area
+            // they start in; their triggers stand in that area.
+            LuciaCutscene lucia = Cutscene<LuciaCutscene>("LuciaCutscene");
+            Set(lucia, "_playerPath", Path(new Vector2(30, 0), new Vector2(30, -6)));
+            Set(lucia, "_luciaPath", Path(new Vector2(28, 0), new Vector2(28, -8)));
+            Set(lucia, "_nathanielPath", Path(new Vector2(28, 2), new Vector2(40, 2)));
+            Cutscene<LuciaCutscene2>("LuciaCutscene2");
+
             // The people the cutscenes bring in for the length of a scene.
             NPCManager npcs = new GameObject("NPCManager").AddComponent<NPCManager>();
             Set(npcs, "temporaryNPCPrefabs", new List<NPCAI> { Npc("Lucia"), Npc("Nathaniel"), Npc("Emmett") });
@@ -178,6 +193,10 @@ namespace Wish
                     Set(barScene, "_playerPath", Path(new Vector2(20, 0), new Vector2(16, 0)));
                     Set(barScene, "_luciaPath", Path(new Vector2(8, 0), new Vector2(14, 0)));
 
+                    // The first evening: Lucia and Nathaniel greet the player and Lucia leads the way
+                    // to the farm.
+                    Trigger("LuciaCutscene", UnityEngine.Object.FindObjectOfType<LuciaCutscene>(), new Vector2(30, 0));
+
                     // The bulletin board's two parts: the second plays once the board was opened.
                     GameObject barrier = new GameObject("BoardBarrier");
                     barrier.AddComponent<BoxCollider2D>().size = new Vector2(10, 1);
@@ -208,6 +227,11 @@ namespace Wish
                     GuardForestCutscene guard = Scene<GuardForestCutscene>("GuardForestCutscene", new Vector2(30, 30));
                     Set(guard, "_playerPath", Path(new Vector2(30, 30), new Vector2(30, 24)));
                     Set(guard, "_luciaPath", Path(new Vector2(32, 26), new Vector2(32, 22)));
+
+                    // Once the house stands, the player walks in for the first time.
+                    Trigger("LuciaCutscene2", UnityEngine.Object.FindObjectOfType<LuciaCutscene2>(), new Vector2(40, 30));
+                    Set(GameObject.Find("LuciaCutscene2Trigger").GetComponent<ProgressTrigger>(), "_progressCompleteTriggers",
+                        new List<Progress> { Flag("LuciaCutscene") });
                     break;
             }
         }
@@ -258,10 +282,26 @@ namespace Wish
         /// </summary>
         private static T Scene<T>(string name, Vector2 trigger) where T : Cutscene
         {
-            GameObject go = new GameObject(name);
-            T cutscene = go.AddComponent<T>();
-            Set(cutscene, "_cutsceneProgress", Flag(name));
+            T cutscene = Cutscene<T>(name);
+            Trigger(name, cutscene, trigger);
+            return cutscene;
+        }
 
+        /// <summary>
+        /// A cutscene object saving the flag of its name when it completes.
+        /// </summary>
+        private static T Cutscene<T>(string name) where T : Cutscene
+        {
+            T cutscene = new GameObject(name).AddComponent<T>();
+            Set(cutscene, "_cutsceneProgress", Flag(name));
+            return cutscene;
+        }
+
+        /// <summary>
+        /// The trigger that starts a cutscene when the player walks into it.
+        /// </summary>
+        private static void Trigger(string name, Cutscene cutscene, Vector2 trigger)
+        {
             GameObject triggerObject = new GameObject(name + "Trigger");
             triggerObject.transform.position = trigger;
             BoxCollider2D box = triggerObject.AddComponent<BoxCollider2D>();
@@ -272,7 +312,6 @@ namespace Wish
             Set(start, "_progressCompleteTriggers", new List<Progress>());
             Set(start, "_progessIncompleteTriggers", new List<Progress>());
             Set(start, "_completeQuests", new List<QuestAsset>());
-            return cutscene;
         }
 
         private static Progress Flag(string id)

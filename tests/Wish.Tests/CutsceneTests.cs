@@ -83,5 +83,35 @@ namespace Wish.Tests
             WalkInto("BulletinBoardCutscene2Trigger");
             Assert.False(Cutscene.Active);
         }
+    
+        [Fact]
+        public void TheFirstEveningEndsOnTheFarmWithTheLanternLitAndTheHouseSceneFollows()
+        {
+            DayCycle dayCycle = Start(Speed.x1);
+            WalkInto("LuciaCutsceneTrigger");
+            Assert.Equal(21, dayCycle.Time.Hour);
+            Assert.False(dayCycle.IncrementTime);
+            ReadThrough(20f);
+            Assert.False(Cutscene.Active);
+            Assert.Equal("2playerfarm", ScenePortalManager.ActiveSceneName);
+            Assert.True(dayCycle.IncrementTime);
+            Assert.True(Player.Instance.Inventory.HasEnough(10100, 1));
+            Assert.Null(GameObject.Find("Nathaniel (Temporary)"));
+            Assert.Equal(new Vector3(353.9167f, 124.1562f, 0), GameObject.Find("Lucia (Temporary)").transform.position);
+            LightFlicker lantern = Player.Instance.transform.Find("Point Light").GetComponent<LightFlicker>();
+            Assert.True(lantern.gameObject.activeSelf);
+            Assert.Equal(0.9f, lantern.baseIntensity, 3);
+
+            GameSave.Instance.SetProgressIntWorld("HousesPlaced", 1);
+            GameSave.Instance.CurrentWorld.HousePortalSpots[0] = new SerializedVector2(36, 36);
+            WalkInto("LuciaCutscene2Trigger");
+            Engine.Run(6f);
+            Assert.False(Cutscene.Active);
+            Assert.Equal("Tier1House0", ScenePortalManager.ActiveSceneName);
+            Assert.Equal(new Vector2(48, 64.75f), (Vector2)Player.Instance.transform.position);
+            Assert.False(lantern.gameObject.activeSelf);
+            Assert.Equal(0, ScenePortalSpot.playerHouseNumber);
+            Assert.True(GameSave.Instance.GetProgressBoolCharacter("LuciaCutscene2"));
+        }
     }
 }
