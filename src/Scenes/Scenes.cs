@@ -16,6 +16,7 @@ namespace Wish
                 WorldScenes.BuildManagers();
             });
             SceneManager.Register(PlayerScene.TestBuildIndex, PlayerScene.TestName, PlayerScene.BuildTestArea);
+            SceneManager.Register(ForestScene.BuildIndex, ForestScene.Name, ForestScene.Build);
             WorldScenes.Register();
         }
     }
