@@ -61,7 +61,11 @@ namespace Wish
         {
             PlaySettings play = ScriptableObject.CreateInstance<PlaySettings>();
             play.name = "PlaySettings";
+            play.spawnEnemies = true;
+            play.spawnFish = true;
+            play.enableEmotes = true;
             play.enableDayCycle = true;
+            play.allowDeath = true;
             play.DayCycleSpeed = Speed.x1;
             Set(new GameObject("PlaySettingsManager").AddComponent<PlaySettingsManager>(), "_playSettings", play);
 
