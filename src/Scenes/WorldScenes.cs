@@ -128,7 +128,7 @@ namespace Wish
 
             // The people the cutscenes bring in for the length of a scene.
             NPCManager npcs = new GameObject("NPCManager").AddComponent<NPCManager>();
-            Set(npcs, "temporaryNPCPrefabs", new List<NPCAI> { Npc("Lucia"), Npc("Nathaniel"), Npc("Emmett") });
+            Set(npcs, "temporaryNPCPrefabs", new List<NPCAI> { Npc("Lucia"), Npc("Nathaniel"), Npc("Emmett"), Npc("Roza") });
             // The boards draw their daily and weekly tasks from these lists each night.
             BulletinBoardManager boards = new GameObject("BulletinBoardManager").AddComponent<BulletinBoardManager>();
             List<QuestAsset> tasks = new List<QuestAsset> { Task("FireCrystalDeliveryQuest", 1), Task("PracticeApplesQuest", 1) };
@@ -200,6 +200,29 @@ namespace Wish
                     // The first evening: Lucia and Nathaniel greet the player and Lucia leads the way
                     // to the farm.
                     Trigger("LuciaCutscene", UnityEngine.Object.FindObjectOfType<LuciaCutscene>(), new Vector2(30, 0));
+
+                    // Roza's training at the barracks, one part per lesson; each next part waits for
+                    // the dummy's flag of the lesson before.
+                    GameObject gate = new GameObject("BarracksBarrier");
+                    gate.AddComponent<BoxCollider2D>().size = new Vector2(10, 1);
+                    gate.SetActive(false);
+                    string previous = null;
+                    foreach ((string part, string lesson, Cutscene cutscene) in new (string, string, Cutscene)[]
+                    {
+                        ("BarracksIntro1", null, Scene<BarracksIntro1_Start>("BarracksIntro1", new Vector2(60, 0))),
+                        ("BarracksIntro2", "HitDummy3Times", Scene<BarracksIntro2_Middle>("BarracksIntro2", new Vector2(60, 4))),
+                        ("BarracksIntro3", "HitDummy3TimesAirborne", Scene<BarracksIntro3_Crossbow>("BarracksIntro3", new Vector2(60, 8))),
+                    })
+                    {
+                        Set(cutscene, "nathanielPath", Path(new Vector2(60, 14)));
+                        Set(cutscene, "barrier", gate);
+                        if (previous != null)
+                        {
+                            Set(GameObject.Find(part + "Trigger").GetComponent<ProgressTrigger>(), "_progressCompleteTriggers",
+                                new List<Progress> { Flag(previous), Flag(lesson) });
+                        }
+                        previous = part;
+                    }
 
                     // The bulletin board's two parts: the second plays once the board was opened.
                     GameObject barrier = new GameObject("BoardBarrier");

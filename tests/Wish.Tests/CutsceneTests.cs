@@ -113,5 +113,35 @@ namespace Wish.Tests
             Assert.Equal(0, ScenePortalSpot.playerHouseNumber);
             Assert.True(GameSave.Instance.GetProgressBoolCharacter("LuciaCutscene2"));
         }
+    
+        [Fact]
+        public void RozaTrainsThePlayerLessonByLessonAtTheBarracks()
+        {
+            Start(Speed.x1);
+            WalkInto("BarracksIntro2Trigger");
+            Assert.False(Cutscene.Active);
+
+            WalkInto("BarracksIntro1Trigger");
+            ReadThrough(5f);
+            Assert.True(Cutscene.WithinMultipartCutscene);
+            Assert.True(Player.Instance.Inventory.HasEnough(4000, 1));
+            Assert.True(GameSave.Instance.GetProgressBoolCharacter("BarracksIntro1"));
+            Assert.NotNull(GameObject.Find("BarracksBarrier"));
+            Assert.Equal("Hit the dummy 5 times with your sword.", GameObject.Find("HelpNotification").GetComponentInChildren<TMPro.TextMeshProUGUI>().text);
+
+            GameSave.Instance.SetProgressBoolCharacter("HitDummy3Times");
+            WalkInto("BarracksIntro2Trigger");
+            ReadThrough(5f);
+            Assert.False(GameSave.Instance.GetProgressBoolCharacter("HitDummy3Times"));
+            Assert.Equal("Hit the dummy 3 times while jumping", GameObject.Find("HelpNotification").GetComponentInChildren<TMPro.TextMeshProUGUI>().text);
+
+            GameSave.Instance.SetProgressBoolCharacter("HitDummy3TimesAirborne");
+            WalkInto("BarracksIntro3Trigger");
+            ReadThrough(5f);
+            Assert.False(Cutscene.Active);
+            Assert.True(Player.Instance.Inventory.HasEnough(201, 1));
+            Assert.True(GameSave.Instance.GetProgressBoolCharacter("BarracksIntro3"));
+            Assert.Equal("Hit the dummy 5 times with your crossbow", GameObject.Find("HelpNotification").GetComponentInChildren<TMPro.TextMeshProUGUI>().text);
+        }
     }
 }
