@@ -80,15 +80,15 @@ namespace Wish
         }
 
         /// <summary>
-        /// Refreshes capacity first. It returns false (placeable) if there is room for this animal
-        /// or the scene is a Farm map, and true only when both fail.
+        /// Refreshes capacity first. It returns false (placeable) only if there is room for this
+        /// animal and the scene is a Farm map.
         /// </summary>
         private bool InvalidPlaceable()
         {
             SingletonBehaviour<FarmAnimalHandler>.Instance.SetupAnimalCapacity();
-            if (SingletonBehaviour<FarmAnimalHandler>.Instance.CanPlaceNewFarmAnimal(animalToSpawnAi.animalCapacity))
+            if (!SingletonBehaviour<FarmAnimalHandler>.Instance.CanPlaceNewFarmAnimal(animalToSpawnAi.animalCapacity))
             {
-                return false;
+                return true;
             }
             
             if (SceneSettingsManager.Instance.GetCurrentSceneSettings?.mapType == MapType.Farm)

@@ -204,7 +204,7 @@ namespace Wish
 
         /// <summary>
         /// Every saved animal gets one step hungrier overnight (hunger counts down to 0, feeding
-        /// counts it up).
+        /// counts it up), and may give its product again the next day.
         /// </summary>
         public void UpdateAnimalsOvernight()
         {
@@ -219,6 +219,7 @@ namespace Wish
                 {
                     animal.hunger--;
                 }
+                animal.droppedItem = false;
             }
         }
 

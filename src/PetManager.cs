@@ -76,6 +76,8 @@ namespace Wish
             {
                 Debug.Log("Setting player pet");
                 SingletonBehaviour<GameSave>.Instance.CurrentSave.characterData.pet = item;
+                // The pet panel's icons read the chosen pet's name from this flag.
+                SingletonBehaviour<GameSave>.Instance.SetProgressStringCharacter("pet", _petDictionary[pet].name);
             }
             
             return newPet;
@@ -90,6 +92,7 @@ namespace Wish
             if (player == Player.Instance)
             {
                 SingletonBehaviour<GameSave>.Instance.CurrentSave.characterData.pet = null;
+                SingletonBehaviour<GameSave>.Instance.SetProgressStringCharacter("pet", "");
             }
         }
     }

@@ -95,7 +95,10 @@ namespace Wish
         private void BuyPet()
         {
             if (SingletonBehaviour<GameSave>.Instance.CurrentWorld.coins < price)
+            {
+                EndInteract(0);
                 return;
+            }
             
             SingletonBehaviour<GameSave>.Instance.SetProgressBoolCharacter("petunlock" + petToBuy, true);
             Player.Instance.AddMoney(-price);

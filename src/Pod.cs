@@ -32,6 +32,9 @@ namespace Wish
         protected override void Awake()
         {
             base.Awake();
+            _podStartPos = transform.position;
+            _dogStartPos = _dog.transform.position;
+            _topeeStartPos = _topee.transform.position;
         }
 
         /// <summary>

@@ -67,11 +67,8 @@ namespace Wish
         public Dictionary<int, SerializedVector2> HousePortalSpots => housePortalSpots ?? (housePortalSpots = new Dictionary<int, SerializedVector2>());
         [Index(8)] public virtual Dictionary<int, SerializedVector2> housePortalSpots { get; set; } = new Dictionary<int, SerializedVector2>();
 
-        /// <summary>
-        /// No initializer; may be null on a new or loaded world.
-        /// </summary>
-        [Index(9)] public virtual IList<AnimalPositionData> animals { get; set; }
-        [Index(10)] public virtual IList<PetPositionData> pets { get; set; }
+        [Index(9)] public virtual IList<AnimalPositionData> animals { get; set; } = new List<AnimalPositionData>();
+        [Index(10)] public virtual IList<PetPositionData> pets { get; set; } = new List<PetPositionData>();
 
         [Index(11)] public virtual int orbs { get; set; }
 

@@ -327,7 +327,7 @@ namespace Wish
         /// Gives each unset body-part field of a layer rig its own child: a mesh part, an
         /// animation index, a UI image or a plain transform, named after the field.
         /// </summary>
-        private static void Rig(MonoBehaviour rig)
+        internal static void Rig(MonoBehaviour rig)
         {
             foreach (FieldInfo field in rig.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
             {

@@ -54,7 +54,12 @@ namespace Wish
             player.AddComponent<CircleCollider2D>().radius = 0.3f;
             player.AddComponent<Player>();
 
-            Child(player, "Graphics").AddComponent<SpriteRenderer>();
+            GameObject graphics = Child(player, "Graphics");
+            graphics.AddComponent<SpriteRenderer>();
+            // The body layers; a mount shifts them by its rider offset.
+            PlayerAnimationLayers layers = Child(graphics, "AnimationLayers").AddComponent<PlayerAnimationLayers>();
+            Set(layers, "_player", player.GetComponent<Player>());
+            MainMenuScene.Rig(layers);
             Child(player, "PlayerInput").AddComponent<PlayerInput>();
 
             // The trigger around the player that finds the interactables in reach.
@@ -169,6 +174,18 @@ namespace Wish
             Set(controller, "dialogueText", Child(box, "Text", typeof(RectTransform)).AddComponent<TextMeshProUGUI>());
             Set(controller, "nameText", Child(box, "Name", typeof(RectTransform)).AddComponent<TextMeshProUGUI>());
             Set(controller, "bustImage", Child(box, "Bust", typeof(RectTransform)).AddComponent<Image>());
+
+            // The response buttons, Response0..3, each with its text.
+            List<UnityEngine.UI.Button> buttons = new List<UnityEngine.UI.Button>();
+            List<TextMeshProUGUI> texts = new List<TextMeshProUGUI>();
+            for (int i = 0; i < 4; i++)
+            {
+                GameObject response = Child(box, "Response" + i, typeof(RectTransform));
+                buttons.Add(response.AddComponent<UnityEngine.UI.Button>());
+                texts.Add(Child(response, "Text", typeof(RectTransform)).AddComponent<TextMeshProUGUI>());
+            }
+            Set(controller, "responseButtons", buttons);
+            Set(controller, "responseTexts", texts);
         }
 
         #endregion

@@ -17,6 +17,7 @@ namespace Wish
             });
             SceneManager.Register(PlayerScene.TestBuildIndex, PlayerScene.TestName, PlayerScene.BuildTestArea);
             SceneManager.Register(ForestScene.BuildIndex, ForestScene.Name, ForestScene.Build);
+            SceneManager.Register(RanchScene.BuildIndex, RanchScene.Name, RanchScene.Build);
             WorldScenes.Register();
         }
     }

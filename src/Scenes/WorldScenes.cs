@@ -42,6 +42,7 @@ namespace Wish
         };
 
         private static readonly Dictionary<TownType, AudioClip> Music = new Dictionary<TownType, AudioClip>();
+        private static AudioClip NightMusic;
 
         public static void Register()
         {
@@ -287,8 +288,8 @@ namespace Wish
         }
 
         /// <summary>
-        /// Each town has its own day music; the clip is one asset, so moving between areas of
-        /// the same town keeps the playing instance.
+        /// Each town has its own day music and all share the night music; a clip is one asset, so
+        /// moving between areas of the same town keeps the playing instance.
         /// </summary>
         private static void MainMusic(TownType town)
         {
@@ -296,12 +297,16 @@ namespace Wish
             {
                 clip = Music[town] = AudioClip.Create(town + "Music", 44100, 1, 44100, false);
             }
+            if (!NightMusic)
+            {
+                NightMusic = AudioClip.Create("NightMusic", 44100, 1, 44100, false);
+            }
             GameObject music = new GameObject("MainMusic");
             AudioSource source = music.AddComponent<AudioSource>();
             source.clip = clip;
             source.volume = 0.5f;
             source.loop = true;
-            music.AddComponent<MainMusic>();
+            Set(music.AddComponent<MainMusic>(), "nightTimeMusic", NightMusic);
         }
 
         /// <summary>

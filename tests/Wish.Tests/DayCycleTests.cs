@@ -112,7 +112,7 @@ namespace Wish.Tests
         }
 
         [Fact]
-        public void TheAreaMusicFadesInAndAMusicZoneQuietensItNearby()
+        public void TheAreaMusicFadesInQuietensNearAMusicZoneAndTurnsToNightMusicAtEight()
         {
             World(Speed.x0, "Bar");
             AudioSource music = GameObject.Find("MainMusic").GetComponent<AudioSource>();
@@ -127,6 +127,11 @@ namespace Wish.Tests
             Engine.Step();
             Assert.Equal(0f, music.volume, 3);
             Assert.True(GameObject.Find("BardMusic").GetComponent<AudioSource>().isPlaying);
+
+            DayCycle.Instance.Time = new DateTime(1, 2, 1, 20, 0, 0);
+            Engine.Run(6f);
+            Assert.Equal("NightMusic", music.clip.name);
+            Assert.True(music.isPlaying);
         }
     }
 }

@@ -14,6 +14,7 @@ namespace Wish.Tests
             GameManager.Multiplayer = false;
             GameManager.Host = false;
             GameManager.SceneTransitioning = false;
+            PlayerInput.DisabledButtons.Clear();
         }
     }
 }
