@@ -1,0 +1,410 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using BeardedManStudios.Forge.Networking;
+using BeardedManStudios.Forge.Networking.Unity;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Wish.Tests
+{
+    public class NetworkTests : IDisposable
+    {
+        readonly string dataPath = Path.Combine(Path.GetTempPath(), "wish-tests-" + Guid.NewGuid().ToString("N"));
+
+        public NetworkTests()
+        {
+            Environment.SetEnvironmentVariable("WISH_DATA_PATH", dataPath);
+            TestWorld.Reset();
+        }
+
+        public void Dispose()
+        {
+            TestWorld.Reset();
+            Environment.SetEnvironmentVariable("WISH_DATA_PATH", null);
+            Environment.SetEnvironmentVariable("WISH_HOST", null);
+            Environment.SetEnvironmentVariable("WISH_PORT", null);
+            if (Directory.Exists(dataPath))
+            {
+                Directory.Delete(dataPath, true);
+            }
+        }
+
+        static int FreePort()
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+
+        static void StartProgram()
+        {
+            Scenes.Register();
+            SceneManager.LoadScene(MainMenuScene.Name);
+            Engine.Step();
+        }
+
+        static void Click(string name)
+        {
+            Assert.True(EventSystem.Click(Object.FindObjectsOfType<GameObject>().FirstOrDefault(g => g.name == name)), "nothing to click: " + name);
+            Engine.Step();
+        }
+
+        // Host (or join) a multiplayer game with a new character, as a player does from the main menu.
+        static readonly string[] HostClicks = { "Play", "Multiplayer", "Host", "NewCharacter", "Confirm" };
+        static readonly string[] JoinClicks = { "Play", "Multiplayer", "Join", "NewCharacter", "Confirm", "Connect" };
+
+        static PlayerInfoPanel[] Panels()
+        {
+            return MainMenuController.Instance.playerList.GetComponentsInChildren<PlayerInfoPanel>();
+        }
+
+        /// <summary>
+        /// Starts the start program as a second process on this machine, pointed at this host.
+        /// </summary>
+        static Process StartSecondProgram(int port)
+        {
+            ProcessStartInfo start = new ProcessStartInfo("dotnet", "\"" + typeof(global::Wish.Host.Program).Assembly.Location + "\"")
+            {
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true,
+                UseShellExecute = false
+            };
+            start.Environment["WISH_HOST"] = "127.0.0.1";
+            start.Environment["WISH_PORT"] = port.ToString();
+            start.Environment["WISH_DATA_PATH"] = Path.Combine(Path.GetTempPath(), "wish-tests-" + Guid.NewGuid().ToString("N"));
+            Process second = new Process { StartInfo = start };
+            printed[second] = new System.Text.StringBuilder();
+            second.OutputDataReceived += (sender, line) =>
+            {
+                lock (printed[second])
+                {
+                    printed[second].AppendLine(line.Data);
+                }
+            };
+            second.Start();
+            second.BeginOutputReadLine();
+            return second;
+        }
+
+        static readonly System.Collections.Concurrent.ConcurrentDictionary<Process, System.Text.StringBuilder> printed =
+            new System.Collections.Concurrent.ConcurrentDictionary<Process, System.Text.StringBuilder>();
+
+        static string Printed(Process second)
+        {
+            lock (printed[second])
+            {
+                return printed[second].ToString();
+            }
+        }
+
+        /// <summary>
+        /// Gives the second program its commands, one every tenth of a second of real time, while
+        /// this program keeps running frames.
+        /// </summary>
+        static void Send(Process second, params string[] commands)
+        {
+            foreach (string command in commands)
+            {
+                second.StandardInput.WriteLine(command);
+                second.StandardInput.Flush();
+                RunRealTime(0.1f);
+            }
+        }
+
+        /// <summary>Ends the second program's input and answers what it printed.</summary>
+        static string Finish(Process second)
+        {
+            second.StandardInput.Close();
+            while (!second.WaitForExit(10))
+            {
+                Engine.Step();
+            }
+            second.WaitForExit();
+            Directory.Delete(second.StartInfo.Environment["WISH_DATA_PATH"], true);
+            string seen = Printed(second);
+            printed.TryRemove(second, out _);
+            second.Dispose();
+            return seen;
+        }
+
+        static void RunRealTime(float seconds)
+        {
+            RunRealTimeUntil(() => false, seconds);
+        }
+
+        // Frames in real time, so what travels between the two ends has time to arrive.
+        static bool RunRealTimeUntil(Func<bool> condition, float seconds)
+        {
+            Stopwatch clock = Stopwatch.StartNew();
+            while (!condition() && clock.Elapsed.TotalSeconds < seconds)
+            {
+                Engine.Step();
+                System.Threading.Thread.Sleep(2);
+            }
+            return condition();
+        }
+
+        static GameSave NewWorld()
+        {
+            GameSave save = new GameObject("GameSave").AddComponent<GameSave>();
+            save.AddNewCharacter(new CharacterData { characterName = "Ana" });
+            return save;
+        }
+
+        // The clock the world time runs on; it shows the time in a text.
+        static DayCycle NewDayCycle()
+        {
+            using (Engine.Build())
+            {
+                DayCycle dayCycle = new GameObject("DayCycle").AddComponent<DayCycle>();
+                TextMeshProUGUI clock = new GameObject("Time").AddComponent<TextMeshProUGUI>();
+                clock.transform.SetParent(dayCycle.transform);
+                typeof(DayCycle).GetField("_timeTMP", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(dayCycle, clock);
+                return dayCycle;
+            }
+        }
+
+        [Fact]
+        public void BootKeepsOneSharedManagerAcrossScenesBuildsTheItemsAndFindsNoSteam()
+        {
+            StringWriter printed = new StringWriter();
+            TextWriter console = Console.Out;
+            Console.SetOut(printed);
+            try
+            {
+                StartProgram();
+                SharedManager first = SharedManager.Instance;
+                SceneManager.LoadScene(MainMenuScene.Name);
+                Engine.Step();
+
+                Assert.Same(first, Assert.Single(Object.FindObjectsOfType<SharedManager>()));
+                Assert.True(ItemDatabase.ValidID(2001));
+                Assert.False(SteamManager.Initialized);
+                Assert.Contains("SteamAPI_Init() failed", printed.ToString());
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+        }
+
+        [Fact]
+        public void WithoutSteamNoLobbyIsListedAndTheNativeConnectMenuIsUsed()
+        {
+            StartProgram();
+            foreach (string name in JoinClicks.Take(5))
+            {
+                Click(name);
+            }
+
+            MainMenuController menu = MainMenuController.Instance;
+            Assert.True(menu.connectMenu.activeSelf);
+            Assert.True(menu.nativeConnectMenu.activeInHierarchy);
+            Assert.False(menu.steamConnectMenu.activeInHierarchy);
+            Assert.Empty(Object.FindObjectsOfType<ForgeSteamworksNETExample.ServerListEntry>(true));
+            Assert.Equal(Steamworks.CSteamID.Nil, ForgeSteamworksNETExample.SteamworksMultiplayerMenu.selectedLobby);
+            menu.steamMenu.ConnectToServer();
+            Engine.Step();
+            Assert.False(NetworkManager.Instance);
+        }
+
+        [Fact]
+        public void WorldTimeFlagsAndMoneySentByTheHostsWorldReachTheClientsHandlers()
+        {
+            GameSave save = NewWorld();
+            NewDayCycle().IncrementTime = false;
+            new GameObject("Network Game Manager").AddComponent<NetworkGameManager>();
+            TCPServer server = new TCPServer(3);
+            server.Connect("127.0.0.1", 0);
+            NetworkManager manager = Object.Instantiate(NetworkPrefabs.NetworkManager(null)).GetComponent<NetworkManager>();
+            manager.Initialize(server);
+            NetworkWorld hostWorld = Object.Instantiate(manager.WorldNetworkObject[0]).GetComponent<NetworkWorld>();
+            hostWorld.Initialize(server);
+
+            TCPClient client = new TCPClient();
+            client.Connect("127.0.0.1", server.Port);
+            NetworkWorld clientWorld = null;
+            Assert.True(RunRealTimeUntil(() => (clientWorld = Object.FindObjectsOfType<NetworkWorld>()
+                .FirstOrDefault(w => w.networkObject != null && w.networkObject.Networker == client)) != null, 30));
+            Assert.True(hostWorld.networkObject.IsOwner);
+            Assert.False(clientWorld.networkObject.IsOwner);
+
+            float rain = 0;
+            string mayor = null;
+            UnityEngine.Events.UnityAction<string, float> onFloat = (name, value) => rain = value;
+            UnityEngine.Events.UnityAction<string, string> onString = (name, value) => mayor = value;
+            GameSave.onSetProgressFloatWorld += onFloat;
+            GameSave.onSetProgressStringWorld += onString;
+            save.CurrentWorld.time = new DateTime(1, 1, 9, 14, 30, 0, DateTimeKind.Utc);
+            int coins = save.CurrentWorld.coins;
+            hostWorld.SendAddCoinsRPC(7, 50);
+            hostWorld.SendAddOrbsRPC(7, 3);
+            hostWorld.SendAddTicketsRPC(7, 2);
+            hostWorld.SendSetProgressBoolWorldRPC("BridgeFixed", true);
+            hostWorld.SendSetProgressFloatWorldRPC("Rain", 0.5f);
+            hostWorld.SendSetProgressStringWorldRPC("Mayor", "Ana");
+            hostWorld.SendSetProgressIntWorldRPC("Bells", 4);
+            Assert.True(RunRealTimeUntil(() => save.GetProgressIntWorld("Bells") == 4 && clientWorld.networkObject.hour == 14, 30));
+
+            // Sent to the others only, each change is applied once, by the client's handler.
+            Assert.Equal(coins + 50, save.CurrentWorld.coins);
+            Assert.Equal(3, save.CurrentWorld.orbs);
+            Assert.Equal(2, save.CurrentWorld.tickets);
+            Assert.True(save.GetProgressBoolWorld("BridgeFixed"));
+            GameSave.onSetProgressFloatWorld -= onFloat;
+            GameSave.onSetProgressStringWorld -= onString;
+            Assert.Equal(0.5f, rain);
+            Assert.Equal("Ana", mayor);
+            Assert.Equal(new[] { 9, 14, 30 }, new[] { clientWorld.networkObject.day, clientWorld.networkObject.hour, clientWorld.networkObject.minute });
+            client.Disconnect(false);
+        }
+
+        [Fact]
+        public void HostingFromTheMainMenuStartsTheSessionAndListsTheHostsOwnPanel()
+        {
+            Environment.SetEnvironmentVariable("WISH_PORT", FreePort().ToString());
+            StartProgram();
+            foreach (string name in HostClicks)
+            {
+                Click(name);
+            }
+            Engine.Run(0.2f);
+
+            Assert.True(NetworkManager.Instance.IsServer);
+            Assert.True(MainMenuController.Instance.lobbyMenu.activeSelf);
+            PlayerInfoPanel panel = Assert.Single(Panels());
+            Assert.True(panel.networkObject.IsOwner);
+            Assert.True(SingletonBehaviour<NetworkGameManager>.Instance);
+        }
+
+        [Fact]
+        public void AGameHostedFromTheMainMenuSendsItsPlayersPositionAndAnimationToAJoiner()
+        {
+            Environment.SetEnvironmentVariable("WISH_PORT", FreePort().ToString());
+            StartProgram();
+            foreach (string name in HostClicks)
+            {
+                Click(name);
+            }
+            Click("Start");
+            Engine.Run(0.5f);
+            Player host = Player.Instance;
+            NetworkPlayer hostNetwork = host.GetComponent<NetworkPlayer>();
+            Assert.True(hostNetwork.networkObject.IsOwner);
+            Assert.True(host.IsOwner);
+            Assert.NotEqual(0u, hostNetwork.networkObject.NetworkId);
+            Assert.Same(host, NetworkGameManager.Instance.players[host.ID]);
+
+            TCPClient client = new TCPClient();
+            client.Connect("127.0.0.1", ((TCPServer)NetworkManager.Instance.Networker).Port);
+            NetworkPlayer copy = null;
+            Assert.True(RunRealTimeUntil(() => (copy = Object.FindObjectsOfType<NetworkPlayer>()
+                .FirstOrDefault(p => p.networkObject != null && p.networkObject.Networker == client)) != null, 30));
+            host.transform.position = new Vector3(12, 7, 0);
+            host.facingDirection = Direction.West;
+            Assert.True(RunRealTimeUntil(() => Vector2.Distance(copy.transform.position, new Vector2(12, 7)) < 0.01f
+                && copy.networkObject.direction == (byte)Direction.West, 30));
+
+            Assert.Equal(Direction.West, copy.GetComponent<Player>().facingDirection);
+            Assert.True(copy.networkObject.grounded);
+            Assert.False(copy.GetComponent<Player>().IsOwner);
+            Assert.Same(host, Player.Instance);
+            client.Disconnect(false);
+        }
+
+        [Fact]
+        public void ASecondProgramJoinsTheHostOverLoopbackAndBothListTwoPanels()
+        {
+            int port = FreePort();
+            Environment.SetEnvironmentVariable("WISH_PORT", port.ToString());
+            StartProgram();
+            foreach (string name in HostClicks)
+            {
+                Click(name);
+            }
+
+            Process second = StartSecondProgram(port);
+            Send(second, JoinClicks.Select(name => "click " + name).ToArray());
+            Send(second, "wait 0.5", "click Ready", "wait 0.5");
+            RunRealTimeUntil(() => Panels().Length == 2 && Panels().Any(p => p.networkObject.ready), 30);
+            PlayerInfoPanel[] panels = Panels();
+            Send(second, "look");
+            string seen = Finish(second);
+
+            Assert.Contains("Connecting to 127.0.0.1:" + port, seen);
+            Assert.Equal(2, seen.Split('\n').Count(line => line.Trim() == "Ready: Ready"));
+            Assert.Equal(2, panels.Length);
+            Assert.True(panels.Single(p => !p.networkObject.IsOwner).networkObject.ready);
+            Assert.False(panels.Single(p => p.networkObject.IsOwner).networkObject.ready);
+        }
+
+        [Fact]
+        public void JoiningAGameAnotherProgramHostsShowsTheHostsPlayerAndWorld()
+        {
+            int port = FreePort();
+            Environment.SetEnvironmentVariable("WISH_PORT", port.ToString());
+            Process second = StartSecondProgram(port);
+            Send(second, HostClicks.Select(name => "click " + name).ToArray());
+            Send(second, "click Start", "wait 1");
+            Stopwatch starting = Stopwatch.StartNew();
+            while (!Printed(second).Contains("Hosting at") && starting.Elapsed.TotalSeconds < 40)
+            {
+                System.Threading.Thread.Sleep(20);
+            }
+            StartProgram();
+            foreach (string name in JoinClicks)
+            {
+                Click(name);
+            }
+
+            // The host runs its frames as this program runs its own. A new game starts on the
+            // train.
+            Vector2 train = new Vector2(76.833336f, 62.520020f);
+            NetworkPlayer hostPlayer = null;
+            NetworkWorld hostWorld = null;
+            Stopwatch clock = Stopwatch.StartNew();
+            while ((hostPlayer == null || hostWorld == null || Vector2.Distance(hostPlayer.transform.position, train) > 0.01f) && clock.Elapsed.TotalSeconds < 30)
+            {
+                Send(second, "wait 0.05");
+                hostPlayer = Object.FindObjectsOfType<NetworkPlayer>().FirstOrDefault(p => p.networkObject != null && !p.networkObject.IsOwner);
+                hostWorld = Object.FindObjectsOfType<NetworkWorld>().FirstOrDefault(w => w.networkObject != null);
+            }
+            string seen = Finish(second);
+
+            Assert.Contains("Hosting at 127.0.0.1:" + port, seen);
+            Assert.NotNull(hostPlayer);
+            Assert.True(hostPlayer.networkObject.Owner.IsHost);
+            Assert.True(Vector2.Distance(hostPlayer.transform.position, train) < 0.01f);
+            // The host's world object reaches the joiner; its clock follows once the Player scene
+            // has a DayCycle (NetworkWorld waits for one).
+            Assert.True(hostWorld.networkObject.Owner.IsHost);
+            Assert.False(hostWorld.networkObject.IsOwner);
+        }
+
+        [Fact]
+        public void JoiningWhereNoHostListensFailsCleanly()
+        {
+            Environment.SetEnvironmentVariable("WISH_HOST", "127.0.0.1");
+            Environment.SetEnvironmentVariable("WISH_PORT", FreePort().ToString());
+            MultiplayerMenu menu = new GameObject("Native Connect").AddComponent<MultiplayerMenu>();
+            menu.networkManager = NetworkPrefabs.NetworkManager(null);
+
+            menu.Connect();
+            Engine.Run(0.5f);
+
+            Assert.False(NetworkManager.Instance);
+            Assert.False(SingletonBehaviour<NetworkGameManager>.Instance);
+        }
+    }
+}
