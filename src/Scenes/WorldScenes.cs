@@ -54,9 +54,11 @@ namespace Wish
         }
 
         /// <summary>
-        /// The objects of the "Player" scene that keep time: the play settings, the clock with its
-        /// HUD and light keys, and the managers of the overnight pass. (The screen fade and scene
-        /// travel live on the boot object the main menu keeps.)
+        /// The objects of the "Player" scene that keep time and play the cutscenes: the play
+        /// settings, the clock with its HUD and light keys, the help hints, the managers of the
+        /// overnight pass, the player's lantern, the cutscenes that change area, and the
+        /// cutscene people and barracks commission added to the quest managers. (The screen fade
+        /// and scene travel live on the boot object the main menu keeps.)
         /// </summary>
         public static void BuildManagers()
         {
@@ -103,14 +105,7 @@ namespace Wish
             {
                 new GameObject(manager.Name).AddComponent(manager);
             }
-            // The overnight pass and the boards read the player's quest list; until the quest log
-            // joins the Player scene, a bare list with its start banner stands under the player.
             GameObject player = GameObject.Find("Player");
-            if (!player.GetComponentInChildren<QuestList>(true))
-            {
-                GameObject quests = Child(player, "QuestList");
-                Set(quests.AddComponent<QuestList>(), "questStart", Child(quests, "QuestStart").AddComponent<CanvasGroup>());
-            }
 
             // The lantern the first night's cutscene lights around the player; off until then.
             GameObject lantern = new GameObject("Point Light");
@@ -127,16 +122,12 @@ namespace Wish
             Set(lucia, "_nathanielPath", Path(new Vector2(28, 2), new Vector2(40, 2)));
             Cutscene<LuciaCutscene2>("LuciaCutscene2");
 
-            // The people the cutscenes bring in for the length of a scene.
-            NPCManager npcs = new GameObject("NPCManager").AddComponent<NPCManager>();
-            Set(npcs, "temporaryNPCPrefabs", new List<NPCAI> { Npc("Lucia"), Npc("Nathaniel"), Npc("Emmett"), Npc("Roza") });
-            // The boards draw their daily and weekly tasks from these lists each night.
-            BulletinBoardManager boards = new GameObject("BulletinBoardManager").AddComponent<BulletinBoardManager>();
-            List<QuestAsset> tasks = new List<QuestAsset> { Task("FireCrystalDeliveryQuest", 1), Task("PracticeApplesQuest", 1) };
-            Set(boards, "sunHavenBulletinBoardQuests", tasks);
-            Set(boards, "withergateBulletinBoardQuests", tasks);
-            Set(boards, "nelvariBulletinBoardQuests", tasks);
-            Set(boards, "barracksCommissionQuests", new List<QuestAsset> { Task("BarracksCommissionQuest", 7) });
+            // The people the cutscenes bring in for the length of a scene, beside the residents.
+            NPCManager npcs = UnityEngine.Object.FindObjectOfType<NPCManager>();
+            List<NPCAI> temporary = new List<NPCAI> { Npc("Lucia"), Npc("Nathaniel"), Npc("Emmett"), Npc("Roza") };
+            Set(npcs, "temporaryNPCPrefabs", temporary);
+            // The barracks post a weekly commission, drawn at the world's setup and each week.
+            Set(UnityEngine.Object.FindObjectOfType<BulletinBoardManager>(), "barracksCommissionQuests", new List<QuestAsset> { Task("BarracksCommissionQuest", 7) });
         }
 
         /// <summary>

@@ -18,12 +18,23 @@ namespace Wish.Tests
         {
             Environment.SetEnvironmentVariable("WISH_DATA_PATH", dataPath);
             TestWorld.Reset();
+            EndCutscenes();
+        }
+
+        /// <summary>
+        /// A restarted program runs no cutscene: the cutscene flags are back at their start.
+        /// </summary>
+        static void EndCutscenes()
+        {
             Cutscene.Active = false;
+            Cutscene.WithinMultipartCutscene = false;
+            Cutscene.InInstancedCustcene = false;
         }
 
         public void Dispose()
         {
             TestWorld.Reset();
+            EndCutscenes();
             Environment.SetEnvironmentVariable("WISH_DATA_PATH", null);
             if (Directory.Exists(dataPath))
             {
