@@ -147,6 +147,25 @@ namespace Wish
             return npc;
         }
 
+        /// <summary>
+        /// A person standing in the area under parent, shown by the scene that uses it.
+        /// </summary>
+        private static NPCAI Resident(GameObject parent, string name, Vector2 position)
+        {
+            GameObject root = new GameObject(name);
+            root.transform.SetParent(parent.transform, false);
+            root.transform.position = position;
+            root.AddComponent<Rigidbody2D>();
+            root.AddComponent<BoxCollider2D>().size = new Vector2(0.5f, 0.5f);
+            GameObject graphics = new GameObject("Graphics");
+            graphics.transform.SetParent(root.transform, false);
+            graphics.AddComponent<SpriteRenderer>();
+            NPCAI npc = root.AddComponent<NPCAI>();
+            Set(npc, "_npcName", name);
+            Set(npc, "_bust", Blank());
+            return npc;
+        }
+
         private static Sprite Blank()
         {
             return Sprite.Create(new Texture2D(8, 8), new Rect(0, 0, 8, 8), new Vector2(0.5f, 0.5f));
@@ -215,6 +234,15 @@ namespace Wish
                         }
                         previous = part;
                     }
+
+                    // Stephen the glorite thug before Nathaniel and Roza; the player decides.
+                    GameObject thugScene = new GameObject("GloriteThugAssets");
+                    GloriteThugCutscene thug = Scene<GloriteThugCutscene>("GloriteThugCutscene", new Vector2(80, 0));
+                    Set(thug, "assets", thugScene);
+                    Set(thug, "playerPath", new PathDescription { location = new Vector2(80, 2) });
+                    Set(thug, "nathaniel", Resident(thugScene, "Nathaniel", new Vector2(84, 2)));
+                    Set(thug, "roza", Resident(thugScene, "Roza", new Vector2(84, 0)));
+                    Set(thug, "gloriteThug", Resident(thugScene, "Stephen", new Vector2(82, 4)));
 
                     // The bulletin board's two parts: the second plays once the board was opened.
                     GameObject barrier = new GameObject("BoardBarrier");

@@ -29,6 +29,23 @@ namespace Wish.Tests
             }
         }
 
+        /// <summary>
+        /// Clicks the shown answer with that text.
+        /// </summary>
+        static void Choose(string text)
+        {
+            foreach (UnityEngine.UI.Button button in DialogueController.Instance.GetComponentsInChildren<UnityEngine.UI.Button>())
+            {
+                if (button.name.StartsWith("Response") && button.GetComponentInChildren<TMPro.TextMeshProUGUI>().text.Contains(text))
+                {
+                    UnityEngine.EventSystems.EventSystem.Click(button.gameObject);
+                    Engine.Step();
+                    return;
+                }
+            }
+            throw new System.InvalidOperationException("No answer " + text);
+        }
+
         [Fact]
         public void TheBarSceneBringsLuciaInAndEndsInTheBar()
         {
@@ -142,6 +159,27 @@ namespace Wish.Tests
             Assert.True(Player.Instance.Inventory.HasEnough(201, 1));
             Assert.True(GameSave.Instance.GetProgressBoolCharacter("BarracksIntro3"));
             Assert.Equal("Hit the dummy 5 times with your crossbow", GameObject.Find("HelpNotification").GetComponentInChildren<TMPro.TextMeshProUGUI>().text);
+        }
+    
+        [Fact]
+        public void ThePlayerDecidesStephensFateAndTheChoiceIsSaved()
+        {
+            Start(Speed.x1);
+            Assert.Null(GameObject.Find("GloriteThugAssets"));
+            WalkInto("GloriteThugCutsceneTrigger");
+            Assert.NotNull(GameObject.Find("GloriteThugAssets"));
+            Engine.Run(1.5f);
+            for (int line = 0; line < 3; line++)
+            {
+                ReadThrough(0.5f);
+            }
+            Choose("I saw him with my own eyes");
+            Assert.False(GameSave.Instance.TryGetProgressBoolCharacter("AcceptGloriteThug", out bool accepted) && accepted);
+            Assert.True(GameSave.Instance.TryGetProgressBoolCharacter("AcceptGloriteThug", out _));
+            ReadThrough(6f);
+            Assert.False(Cutscene.Active);
+            Assert.Null(GameObject.Find("GloriteThugAssets"));
+            Assert.True(GameSave.Instance.GetProgressBoolCharacter("GloriteThugCutscene"));
         }
     }
 }
