@@ -272,9 +272,10 @@ namespace Wish
         #region Held items
 
         /// <summary>
-        /// The axe, scythe and fishing rod, each registered at the path its item names.
+        /// The axe, scythe and fishing rod, each registered at the path its item names. The farm
+        /// builds them too.
         /// </summary>
-        private static void BuildHeldItems()
+        public static void BuildHeldItems()
         {
             Axe axe = HeldPrefab<Axe>("Rusty Axe");
             Set(axe, "_selection", Selection(axe.gameObject));

@@ -101,7 +101,7 @@ namespace Wish
                 new LightSettings { hour = 30, globalLightColor = Color.black, globalLightIntensity = 0.2f },
             });
 
-            foreach (Type manager in new[] { typeof(WorldController), typeof(FoliageManager), typeof(MailManager), typeof(SaleManager) })
+            foreach (Type manager in new[] { typeof(WorldController), typeof(FoliageManager) })
             {
                 new GameObject(manager.Name).AddComponent(manager);
             }

@@ -18,14 +18,16 @@ namespace Wish.Tests
         {
             Environment.SetEnvironmentVariable("WISH_DATA_PATH", dataPath);
             TestWorld.Reset();
-            EndCutscenes();
+            StartFresh();
         }
 
         /// <summary>
-        /// A restarted program runs no cutscene: the cutscene flags are back at their start.
+        /// A restarted program runs no cutscene and no music zone: those static flags and sets are
+        /// back at their start.
         /// </summary>
-        static void EndCutscenes()
+        static void StartFresh()
         {
+            MainMusic.mainMusicMultipliers.Clear();
             Cutscene.Active = false;
             Cutscene.WithinMultipartCutscene = false;
             Cutscene.InInstancedCustcene = false;
@@ -34,7 +36,7 @@ namespace Wish.Tests
         public void Dispose()
         {
             TestWorld.Reset();
-            EndCutscenes();
+            StartFresh();
             Environment.SetEnvironmentVariable("WISH_DATA_PATH", null);
             if (Directory.Exists(dataPath))
             {
@@ -66,6 +68,9 @@ namespace Wish.Tests
                 },
                 worldData = new WorldData()
             };
+            // The mail and shop managers the overnight pass reaches, kept for the whole game.
+            UnityEngine.Object.DontDestroyOnLoad(MailScene.AddMailManager().gameObject);
+            UnityEngine.Object.DontDestroyOnLoad(new GameObject("SaleManager").AddComponent<SaleManager>().gameObject);
             ScenePortalManager.Instance.StartGame(Vector2.zero, area);
             Engine.RunUntil(() => ScenePortalManager.Instance.FinishedLoadingInitialScenes && !GameManager.SceneTransitioning, 5f);
             Play.DayCycleSpeed = speed;
