@@ -10,13 +10,18 @@ namespace Wish
         public static void Register()
         {
             SceneManager.Register(0, MainMenuScene.Name, MainMenuScene.Build);
-            SceneManager.Register(PlayerScene.BuildIndex, PlayerScene.Name, PlayerScene.Build);
+            SceneManager.Register(PlayerScene.BuildIndex, PlayerScene.Name, () =>
+            {
+                PlayerScene.Build();
+                WorldScenes.BuildManagers();
+            });
             SceneManager.Register(PlayerScene.TestBuildIndex, PlayerScene.TestName, PlayerScene.BuildTestArea);
             SceneManager.Register(TownScene.BuildIndex, TownScene.Name, TownScene.Build);
             SceneManager.Register(WheatFieldScene.BuildIndex, WheatFieldScene.Name, WheatFieldScene.Build);
             SceneManager.Register(ForestScene.BuildIndex, ForestScene.Name, ForestScene.Build);
             SceneManager.Register(RanchScene.BuildIndex, RanchScene.Name, RanchScene.Build);
             SceneManager.Register(FarmScene.BuildIndex, FarmScene.Name, FarmScene.Build);
+            WorldScenes.Register();
         }
     }
 }

@@ -1,0 +1,421 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+using TMPro;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+namespace Wish
+{
+    /// <summary>
+    /// The areas the game travels between, in their plainest form: each holds the objects the code
+    /// looks up by name or type (the "GlobalLight", the scene settings table, the area's main
+    /// music) and the portals that lead out of it.
+    /// </summary>
+    public static class WorldScenes
+    {
+        /// <summary>
+        /// Build index, name, map type, town, interior, light multiplier.
+        /// </summary>
+        private static readonly (int index, string name, MapType map, TownType town, bool interior, float light)[] Areas =
+        {
+            (10, "2playerfarm", MapType.Farm, TownType.SunHaven, false, 1f),
+            (11, "Town9", MapType.Normal, TownType.SunHaven, false, 1f),
+            (12, "Bar", MapType.House, TownType.SunHaven, true, 1f),
+            (13, "DragonsMeet", MapType.Normal, TownType.SunHaven, false, 1f),
+            (14, "Sewer", MapType.Normal, TownType.Withergate, true, 0.5f),
+            (15, "Withergate", MapType.Normal, TownType.Withergate, false, 1f),
+            (16, "Withergatecastletransition", MapType.Normal, TownType.Withergate, false, 1f),
+            (17, "TrainInterior", MapType.House, TownType.SunHaven, true, 1f),
+            (18, "Quarry", MapType.Mine, TownType.SunHaven, false, 1f),
+            (19, "Wilderness1", MapType.Forest, TownType.SunHaven, false, 1f),
+            (20, "Leftoffarm", MapType.Normal, TownType.SunHaven, false, 1f),
+            (21, "Tier1House0", MapType.House, TownType.SunHaven, true, 1f),
+            (22, "Tier1House1", MapType.House, TownType.SunHaven, true, 1f),
+            (23, "Tier1House2", MapType.House, TownType.SunHaven, true, 1f),
+            (24, "Tier1House3", MapType.House, TownType.SunHaven, true, 1f),
+            (25, "Tier1House4", MapType.House, TownType.SunHaven, true, 1f),
+            (26, "Tier1House5", MapType.House, TownType.SunHaven, true, 1f),
+            (27, "Tier1House6", MapType.House, TownType.SunHaven, true, 1f),
+            (28, "Tier1House7", MapType.House, TownType.SunHaven, true, 1f),
+        };
+
+        private static readonly Dictionary<TownType, AudioClip> Music = new Dictionary<TownType, AudioClip>();
+        private static AudioClip NightMusic;
+
+        public static void Register()
+        {
+            foreach (var area in Areas)
+            {
+                var a = area;
+                SceneManager.Register(a.index, a.name, () => Build(a.name, a.town));
+            }
+        }
+
+        /// <summary>
+        /// The objects of the "Player" scene that keep time and play the cutscenes: the play
+        /// settings, the clock with its HUD and light keys, the help hints, the managers of the
+        /// overnight pass, the player's lantern, the cutscenes that change area, and the
+        /// cutscene people and barracks commission added to the quest managers. (The screen fade
+        /// and scene travel live on the boot object the main menu keeps.)
+        /// </summary>
+        public static void BuildManagers()
+        {
+            PlaySettings play = ScriptableObject.CreateInstance<PlaySettings>();
+            play.name = "PlaySettings";
+            play.spawnEnemies = true;
+            play.spawnFish = true;
+            play.enableEmotes = true;
+            play.enableDayCycle = true;
+            play.allowDeath = true;
+            play.DayCycleSpeed = Speed.x1;
+            Set(new GameObject("PlaySettingsManager").AddComponent<PlaySettingsManager>(), "_playSettings", play);
+
+            GameObject hud = new GameObject("TimeHUD", typeof(RectTransform));
+            DayCycle dayCycle = new GameObject("DayCycle").AddComponent<DayCycle>();
+            foreach (string field in new[] { "_dayTMP", "_weekdayTMP", "_timeTMP", "_moneyTMP", "_ticketsTMP", "_orbsTMP" })
+            {
+                Set(dayCycle, field, Child(hud, field.Trim('_').Replace("TMP", "Text")).AddComponent<TextMeshProUGUI>());
+            }
+            Set(dayCycle, "_money", Child(hud, "Money"));
+            Set(dayCycle, "_tickets", Child(hud, "Tickets"));
+            Set(dayCycle, "_orbs", Child(hud, "Orbs"));
+            Set(dayCycle, "_weatherImage", Child(hud, "Weather").AddComponent<Image>());
+
+            // The help hints the cutscenes leave on screen, one per id.
+            GameObject hint = Engine.Prefab("HelpTitleNotification");
+            HelpTitleNotification hintPrefab = hint.AddComponent<HelpTitleNotification>();
+            GameObject hintText = Child(hint, "Text");
+            Set(hintPrefab, "_text", hintText.AddComponent<TextMeshProUGUI>());
+            Set(Child(hud, "HelpNotification").AddComponent<HelpNotification>(), "_notificationPrefab", hintPrefab);
+            foreach (string field in new[] { "_dayImage", "_nightImage", "_rainingDayImage", "_rainingNightImage" })
+            {
+                Set(dayCycle, field, Blank());
+            }
+            // Bright from morning to afternoon, dim in the evening, dark after midnight.
+            Set(dayCycle, "_lightSettings", new[]
+            {
+                new LightSettings { hour = 6, globalLightColor = Color.white, globalLightIntensity = 1f },
+                new LightSettings { hour = 18, globalLightColor = Color.white, globalLightIntensity = 0.5f },
+                new LightSettings { hour = 30, globalLightColor = Color.black, globalLightIntensity = 0.2f },
+            });
+
+            foreach (Type manager in new[] { typeof(WorldController), typeof(FoliageManager) })
+            {
+                new GameObject(manager.Name).AddComponent(manager);
+            }
+            GameObject player = GameObject.Find("Player");
+
+            // The lantern the first night's cutscene lights around the player; off until then.
+            GameObject lantern = new GameObject("Point Light");
+            lantern.transform.SetParent(player.transform, false);
+            lantern.AddComponent<Light>().type = LightType.Point;
+            lantern.AddComponent<LightFlicker>();
+            lantern.SetActive(false);
+
+            // Scenes that change area halfway live here, beside the player, so they outlast the area
+            // they start in; their triggers stand in that area.
+            LuciaCutscene lucia = Cutscene<LuciaCutscene>("LuciaCutscene");
+            Set(lucia, "_playerPath", Path(new Vector2(30, 0), new Vector2(30, -6)));
+            Set(lucia, "_luciaPath", Path(new Vector2(28, 0), new Vector2(28, -8)));
+            Set(lucia, "_nathanielPath", Path(new Vector2(28, 2), new Vector2(40, 2)));
+            Cutscene<LuciaCutscene2>("LuciaCutscene2");
+
+            // The people the cutscenes bring in for the length of a scene, beside the residents.
+            NPCManager npcs = UnityEngine.Object.FindObjectOfType<NPCManager>();
+            List<NPCAI> temporary = new List<NPCAI> { Npc("Lucia"), Npc("Nathaniel"), Npc("Emmett"), Npc("Roza") };
+            Set(npcs, "temporaryNPCPrefabs", temporary);
+            // The barracks post a weekly commission, drawn at the world's setup and each week.
+            Set(UnityEngine.Object.FindObjectOfType<BulletinBoardManager>(), "barracksCommissionQuests", new List<QuestAsset> { Task("BarracksCommissionQuest", 7) });
+        }
+
+        /// <summary>
+        /// A person: a body that walks its paths, with its picture in "Graphics" and its bust.
+        /// </summary>
+        private static NPCAI Npc(string name)
+        {
+            GameObject root = Engine.Prefab(name);
+            root.AddComponent<Rigidbody2D>();
+            root.AddComponent<BoxCollider2D>().size = new Vector2(0.5f, 0.5f);
+            GameObject graphics = new GameObject("Graphics");
+            graphics.transform.SetParent(root.transform, false);
+            graphics.AddComponent<SpriteRenderer>();
+            NPCAI npc = root.AddComponent<NPCAI>();
+            Set(npc, "_npcName", name);
+            Set(npc, "_bust", Blank());
+            return npc;
+        }
+
+        /// <summary>
+        /// A person standing in the area under parent, shown by the scene that uses it.
+        /// </summary>
+        private static NPCAI Resident(GameObject parent, string name, Vector2 position)
+        {
+            GameObject root = new GameObject(name);
+            root.transform.SetParent(parent.transform, false);
+            root.transform.position = position;
+            root.AddComponent<Rigidbody2D>();
+            root.AddComponent<BoxCollider2D>().size = new Vector2(0.5f, 0.5f);
+            GameObject graphics = new GameObject("Graphics");
+            graphics.transform.SetParent(root.transform, false);
+            graphics.AddComponent<SpriteRenderer>();
+            NPCAI npc = root.AddComponent<NPCAI>();
+            Set(npc, "_npcName", name);
+            Set(npc, "_bust", Blank());
+            return npc;
+        }
+
+        private static Sprite Blank()
+        {
+            return Sprite.Create(new Texture2D(8, 8), new Rect(0, 0, 8, 8), new Vector2(0.5f, 0.5f));
+        }
+
+        private static QuestAsset Task(string name, int days)
+        {
+            QuestAsset task = ScriptableObject.CreateInstance<QuestAsset>();
+            task.name = name;
+            task.questName = name;
+            task.daysToDo = days;
+            return task;
+        }
+
+        private static GameObject Child(GameObject parent, string name)
+        {
+            GameObject child = new GameObject(name, typeof(RectTransform));
+            child.transform.SetParent(parent.transform, false);
+            return child;
+        }
+
+        private static void Build(string name, TownType town)
+        {
+            new GameObject("GlobalLight").AddComponent<Light>();
+            new GameObject("GameManager").AddComponent<GameManager>();
+            SettingsTable();
+            MainMusic(town);
+            switch (name)
+            {
+                case "Town9":
+                    Portal("ToFarm", new Vector2(0, -20), "2playerfarm", new Vector2(30, 40));
+                    ScenePortalSpot bar = Portal("BarDoor", new Vector2(10, 10), "Bar", new Vector2(5, 1));
+                    Set(bar, "hasOpenAndCloseTime", true);
+                    Set(bar, "openTime", 12f);
+                    Set(bar, "closeTime", 24f);
+                    ScenePortalSpot sewer = Portal("SewerGrate", new Vector2(-10, 10), "Sewer", new Vector2(2, 2));
+                    Set(sewer, "_progessChecks", new List<Progress> { Flag("JourneyToWithergateCutscene2") });
+                    Set(sewer, "_cantEnterNotificiation", "The grate is locked.");
+                    BarCutscene barScene = Scene<BarCutscene>("BarCutscene", new Vector2(20, 0));
+                    Set(barScene, "_playerPath", Path(new Vector2(20, 0), new Vector2(16, 0)));
+                    Set(barScene, "_luciaPath", Path(new Vector2(8, 0), new Vector2(14, 0)));
+
+                    // The first evening: Lucia and Nathaniel greet the player and Lucia leads the way
+                    // to the farm.
+                    Trigger("LuciaCutscene", UnityEngine.Object.FindObjectOfType<LuciaCutscene>(), new Vector2(30, 0));
+
+                    // Roza's training at the barracks, one part per lesson; each next part waits for
+                    // the dummy's flag of the lesson before.
+                    GameObject gate = new GameObject("BarracksBarrier");
+                    gate.AddComponent<BoxCollider2D>().size = new Vector2(10, 1);
+                    gate.SetActive(false);
+                    string previous = null;
+                    foreach ((string part, string lesson, Cutscene cutscene) in new (string, string, Cutscene)[]
+                    {
+                        ("BarracksIntro1", null, Scene<BarracksIntro1_Start>("BarracksIntro1", new Vector2(60, 0))),
+                        ("BarracksIntro2", "HitDummy3Times", Scene<BarracksIntro2_Middle>("BarracksIntro2", new Vector2(60, 4))),
+                        ("BarracksIntro3", "HitDummy3TimesAirborne", Scene<BarracksIntro3_Crossbow>("BarracksIntro3", new Vector2(60, 8))),
+                    })
+                    {
+                        Set(cutscene, "nathanielPath", Path(new Vector2(60, 14)));
+                        Set(cutscene, "barrier", gate);
+                        if (previous != null)
+                        {
+                            Set(GameObject.Find(part + "Trigger").GetComponent<ProgressTrigger>(), "_progressCompleteTriggers",
+                                new List<Progress> { Flag(previous), Flag(lesson) });
+                        }
+                        previous = part;
+                    }
+
+                    // Stephen the glorite thug before Nathaniel and Roza; the player decides.
+                    GameObject thugScene = new GameObject("GloriteThugAssets");
+                    GloriteThugCutscene thug = Scene<GloriteThugCutscene>("GloriteThugCutscene", new Vector2(80, 0));
+                    Set(thug, "assets", thugScene);
+                    Set(thug, "playerPath", new PathDescription { location = new Vector2(80, 2) });
+                    Set(thug, "nathaniel", Resident(thugScene, "Nathaniel", new Vector2(84, 2)));
+                    Set(thug, "roza", Resident(thugScene, "Roza", new Vector2(84, 0)));
+                    Set(thug, "gloriteThug", Resident(thugScene, "Stephen", new Vector2(82, 4)));
+
+                    // The bulletin board's two parts: the second plays once the board was opened.
+                    GameObject barrier = new GameObject("BoardBarrier");
+                    barrier.AddComponent<BoxCollider2D>().size = new Vector2(10, 1);
+                    barrier.SetActive(false);
+                    BulletinBoardCutscene1_Start boardStart = Scene<BulletinBoardCutscene1_Start>("BulletinBoardCutscene1", new Vector2(0, 20));
+                    Set(boardStart, "luciaLocation", new PathDescription { location = new Vector2(0, 26) });
+                    Set(boardStart, "barrier", barrier);
+                    BulletinBoardCutscene2_End boardEnd = Scene<BulletinBoardCutscene2_End>("BulletinBoardCutscene2", new Vector2(0, 22));
+                    Set(boardEnd, "luciaLocation", new PathDescription { location = new Vector2(0, 26) });
+                    Set(boardEnd, "barrier", barrier);
+                    Set(GameObject.Find("BulletinBoardCutscene2Trigger").GetComponent<ProgressTrigger>(), "_progressCompleteTriggers",
+                        new List<Progress> { Flag("BulletinBoardCutscene1"), Flag("OpenedBulletinBoard") });
+                    break;
+                case "Bar":
+                    ScenePortalSpot exit = Portal("BarExit", new Vector2(5, -2), "Town9", Vector2.zero);
+                    Set(exit, "_returnPortal", true);
+                    GameObject bard = new GameObject("BardMusic");
+                    bard.transform.position = new Vector3(10, 10, 0);
+                    AudioSource song = bard.AddComponent<AudioSource>();
+                    song.clip = AudioClip.Create("bard", 44100, 1, 44100, false);
+                    song.loop = true;
+                    MusicZone zone = bard.AddComponent<MusicZone>();
+                    zone.minDistance = 2;
+                    zone.maxDistance = 10;
+                    break;
+                case "2playerfarm":
+                    Portal("ToTown", new Vector2(30, 44), "Town9", new Vector2(0, -16));
+                    GuardForestCutscene guard = Scene<GuardForestCutscene>("GuardForestCutscene", new Vector2(30, 30));
+                    Set(guard, "_playerPath", Path(new Vector2(30, 30), new Vector2(30, 24)));
+                    Set(guard, "_luciaPath", Path(new Vector2(32, 26), new Vector2(32, 22)));
+
+                    // Once the house stands, the player walks in for the first time.
+                    Trigger("LuciaCutscene2", UnityEngine.Object.FindObjectOfType<LuciaCutscene2>(), new Vector2(40, 30));
+                    Set(GameObject.Find("LuciaCutscene2Trigger").GetComponent<ProgressTrigger>(), "_progressCompleteTriggers",
+                        new List<Progress> { Flag("LuciaCutscene") });
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// Every area's settings, keyed by build index and by name, as the manager's inspector
+        /// table holds them.
+        /// </summary>
+        private static void SettingsTable()
+        {
+            SceneSettingsManager manager = new GameObject("SceneSettingsManager").AddComponent<SceneSettingsManager>();
+            foreach (var area in Areas)
+            {
+                SceneSettings settings = ScriptableObject.CreateInstance<SceneSettings>();
+                settings.name = area.name;
+                settings.sceneName = area.name;
+                settings.mapType = area.map;
+                settings.townType = area.town;
+                settings.interior = area.interior;
+                settings.globalLightMultiplier = area.light;
+                settings.prePlacedDecorations = new List<DecorationSpot>();
+                manager.sceneDictionary[area.index] = settings;
+                manager.sceneNameDictionary[area.name] = settings;
+                manager.sceneIndexDictionary[area.name] = area.index;
+            }
+        }
+
+        /// <summary>
+        /// Each town has its own day music and all share the night music; a clip is one asset, so
+        /// moving between areas of the same town keeps the playing instance.
+        /// </summary>
+        private static void MainMusic(TownType town)
+        {
+            if (!Music.TryGetValue(town, out AudioClip clip) || !clip)
+            {
+                clip = Music[town] = AudioClip.Create(town + "Music", 44100, 1, 44100, false);
+            }
+            if (!NightMusic)
+            {
+                NightMusic = AudioClip.Create("NightMusic", 44100, 1, 44100, false);
+            }
+            GameObject music = new GameObject("MainMusic");
+            AudioSource source = music.AddComponent<AudioSource>();
+            source.clip = clip;
+            source.volume = 0.5f;
+            source.loop = true;
+            Set(music.AddComponent<MainMusic>(), "nightTimeMusic", NightMusic);
+        }
+
+        /// <summary>
+        /// A cutscene with its progress flag, started by a trigger the player walks into.
+        /// </summary>
+        private static T Scene<T>(string name, Vector2 trigger) where T : Cutscene
+        {
+            T cutscene = Cutscene<T>(name);
+            Trigger(name, cutscene, trigger);
+            return cutscene;
+        }
+
+        /// <summary>
+        /// A cutscene object saving the flag of its name when it completes.
+        /// </summary>
+        private static T Cutscene<T>(string name) where T : Cutscene
+        {
+            T cutscene = new GameObject(name).AddComponent<T>();
+            Set(cutscene, "_cutsceneProgress", Flag(name));
+            return cutscene;
+        }
+
+        /// <summary>
+        /// The trigger that starts a cutscene when the player walks into it.
+        /// </summary>
+        private static void Trigger(string name, Cutscene cutscene, Vector2 trigger)
+        {
+            GameObject triggerObject = new GameObject(name + "Trigger");
+            triggerObject.transform.position = trigger;
+            BoxCollider2D box = triggerObject.AddComponent<BoxCollider2D>();
+            box.size = new Vector2(2, 2);
+            box.isTrigger = true;
+            ProgressTrigger start = triggerObject.AddComponent<ProgressTrigger>();
+            start.cutscene = cutscene;
+            Set(start, "_progressCompleteTriggers", new List<Progress>());
+            Set(start, "_progessIncompleteTriggers", new List<Progress>());
+            Set(start, "_completeQuests", new List<QuestAsset>());
+        }
+
+        private static Progress Flag(string id)
+        {
+            Progress progress = ScriptableObject.CreateInstance<Progress>();
+            progress.name = id;
+            progress.progressID = id;
+            return progress;
+        }
+
+        private static List<PathDescription> Path(params Vector2[] points)
+        {
+            List<PathDescription> path = new List<PathDescription>();
+            foreach (Vector2 point in points)
+            {
+                path.Add(new PathDescription { location = point });
+            }
+            return path;
+        }
+
+        /// <summary>
+        /// A walk-in portal: a trigger box that sends the player to the target scene and spot.
+        /// </summary>
+        private static ScenePortalSpot Portal(string name, Vector2 position, string scene, Vector2 destination)
+        {
+            GameObject go = new GameObject(name);
+            go.transform.position = position;
+            BoxCollider2D box = go.AddComponent<BoxCollider2D>();
+            box.size = new Vector2(2, 2);
+            box.isTrigger = true;
+            ScenePortalSpot portal = go.AddComponent<ScenePortalSpot>();
+            portal.SetScene(scene);
+            portal.SetTeleportDestination(destination);
+            Set(portal, "_facingDirection", Direction.Any);
+            Set(portal, "_progessChecks", new List<Progress>());
+            Set(portal, "_cantEnterNotificiation", "");
+            Set(portal, "enterOverrideText", "");
+            return portal;
+        }
+
+        /// <summary>
+        /// Sets a private serialized field, as the inspector does.
+        /// </summary>
+        private static void Set(object target, string field, object value)
+        {
+            Type type = target.GetType();
+            FieldInfo info = null;
+            while (info == null && type != null)
+            {
+                info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                type = type.BaseType;
+            }
+            info.SetValue(target, value);
+        }
+    }
+}

@@ -1,0 +1,185 @@
+using UnityEngine;
+using Xunit;
+
+namespace Wish.Tests
+{
+    public class CutsceneTests : WorldRig
+    {
+        static void WalkInto(string trigger)
+        {
+            Player.Instance.transform.position = GameObject.Find(trigger).transform.position;
+            Engine.Step();
+            Engine.Step();
+        }
+
+        /// <summary>
+        /// Presses Continue until no dialogue is on, or the time runs out.
+        /// </summary>
+        static void ReadThrough(float seconds)
+        {
+            for (float t = 0; t < seconds; t += 0.25f)
+            {
+                if (DialogueController.Instance.DialogueOnGoing)
+                {
+                    Input.Press(KeyCode.Space);
+                    Engine.Step();
+                    Input.Release(KeyCode.Space);
+                }
+                Engine.Run(0.25f);
+            }
+        }
+
+        /// <summary>
+        /// Clicks the shown answer with that text.
+        /// </summary>
+        static void Choose(string text)
+        {
+            foreach (UnityEngine.UI.Button button in DialogueController.Instance.GetComponentsInChildren<UnityEngine.UI.Button>())
+            {
+                if (button.name.StartsWith("Response") && button.GetComponentInChildren<TMPro.TextMeshProUGUI>().text.Contains(text))
+                {
+                    UnityEngine.EventSystems.EventSystem.Click(button.gameObject);
+                    Engine.Step();
+                    return;
+                }
+            }
+            throw new System.InvalidOperationException("No answer " + text);
+        }
+
+        [Fact]
+        public void TheBarSceneBringsLuciaInAndEndsInTheBar()
+        {
+            Start(Speed.x1);
+            WalkInto("BarCutsceneTrigger");
+            Assert.True(Cutscene.Active);
+            Engine.Run(3f);
+            Assert.Equal(new Vector3(14, 0, 0), GameObject.Find("Lucia (Temporary)").transform.position);
+            Assert.True(DialogueController.Instance.DialogueOnGoing);
+            ReadThrough(5f);
+            Assert.False(Cutscene.Active);
+            Assert.Equal("Bar", ScenePortalManager.ActiveSceneName);
+            Assert.Equal(new Vector2(175.9167f, 97.81644f), (Vector2)Player.Instance.transform.position);
+            Assert.True(GameSave.Instance.GetProgressBoolCharacter("BarCutscene"));
+            Assert.True(GameSave.Instance.GetProgressBoolCharacter("luciacutscene"));
+            Assert.Null(GameObject.Find("Lucia (Temporary)"));
+        }
+    
+        [Fact]
+        public void LuciaMeetsThePlayerOnTheFarmAndHandsOverTheHouse()
+        {
+            Start(Speed.x1, "2playerfarm");
+            Player.Instance.Inventory.AddItem(2001, 5, false);
+            WalkInto("GuardForestCutsceneTrigger");
+            Engine.Run(2f);
+            Assert.Equal(new Vector3(32, 22, 0), GameObject.Find("Lucia (Temporary)").transform.position);
+            ReadThrough(6f);
+            Assert.False(Cutscene.Active);
+            Assert.False(Player.Instance.Inventory.HasEnough(2001, 1));
+            Assert.True(Player.Instance.Inventory.HasEnough(3000, 1));
+            Assert.True(Player.Instance.Inventory.HasEnough(10100, 1));
+            Assert.Equal("Place your house anywhere!", GameObject.Find("HelpNotification").GetComponentInChildren<TMPro.TextMeshProUGUI>().text);
+            Assert.True(GameSave.Instance.GetProgressBoolCharacter("GuardForestCutscene"));
+            Assert.Null(GameObject.Find("Lucia (Temporary)"));
+        }
+    
+        [Fact]
+        public void LuciaIntroducesTheBulletinBoardBehindAFadeAndABarrier()
+        {
+            Start(Speed.x1);
+            GameSave.Instance.SetProgressBoolCharacter("OpenedBulletinBoard", true);
+            WalkInto("BulletinBoardCutscene1Trigger");
+            Engine.Run(2f);
+            Assert.NotNull(GameObject.Find("BoardBarrier"));
+            Assert.Equal(new Vector2(0, 24), (Vector2)Player.Instance.transform.position);
+            ReadThrough(4f);
+            Assert.False(Cutscene.Active);
+            Assert.False(GameSave.Instance.GetProgressBoolCharacter("OpenedBulletinBoard"));
+            Assert.True(GameSave.Instance.GetProgressBoolCharacter("BulletinBoardCutscene1"));
+            Assert.Equal("Open the bulletin board and accept the two tasks.", GameObject.Find("HelpNotification").GetComponentInChildren<TMPro.TextMeshProUGUI>().text);
+
+            WalkInto("BulletinBoardCutscene2Trigger");
+            Assert.False(Cutscene.Active);
+        }
+    
+        [Fact]
+        public void TheFirstEveningEndsOnTheFarmWithTheLanternLitAndTheHouseSceneFollows()
+        {
+            DayCycle dayCycle = Start(Speed.x1);
+            WalkInto("LuciaCutsceneTrigger");
+            Assert.Equal(21, dayCycle.Time.Hour);
+            Assert.False(dayCycle.IncrementTime);
+            ReadThrough(20f);
+            Assert.False(Cutscene.Active);
+            Assert.Equal("2playerfarm", ScenePortalManager.ActiveSceneName);
+            Assert.True(dayCycle.IncrementTime);
+            Assert.True(Player.Instance.Inventory.HasEnough(10100, 1));
+            Assert.Null(GameObject.Find("Nathaniel (Temporary)"));
+            Assert.Equal(new Vector3(353.9167f, 124.1562f, 0), GameObject.Find("Lucia (Temporary)").transform.position);
+            LightFlicker lantern = Player.Instance.transform.Find("Point Light").GetComponent<LightFlicker>();
+            Assert.True(lantern.gameObject.activeSelf);
+            Assert.Equal(0.9f, lantern.baseIntensity, 3);
+
+            GameSave.Instance.SetProgressIntWorld("HousesPlaced", 1);
+            GameSave.Instance.CurrentWorld.HousePortalSpots[0] = new SerializedVector2(36, 36);
+            WalkInto("LuciaCutscene2Trigger");
+            Engine.Run(6f);
+            Assert.False(Cutscene.Active);
+            Assert.Equal("Tier1House0", ScenePortalManager.ActiveSceneName);
+            Assert.Equal(new Vector2(48, 64.75f), (Vector2)Player.Instance.transform.position);
+            Assert.False(lantern.gameObject.activeSelf);
+            Assert.Equal(0, ScenePortalSpot.playerHouseNumber);
+            Assert.True(GameSave.Instance.GetProgressBoolCharacter("LuciaCutscene2"));
+        }
+    
+        [Fact]
+        public void RozaTrainsThePlayerLessonByLessonAtTheBarracks()
+        {
+            Start(Speed.x1);
+            WalkInto("BarracksIntro2Trigger");
+            Assert.False(Cutscene.Active);
+
+            WalkInto("BarracksIntro1Trigger");
+            ReadThrough(5f);
+            Assert.True(Cutscene.WithinMultipartCutscene);
+            Assert.True(Player.Instance.Inventory.HasEnough(4000, 1));
+            Assert.True(GameSave.Instance.GetProgressBoolCharacter("BarracksIntro1"));
+            Assert.NotNull(GameObject.Find("BarracksBarrier"));
+            Assert.Equal("Hit the dummy 5 times with your sword.", GameObject.Find("HelpNotification").GetComponentInChildren<TMPro.TextMeshProUGUI>().text);
+
+            GameSave.Instance.SetProgressBoolCharacter("HitDummy3Times");
+            WalkInto("BarracksIntro2Trigger");
+            ReadThrough(5f);
+            Assert.False(GameSave.Instance.GetProgressBoolCharacter("HitDummy3Times"));
+            Assert.Equal("Hit the dummy 3 times while jumping", GameObject.Find("HelpNotification").GetComponentInChildren<TMPro.TextMeshProUGUI>().text);
+
+            GameSave.Instance.SetProgressBoolCharacter("HitDummy3TimesAirborne");
+            WalkInto("BarracksIntro3Trigger");
+            ReadThrough(5f);
+            Assert.False(Cutscene.Active);
+            Assert.True(Player.Instance.Inventory.HasEnough(201, 1));
+            Assert.True(GameSave.Instance.GetProgressBoolCharacter("BarracksIntro3"));
+            Assert.Equal("Hit the dummy 5 times with your crossbow", GameObject.Find("HelpNotification").GetComponentInChildren<TMPro.TextMeshProUGUI>().text);
+        }
+    
+        [Fact]
+        public void ThePlayerDecidesStephensFateAndTheChoiceIsSaved()
+        {
+            Start(Speed.x1);
+            Assert.Null(GameObject.Find("GloriteThugAssets"));
+            WalkInto("GloriteThugCutsceneTrigger");
+            Assert.NotNull(GameObject.Find("GloriteThugAssets"));
+            Engine.Run(1.5f);
+            for (int line = 0; line < 3; line++)
+            {
+                ReadThrough(0.5f);
+            }
+            Choose("I saw him with my own eyes");
+            Assert.False(GameSave.Instance.TryGetProgressBoolCharacter("AcceptGloriteThug", out bool accepted) && accepted);
+            Assert.True(GameSave.Instance.TryGetProgressBoolCharacter("AcceptGloriteThug", out _));
+            ReadThrough(6f);
+            Assert.False(Cutscene.Active);
+            Assert.Null(GameObject.Find("GloriteThugAssets"));
+            Assert.True(GameSave.Instance.GetProgressBoolCharacter("GloriteThugCutscene"));
+        }
+    }
+}
