@@ -99,7 +99,7 @@ namespace Wish.Tests
             Assert.Equal(0.75f, dayCycle.GlobalLight.intensity, 3);
             Assert.True(GameObject.Find("Money").activeSelf);
 
-            Engine.Reset();
+            TestWorld.Reset();
             dayCycle = World(Speed.x0, "Sewer");
             GameSave.Instance.SetProgressBoolWorld("Raining", true);
             dayCycle.Initialize();

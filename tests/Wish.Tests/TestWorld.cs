@@ -22,6 +22,11 @@ namespace Wish.Tests
             DayCycle.OnDayStart = null;
             DayCycle.OnHourChange = null;
             QuestList.OnAcceptQuest = null;
+            // No cutscene and no music zone is running.
+            Cutscene.Active = false;
+            Cutscene.WithinMultipartCutscene = false;
+            Cutscene.InInstancedCustcene = false;
+            MainMusic.mainMusicMultipliers.Clear();
         }
     }
 }

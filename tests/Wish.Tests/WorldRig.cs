@@ -18,25 +18,11 @@ namespace Wish.Tests
         {
             Environment.SetEnvironmentVariable("WISH_DATA_PATH", dataPath);
             TestWorld.Reset();
-            StartFresh();
-        }
-
-        /// <summary>
-        /// A restarted program runs no cutscene and no music zone: those static flags and sets are
-        /// back at their start.
-        /// </summary>
-        static void StartFresh()
-        {
-            MainMusic.mainMusicMultipliers.Clear();
-            Cutscene.Active = false;
-            Cutscene.WithinMultipartCutscene = false;
-            Cutscene.InInstancedCustcene = false;
         }
 
         public void Dispose()
         {
             TestWorld.Reset();
-            StartFresh();
             Environment.SetEnvironmentVariable("WISH_DATA_PATH", null);
             if (Directory.Exists(dataPath))
             {
