@@ -92,8 +92,8 @@ namespace Wish
         /// </summary>
         public void AddExp(ProfessionType professionType, float amount)
         {
-            Professions[professionType].experience += amount;
             int oldLevel = Professions[professionType].level;
+            Professions[professionType].experience += amount;
             int newLevel = Profession.GetLevelFromExp(Professions[professionType].experience);
             Professions[professionType].level = newLevel;
 

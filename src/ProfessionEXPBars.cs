@@ -5,8 +5,7 @@ using UnityEngine;
 namespace Wish
 {
     /// <summary>
-    /// One bar per profession, keyed by the list index cast to ProfessionType, so the list order
-    /// must match the enum.
+    /// One bar per profession, in the order the ProfessionType enum declares them.
     /// </summary>
     public class ProfessionEXPBars : MonoBehaviour
     {
@@ -21,11 +20,13 @@ namespace Wish
             for (int i = 0; i < professionEXPBars.Count; i++)
             {
                 ProfessionBarInfo info = professionEXPBars[i];
+                // The enum skips 2, so the i-th bar goes to the i-th declared profession.
+                ProfessionType type = (ProfessionType)System.Enum.GetValues(typeof(ProfessionType)).GetValue(i);
 
-                professionEXPBarDictionary[(ProfessionType)i] = info;
-                professionEXPBarDictionary[(ProfessionType)i].slider.value = Profession.GetLevelPercentFromExp(0, out _);
-                professionEXPBarDictionary[(ProfessionType)i].slider.gameObject.SetActive(false);
-                professionEXPBarDictionary[(ProfessionType)i].levelTMP.text = 1.ToString();
+                professionEXPBarDictionary[type] = info;
+                professionEXPBarDictionary[type].slider.value = Profession.GetLevelPercentFromExp(0, out _);
+                professionEXPBarDictionary[type].slider.gameObject.SetActive(false);
+                professionEXPBarDictionary[type].levelTMP.text = 1.ToString();
             }
         }
 
