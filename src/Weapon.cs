@@ -18,6 +18,12 @@ namespace Wish
         /// </summary>
         [SerializeField]
         protected float _frameRate = 8;
+        /// <summary>
+        /// A melee weapon's hit box: switched on, in front of the player, only while a swing lasts.
+        /// Tools and spells have none.
+        /// </summary>
+        [SerializeField]
+        protected DamageSource _damageSource;
         protected bool _canAttack = true;
 
         private float _attackStartTime;
@@ -39,6 +45,17 @@ namespace Wish
         public float AttackSpeed()
         {
             return 1f + player.GetStat(StatType.AttackSpeed);
+        }
+
+        /// <summary>
+        /// A weapon with a hit box swings toward the mouse while the button is held.
+        /// </summary>
+        public override void Use1()
+        {
+            if (_damageSource && Attack(GetOffset()))
+            {
+                Player.useEvent?.Invoke(GetOffset(), null);
+            }
         }
 
         /// <summary>
@@ -71,6 +88,16 @@ namespace Wish
                 hold = WeaponHold.NeutralGrip
             };
             player.SetPlayerAnimation(_playerAnimation);
+            if (_damageSource)
+            {
+                // Only the owner's swing deals damage; a replay shows the swing alone.
+                if (remote)
+                {
+                    _damageSource.SetupForNonLocalPlayer();
+                }
+                _damageSource.transform.localPosition = Utilities.OffsetFromDirection(direction);
+                _damageSource.gameObject.SetActive(true);
+            }
             return true;
         }
 
@@ -83,6 +110,10 @@ namespace Wish
             Attacking = false;
             _canAttack = true;
             _playerAnimation = null;
+            if (_damageSource)
+            {
+                _damageSource.gameObject.SetActive(false);
+            }
             if (wasAttacking && player)
             {
                 player.CancelPlayerAnimation();

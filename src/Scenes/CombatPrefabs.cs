@@ -126,6 +126,255 @@ namespace Wish
             return banner;
         }
 
+        /// <summary>
+        /// The spell items' ids, as the spell selection lists them.
+        /// </summary>
+        public const int Lightning = 301, ArcaneExplosion = 302, Earthquake = 303, Fire = 304, Fireball = 305, RainCloud = 306;
+
+        /// <summary>
+        /// The plain sword's id.
+        /// </summary>
+        public const int Sword = 100;
+
+        /// <summary>
+        /// Builds the held-item prefabs of the sword and the six spells and hangs them on their
+        /// item data, as the inspector links an item asset to its prefab. Runs again after the
+        /// world is cleared, since prefabs go with it.
+        /// </summary>
+        public static void Register()
+        {
+            if (ItemDatabase.GetItemData(Fireball).useItem)
+            {
+                return;
+            }
+            ItemDatabase.GetItemData(Sword).useItem = SwordItem();
+            ItemDatabase.GetItemData(Lightning).useItem = Spell<LightningSpell>("LightningSpell", 20, spell =>
+            {
+                Set(spell, "_fire", FirePiece("LightningPiece", true));
+                Set(spell, "_fireParticles", Particles("LightningParticles"));
+                foreach (string field in new[] { "_midSectionFireSprites", "_midSectionTopGlowSprites", "_midSectionBottomGlowSprites", "_headFireSprites", "_headTopGlowSprites", "_headBottomGlowSprites" })
+                {
+                    Set(spell, field, new[] { BlankSprite() });
+                }
+            });
+            ItemDatabase.GetItemData(ArcaneExplosion).useItem = Spell<ArcaneExplosionSpell>("ArcaneExplosionSpell", 15, spell => Set(spell, "_explosionPrefab", Explosion()));
+            ItemDatabase.GetItemData(Earthquake).useItem = Spell<EarthquakeSpell>("EarthquakeSpell", 15, spell => Set(spell, "earthSpike", Earthspike()));
+            ItemDatabase.GetItemData(Fire).useItem = Spell<FireSpell>("FireSpell", 20, spell =>
+            {
+                Set(spell, "_fire", FirePiece("FirePiece", false));
+                Set(spell, "_fireParticles", Particles("FireParticles"));
+                foreach (string field in new[] { "_midSectionFireSprites", "_midSectionFireDecay1Sprites", "_midSectionFireDecay2Sprites", "_midSectionFireDecay3Sprites", "_headFireSprites" })
+                {
+                    Set(spell, field, new[] { BlankSprite() });
+                }
+            });
+            ItemDatabase.GetItemData(Fireball).useItem = Spell<FireballSpell>("FireballSpell", 10, spell => Set(spell, "fireball", FireballProjectile()));
+            ItemDatabase.GetItemData(RainCloud).useItem = Spell<CloudSpell>("CloudSpell", 15, spell => Set(spell, "_cloudPrefab", CloudPrefab()));
+        }
+
+        /// <summary>
+        /// The plain sword: a weapon whose hit box in front of the player is on while it swings.
+        /// </summary>
+        static Weapon SwordItem()
+        {
+            GameObject root = Engine.Prefab("Sword");
+            Weapon sword = root.AddComponent<Weapon>();
+            Set(sword, "_attackAnimation", new UnityEngine.AnimationClip { length = 0.3f });
+            GameObject hitBox = Child(root.transform, "HitBox");
+            hitBox.AddComponent<BoxCollider2D>().isTrigger = true;
+            ((BoxCollider2D)hitBox.GetComponent<BoxCollider2D>()).size = new Vector2(1.25f, 1.25f);
+            DamageSource source = hitBox.AddComponent<DamageSource>();
+            Set(source, "_damageType", DamageType.PlayerNormal);
+            Set(source, "_hitType", HitType.Weapon);
+            source._damageRange = new Vector2(8, 12);
+            Set(sword, "_damageSource", source);
+            hitBox.SetActive(false);
+            return sword;
+        }
+
+        /// <summary>
+        /// A spell item: the cast's caster sprite as its child, the mana cost and its effect.
+        /// </summary>
+        static T Spell<T>(string name, float manaCost, Action<T> setup) where T : SpellUseItem
+        {
+            GameObject root = Engine.Prefab(name);
+            Child(root.transform, "CasterSprite").AddComponent<SpriteRenderer>();
+            T spell = root.AddComponent<T>();
+            Set(spell, "manaCost", manaCost);
+            setup(spell);
+            return spell;
+        }
+
+        static GameObject Graphics(Transform parent)
+        {
+            GameObject graphics = Child(parent, "Graphics");
+            graphics.AddComponent<SpriteRenderer>().material = new Material(Shader.Find("Sprites/Default"));
+            return graphics;
+        }
+
+        /// <summary>
+        /// A fireball: a single-hit projectile of player damage, mana-scaled.
+        /// </summary>
+        public static Projectile FireballProjectile()
+        {
+            Projectile projectile = ProjectilePrefab("Fireball", DamageType.Player, new Vector2(10, 15));
+            projectile.scaleBasedOnMana = true;
+            return projectile;
+        }
+
+        /// <summary>
+        /// An enemy's thorn: a single-hit projectile of enemy damage.
+        /// </summary>
+        public static Projectile Thorn()
+        {
+            Projectile projectile = ProjectilePrefab("Thorn", DamageType.Enemy, new Vector2(6, 8));
+            projectile.gameObject.layer = LayerMask.NameToLayer("EnemyDamageSource");
+            return projectile;
+        }
+
+        static Projectile ProjectilePrefab(string name, DamageType damageType, Vector2 damage)
+        {
+            GameObject root = Engine.Prefab(name);
+            Graphics(root.transform);
+            root.AddComponent<Rigidbody2D>();
+            root.AddComponent<CircleCollider2D>().isTrigger = true;
+            root.GetComponent<CircleCollider2D>().radius = 0.25f;
+            Projectile projectile = root.AddComponent<Projectile>();
+            Set(projectile, "_projectileType", ProjectileType.SingleHit);
+            Set(projectile, "_damageType", damageType);
+            Set(projectile, "_hitType", HitType.Projectile);
+            projectile._damageRange = damage;
+            return projectile;
+        }
+
+        /// <summary>
+        /// The projectile manager with the thorn and banana projectiles enemies fire.
+        /// </summary>
+        public static ProjectileManager ProjectileManager(Transform parent)
+        {
+            ProjectileManager manager = Child(parent, "ProjectileManager").AddComponent<ProjectileManager>();
+            Set(manager, "thorn", Thorn());
+            Set(manager, "thornSpeed", 8f);
+            Set(manager, "bananaPrefab", Thorn());
+            Set(manager, "bananaSpeed", 6f);
+            return manager;
+        }
+
+        /// <summary>
+        /// One piece of a fire or lightning line: a light, a damaging trigger and, for lightning,
+        /// the two glow sprites.
+        /// </summary>
+        static Entity FirePiece(string name, bool glows)
+        {
+            GameObject root = Engine.Prefab(name);
+            Graphics(root.transform);
+            if (glows)
+            {
+                Child(root.transform, "Glow").AddComponent<SpriteRenderer>();
+                Child(root.transform, "BottomGlow").AddComponent<SpriteRenderer>();
+            }
+            Child(root.transform, "Light").AddComponent<Light>();
+            root.AddComponent<Rigidbody2D>();
+            root.AddComponent<CircleCollider2D>().isTrigger = true;
+            root.GetComponent<CircleCollider2D>().radius = 0.5f;
+            DamageSource source = root.AddComponent<DamageSource>();
+            Set(source, "_damageType", DamageType.Player);
+            Set(source, "_hitType", HitType.Projectile);
+            Set(source, "_hitCooldown", 1f);
+            source._damageRange = new Vector2(4, 6);
+            return root.AddComponent<Entity>();
+        }
+
+        static ParticleSystem Particles(string name)
+        {
+            return Engine.Prefab(name).AddComponent<ParticleSystem>();
+        }
+
+        /// <summary>
+        /// The arcane bubble: a light, a tinted renderer and a trigger that breaks rocks.
+        /// </summary>
+        static Entity Explosion()
+        {
+            GameObject root = Engine.Prefab("ArcaneExplosion");
+            Graphics(root.transform);
+            Light light = Child(root.transform, "Light").AddComponent<Light>();
+            root.AddComponent<Rigidbody2D>();
+            root.AddComponent<CircleCollider2D>().isTrigger = true;
+            root.GetComponent<CircleCollider2D>().radius = 0.25f;
+            ArcaneExplosion explosion = root.AddComponent<ArcaneExplosion>();
+            Set(explosion, "_light", light);
+            return explosion;
+        }
+
+        static Entity Earthspike()
+        {
+            GameObject root = Engine.Prefab("Earthspike");
+            Graphics(root.transform);
+            Earthspike spike = root.AddComponent<Earthspike>();
+            Set(spike, "animator", root.AddComponent<Animator>());
+            return spike;
+        }
+
+        static Cloud CloudPrefab()
+        {
+            GameObject root = Engine.Prefab("Cloud");
+            Graphics(root.transform);
+            return root.AddComponent<Cloud>();
+        }
+
+        /// <summary>
+        /// A plain enemy: a body that wanders and chases, an aggro range, an attack range, a
+        /// contact damage source on the enemy damage layer, its overhead health panel and a drop
+        /// table of one item.
+        /// </summary>
+        public static EnemyAI Enemy(string enemyName, int dropItem)
+        {
+            GameObject root = Engine.Prefab(enemyName);
+            root.layer = LayerMask.NameToLayer("Enemy");
+            GameObject graphics = Child(root.transform, "Graphics");
+            graphics.AddComponent<MeshFilter>();
+            graphics.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Sprites/Default"));
+            graphics.AddComponent<MeshGenerator>();
+            root.AddComponent<Rigidbody2D>();
+            root.AddComponent<BoxCollider2D>().size = new Vector2(0.75f, 0.5f);
+
+            AggroRange aggro = Child(root.transform, "AggroRange").AddComponent<AggroRange>();
+            aggro.gameObject.AddComponent<CircleCollider2D>().isTrigger = true;
+            aggro.GetComponent<CircleCollider2D>().radius = 5f;
+            AggroRange attackRange = Child(root.transform, "AttackRange").AddComponent<AggroRange>();
+            attackRange.gameObject.AddComponent<CircleCollider2D>().isTrigger = true;
+            attackRange.GetComponent<CircleCollider2D>().radius = 1.5f;
+
+            GameObject hitBox = Child(root.transform, "DamageSource");
+            hitBox.layer = LayerMask.NameToLayer("EnemyDamageSource");
+            hitBox.AddComponent<BoxCollider2D>().isTrigger = true;
+            hitBox.GetComponent<BoxCollider2D>().size = new Vector2(1.25f, 1.25f);
+            DamageSource source = hitBox.AddComponent<DamageSource>();
+            Set(source, "_damageType", DamageType.Enemy);
+            Set(source, "_hitCooldown", 1f);
+            source._damageRange = new Vector2(5, 10);
+
+            GameObject canvas = Child(root.transform, "EnemyCanvas");
+            EnemyCanvas enemyCanvas = canvas.AddComponent<EnemyCanvas>();
+            canvas.transform.localPosition = new Vector3(0, 1.5f, 0);
+            Child(canvas.transform, "Health").AddComponent<Slider>();
+            enemyCanvas.level = Text(canvas.transform, "Level");
+            enemyCanvas.name = Text(canvas.transform, "Name");
+
+            EnemyAI enemy = root.AddComponent<EnemyAI>();
+            enemy.enemyName = enemyName;
+            Set(enemy, "_health", 30f);
+            Set(enemy, "_powerLevel", 1f);
+            Set(enemy, "_experience", 25f);
+            Set(enemy, "defense", 4f);
+            Set(enemy, "_hasAttack", true);
+            Set(enemy, "_attackRange", attackRange);
+            RandomArray drops = new RandomArray();
+            drops.drops.Add(new Loot { drop = ItemDatabase.GetItemData(dropItem), dropChance = 1f, dropAmount = new Vector2Int(1, 1) });
+            Set(enemy, "_drops", new List<RandomArray> { drops });
+            return enemy;
+        }
+
         static GameObject Child(Transform parent, string name)
         {
             GameObject go = new GameObject(name);
