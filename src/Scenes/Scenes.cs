@@ -10,6 +10,7 @@ namespace Wish
         public static void Register()
         {
             SceneManager.Register(0, MainMenuScene.Name, MainMenuScene.Build);
+            SceneManager.Register(CombatScene.BuildIndex, CombatScene.Name, CombatScene.Build);
         }
     }
 }
