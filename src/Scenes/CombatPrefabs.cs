@@ -137,18 +137,39 @@ namespace Wish
         public const int Sword = 100;
 
         /// <summary>
-        /// Builds the held-item prefabs of the sword and the six spells and hangs them on their
-        /// item data, as the inspector links an item asset to its prefab. Runs again after the
-        /// world is cleared, since prefabs go with it.
+        /// The Player scene's combat parts: the player's base health and mana, the skill stats the player reads, the skill tree in
+        /// the inventory's skills panel, the EXP bars, the level-up banner and the help hints on
+        /// the UI, the stun particles, and the held-item prefabs of the sword and the six spells.
         /// </summary>
-        public static void Register()
+        public static void AddToPlayerScene(GameObject player)
         {
-            if (ItemDatabase.GetItemData(Fireball).useItem)
-            {
-                return;
-            }
-            ItemDatabase.GetItemData(Sword).useItem = SwordItem();
-            ItemDatabase.GetItemData(Lightning).useItem = Spell<LightningSpell>("LightningSpell", 20, spell =>
+            // The character's own health and mana, before bonuses, skills and armour.
+            Set(player.GetComponent<Player>(), "_baseStats", new List<Stat> { new Stat(StatType.Health, 100), new Stat(StatType.Mana, 100) });
+            Child(player.transform, "SkillStats").AddComponent<SkillStats>();
+            Transform ui = player.transform.Find("UI");
+            // The skills panel starts hidden, so its tree first reads the save when opened.
+            Transform skillsPanel = ui.Find("InventoryUI/SkillsPanel");
+            skillsPanel.gameObject.SetActive(false);
+            SkillTree(skillsPanel);
+            ExpBars(ui);
+            LevelUpBanner(ui);
+            HelpNotification help = Child(ui, "HelpNotification").AddComponent<HelpNotification>();
+            GameObject hint = Engine.Prefab("HelpTitleNotification");
+            HelpTitleNotification title = hint.AddComponent<HelpTitleNotification>();
+            Set(title, "_text", Text(hint.transform, "Text"));
+            Set(help, "_notificationPrefab", title);
+            UnityEngine.Object.FindObjectOfType<Prefabs>().stunParticles = Engine.Prefab("StunParticles");
+            BuildUseItems();
+        }
+
+        /// <summary>
+        /// The held-item prefabs of the sword and the six spells, each registered at the path its
+        /// item entry names (UseItems/&lt;item name&gt;).
+        /// </summary>
+        static void BuildUseItems()
+        {
+            Register(Sword, SwordItem());
+            Register(Lightning, Spell<LightningSpell>(15, spell =>
             {
                 Set(spell, "_fire", FirePiece("LightningPiece", true));
                 Set(spell, "_fireParticles", Particles("LightningParticles"));
@@ -156,10 +177,10 @@ namespace Wish
                 {
                     Set(spell, field, new[] { BlankSprite() });
                 }
-            });
-            ItemDatabase.GetItemData(ArcaneExplosion).useItem = Spell<ArcaneExplosionSpell>("ArcaneExplosionSpell", 15, spell => Set(spell, "_explosionPrefab", Explosion()));
-            ItemDatabase.GetItemData(Earthquake).useItem = Spell<EarthquakeSpell>("EarthquakeSpell", 15, spell => Set(spell, "earthSpike", Earthspike()));
-            ItemDatabase.GetItemData(Fire).useItem = Spell<FireSpell>("FireSpell", 20, spell =>
+            }));
+            Register(ArcaneExplosion, Spell<ArcaneExplosionSpell>(15, spell => Set(spell, "_explosionPrefab", Explosion())));
+            Register(Earthquake, Spell<EarthquakeSpell>(15, spell => Set(spell, "earthSpike", Earthspike())));
+            Register(Fire, Spell<FireSpell>(20, spell =>
             {
                 Set(spell, "_fire", FirePiece("FirePiece", false));
                 Set(spell, "_fireParticles", Particles("FireParticles"));
@@ -167,9 +188,15 @@ namespace Wish
                 {
                     Set(spell, field, new[] { BlankSprite() });
                 }
-            });
-            ItemDatabase.GetItemData(Fireball).useItem = Spell<FireballSpell>("FireballSpell", 10, spell => Set(spell, "fireball", FireballProjectile()));
-            ItemDatabase.GetItemData(RainCloud).useItem = Spell<CloudSpell>("CloudSpell", 15, spell => Set(spell, "_cloudPrefab", CloudPrefab()));
+            }));
+            Register(Fireball, Spell<FireballSpell>(10, spell => Set(spell, "fireball", FireballProjectile())));
+            Register(RainCloud, Spell<CloudSpell>(15, spell => Set(spell, "_cloudPrefab", CloudPrefab())));
+        }
+
+        static void Register(int item, UseItem useItem)
+        {
+            useItem.gameObject.name = ItemDatabase.GetItemData(item).name;
+            Resources.Register(PlayerScene.UseItemFolder + "/" + useItem.gameObject.name, useItem);
         }
 
         /// <summary>
@@ -195,9 +222,9 @@ namespace Wish
         /// <summary>
         /// A spell item: the cast's caster sprite as its child, the mana cost and its effect.
         /// </summary>
-        static T Spell<T>(string name, float manaCost, Action<T> setup) where T : SpellUseItem
+        static T Spell<T>(float manaCost, Action<T> setup) where T : SpellUseItem
         {
-            GameObject root = Engine.Prefab(name);
+            GameObject root = Engine.Prefab(typeof(T).Name);
             Child(root.transform, "CasterSprite").AddComponent<SpriteRenderer>();
             T spell = root.AddComponent<T>();
             Set(spell, "manaCost", manaCost);
@@ -343,7 +370,8 @@ namespace Wish
             aggro.GetComponent<CircleCollider2D>().radius = 5f;
             AggroRange attackRange = Child(root.transform, "AttackRange").AddComponent<AggroRange>();
             attackRange.gameObject.AddComponent<CircleCollider2D>().isTrigger = true;
-            attackRange.GetComponent<CircleCollider2D>().radius = 1.5f;
+            // Close enough that the contact damage box reaches the player while it attacks.
+            attackRange.GetComponent<CircleCollider2D>().radius = 0.6f;
 
             GameObject hitBox = Child(root.transform, "DamageSource");
             hitBox.layer = LayerMask.NameToLayer("EnemyDamageSource");
@@ -368,6 +396,7 @@ namespace Wish
             Set(enemy, "_experience", 25f);
             Set(enemy, "defense", 4f);
             Set(enemy, "_hasAttack", true);
+            Set(enemy, "_wanderAmount", 0.9f);
             Set(enemy, "_attackRange", attackRange);
             RandomArray drops = new RandomArray();
             drops.drops.Add(new Loot { drop = ItemDatabase.GetItemData(dropItem), dropChance = 1f, dropAmount = new Vector2Int(1, 1) });

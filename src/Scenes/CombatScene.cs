@@ -3,8 +3,8 @@ using UnityEngine;
 namespace Wish
 {
     /// <summary>
-    /// "CombatTest", a small area loaded beside the Player scene: its GameManager, the particle
-    /// and projectile managers, the tile manager the farming spells work on, and one enemy
+    /// "CombatTest", a small area loaded beside the Player scene: its GameManager, the projectile
+    /// manager, the tile manager the farming spells work on, and one enemy
     /// wandering 8 units east of the start.
     /// </summary>
     public static class CombatScene
@@ -15,7 +15,6 @@ namespace Wish
         public static void Build()
         {
             new GameObject("GameManager").AddComponent<GameManager>();
-            new GameObject("ParticleManager").AddComponent<ParticleManager>();
             new GameObject("TileManager").AddComponent<TileManager>();
             CombatPrefabs.ProjectileManager(null);
             Object.Instantiate(CombatPrefabs.Enemy("Slime", 2001), new Vector3(8, 0, 0), Quaternion.identity);

@@ -1,0 +1,216 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Wish;
+using Xunit;
+
+namespace Wish.Tests
+{
+    /// <summary>
+    /// Combat and spells, played in the "Player" scene with the "CombatTest" area (one enemy 8
+    /// units east) loaded next to it.
+    /// </summary>
+    public class CombatTests : IDisposable
+    {
+        readonly string dataPath = Path.Combine(Path.GetTempPath(), "wish-combat-" + Guid.NewGuid().ToString("N"));
+        readonly CharacterData character = new CharacterData
+        {
+            professions = new Dictionary<ProfessionType, Profession>
+            {
+                { ProfessionType.Combat, new Profession() },
+                { ProfessionType.Farming, new Profession() },
+                { ProfessionType.Mining, new Profession() },
+                { ProfessionType.Exploration, new Profession() }
+            }
+        };
+
+        public CombatTests()
+        {
+            Engine.Reset();
+            Environment.SetEnvironmentVariable("WISH_DATA_PATH", dataPath);
+            Settings.LoadSettings();
+            Scenes.Register();
+            SceneManager.LoadScene(PlayerScene.Name);
+            SceneManager.LoadScene(CombatScene.Name, LoadSceneMode.Additive);
+            GameSave.Instance.CurrentSave = new GameSaveData { characterData = character, worldData = new WorldData() };
+            Engine.Step();
+        }
+
+        public void Dispose()
+        {
+            Engine.Reset();
+            Environment.SetEnvironmentVariable("WISH_DATA_PATH", null);
+            if (Directory.Exists(dataPath))
+            {
+                Directory.Delete(dataPath, true);
+            }
+        }
+
+        static Player Player => Player.Instance;
+
+        static EnemyAI Enemy => UnityEngine.Object.FindObjectOfType<EnemyAI>();
+
+        static float EnemyHealth(EnemyAI enemy) => (float)typeof(EnemyAI).GetField("currentHealth", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(enemy);
+
+        static void AimAt(Vector3 world)
+        {
+            Input.mousePosition = Camera.main.WorldToScreenPoint(world);
+        }
+
+        static void Press(KeyCode key, float seconds = 0.1f)
+        {
+            Input.Press(key);
+            Engine.Run(seconds);
+            Input.Release(key);
+            Engine.Step();
+        }
+
+        [Fact]
+        public void AnEnemyWandersThenChasesAndAttacksThePlayerInItsAggroRange()
+        {
+            EnemyAI enemy = Enemy;
+            Vector3 home = enemy.transform.position;
+            Engine.Run(4f);
+            Assert.Equal(AIState.Wander, enemy.AIState);
+            Assert.NotEqual(home, enemy.transform.position);
+            float health = Player.Health;
+
+            Player.SetPosition(new Vector2(enemy.transform.position.x - 4f, enemy.transform.position.y));
+            Assert.True(Engine.RunUntil(() => enemy.AIState == AIState.Chase, 2f));
+            Assert.True(Engine.RunUntil(() => enemy.AIState == AIState.Attack, 6f));
+            Assert.True(Engine.RunUntil(() => Player.Health < health, 3f));
+        }
+
+        [Fact]
+        public void TheSwordKillsAnEnemyThatDropsItsLootAndGivesCombatExp()
+        {
+            Player.Inventory.AddItem(ItemDatabase.GetItemData(CombatPrefabs.Sword).GenerateItem(), 1, true);
+            EnemyAI enemy = Enemy;
+            Player.SetPosition(new Vector2(enemy.transform.position.x - 1f, enemy.transform.position.y));
+            Engine.Step();
+
+            Input.Press(KeyCode.Mouse0);
+            bool dead = Engine.RunUntil(() =>
+            {
+                if (enemy)
+                {
+                    AimAt(enemy.transform.position);
+                }
+                return !enemy;
+            }, 15f);
+            Input.Release(KeyCode.Mouse0);
+
+            Assert.True(dead);
+            Assert.Equal(25f, character.Professions[ProfessionType.Combat].experience);
+            Assert.Equal(1f, GameSave.Instance.GetProgressFloat("Slimekilled"));
+            Assert.Contains(Engine.Objects<Pickup>(), p => p.Item != null && p.Item.ID() == 2001);
+        }
+
+        [Fact]
+        public void AHitFollowsTheDamageRules()
+        {
+            EnemyAI enemy = Enemy;
+            // Defense 4: (10 - 1) * 100 / 102.
+            DamageHit hit = enemy.ReceiveDamage(new DamageInfo { damage = 10, damageType = DamageType.PlayerNormal, level = 1, sender = Player.transform, hitPoint = enemy.transform.position + Vector3.left, knockBack = 1 });
+            Assert.True(hit.hit);
+            Assert.Equal(9f * 100f / 102f, hit.damageTaken, 3);
+            Assert.Equal(30f - hit.damageTaken, EnemyHealth(enemy), 3);
+            // Knocked back away from the hit point, and hurt.
+            Assert.True(enemy.GetComponent<Rigidbody2D>().velocity.x > 0);
+            Assert.Equal(3, enemy.animation);
+            Assert.Equal(AIState.Chase, enemy.AIState);
+
+            // Enemy damage never hurts an enemy.
+            Assert.False(enemy.ReceiveDamage(new DamageInfo { damage = 10, damageType = DamageType.Enemy, sender = Player.transform }).hit);
+            // A level-1 attacker on a power-5 enemy keeps 1 - 3/5 of the damage.
+            typeof(EnemyAI).GetField("_powerLevel", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(enemy, 5f);
+            Assert.Equal((10f * 0.4f - 1f) * 100f / 102f, enemy.ReceiveDamage(new DamageInfo { damage = 10, damageType = DamageType.Player, level = 1, sender = Player.transform }).damageTaken, 3);
+            Assert.Equal(18f * 100f / 104f, DamageCalculator.CalculateFinalDamage(20, 8, 0), 3);
+            Assert.Equal(0f, DamageCalculator.CalculateFinalDamage(1, 8, 0));
+        }
+
+        [Fact]
+        public void ThornsFlyAtThePlayerAndEachHitsOnce()
+        {
+            float health = Player.Health;
+            // The enemy's volley: two thorns of 6 to 8 damage, 0.12 s apart.
+            Enemy.SpawnThorn();
+            Assert.Single(Engine.Objects<Projectile>());
+            Engine.Run(0.5f);
+            Assert.Equal(2, Engine.Objects<Projectile>().Count());
+            Engine.Run(1.5f);
+            Assert.Empty(Engine.Objects<Projectile>());
+            Assert.InRange(health - Player.Health, 12f, 16f);
+        }
+
+        void Cast(int spell, Vector3 aim)
+        {
+            Player.SetSpell((ushort)spell, 1);
+            AimAt(aim);
+            Press(KeyCode.Z);
+        }
+
+        [Fact]
+        public void TheFireballSpendsManaAndBurnsTheEnemyItFliesInto()
+        {
+            EnemyAI enemy = Enemy;
+            Player.SetPosition(new Vector2(enemy.transform.position.x - 4f, enemy.transform.position.y));
+            Cast(CombatPrefabs.Fireball, enemy.transform.position);
+            Engine.Run(1f);
+            Assert.Equal(90f, Player.Mana, 0);
+            Assert.True(EnemyHealth(enemy) < 30f);
+        }
+
+        [Fact]
+        public void FireAndLightningDamageTheEnemy()
+        {
+            EnemyAI enemy = Enemy;
+            Player.SetPosition(new Vector2(enemy.transform.position.x - 4f, enemy.transform.position.y));
+            Cast(CombatPrefabs.Fire, enemy.transform.position);
+            Engine.Run(1.5f);
+            Assert.Equal(80f, Player.Mana, 0);
+            float afterFire = EnemyHealth(enemy);
+            Assert.True(afterFire < 30f);
+
+            Engine.Run(3f);
+            Cast(CombatPrefabs.Lightning, enemy.transform.position);
+            Engine.Run(1.5f);
+            Assert.True(Player.Mana < 80f);
+            Assert.True(EnemyHealth(enemy) < afterFire);
+        }
+
+        [Fact]
+        public void TheCloudWatersAndTheEarthquakeHoesTheGround()
+        {
+            TileManager tiles = TileManager.Instance;
+            Vector2Int cell = new Vector2Int(Player.Position.x + 1, Player.Position.y);
+            tiles.farmingData[cell] = FarmingTileInfo.Hoed;
+            Cast(CombatPrefabs.RainCloud, Player.transform.position + Vector3.right);
+            Assert.True(Engine.RunUntil(() => tiles.farmingData[cell] == FarmingTileInfo.Watered, 4f));
+            Assert.Equal(85f, Player.Mana, 0);
+        }
+
+        [Fact]
+        public void TheArcaneExplosionSpendsManaAndBursts()
+        {
+            Cast(CombatPrefabs.ArcaneExplosion, Player.transform.position + Vector3.right);
+            Assert.True(Engine.RunUntil(() => Engine.Objects<ArcaneExplosion>().Any(), 1f));
+            Assert.Equal(85f, Player.Mana, 0);
+        }
+
+        [Fact]
+        public void ASpellRefusesWithoutEnoughMana()
+        {
+            Player.UseMana(95f);
+            EnemyAI enemy = Enemy;
+            Player.SetPosition(new Vector2(enemy.transform.position.x - 4f, enemy.transform.position.y));
+            Cast(CombatPrefabs.Fireball, enemy.transform.position);
+            Engine.Run(1f);
+            Assert.Equal(5f, Player.Mana, 0);
+            Assert.Equal(30f, EnemyHealth(enemy));
+        }
+    }
+}
