@@ -397,6 +397,7 @@ namespace Wish
             Set(enemy, "defense", 4f);
             Set(enemy, "_hasAttack", true);
             Set(enemy, "_wanderAmount", 0.9f);
+            Set(enemy, "_wanderBounds", 3f);
             Set(enemy, "_attackRange", attackRange);
             RandomArray drops = new RandomArray();
             drops.drops.Add(new Loot { drop = ItemDatabase.GetItemData(dropItem), dropChance = 1f, dropAmount = new Vector2Int(1, 1) });

@@ -10,7 +10,7 @@ using Xunit;
 namespace Wish.Tests
 {
     /// <summary>
-    /// Combat and spells, played in the "Player" scene with the "CombatTest" area (one enemy 8
+    /// Combat and spells, played in the "Player" scene with the "CombatTest" area (one enemy 10
     /// units east) loaded next to it.
     /// </summary>
     public class CombatTests : IDisposable
@@ -73,9 +73,8 @@ namespace Wish.Tests
         {
             EnemyAI enemy = Enemy;
             Vector3 home = enemy.transform.position;
-            Engine.Run(4f);
+            Assert.True(Engine.RunUntil(() => (enemy.transform.position - home).magnitude > 0.5f, 20f));
             Assert.Equal(AIState.Wander, enemy.AIState);
-            Assert.NotEqual(home, enemy.transform.position);
             float health = Player.Health;
 
             Player.SetPosition(new Vector2(enemy.transform.position.x - 4f, enemy.transform.position.y));
@@ -106,7 +105,8 @@ namespace Wish.Tests
             Assert.True(dead);
             Assert.Equal(25f, character.Professions[ProfessionType.Combat].experience);
             Assert.Equal(1f, GameSave.Instance.GetProgressFloat("Slimekilled"));
-            Assert.Contains(Engine.Objects<Pickup>(), p => p.Item != null && p.Item.ID() == 2001);
+            // The drop lies on the ground, or the player standing there has picked it up.
+            Assert.True(Engine.Objects<Pickup>().Any(p => p.Item != null && p.Item.ID() == 2001) || Player.Inventory.Items.Any(slot => slot.item != null && slot.item.ID() == 2001));
         }
 
         [Fact]
@@ -186,11 +186,23 @@ namespace Wish.Tests
         public void TheCloudWatersAndTheEarthquakeHoesTheGround()
         {
             TileManager tiles = TileManager.Instance;
-            Vector2Int cell = new Vector2Int(Player.Position.x + 1, Player.Position.y);
-            tiles.farmingData[cell] = FarmingTileInfo.Hoed;
+            // A hoed row east of the player; the cloud drifts along it, watering by chance.
+            List<Vector2Int> row = new List<Vector2Int>();
+            for (int x = 1; x <= 4; x++)
+            {
+                row.Add(new Vector2Int(Player.Position.x + x, Player.Position.y));
+                tiles.farmingData[row[x - 1]] = FarmingTileInfo.Hoed;
+            }
             Cast(CombatPrefabs.RainCloud, Player.transform.position + Vector3.right);
-            Assert.True(Engine.RunUntil(() => tiles.farmingData[cell] == FarmingTileInfo.Watered, 4f));
+            Assert.True(Engine.RunUntil(() => row.Count(cell => tiles.farmingData[cell] == FarmingTileInfo.Watered) >= 2, 8f));
             Assert.Equal(85f, Player.Mana, 0);
+
+            Engine.Run(1f);
+            Vector2Int below = new Vector2Int(Player.Position.x, Player.Position.y - 2);
+            Assert.False(tiles.farmingData.ContainsKey(below));
+            Cast(CombatPrefabs.Earthquake, Player.transform.position + Vector3.down);
+            Assert.True(Engine.RunUntil(() => tiles.farmingData.TryGetValue(below, out FarmingTileInfo tile) && tile == FarmingTileInfo.Hoed, 2f));
+            Assert.Equal(70f, Player.Mana, 0);
         }
 
         [Fact]
@@ -202,15 +214,21 @@ namespace Wish.Tests
         }
 
         [Fact]
-        public void ASpellRefusesWithoutEnoughMana()
+        public void EachSpellRefusesWithoutEnoughMana()
         {
             Player.UseMana(95f);
             EnemyAI enemy = Enemy;
             Player.SetPosition(new Vector2(enemy.transform.position.x - 4f, enemy.transform.position.y));
-            Cast(CombatPrefabs.Fireball, enemy.transform.position);
-            Engine.Run(1f);
+            foreach (int spell in new[] { CombatPrefabs.Fireball, CombatPrefabs.Fire, CombatPrefabs.Lightning, CombatPrefabs.ArcaneExplosion, CombatPrefabs.RainCloud, CombatPrefabs.Earthquake })
+            {
+                Cast(spell, enemy.transform.position);
+                Engine.Run(1f);
+            }
             Assert.Equal(5f, Player.Mana, 0);
             Assert.Equal(30f, EnemyHealth(enemy));
+            Assert.Empty(Engine.Objects<ArcaneExplosion>());
+            Assert.Empty(Engine.Objects<Cloud>());
+            Assert.Empty(TileManager.Instance.farmingData);
         }
     }
 }

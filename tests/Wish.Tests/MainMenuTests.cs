@@ -24,6 +24,8 @@ namespace Wish.Tests
         public void Dispose()
         {
             Engine.Reset();
+            // The multiplayer choice is a static of the game; later tests play single player.
+            GameManager.Multiplayer = false;
             Environment.SetEnvironmentVariable("WISH_DATA_PATH", null);
             Directory.Delete(dataPath, true);
         }
