@@ -27,19 +27,21 @@ namespace Wish.Tests
 
         public SkillTests()
         {
-            Engine.Reset();
+            TestWorld.Reset();
             Environment.SetEnvironmentVariable("WISH_DATA_PATH", dataPath);
             Settings.LoadSettings();
             Scenes.Register();
+            GameSave save = new GameObject("GameSave").AddComponent<GameSave>();
+            UnityEngine.Object.DontDestroyOnLoad(save);
+            save.CurrentSave = new GameSaveData { characterData = character, worldData = new WorldData() };
             SceneManager.LoadScene(PlayerScene.Name);
             SceneManager.LoadScene(PlayerScene.TestName, LoadSceneMode.Additive);
-            GameSave.Instance.CurrentSave = new GameSaveData { characterData = character, worldData = new WorldData() };
             Engine.Step();
         }
 
         public void Dispose()
         {
-            Engine.Reset();
+            TestWorld.Reset();
             Environment.SetEnvironmentVariable("WISH_DATA_PATH", null);
             if (Directory.Exists(dataPath))
             {
