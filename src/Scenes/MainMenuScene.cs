@@ -123,6 +123,9 @@ namespace Wish
 
             menu.lobbyMenu = Menu("LobbyMenu", root, "Lobby");
             menu.playerList = Child("PlayerList", menu.lobbyMenu.transform).transform;
+            // The host starts the game once every player's panel in the list is ready.
+            menu.playerList.gameObject.AddComponent<Lobby>();
+            menu.nativeMenu.networkManager = NetworkPrefabs.NetworkManager(PlayerInfoPanelPrefab());
             Button("Start", menu.lobbyMenu, "Start", menu.PlayGame);
             Button("Back", menu.lobbyMenu, "Back", menu.HomeMenu);
 
@@ -227,6 +230,22 @@ namespace Wish
             fullscreen.onValueChanged.AddListener(settings.SetFullscreen);
         }
 
+        /// <summary>
+        /// A player's entry in the lobby: a ready toggle, an edit button and a preview of the
+        /// character.
+        /// </summary>
+        private static GameObject PlayerInfoPanelPrefab()
+        {
+            GameObject prefab = Engine.Prefab("PlayerInfoPanel");
+            PlayerInfoPanel panel = prefab.AddComponent<PlayerInfoPanel>();
+            SetField(panel, "_readyButton", Button("Ready", prefab, "Ready", panel.ChangeReady));
+            SetField(panel, "_editButton", Button("Edit", prefab, "Edit", panel.EditAppearance));
+            PlayerAnimationLayersMainMenu preview = Child("Preview", prefab.transform).AddComponent<PlayerAnimationLayersMainMenu>();
+            Rig(preview);
+            SetField(panel, "playerAnimations", preview);
+            return prefab;
+        }
+
         private static SavePanel SavePanelPrefab()
         {
             GameObject prefab = Engine.Prefab("SavePanel");
@@ -327,7 +346,7 @@ namespace Wish
         /// Gives each unset body-part field of a layer rig its own child: a mesh part, an
         /// animation index, a UI image or a plain transform, named after the field.
         /// </summary>
-        private static void Rig(MonoBehaviour rig)
+        internal static void Rig(MonoBehaviour rig)
         {
             foreach (FieldInfo field in rig.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
             {
