@@ -29,7 +29,7 @@ namespace Wish
         /// The skill tree window: four profession panels of nodes, tier locks, level and point
         /// texts, and the four tab buttons (farming, artisanry, mining, combat) that switch panels.
         /// </summary>
-        public static Skills SkillTree(Transform parent)
+        static Skills SkillTree(Transform parent)
         {
             GameObject window = Child(parent, "SkillTree");
             Skills skills = window.AddComponent<Skills>();
@@ -93,7 +93,7 @@ namespace Wish
         /// The profession EXP bars, one per profession in the enum's order, each with its slider,
         /// level, "+N xp" and progress texts.
         /// </summary>
-        public static ProfessionEXPBars ExpBars(Transform parent)
+        static ProfessionEXPBars ExpBars(Transform parent)
         {
             GameObject barsObject = Child(parent, "ProfessionEXPBars");
             List<ProfessionBarInfo> bars = new List<ProfessionBarInfo>();
@@ -115,7 +115,7 @@ namespace Wish
         /// <summary>
         /// The "Level n Profession!" banner.
         /// </summary>
-        public static ProfessionLevelup LevelUpBanner(Transform parent)
+        static ProfessionLevelup LevelUpBanner(Transform parent)
         {
             GameObject bannerObject = Child(parent, "ProfessionLevelup");
             CanvasGroup group = bannerObject.AddComponent<CanvasGroup>();
@@ -208,11 +208,15 @@ namespace Wish
             Weapon sword = root.AddComponent<Weapon>();
             Set(sword, "_attackAnimation", new UnityEngine.AnimationClip { length = 0.3f });
             GameObject hitBox = Child(root.transform, "HitBox");
-            hitBox.AddComponent<BoxCollider2D>().isTrigger = true;
-            ((BoxCollider2D)hitBox.GetComponent<BoxCollider2D>()).size = new Vector2(1.25f, 1.25f);
+            BoxCollider2D box = hitBox.AddComponent<BoxCollider2D>();
+            box.isTrigger = true;
+            box.size = new Vector2(1.25f, 1.25f);
             DamageSource source = hitBox.AddComponent<DamageSource>();
             Set(source, "_damageType", DamageType.PlayerNormal);
             Set(source, "_hitType", HitType.Weapon);
+            // Each swing hits an enemy once: the box is on for one swing, and enabling it clears
+            // the hits of the last one.
+            Set(source, "_hitCooldown", 0.5f);
             source._damageRange = new Vector2(8, 12);
             Set(sword, "_damageSource", source);
             hitBox.SetActive(false);
@@ -242,7 +246,7 @@ namespace Wish
         /// <summary>
         /// A fireball: a single-hit projectile of player damage, mana-scaled.
         /// </summary>
-        public static Projectile FireballProjectile()
+        static Projectile FireballProjectile()
         {
             Projectile projectile = ProjectilePrefab("Fireball", DamageType.Player, new Vector2(10, 15));
             projectile.scaleBasedOnMana = true;
@@ -252,7 +256,7 @@ namespace Wish
         /// <summary>
         /// An enemy's thorn: a single-hit projectile of enemy damage.
         /// </summary>
-        public static Projectile Thorn()
+        static Projectile Thorn()
         {
             Projectile projectile = ProjectilePrefab("Thorn", DamageType.Enemy, new Vector2(6, 8));
             projectile.gameObject.layer = LayerMask.NameToLayer("EnemyDamageSource");

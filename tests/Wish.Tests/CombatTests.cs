@@ -112,6 +112,21 @@ namespace Wish.Tests
         }
 
         [Fact]
+        public void ACritDoublesTheSwordsHit()
+        {
+            character.StatBonuses[StatType.Crit] = 1f;
+            Player.Inventory.AddItem(ItemDatabase.GetItemData(CombatPrefabs.Sword).GenerateItem(), 1, true);
+            EnemyAI enemy = Enemy;
+            Player.SetPosition(new Vector2(enemy.transform.position.x - 1f, enemy.transform.position.y));
+            Engine.Step();
+            AimAt(enemy.transform.position);
+            Press(KeyCode.Mouse0, 0.05f);
+            Engine.Run(0.5f);
+            // 8 to 12 doubled, less defense 4: (2 * 8 - 1) * 100 / 102 at the least.
+            Assert.InRange(30f - EnemyHealth(enemy), 15f * 100f / 102f, 23f * 100f / 102f);
+        }
+
+        [Fact]
         public void AHitFollowsTheDamageRules()
         {
             EnemyAI enemy = Enemy;
