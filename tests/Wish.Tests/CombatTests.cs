@@ -53,7 +53,7 @@ namespace Wish.Tests
 
         static Player Player => Player.Instance;
 
-        static EnemyAI Enemy => UnityEngine.Object.FindObjectOfType<EnemyAI>();
+        static EnemyAI Enemy => UnityEngine.Object.FindObjectsOfType<EnemyAI>().First(enemy => enemy.enemyName == "Slime");
 
         static float EnemyHealth(EnemyAI enemy) => (float)typeof(EnemyAI).GetField("currentHealth", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(enemy);
 
