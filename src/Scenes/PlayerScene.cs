@@ -83,6 +83,7 @@ namespace Wish
             cameraObject.AddComponent<CameraController>();
 
             BuildUI(player);
+            CombatPrefabs.AddToPlayerScene(player);
         }
 
         /// <summary>

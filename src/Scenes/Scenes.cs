@@ -22,6 +22,7 @@ namespace Wish
             SceneManager.Register(RanchScene.BuildIndex, RanchScene.Name, RanchScene.Build);
             SceneManager.Register(FarmScene.BuildIndex, FarmScene.Name, FarmScene.Build);
             WorldScenes.Register();
+            SceneManager.Register(CombatScene.BuildIndex, CombatScene.Name, CombatScene.Build);
         }
     }
 }
