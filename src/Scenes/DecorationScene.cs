@@ -129,7 +129,8 @@ namespace Wish
         }
 
         /// <summary>
-        /// Lets the GameManager place the record player (item 10116) and crafting table (9350).
+        /// Lets the GameManager place the record player (item 10116), crafting table (9350) and
+        /// mailbox (9360).
         /// </summary>
         public static void RegisterDecorations(GameManager gameManager)
         {
@@ -137,6 +138,24 @@ namespace Wish
             Dictionary<int, Decoration> prefabs = (Dictionary<int, Decoration>)field.GetValue(gameManager);
             prefabs[10116] = RecordPlayerPrefab();
             prefabs[9350] = CraftingScene.CraftingTablePrefab();
+            prefabs[9360] = MailScene.MailboxPrefab();
+        }
+
+        /// <summary>
+        /// The decorations an area starts with (SceneSettings.prePlacedDecorations, written into the
+        /// world at its setup): on the farm, west of the path from town, the mailbox, a crafting
+        /// table and the record player; elsewhere none.
+        /// </summary>
+        public static List<DecorationSpot> PrePlaced(string area)
+        {
+            List<DecorationSpot> spots = new List<DecorationSpot>();
+            if (area == "2playerfarm")
+            {
+                spots.Add(new DecorationSpot { position = new Vector3Int(60, 170, 0), id = 9360 });
+                spots.Add(new DecorationSpot { position = new Vector3Int(90, 170, 0), id = 9350 });
+                spots.Add(new DecorationSpot { position = new Vector3Int(120, 170, 0), id = 10116 });
+            }
+            return spots;
         }
     }
 }

@@ -15,8 +15,9 @@ namespace Wish
         public const string ToolShedFlag = "ToolShedBuilt";
 
         /// <summary>
-        /// Welcome (always, five planks), Plank Order (once the tool shed flag is set, two logs and a
-        /// quest) and Lynn's Thanks (once Lynn's relationship is 10 or more, a mushroom).
+        /// Welcome (always, five planks), Plank Order (once the tool shed flag is set, two logs and the
+        /// QuestManager's plank quest) and Lynn's Thanks (once Lynn's relationship is 10 or more, a
+        /// mushroom).
         /// </summary>
         public static void RegisterMail()
         {
@@ -27,12 +28,7 @@ namespace Wish
             shed.name = ToolShedFlag;
             shed.progressID = ToolShedFlag;
             order.worldProgressIDs.Add(shed);
-            QuestAsset quest = ScriptableObject.CreateInstance<QuestAsset>();
-            quest.name = "PlankOrderQuest";
-            quest.questName = "Plank Order";
-            quest.questDescription = "Make planks at a crafting table.";
-            quest.npcToTurnInTo = "Lynn";
-            order.questToStart = quest;
+            order.questToStart = SingletonBehaviour<QuestManager>.Instance.GetQuest("PlankOrderQuest");
             Resources.Register("Mail Assets/PlankOrder", order);
 
             MailAsset thanks = Letter("LynnThanks", "Thanks for the help, XX.", new List<ItemInfo> { Info(3001, 1) });
@@ -58,7 +54,8 @@ namespace Wish
         }
 
         /// <summary>
-        /// The MailManager of the world; the letters are registered first so its Awake finds them.
+        /// The MailManager of the world; the letters are registered first so its Awake finds them
+        /// (after the QuestManager, whose plank quest the order letter starts).
         /// </summary>
         public static MailManager AddMailManager()
         {

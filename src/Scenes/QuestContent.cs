@@ -43,6 +43,11 @@ namespace Wish
                 // The two tasks the SunHaven board posts before its second cutscene.
                 Quest("FireCrystalDeliveryQuest", "Stone Delivery", "Bring Mira a stone.", NPCName, "", new ItemInfo[] { Info(2001, 1) }, new ItemInfo[] { Info(3032, 1) }, null),
                 Quest("PracticeApplesQuest", "Practice Apples", "Bring Mira an apple.", NPCName, "", new ItemInfo[] { Info(3044, 1) }, new ItemInfo[] { Info(3001, 1) }, null),
+                // The quest the plank letter starts, and the road north the hungry monster blocks.
+                Quest("PlankOrderQuest", "Plank Order", "Make planks at a crafting table.", "Lynn", "", new ItemInfo[0], new ItemInfo[0], null),
+                Quest("ClearingTheRoad1Quest", "Clearing the Road", "Find a way past the hungry monster.", NPCName, "", new ItemInfo[0], new ItemInfo[0], null),
+                Quest("ClearingTheRoad2Quest", "Feed the Monster", "Fill the hungry monster's belly.", NPCName, "", new ItemInfo[0], new ItemInfo[0], null),
+                Quest("JourneyToWithergate1Quest", "Journey to Withergate", "Take the cleared road north.", NPCName, "", new ItemInfo[0], new ItemInfo[0], null),
             };
         }
 

@@ -108,14 +108,43 @@ namespace Wish
         }
 
         /// <summary>
-        /// The general store in the current scene: the SaleManager and the closed store panel on
-        /// its own canvas.
+        /// Emmett at the general store: a shopkeeper whose greeting offers "What are you selling?",
+        /// which opens the store panel he holds.
+        /// </summary>
+        public static NPCAI AddGeneralStore(Vector2 position)
+        {
+            GameObject root = new GameObject("Emmett");
+            root.transform.position = position;
+            root.AddComponent<Rigidbody2D>();
+            root.AddComponent<BoxCollider2D>().size = new Vector2(0.5f, 0.5f);
+            new GameObject("Graphics", typeof(SpriteRenderer)).transform.SetParent(root.transform, false);
+            NPCAI emmett = root.AddComponent<NPCAI>();
+            SceneFields.Set(emmett, "_npcName", "Emmett");
+            SceneFields.Set(emmett, "_bust", SceneFields.BlankSprite());
+            SceneFields.Set(emmett, "_shopKeeper", true);
+            SceneFields.Set(emmett, "_dialogueCycles", new List<DialogueCycle>());
+            SceneFields.Set(emmett, "_quests", new List<QuestAsset>());
+            SceneFields.Set(emmett, "_oneLiners", new List<DialogueSelection>
+            {
+                new DialogueSelection
+                {
+                    characterProgressTokens = new List<Progress>(),
+                    worldProgressTokens = new List<Progress>(),
+                    text = new List<TextAsset> { QuestContent.Text("EmmettOneLiner", "Dialogue::Welcome to the General Store!\nEnd\n") }
+                }
+            });
+            SceneFields.Set(emmett, "ui", AddShop(GeneralStore, root.transform).gameObject);
+            return emmett;
+        }
+
+        /// <summary>
+        /// The general store's closed panel in the current scene, on its own canvas; its stock
+        /// comes from the Player scene's SaleManager.
         /// </summary>
         public static Shop Build()
         {
             using (Engine.Build())
             {
-                AddSaleManager(GeneralStore);
                 GameObject canvas = new GameObject("ShopCanvas", typeof(RectTransform), typeof(UnityEngine.Canvas));
                 return AddShop(GeneralStore, canvas.transform);
             }

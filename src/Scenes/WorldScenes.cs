@@ -128,6 +128,9 @@ namespace Wish
             Set(npcs, "temporaryNPCPrefabs", temporary);
             // The barracks post a weekly commission, drawn at the world's setup and each week.
             Set(UnityEngine.Object.FindObjectOfType<BulletinBoardManager>(), "barracksCommissionQuests", new List<QuestAsset> { Task("BarracksCommissionQuest", 7) });
+            // The letters of the day and the merchants' daily stock.
+            MailScene.AddMailManager();
+            ShopScene.AddSaleManager(ShopScene.GeneralStore);
         }
 
         /// <summary>
@@ -190,12 +193,13 @@ namespace Wish
         private static void Build(string name, TownType town)
         {
             new GameObject("GlobalLight").AddComponent<Light>();
-            new GameObject("GameManager").AddComponent<GameManager>();
+            DecorationScene.RegisterDecorations(new GameObject("GameManager").AddComponent<GameManager>());
             SettingsTable();
             MainMusic(town);
             switch (name)
             {
                 case "Town9":
+                    ShopScene.AddGeneralStore(new Vector2(-20, 0));
                     Portal("ToFarm", new Vector2(0, -20), "2playerfarm", new Vector2(30, 40));
                     ScenePortalSpot bar = Portal("BarDoor", new Vector2(10, 10), "Bar", new Vector2(5, 1));
                     Set(bar, "hasOpenAndCloseTime", true);
@@ -299,7 +303,7 @@ namespace Wish
                 settings.townType = area.town;
                 settings.interior = area.interior;
                 settings.globalLightMultiplier = area.light;
-                settings.prePlacedDecorations = new List<DecorationSpot>();
+                settings.prePlacedDecorations = DecorationScene.PrePlaced(area.name);
                 manager.sceneDictionary[area.index] = settings;
                 manager.sceneNameDictionary[area.name] = settings;
                 manager.sceneIndexDictionary[area.name] = area.index;

@@ -176,12 +176,12 @@ namespace Wish.Tests
             Assert.True(jar.CompletedWish);
         }
 
-        static HungryMonster PlaceMonster()
+        static HungryMonster PlaceMonster(string fullFlag = "ForestMonsterFed")
         {
             HungryMonster monster;
             using (Engine.Build())
             {
-                monster = UnityEngine.Object.Instantiate(DecorationScene.HungryMonsterPrefab("ForestMonsterFed"), new Vector3(0.5f, 0, 0), Quaternion.identity);
+                monster = UnityEngine.Object.Instantiate(DecorationScene.HungryMonsterPrefab(fullFlag), new Vector3(0.5f, 0, 0), Quaternion.identity);
             }
             monster.SetMeta(new DecorationPositionData());
             Engine.Step();
@@ -207,6 +207,33 @@ namespace Wish.Tests
             Assert.False(monster.gameObject.activeSelf);
 
             Assert.False(PlaceMonster().gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void FeedingTheNorthTownMonsterMovesTheRoadQuestsOn()
+        {
+            QuestList quests = Player.Instance.QuestList;
+            quests.StartQuest("ClearingTheRoad1Quest");
+            HungryMonster monster = PlaceMonster("NorthTownMonster");
+            Inventory belly = monster.transform.Find("MonsterUI/Belly").GetComponent<Inventory>();
+
+            PressInteract();
+            Input.Press(KeyCode.Space);
+            Engine.Step();
+            Input.Release(KeyCode.Space);
+            Engine.Step();
+            Assert.True(belly.gameObject.activeInHierarchy);
+            Assert.False(quests.HasQuest("ClearingTheRoad1Quest"));
+            Assert.True(quests.HasQuest("ClearingTheRoad2Quest"));
+
+            belly.AddItem(3301, 1);
+            belly.AddItem(3101, 1);
+            belly.AddItem(2200, 1);
+            monster.EndInteract(0);
+            Assert.False(quests.HasQuest("ClearingTheRoad2Quest"));
+            Assert.True(GameSave.Instance.GetProgressBoolCharacter("ClearingTheRoad2Quest"));
+            Assert.Equal("JourneyToWithergate1Quest", Assert.Single(quests.questLog).Key);
+            Assert.False(monster.gameObject.activeSelf);
         }
     }
 }

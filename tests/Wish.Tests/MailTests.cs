@@ -30,10 +30,6 @@ namespace Wish.Tests
         [Fact]
         public void TheDaysLetterArrivesIsReadAndItsItemsAreGrantedOnce()
         {
-            using (Engine.Build())
-            {
-                MailScene.AddMailManager();
-            }
             Assert.Equal(new[] { "Welcome" }, Character.Mail.Keys);
             Mailbox mailbox = PlaceMailbox();
             Engine.Run(0.5f);
@@ -59,10 +55,6 @@ namespace Wish.Tests
         [Fact]
         public void ALetterWaitsForItsFlagsAndRelationship()
         {
-            using (Engine.Build())
-            {
-                MailScene.AddMailManager();
-            }
             GameSave.Instance.SetProgressBoolWorld(MailScene.ToolShedFlag, true);
             Character.Relationships["Lynn"] = 9;
             MailManager.Instance.UpdateMailForDay();
@@ -74,12 +66,66 @@ namespace Wish.Tests
         }
 
         [Fact]
+        public void ALettersQuestJoinsTheQuestLogOnce()
+        {
+            GameSave.Instance.SetProgressBoolWorld(MailScene.ToolShedFlag, true);
+            MailManager.Instance.UpdateMailForDay();
+            Mailbox mailbox = PlaceMailbox();
+            GameObject panel = mailbox.transform.Find("MailPanel").gameObject;
+            PressInteract();
+            Click(panel.transform.Find("Next").gameObject);
+            Assert.Equal("Ana, could you make me some planks?", panel.transform.Find("Message").GetComponent<TextMeshProUGUI>().text);
+            Assert.False(Player.Instance.QuestList.HasQuest("PlankOrderQuest"));
+
+            Click(panel.transform.Find("Next").gameObject);
+            Assert.False(panel.activeInHierarchy);
+            Assert.True(Player.Instance.QuestList.HasQuest("PlankOrderQuest"));
+            Assert.Equal("Plank Order", Assert.Single(Player.Instance.QuestList.questLog).Value.questPanel.questNameTMP.text);
+            Assert.Equal(2, Count(2002));
+
+            mailbox.EndInteract(0);
+            MailManager.Instance.UpdateMailForDay();
+            Engine.Step();
+            Assert.Empty(Character.Mail);
+            Assert.Single(Player.Instance.QuestList.questLog);
+            Assert.Equal(2, Count(2002));
+        }
+
+        [Fact]
         public void AnEmptyMailboxSaysSoAndOpensNothing()
         {
+            Character.Mail.Clear();
             GameObject panel = PlaceMailbox().transform.Find("MailPanel").gameObject;
             PressInteract();
             Assert.False(panel.activeSelf);
             Assert.True(Player.Instance.Paused);
+        }
+    }
+
+    /// <summary>
+    /// The farm a new game walks to from town holds the mailbox, a crafting table and the record
+    /// player, set there by the world's setup.
+    /// </summary>
+    public class FarmMailboxTests : WorldRig
+    {
+        [Fact]
+        public void TheFarmsMailboxHoldsTheWelcomeLetterBesideTheTableAndRecordPlayer()
+        {
+            Start(Speed.x0);
+            Player.Instance.transform.position = GameObject.Find("ToFarm").transform.position;
+            Engine.Run(2f);
+            Assert.Equal("2playerfarm", ScenePortalManager.ActiveSceneName);
+            Assert.NotNull(Object.FindObjectOfType<CraftingTable>());
+            Assert.NotNull(Object.FindObjectOfType<RecordPlayer>());
+
+            Mailbox mailbox = Object.FindObjectOfType<Mailbox>();
+            Player.Instance.transform.position = mailbox.transform.position + new Vector3(0.5f, -0.5f, 0f);
+            Engine.Step();
+            Input.Press(KeyCode.F);
+            Engine.Step();
+            Input.Release(KeyCode.F);
+            Engine.Step();
+            Assert.Equal("Welcome to town, Ana!", Object.FindObjectOfType<MailUI>().messageTMP.text);
         }
     }
 }

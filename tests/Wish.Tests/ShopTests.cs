@@ -162,4 +162,51 @@ namespace Wish.Tests
             Assert.Equal(100, GameSave.Instance.CurrentWorld.coins);
         }
     }
+
+    /// <summary>
+    /// The general store as a new game reaches it: Emmett in Town9.
+    /// </summary>
+    public class TownStoreTests : WorldRig
+    {
+        [Fact]
+        public void EmmettInTownOpensTheGeneralStoreAndSells()
+        {
+            Start(Speed.x0);
+            // The screen fades in from the start before the player may act.
+            Engine.Run(2f);
+            Transform emmett = GameObject.Find("Emmett").transform;
+            Player.Instance.transform.position = emmett.position + new Vector3(-0.8f, 0f, 0f);
+            Engine.Step();
+            Input.Press(KeyCode.F);
+            Engine.Step();
+            Input.Release(KeyCode.F);
+            Engine.Step();
+            Transform box = DialogueController.Instance.transform.Find("DialogueBox");
+            Assert.Equal("Welcome to the General Store!", box.Find("Text").GetComponent<TextMeshProUGUI>().text);
+
+            GameObject selling = Enumerable.Range(0, DialogueScene.ResponseButtons).Select(i => box.Find("Response" + i).gameObject)
+                .First(button => button.activeInHierarchy && button.GetComponentInChildren<TextMeshProUGUI>().text.Contains("What are you selling?"));
+            PlayerWorld.Click(selling);
+            Shop shop = UnityEngine.Object.FindObjectOfType<Shop>();
+            Assert.True(shop.gameObject.activeInHierarchy);
+            BuyableItem bread = shop.GetComponentsInChildren<BuyableItem>().First();
+            Assert.Equal("Bread", bread.itemNameTMP.text);
+
+            PlayerWorld.Click(bread.buyButton.gameObject);
+            Assert.Equal(50, GameSave.Instance.CurrentWorld.coins);
+            Assert.Equal(1, PlayerWorld.Count(3032));
+        }
+
+        [Fact]
+        public void TheStoresRotatingStockIsRolledAgainOvernight()
+        {
+            Start(Speed.x1000);
+            Play.skipEndOfDayScreen = true;
+            List<ShopLoot> first = SaleManager.Instance.merchantItems[ShopScene.GeneralStore].Single();
+            Assert.True(Engine.RunUntil(() => DayCycle.Day == 2, 5f));
+            List<ShopLoot> second = SaleManager.Instance.merchantItems[ShopScene.GeneralStore].Single();
+            Assert.NotSame(first, second);
+            Assert.Equal(2, second.Distinct().Count());
+        }
+    }
 }
