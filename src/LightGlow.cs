@@ -25,7 +25,7 @@ namespace Wish
             {
                 // Lerp clamps t, so with t = i * 1.4 - 0.5 the glow is full at i <= 0.357 and gone
                 // at i >= 1.071 (the inverse branch mirrors this).
-                if (inverse)
+                if (!inverse)
                     _spriteRenderer.color = new Color(_spriteRenderer.color.r, _spriteRenderer.color.g,
                         _spriteRenderer.color.b,
                         Mathf.Lerp(alpha, 0,

@@ -150,7 +150,7 @@ namespace Wish
         /// <summary>
         /// A person standing in the area under parent, shown by the scene that uses it.
         /// </summary>
-        private static NPCAI Resident(GameObject parent, string name, Vector2 position)
+        internal static NPCAI Resident(GameObject parent, string name, Vector2 position)
         {
             GameObject root = new GameObject(name);
             root.transform.SetParent(parent.transform, false);
@@ -281,6 +281,7 @@ namespace Wish
                         new List<Progress> { Flag("LuciaCutscene") });
                     break;
             }
+            WorldObjects.Build(name);
         }
 
         /// <summary>
@@ -365,7 +366,7 @@ namespace Wish
             Set(start, "_completeQuests", new List<QuestAsset>());
         }
 
-        private static Progress Flag(string id)
+        internal static Progress Flag(string id)
         {
             Progress progress = ScriptableObject.CreateInstance<Progress>();
             progress.name = id;
@@ -386,7 +387,7 @@ namespace Wish
         /// <summary>
         /// A walk-in portal: a trigger box that sends the player to the target scene and spot.
         /// </summary>
-        private static ScenePortalSpot Portal(string name, Vector2 position, string scene, Vector2 destination)
+        internal static ScenePortalSpot Portal(string name, Vector2 position, string scene, Vector2 destination)
         {
             GameObject go = new GameObject(name);
             go.transform.position = position;
