@@ -301,5 +301,25 @@ namespace Wish.Tests
             Choose("Bark");
             Assert.False(gate.activeSelf);
         }
+
+        [Fact]
+        public void ANelvariTreeSpeaksOnceDuringTheMysteryAndCountsTowardTheRiddle()
+        {
+            World("Town9");
+            // A character on the third step of the Nelvari mystery.
+            GameSave.Instance.CurrentSave.characterData.QuestData["TheMysteryOfNelvari3Quest"] = new System.Collections.Generic.Dictionary<string, byte[]>();
+            Travel("Wilderness1");
+            NelvariTree tree = Find("NelvariTree0").GetComponent<NelvariTree>();
+            Assert.True(tree.InteractionPoint.canInteract);
+
+            Interact("NelvariTree0");
+            Assert.True(DialogueController.Instance.DialogueOnGoing);
+            Player.Instance.transform.position = Vector3.zero;
+            Engine.Run(1f);
+            Assert.Equal(1, GameSave.Instance.GetProgressIntCharacter("NelvariTree"));
+            Assert.True(GameSave.Instance.GetProgressBoolCharacter("CompleteNelvariTree0"));
+            Assert.False(tree.InteractionPoint.canInteract);
+            Assert.False(DialogueController.Instance.DialogueOnGoing);
+        }
     }
 }
