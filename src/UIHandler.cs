@@ -75,7 +75,8 @@ namespace Wish
         protected Tween hideActionBarTween, showActionBarTween;
 
         private float timeStartedOvernight;
-        private bool completeOvernight;
+        // No night is pending until the overnight screen opens.
+        private bool completeOvernight = true;
         
         private void Update()
         {

@@ -138,6 +138,20 @@ namespace Wish.Tests
             return seen;
         }
 
+        /// <summary>
+        /// Runs frames here and, a twentieth of a second at a time, in the second program (which
+        /// runs frames only when told), until the condition holds or 30 s have passed.
+        /// </summary>
+        static bool RunBothUntil(Process second, Func<bool> condition)
+        {
+            Stopwatch clock = Stopwatch.StartNew();
+            while (!condition() && clock.Elapsed.TotalSeconds < 30)
+            {
+                Send(second, "wait 0.05");
+            }
+            return condition();
+        }
+
         static void RunRealTime(float seconds)
         {
             RunRealTimeUntil(() => false, seconds);
@@ -367,27 +381,35 @@ namespace Wish.Tests
             {
                 Click(name);
             }
+            Assert.True(RunBothUntil(second, () => MainMenuController.Instance.lobbyMenu.activeInHierarchy));
+            Click("Start");
 
-            // The host runs its frames as this program runs its own. A new game starts on the
-            // train.
+            // A new game starts on the train.
             Vector2 train = new Vector2(76.833336f, 62.520020f);
             NetworkPlayer hostPlayer = null;
             NetworkWorld hostWorld = null;
-            Stopwatch clock = Stopwatch.StartNew();
-            while ((hostPlayer == null || hostWorld == null || Vector2.Distance(hostPlayer.transform.position, train) > 0.01f) && clock.Elapsed.TotalSeconds < 30)
-            {
-                Send(second, "wait 0.05");
-                hostPlayer = Object.FindObjectsOfType<NetworkPlayer>().FirstOrDefault(p => p.networkObject != null && !p.networkObject.IsOwner);
-                hostWorld = Object.FindObjectsOfType<NetworkWorld>().FirstOrDefault(w => w.networkObject != null);
-            }
+            RunBothUntil(second, () => (hostPlayer = Object.FindObjectsOfType<NetworkPlayer>().FirstOrDefault(p => p.networkObject != null && !p.networkObject.IsOwner)) != null
+                && (hostWorld = Object.FindObjectsOfType<NetworkWorld>().FirstOrDefault(w => w.networkObject != null)) != null
+                && Vector2.Distance(hostPlayer.transform.position, train) < 0.01f);
+
+            // The host's clock runs on past 6:10; a joiner's clock only follows the host's.
+            Send(second, "wait 12", "look");
+            string hostClock = null;
+            Assert.True(RunRealTimeUntil(() => (hostClock = Printed(second).Split('\n').Select(line => line.Trim())
+                .FirstOrDefault(line => line.StartsWith("timeText: "))) != null, 30), Printed(second));
+            // The joiner plays its own character's world, whose time its world object rebuilds.
+            WorldData world = SingletonBehaviour<GameSave>.Instance.CurrentWorld;
+            TMP_Text clockText = Object.FindObjectsOfType<TMP_Text>().Single(t => t.name == "timeText");
+            Assert.True(RunRealTimeUntil(() => "timeText: " + clockText.text == hostClock && world.time.Day == hostWorld.networkObject.day
+                && world.time.Hour == hostWorld.networkObject.hour && world.time.Minute == hostWorld.networkObject.minute, 30),
+                "host " + hostClock + ", joiner " + clockText.text + " at " + world.time);
+            Assert.True(world.time.Hour * 60 + world.time.Minute >= 6 * 60 + 10);
             string seen = Finish(second);
 
             Assert.Contains("Hosting at 127.0.0.1:" + port, seen);
             Assert.NotNull(hostPlayer);
             Assert.True(hostPlayer.networkObject.Owner.IsHost);
             Assert.True(Vector2.Distance(hostPlayer.transform.position, train) < 0.01f);
-            // The host's world object reaches the joiner; its clock follows once the Player scene
-            // has a DayCycle (NetworkWorld waits for one).
             Assert.True(hostWorld.networkObject.Owner.IsHost);
             Assert.False(hostWorld.networkObject.IsOwner);
         }

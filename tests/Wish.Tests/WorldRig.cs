@@ -54,9 +54,6 @@ namespace Wish.Tests
                 },
                 worldData = new WorldData()
             };
-            // The mail and shop managers the overnight pass reaches, kept for the whole game.
-            UnityEngine.Object.DontDestroyOnLoad(MailScene.AddMailManager().gameObject);
-            UnityEngine.Object.DontDestroyOnLoad(new GameObject("SaleManager").AddComponent<SaleManager>().gameObject);
             ScenePortalManager.Instance.StartGame(Vector2.zero, area);
             Engine.RunUntil(() => ScenePortalManager.Instance.FinishedLoadingInitialScenes && !GameManager.SceneTransitioning, 5f);
             Play.DayCycleSpeed = speed;
