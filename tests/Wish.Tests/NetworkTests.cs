@@ -350,8 +350,9 @@ namespace Wish.Tests
 
             Process second = StartSecondProgram(port);
             Send(second, JoinClicks.Select(name => "click " + name).ToArray());
-            Send(second, "wait 0.5", "click Ready", "wait 0.5");
-            RunRealTimeUntil(() => Panels().Length == 2 && Panels().Any(p => p.networkObject.ready), 30);
+            Assert.True(RunBothUntil(second, () => Panels().Length == 2));
+            Send(second, "wait 0.5", "click Ready");
+            Assert.True(RunBothUntil(second, () => Panels().Any(p => p.networkObject.ready)));
             PlayerInfoPanel[] panels = Panels();
             Send(second, "look");
             string seen = Finish(second);
