@@ -48,9 +48,6 @@ namespace Wish
             portals.screenFade = Child("ScreenFade", boot.transform).AddComponent<Image>();
             portals.screenFade.color = Color.clear;
             portals.loadingGameTMP = Text("LoadingGame", boot.transform, "");
-            // The mail and shop managers the world's setup and overnight pass reach.
-            MailScene.AddMailManager().transform.SetParent(boot.transform);
-            ShopScene.AddSaleManager().transform.SetParent(boot.transform);
         }
 
         private static void BuildMusic()
