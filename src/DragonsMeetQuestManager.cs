@@ -30,8 +30,6 @@ namespace Wish
             // Lucia appears only while the player's quest list holds this quest.
             if (Player.Instance.QuestList.HasQuest("TheSunDragonsProtection2Quest"))
             {
-                lucia = SingletonBehaviour<NPCManager>.Instance.InstantiateTemporaryNPC("Lucia", new Vector3(421.2083f, 314.0143f, 0f));
-
                 lucia = SingletonBehaviour<NPCManager>.Instance.InstantiateTemporaryNPC("Lucia", new Vector3(116f, 87.85802f, 0f));
 
                 lucia.FacingDirection = Direction.West;

@@ -43,7 +43,30 @@ namespace Wish
                 // The two tasks the SunHaven board posts before its second cutscene.
                 Quest("FireCrystalDeliveryQuest", "Stone Delivery", "Bring Mira a stone.", NPCName, "", new ItemInfo[] { Info(2001, 1) }, new ItemInfo[] { Info(3032, 1) }, null),
                 Quest("PracticeApplesQuest", "Practice Apples", "Bring Mira an apple.", NPCName, "", new ItemInfo[] { Info(3044, 1) }, new ItemInfo[] { Info(3001, 1) }, null),
+                // The story quests the area quest managers read: Anne's farm lessons, then the
+                // journey to the Sun Dragon in nine stages.
+                Story("Intro1Quest", "Starting Out", "Plant and water your seeds.", "Anne"),
+                Story("Intro2Quest", "Meet the Town", "Walk to town.", "Anne"),
+                Story("TheSunDragonsProtection1Quest", "Journey to Dragon's Meet", "Meet Lucia in town.", "Lucia"),
+                Story("TheSunDragonsProtection2Quest", "The Sun Dragon's Protection", "Speak with Elios.", "Lucia"),
+                Story("TheSunDragonsProtection3Quest", "The Sun Dragon's Protection", "Grow stronger.", "Lucia"),
+                Story("TheSunDragonsProtection4Quest", "The Sun Dragon's Protection", "Find an escort.", "Roza"),
+                Story("TheSunDragonsProtection5Quest", "The Sun Dragon's Protection", "Speak with Elios.", "Roza"),
+                Story("TheSunDragonsProtection6Quest", "The Sun Dragon's Protection", "Find an escort.", "Roza"),
+                Story("TheSunDragonsProtection7Quest", "The Sun Dragon's Protection", "Speak with Elios.", "Roza"),
+                Story("TheSunDragonsProtection8Quest", "The Sun Dragon's Protection", "Find an escort.", "Roza"),
+                Story("TheSunDragonsProtection9Quest", "The Sun Dragon's Protection", "Speak with Elios.", "Roza"),
             };
+        }
+
+        /// <summary>
+        /// A main story quest: no items asked or given, never abandoned.
+        /// </summary>
+        private static QuestAsset Story(string name, string questName, string description, string npc)
+        {
+            QuestAsset quest = Quest(name, questName, description, npc, "", new ItemInfo[0], new ItemInfo[0], null);
+            quest.questType = QuestType.Main;
+            return quest;
         }
 
         public static TextAsset Text(string name, string text)

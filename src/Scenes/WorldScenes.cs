@@ -39,6 +39,7 @@ namespace Wish
             (26, "Tier1House5", MapType.House, TownType.SunHaven, true, 1f),
             (27, "Tier1House6", MapType.House, TownType.SunHaven, true, 1f),
             (28, "Tier1House7", MapType.House, TownType.SunHaven, true, 1f),
+            (29, "BigBridge", MapType.Normal, TownType.SunHaven, false, 1f),
         };
 
         private static readonly Dictionary<TownType, AudioClip> Music = new Dictionary<TownType, AudioClip>();
@@ -124,10 +125,32 @@ namespace Wish
 
             // The people the cutscenes bring in for the length of a scene, beside the residents.
             NPCManager npcs = UnityEngine.Object.FindObjectOfType<NPCManager>();
-            List<NPCAI> temporary = new List<NPCAI> { Npc("Lucia"), Npc("Nathaniel"), Npc("Emmett"), Npc("Roza") };
+            List<NPCAI> temporary = new List<NPCAI> { Npc("Lucia"), Npc("Nathaniel"), Npc("Emmett"), Npc("Roza"), Npc("Anne") };
             Set(npcs, "temporaryNPCPrefabs", temporary);
             // The barracks post a weekly commission, drawn at the world's setup and each week.
             Set(UnityEngine.Object.FindObjectOfType<BulletinBoardManager>(), "barracksCommissionQuests", new List<QuestAsset> { Task("BarracksCommissionQuest", 7) });
+
+            // The story's own beats: the intro's planting and watering count, and part 2 starts on
+            // a level-up.
+            MainQuestLineManager mainQuestLine = new GameObject("MainQuestLineManager").AddComponent<MainQuestLineManager>();
+            Set(mainQuestLine, "part2Cutscene", Cutscene<TheSunDragonsProtectionCutscene1>("TheSunDragonsProtectionCutscene1"));
+        }
+
+        /// <summary>
+        /// A zone the player may not cross yet: walking into it calls the quest manager's
+        /// StopPlayer, which walks the player back to the reset spot.
+        /// </summary>
+        private static GameObject Guard(string name, Vector2 position, Vector2 size, UnityEngine.Events.UnityAction stopPlayer)
+        {
+            GameObject zone = new GameObject(name);
+            zone.transform.position = position;
+            BoxCollider2D trigger = zone.AddComponent<BoxCollider2D>();
+            trigger.isTrigger = true;
+            trigger.size = size;
+            BlockedZoneTrigger blocked = zone.AddComponent<BlockedZoneTrigger>();
+            blocked.playerEntered = new UnityEngine.Events.UnityEvent();
+            blocked.playerEntered.AddListener(stopPlayer);
+            return zone;
         }
 
         /// <summary>
@@ -256,6 +279,25 @@ namespace Wish
                     Set(boardEnd, "barrier", barrier);
                     Set(GameObject.Find("BulletinBoardCutscene2Trigger").GetComponent<ProgressTrigger>(), "_progressCompleteTriggers",
                         new List<Progress> { Flag("BulletinBoardCutscene1"), Flag("OpenedBulletinBoard") });
+
+                    // The story people of the town (Lucia, Roza) and the north exit, guarded until
+                    // the Sun Dragon's protection.
+                    SunHavenTownQuestManager story = new GameObject("SunHavenTownQuestManager").AddComponent<SunHavenTownQuestManager>();
+                    Set(story, "journeyToDragonsMeet1", QuestManager.Instance.GetQuest("TheSunDragonsProtection1Quest"));
+                    Set(story, "journeyToDragonsMeet2", QuestManager.Instance.GetQuest("TheSunDragonsProtection2Quest"));
+                    Set(story, "journeyToDragonsMeetCutscene1", Cutscene<JourneyToDragonsMeetCutscene1>("JourneyToDragonsMeetCutscene1"));
+                    Set(story, "nathanielTalkingGuard", new GameObject("NathanielTalkingGuard"));
+                    Set(story, "stopPlayer", Guard("NorthGuard", new Vector2(0, 60), new Vector2(10, 1), story.StopPlayer));
+                    Set(story, "resetPlayerSpot", Path(new Vector2(0, 56)));
+                    new GameObject("TownNorthEntranceQuestManager").AddComponent<TownNorthEntranceQuestManager>();
+                    break;
+                case "DragonsMeet":
+                    new GameObject("DragonsMeetQuestManager").AddComponent<DragonsMeetQuestManager>();
+                    break;
+                case "BigBridge":
+                    BigBridgeQuestManager bridge = new GameObject("BigBridgeQuestManager").AddComponent<BigBridgeQuestManager>();
+                    Set(bridge, "stopPlayer", Guard("BridgeGuard", new Vector2(10, 0), new Vector2(1, 6), bridge.StopPlayer));
+                    Set(bridge, "resetPlayerSpot", Path(new Vector2(6, 0)));
                     break;
                 case "Bar":
                     ScenePortalSpot exit = Portal("BarExit", new Vector2(5, -2), "Town9", Vector2.zero);
@@ -279,6 +321,11 @@ namespace Wish
                     Trigger("LuciaCutscene2", UnityEngine.Object.FindObjectOfType<LuciaCutscene2>(), new Vector2(40, 30));
                     Set(GameObject.Find("LuciaCutscene2Trigger").GetComponent<ProgressTrigger>(), "_progressCompleteTriggers",
                         new List<Progress> { Flag("LuciaCutscene") });
+
+                    // The farm's first days: the house, the tool tips, Anne's lessons, Lucia's visit.
+                    PlayerFarmQuestManager farm = new GameObject("PlayerFarmQuestManager").AddComponent<PlayerFarmQuestManager>();
+                    Set(farm, "luciaQuest", QuestManager.Instance.GetQuest("TheSunDragonsProtection1Quest"));
+                    Set(farm, "anneOneLiner", QuestContent.Text("AnneOneLiner", "Dialogue::Plant your seeds and water them!\nEnd\n"));
                     break;
             }
         }

@@ -22,6 +22,9 @@ namespace Wish.Tests
             DayCycle.OnDayStart = null;
             DayCycle.OnHourChange = null;
             QuestList.OnAcceptQuest = null;
+            // The story manager's level-up and sleep handlers, added in Awake and never removed.
+            CharacterData.onLevelUp = null;
+            Player.onCompleteSleep = null;
             // No cutscene and no music zone is running.
             Cutscene.Active = false;
             Cutscene.WithinMultipartCutscene = false;
