@@ -6,8 +6,8 @@ namespace Wish
 {
     /// <summary>
     /// The quest log that QuestList drives, placed under the player's UI (Player finds its
-    /// QuestList among its children): the list panel of quest panels, the tracker's lines, and the
-    /// "quest started" banner. Art is blank.
+    /// QuestList among its children): the list panel of quest panels, the tracker's lines with
+    /// their show/hide toggle, and the "quest started" banner. Art is blank.
     /// </summary>
     public static class QuestLogScene
     {
@@ -21,6 +21,13 @@ namespace Wish
             GameObject tracker = DialogueScene.Child(root, "QuestTrackingPanel", typeof(RectTransform));
             DialogueScene.Child(tracker, "Header", typeof(RectTransform));
             DialogueScene.Set(questList, "questTrackingPanel", tracker.transform);
+            // The eye button that shows and hides the tracker's lines; each image shows what a
+            // click will do.
+            GameObject toggle = DialogueScene.Child(root, "QuestTracker", typeof(RectTransform));
+            QuestTracker questTracker = toggle.AddComponent<QuestTracker>();
+            DialogueScene.Set(questTracker, "visibleImage", DialogueScene.Child(toggle, "Show", typeof(RectTransform)));
+            DialogueScene.Set(questTracker, "unvisibleImage", DialogueScene.Child(toggle, "Hide", typeof(RectTransform)));
+            DialogueScene.Set(questTracker, "questTracker", tracker);
             GameObject banner = DialogueScene.Child(root, "QuestStart", typeof(RectTransform));
             DialogueScene.Set(questList, "questStart", banner.AddComponent<CanvasGroup>());
             DialogueScene.Set(questList, "questStartNameTMP", DialogueScene.Child(banner, "Name", typeof(RectTransform)).AddComponent<TextMeshProUGUI>());

@@ -7,9 +7,9 @@ namespace Wish
 {
     /// <summary>
     /// The town area the dialogue, quest and board jobs play in: the SunHaven bulletin board with
-    /// its task popup, a quest NPC spawner, a sign and an inspectable; and the quest and NPC
-    /// managers (with the resident Mira: her dialogue, quest and gift table) that the "Player"
-    /// scene holds. Art is blank.
+    /// its task popup, a quest NPC spawner, a sign, an inspectable and a quest flower bed; and the
+    /// quest and NPC managers (with the resident Mira: her dialogue, quest and gift table) that the
+    /// "Player" scene holds. Art is blank.
     /// </summary>
     public static class TownScene
     {
@@ -38,6 +38,28 @@ namespace Wish
             inspectable.AddComponent<BoxCollider2D>();
             Inspectable well = inspectable.AddComponent<Inspectable>();
             well.inspectionText = "An old stone well.";
+
+            BuildFlowerBed();
+        }
+
+        /// <summary>
+        /// The bed where Jun's flower is planted for its quest: faint until the flower is set.
+        /// </summary>
+        private static void BuildFlowerBed()
+        {
+            GameObject root = new GameObject("FlowerBed");
+            root.transform.position = new Vector3(35f, 10f, 0f);
+            root.AddComponent<BoxCollider2D>();
+            GameObject graphics = DialogueScene.Child(root, "Graphics");
+            graphics.AddComponent<MeshFilter>();
+            graphics.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Sprites/Default"));
+            MeshGenerator mesh = graphics.AddComponent<MeshGenerator>();
+            mesh.sprite = DialogueScene.BlankSprite();
+            mesh.shader = new Material(Shader.Find("Sprites/Default"));
+            QuestPlaceable placeable = root.AddComponent<QuestPlaceable>();
+            DialogueScene.Set(placeable, "itemToPlace", ItemDatabase.GetItemData(ItemID.JunsFlower));
+            DialogueScene.Set(placeable, "quest", QuestManager.Instance.GetQuest("PlantJunsFlowerQuest"));
+            DialogueScene.Set(placeable, "progressTrigger", "planted");
         }
 
         /// <summary>

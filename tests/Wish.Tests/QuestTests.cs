@@ -142,6 +142,45 @@ namespace Wish.Tests
         }
 
         [Fact]
+        public void TheTrackerToggleHidesAndShowsTheTrackedLinesAndKeepsTheChoice()
+        {
+            QuestList.StartQuest("FireCrystalDeliveryQuest");
+            GameObject lines = UI("QuestTrackingPanel");
+            Assert.True(lines.activeInHierarchy);
+
+            Click(UI("QuestTracker"));
+            Assert.False(lines.activeSelf);
+            Assert.False(GameSave.Instance.GetProgressBoolCharacter("QuestTrackerVisible"));
+            Assert.True(UI("Show").activeSelf);
+
+            Click(UI("QuestTracker"));
+            Assert.True(lines.activeSelf);
+            Assert.True(GameSave.Instance.GetProgressBoolCharacter("QuestTrackerVisible"));
+        }
+
+        [Fact]
+        public void AFlowerSetInItsBedCountsForTheQuestAndStaysSetWhenTheTownLoadsAgain()
+        {
+            QuestList.StartQuest("PlantJunsFlowerQuest");
+            Player.Instance.Inventory.AddItem(ItemID.JunsFlower, 1);
+            Interact(GameObject.Find("FlowerBed").transform);
+
+            Assert.False(Player.Instance.Inventory.HasEnough(ItemID.JunsFlower, 1));
+            Assert.Equal(1f, QuestList.GetQuest("PlantJunsFlowerQuest").GetProgress("planted"));
+            Assert.Equal(1f, GameObject.Find("FlowerBed/Graphics").GetComponent<MeshRenderer>().material.GetColor("_Color").a);
+
+            SceneManager.UnloadSceneAsync(TownScene.Name);
+            Engine.Step();
+            SceneManager.LoadScene(TownScene.Name, LoadSceneMode.Additive);
+            Engine.Step();
+            QuestManager.Instance.Initialize();
+            Player.Instance.Inventory.AddItem(ItemID.JunsFlower, 1);
+            Interact(GameObject.Find("FlowerBed").transform);
+            Assert.True(Player.Instance.Inventory.HasEnough(ItemID.JunsFlower, 1));
+            Assert.Equal(1f, GameObject.Find("FlowerBed/Graphics").GetComponent<MeshRenderer>().material.GetColor("_Color").a);
+        }
+
+        [Fact]
         public void AHeldQuestIsNotStartedTwiceNorOfferedOnTheBoard()
         {
             QuestList.StartQuest("FireCrystalDeliveryQuest");
