@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -32,6 +33,36 @@ namespace Wish
             DialogueScene.Set(questList, "questStart", banner.AddComponent<CanvasGroup>());
             DialogueScene.Set(questList, "questStartNameTMP", DialogueScene.Child(banner, "Name", typeof(RectTransform)).AddComponent<TextMeshProUGUI>());
             return questList;
+        }
+
+        /// <summary>
+        /// The relationships page beside the quest log: a row per befriended villager, with
+        /// portrait, name, title, ten hearts (five points each) and the gift and keepsake marks.
+        /// </summary>
+        public static Relationships BuildRelationships(GameObject parent)
+        {
+            GameObject root = DialogueScene.Child(parent, "Relationships", typeof(RectTransform));
+            Relationships relationships = root.AddComponent<Relationships>();
+            DialogueScene.Set(relationships, "panel", DialogueScene.Child(root, "Rows", typeof(RectTransform)).transform);
+
+            GameObject row = Engine.Prefab("RelationshipPanel");
+            row.AddComponent<RectTransform>();
+            RelationshipPanel panel = row.AddComponent<RelationshipPanel>();
+            panel.npcImage = DialogueScene.Child(row, "Portrait", typeof(RectTransform)).AddComponent<Image>();
+            panel.npcNameTMP = Text(row, "Name");
+            panel.npcTitleTMP = Text(row, "Title");
+            panel.hearts = new List<Slider>();
+            for (int i = 0; i < 10; i++)
+            {
+                panel.hearts.Add(DialogueScene.Child(row, "Heart" + i, typeof(RectTransform)).AddComponent<Slider>());
+            }
+            panel.giftedImage = DialogueScene.Child(row, "Gifted", typeof(RectTransform)).AddComponent<Image>();
+            panel.talkedToImage = DialogueScene.Child(row, "TalkedTo", typeof(RectTransform)).AddComponent<Image>();
+            panel.keepsakeImage = DialogueScene.Child(row, "Keepsake", typeof(RectTransform)).AddComponent<Image>();
+            panel.checkBoxOff = DialogueScene.BlankSprite();
+            panel.checkBoxOn = DialogueScene.BlankSprite();
+            DialogueScene.Set(relationships, "relationshipPanelPrefab", panel);
+            return relationships;
         }
 
         private static QuestPanel BuildQuestPanelPrefab()

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using TMPro;
 using UnityEngine;
 using Xunit;
 
@@ -57,6 +58,28 @@ namespace Wish.Tests
             Key(KeyCode.Space);
             Assert.Throws<System.InvalidOperationException>(() => Choose("Give gift"));
             Assert.Equal(4f, GameSave.Instance.CurrentSave.characterData.Relationships["Mira"]);
+        }
+
+        [Fact]
+        public void TheRelationshipsPageShowsAGiftedVillagersHearts()
+        {
+            Player.Instance.Inventory.AddItem(3044, 1);
+            Interact(Mira.transform);
+            Key(KeyCode.Space);
+            Choose("Give gift");
+            Click(Player.Instance.Inventory.Items[0].slot.GetComponentInChildren<ItemIcon>().gameObject);
+            Engine.Run(0.6f);
+            Choose("See ya!");
+            Engine.Run(2f);
+
+            Key(KeyCode.Q);
+            Engine.Step();
+            Transform row = UI("Rows").transform.GetChild(0);
+            Assert.Equal(1, UI("Rows").transform.childCount);
+            Assert.Equal("Mira", row.Find("Name").GetComponent<TextMeshProUGUI>().text);
+            Assert.Equal("Gardener", row.Find("Title").GetComponent<TextMeshProUGUI>().text);
+            Assert.Equal(0.8f, row.Find("Heart0").GetComponent<UnityEngine.UI.Slider>().value, 3);
+            Assert.Equal(0f, row.Find("Heart1").GetComponent<UnityEngine.UI.Slider>().value);
         }
 
         [Fact]
