@@ -7,9 +7,9 @@ namespace Wish
 {
     /// <summary>
     /// The town area the dialogue, quest and board jobs play in: the SunHaven bulletin board with
-    /// its task popup, a quest NPC spawner, a sign, an inspectable and a quest flower bed; and the
-    /// quest and NPC managers (with the resident Mira: her dialogue, quest and gift table) that the
-    /// "Player" scene holds. Art is blank.
+    /// its task popup, a quest NPC spawner, a sign, an inspectable, and a flower bed and a bramble
+    /// for quests; and the quest and NPC managers (with the resident Mira: her dialogue, quest and
+    /// gift table) that the "Player" scene holds. Art is blank.
     /// </summary>
     public static class TownScene
     {
@@ -40,6 +40,23 @@ namespace Wish
             well.inspectionText = "An old stone well.";
 
             BuildFlowerBed();
+            BuildBramble();
+        }
+
+        /// <summary>
+        /// A bramble blocking the garden path, cut down with a weapon for its quest; gone for good
+        /// once cut.
+        /// </summary>
+        private static void BuildBramble()
+        {
+            GameObject root = new GameObject("Bramble");
+            root.transform.position = new Vector3(40f, 10f, 0f);
+            root.AddComponent<BoxCollider2D>();
+            DialogueScene.Child(root, "Graphics").AddComponent<SpriteRenderer>().sprite = DialogueScene.BlankSprite();
+            QuestHealthDecoration bramble = root.AddComponent<QuestHealthDecoration>();
+            bramble.health = 10f;
+            DialogueScene.Set(bramble, "quest", QuestManager.Instance.GetQuest("ClearTheBrambleQuest"));
+            DialogueScene.Set(bramble, "progressTrigger", "cleared");
         }
 
         /// <summary>

@@ -181,6 +181,37 @@ namespace Wish.Tests
         }
 
         [Fact]
+        public void ABrambleCutDownCountsForTheQuestAndStaysGoneWhenTheTownLoadsAgain()
+        {
+            QuestList.StartQuest("ClearTheBrambleQuest");
+            // The scythe, whose prefab the farm and forest register.
+            using (Engine.Build())
+            {
+                ForestScene.BuildHeldItems();
+            }
+            Player.Instance.Inventory.AddItem(ItemDatabase.GetItemData(3000).GenerateItem(), 1, true);
+            Transform bramble = GameObject.Find("Bramble").transform;
+            Player.Instance.transform.position = bramble.position + new Vector3(-1f, 0f, 0f);
+            Engine.Step();
+
+            Input.mousePosition = Camera.main.WorldToScreenPoint(bramble.position);
+            Input.Press(KeyCode.Mouse0);
+            bool cut = Engine.RunUntil(() => !bramble.Find("Graphics").gameObject.activeSelf, 10f);
+            Input.Release(KeyCode.Mouse0);
+            Assert.True(cut);
+            Assert.Equal(1f, QuestList.GetQuest("ClearTheBrambleQuest").GetProgress("cleared"));
+
+            SceneManager.UnloadSceneAsync(TownScene.Name);
+            Engine.Step();
+            SceneManager.LoadScene(TownScene.Name, LoadSceneMode.Additive);
+            Engine.Step();
+            Assert.NotNull(GameObject.Find("Bramble/Graphics"));
+            QuestManager.Instance.Initialize();
+            Assert.Null(GameObject.Find("Bramble/Graphics"));
+            Assert.False(GameObject.Find("Bramble").GetComponent<Collider2D>().enabled);
+        }
+
+        [Fact]
         public void AHeldQuestIsNotStartedTwiceNorOfferedOnTheBoard()
         {
             QuestList.StartQuest("FireCrystalDeliveryQuest");
