@@ -94,7 +94,20 @@ namespace Wish
             well.transform.position = new Vector3(18f, 2f * Constants.SQRT_TWO, 0f);
             well.AddComponent<BoxCollider2D>().size = new Vector2(1f, 1f);
             well.AddComponent<Well>().size = new Vector2Int(6, 6);
+
+            // A wilted sprout that a quest asks to water; on the grid once its quest is held.
+            GameObject sprout = new GameObject("WiltedSprout");
+            sprout.transform.position = new Vector3(SproutTile.x, SproutTile.y * Constants.SQRT_TWO, 0f);
+            GameObject sproutGraphics = new GameObject("Graphics");
+            sproutGraphics.transform.SetParent(sprout.transform, false);
+            sproutGraphics.AddComponent<SpriteRenderer>().sprite = blank;
+            QuestCrop questCrop = sprout.AddComponent<QuestCrop>();
+            questCrop.size = new Vector2Int(6, 6);
+            Set(questCrop, "quest", QuestManager.Instance.GetQuest("WaterTheSproutQuest"));
+            Set(questCrop, "progressTrigger", "watered");
         }
+
+        public static readonly Vector2Int SproutTile = new Vector2Int(10, 2);
 
         /// <summary>
         /// The held-item prefab of each farming item, registered at the path its item names,

@@ -43,9 +43,11 @@ namespace Wish
                 // The two tasks the SunHaven board posts before its second cutscene.
                 Quest("FireCrystalDeliveryQuest", "Stone Delivery", "Bring Mira a stone.", NPCName, "", new ItemInfo[] { Info(2001, 1) }, new ItemInfo[] { Info(3032, 1) }, null),
                 Quest("PracticeApplesQuest", "Practice Apples", "Bring Mira an apple.", NPCName, "", new ItemInfo[] { Info(3044, 1) }, new ItemInfo[] { Info(3001, 1) }, null),
-                // The town's quest items: a flower to set in its bed, a bramble to cut down.
+                // The quest items of the areas: a flower to set in its bed, a bramble to cut down, a
+                // sprout to water.
                 Quest("PlantJunsFlowerQuest", "Jun's Flower", "Plant Jun's flower in the town's flower bed.", NPCName, "", new ItemInfo[0], new ItemInfo[0], null),
                 Quest("ClearTheBrambleQuest", "Bramble Trouble", "Cut down the bramble on the garden path.", NPCName, "", new ItemInfo[0], new ItemInfo[0], null),
+                Quest("WaterTheSproutQuest", "A Thirsty Sprout", "Water the wilted sprout on the farm.", NPCName, "", new ItemInfo[0], new ItemInfo[0], null),
                 // The story quests the area quest managers read: Anne's farm lessons, then the
                 // journey to the Sun Dragon in nine stages.
                 Story("Intro1Quest", "Starting Out", "Plant and water your seeds.", "Anne"),

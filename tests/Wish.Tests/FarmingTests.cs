@@ -213,6 +213,20 @@ namespace Wish.Tests
         static int Stage(Vector2Int tile) => CropData(tile).stage;
 
         [Fact]
+        public void TheQuestsSproutIsWateredForItsQuestOnceTheQuestIsHeld()
+        {
+            Player player = Farmer((3500, 1));
+            player.QuestList.StartQuest("WaterTheSproutQuest");
+            player.transform.position = new Vector3(FarmScene.SproutTile.x - 0.5f, FarmScene.SproutTile.y + 1f, 0f);
+            Engine.Step();
+            Aim(FarmScene.SproutTile);
+            Press(KeyCode.Mouse0);
+
+            Assert.Equal(1f, player.QuestList.GetQuest("WaterTheSproutQuest").GetProgress("watered"));
+            Assert.False(GameObject.Find("WiltedSprout").transform.Find("Graphics").gameObject.activeSelf);
+        }
+
+        [Fact]
         public void AWateredCropGrowsAStageEachWateredDay()
         {
             StartFarm();
