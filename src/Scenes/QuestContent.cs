@@ -48,7 +48,35 @@ namespace Wish
                 Quest("ClearingTheRoad1Quest", "Clearing the Road", "Find a way past the hungry monster.", NPCName, "", new ItemInfo[0], new ItemInfo[0], null),
                 Quest("ClearingTheRoad2Quest", "Feed the Monster", "Fill the hungry monster's belly.", NPCName, "", new ItemInfo[0], new ItemInfo[0], null),
                 Quest("JourneyToWithergate1Quest", "Journey to Withergate", "Take the cleared road north.", NPCName, "", new ItemInfo[0], new ItemInfo[0], null),
+                // The quest items of the areas: a flower to set in its bed, a bramble to cut down, a
+                // sprout to water.
+                Quest("PlantJunsFlowerQuest", "Jun's Flower", "Plant Jun's flower in the town's flower bed.", NPCName, "", new ItemInfo[0], new ItemInfo[0], null),
+                Quest("ClearTheBrambleQuest", "Bramble Trouble", "Cut down the bramble on the garden path.", NPCName, "", new ItemInfo[0], new ItemInfo[0], null),
+                Quest("WaterTheSproutQuest", "A Thirsty Sprout", "Water the wilted sprout on the farm.", NPCName, "", new ItemInfo[0], new ItemInfo[0], null),
+                // The story quests the area quest managers read: Anne's farm lessons, then the
+                // journey to the Sun Dragon in nine stages.
+                Story("Intro1Quest", "Starting Out", "Plant and water your seeds.", "Anne"),
+                Story("Intro2Quest", "Meet the Town", "Walk to town.", "Anne"),
+                Story("TheSunDragonsProtection1Quest", "Journey to Dragon's Meet", "Meet Lucia in town.", "Lucia"),
+                Story("TheSunDragonsProtection2Quest", "The Sun Dragon's Protection", "Speak with Elios.", "Lucia"),
+                Story("TheSunDragonsProtection3Quest", "The Sun Dragon's Protection", "Grow stronger.", "Lucia"),
+                Story("TheSunDragonsProtection4Quest", "The Sun Dragon's Protection", "Find an escort.", "Roza"),
+                Story("TheSunDragonsProtection5Quest", "The Sun Dragon's Protection", "Speak with Elios.", "Roza"),
+                Story("TheSunDragonsProtection6Quest", "The Sun Dragon's Protection", "Find an escort.", "Roza"),
+                Story("TheSunDragonsProtection7Quest", "The Sun Dragon's Protection", "Speak with Elios.", "Roza"),
+                Story("TheSunDragonsProtection8Quest", "The Sun Dragon's Protection", "Find an escort.", "Roza"),
+                Story("TheSunDragonsProtection9Quest", "The Sun Dragon's Protection", "Speak with Elios.", "Roza"),
             };
+        }
+
+        /// <summary>
+        /// A main story quest: no items asked or given, never abandoned.
+        /// </summary>
+        private static QuestAsset Story(string name, string questName, string description, string npc)
+        {
+            QuestAsset quest = Quest(name, questName, description, npc, "", new ItemInfo[0], new ItemInfo[0], null);
+            quest.questType = QuestType.Main;
+            return quest;
         }
 
         public static TextAsset Text(string name, string text)

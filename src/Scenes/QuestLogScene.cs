@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -6,8 +7,8 @@ namespace Wish
 {
     /// <summary>
     /// The quest log that QuestList drives, placed under the player's UI (Player finds its
-    /// QuestList among its children): the list panel of quest panels, the tracker's lines, and the
-    /// "quest started" banner. Art is blank.
+    /// QuestList among its children): the list panel of quest panels, the tracker's lines with
+    /// their show/hide toggle, and the "quest started" banner. Art is blank.
     /// </summary>
     public static class QuestLogScene
     {
@@ -21,10 +22,47 @@ namespace Wish
             GameObject tracker = DialogueScene.Child(root, "QuestTrackingPanel", typeof(RectTransform));
             DialogueScene.Child(tracker, "Header", typeof(RectTransform));
             DialogueScene.Set(questList, "questTrackingPanel", tracker.transform);
+            // The eye button that shows and hides the tracker's lines; each image shows what a
+            // click will do.
+            GameObject toggle = DialogueScene.Child(root, "QuestTracker", typeof(RectTransform));
+            QuestTracker questTracker = toggle.AddComponent<QuestTracker>();
+            DialogueScene.Set(questTracker, "visibleImage", DialogueScene.Child(toggle, "Show", typeof(RectTransform)));
+            DialogueScene.Set(questTracker, "unvisibleImage", DialogueScene.Child(toggle, "Hide", typeof(RectTransform)));
+            DialogueScene.Set(questTracker, "questTracker", tracker);
             GameObject banner = DialogueScene.Child(root, "QuestStart", typeof(RectTransform));
             DialogueScene.Set(questList, "questStart", banner.AddComponent<CanvasGroup>());
             DialogueScene.Set(questList, "questStartNameTMP", DialogueScene.Child(banner, "Name", typeof(RectTransform)).AddComponent<TextMeshProUGUI>());
             return questList;
+        }
+
+        /// <summary>
+        /// The relationships page beside the quest log: a row per befriended villager, with
+        /// portrait, name, title, ten hearts (five points each) and the gift and keepsake marks.
+        /// </summary>
+        public static Relationships BuildRelationships(GameObject parent)
+        {
+            GameObject root = DialogueScene.Child(parent, "Relationships", typeof(RectTransform));
+            Relationships relationships = root.AddComponent<Relationships>();
+            DialogueScene.Set(relationships, "panel", DialogueScene.Child(root, "Rows", typeof(RectTransform)).transform);
+
+            GameObject row = Engine.Prefab("RelationshipPanel");
+            row.AddComponent<RectTransform>();
+            RelationshipPanel panel = row.AddComponent<RelationshipPanel>();
+            panel.npcImage = DialogueScene.Child(row, "Portrait", typeof(RectTransform)).AddComponent<Image>();
+            panel.npcNameTMP = Text(row, "Name");
+            panel.npcTitleTMP = Text(row, "Title");
+            panel.hearts = new List<Slider>();
+            for (int i = 0; i < 10; i++)
+            {
+                panel.hearts.Add(DialogueScene.Child(row, "Heart" + i, typeof(RectTransform)).AddComponent<Slider>());
+            }
+            panel.giftedImage = DialogueScene.Child(row, "Gifted", typeof(RectTransform)).AddComponent<Image>();
+            panel.talkedToImage = DialogueScene.Child(row, "TalkedTo", typeof(RectTransform)).AddComponent<Image>();
+            panel.keepsakeImage = DialogueScene.Child(row, "Keepsake", typeof(RectTransform)).AddComponent<Image>();
+            panel.checkBoxOff = DialogueScene.BlankSprite();
+            panel.checkBoxOn = DialogueScene.BlankSprite();
+            DialogueScene.Set(relationships, "relationshipPanelPrefab", panel);
+            return relationships;
         }
 
         private static QuestPanel BuildQuestPanelPrefab()

@@ -142,6 +142,76 @@ namespace Wish.Tests
         }
 
         [Fact]
+        public void TheTrackerToggleHidesAndShowsTheTrackedLinesAndKeepsTheChoice()
+        {
+            QuestList.StartQuest("FireCrystalDeliveryQuest");
+            GameObject lines = UI("QuestTrackingPanel");
+            Assert.True(lines.activeInHierarchy);
+
+            Click(UI("QuestTracker"));
+            Assert.False(lines.activeSelf);
+            Assert.False(GameSave.Instance.GetProgressBoolCharacter("QuestTrackerVisible"));
+            Assert.True(UI("Show").activeSelf);
+
+            Click(UI("QuestTracker"));
+            Assert.True(lines.activeSelf);
+            Assert.True(GameSave.Instance.GetProgressBoolCharacter("QuestTrackerVisible"));
+        }
+
+        [Fact]
+        public void AFlowerSetInItsBedCountsForTheQuestAndStaysSetWhenTheTownLoadsAgain()
+        {
+            QuestList.StartQuest("PlantJunsFlowerQuest");
+            Player.Instance.Inventory.AddItem(ItemID.JunsFlower, 1);
+            Interact(GameObject.Find("FlowerBed").transform);
+
+            Assert.False(Player.Instance.Inventory.HasEnough(ItemID.JunsFlower, 1));
+            Assert.Equal(1f, QuestList.GetQuest("PlantJunsFlowerQuest").GetProgress("planted"));
+            Assert.Equal(1f, GameObject.Find("FlowerBed/Graphics").GetComponent<MeshRenderer>().material.GetColor("_Color").a);
+
+            SceneManager.UnloadSceneAsync(TownScene.Name);
+            Engine.Step();
+            SceneManager.LoadScene(TownScene.Name, LoadSceneMode.Additive);
+            Engine.Step();
+            QuestManager.Instance.Initialize();
+            Player.Instance.Inventory.AddItem(ItemID.JunsFlower, 1);
+            Interact(GameObject.Find("FlowerBed").transform);
+            Assert.True(Player.Instance.Inventory.HasEnough(ItemID.JunsFlower, 1));
+            Assert.Equal(1f, GameObject.Find("FlowerBed/Graphics").GetComponent<MeshRenderer>().material.GetColor("_Color").a);
+        }
+
+        [Fact]
+        public void ABrambleCutDownCountsForTheQuestAndStaysGoneWhenTheTownLoadsAgain()
+        {
+            QuestList.StartQuest("ClearTheBrambleQuest");
+            // The scythe, whose prefab the farm and forest register.
+            using (Engine.Build())
+            {
+                ForestScene.BuildHeldItems();
+            }
+            Player.Instance.Inventory.AddItem(ItemDatabase.GetItemData(3000).GenerateItem(), 1, true);
+            Transform bramble = GameObject.Find("Bramble").transform;
+            Player.Instance.transform.position = bramble.position + new Vector3(-1f, 0f, 0f);
+            Engine.Step();
+
+            Input.mousePosition = Camera.main.WorldToScreenPoint(bramble.position);
+            Input.Press(KeyCode.Mouse0);
+            bool cut = Engine.RunUntil(() => !bramble.Find("Graphics").gameObject.activeSelf, 10f);
+            Input.Release(KeyCode.Mouse0);
+            Assert.True(cut);
+            Assert.Equal(1f, QuestList.GetQuest("ClearTheBrambleQuest").GetProgress("cleared"));
+
+            SceneManager.UnloadSceneAsync(TownScene.Name);
+            Engine.Step();
+            SceneManager.LoadScene(TownScene.Name, LoadSceneMode.Additive);
+            Engine.Step();
+            Assert.NotNull(GameObject.Find("Bramble/Graphics"));
+            QuestManager.Instance.Initialize();
+            Assert.Null(GameObject.Find("Bramble/Graphics"));
+            Assert.False(GameObject.Find("Bramble").GetComponent<Collider2D>().enabled);
+        }
+
+        [Fact]
         public void AHeldQuestIsNotStartedTwiceNorOfferedOnTheBoard()
         {
             QuestList.StartQuest("FireCrystalDeliveryQuest");
