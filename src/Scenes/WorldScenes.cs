@@ -13,7 +13,7 @@ namespace Wish
     /// looks up by name or type (the "GlobalLight", the scene settings table, the area's main
     /// music) and the portals that lead out of it.
     /// </summary>
-    public static class WorldScenes
+    public static partial class WorldScenes
     {
         /// <summary>
         /// Build index, name, map type, town, interior, light multiplier.
@@ -124,7 +124,7 @@ namespace Wish
 
             // The people the cutscenes bring in for the length of a scene, beside the residents.
             NPCManager npcs = UnityEngine.Object.FindObjectOfType<NPCManager>();
-            List<NPCAI> temporary = new List<NPCAI> { Npc("Lucia"), Npc("Nathaniel"), Npc("Emmett"), Npc("Roza") };
+            List<NPCAI> temporary = new List<NPCAI> { Npc("Lucia"), Npc("Nathaniel"), Npc("Emmett"), Npc("Roza"), Npc("Anne"), Npc("Solon"), Npc("Peter"), Npc("Lynn") };
             Set(npcs, "temporaryNPCPrefabs", temporary);
             // The barracks post a weekly commission, drawn at the world's setup and each week.
             Set(UnityEngine.Object.FindObjectOfType<BulletinBoardManager>(), "barracksCommissionQuests", new List<QuestAsset> { Task("BarracksCommissionQuest", 7) });
@@ -281,6 +281,7 @@ namespace Wish
                         new List<Progress> { Flag("LuciaCutscene") });
                     break;
             }
+            BuildStory(name);
         }
 
         /// <summary>

@@ -5,7 +5,7 @@ namespace Wish.Tests
 {
     public class CutsceneTests : WorldRig
     {
-        static void WalkInto(string trigger)
+        internal static void WalkInto(string trigger)
         {
             Player.Instance.transform.position = GameObject.Find(trigger).transform.position;
             Engine.Step();
@@ -15,7 +15,7 @@ namespace Wish.Tests
         /// <summary>
         /// Presses Continue until no dialogue is on, or the time runs out.
         /// </summary>
-        static void ReadThrough(float seconds)
+        internal static void ReadThrough(float seconds)
         {
             for (float t = 0; t < seconds; t += 0.25f)
             {
@@ -24,6 +24,22 @@ namespace Wish.Tests
                     Input.Press(KeyCode.Space);
                     Engine.Step();
                     Input.Release(KeyCode.Space);
+                }
+                Engine.Run(0.25f);
+            }
+        }
+
+        /// <summary>
+        /// Clicks the dialogue box until no dialogue is on, or the time runs out: lines that wait
+        /// for a click take no key.
+        /// </summary>
+        internal static void ClickThrough(float seconds)
+        {
+            for (float t = 0; t < seconds; t += 0.25f)
+            {
+                if (DialogueController.Instance.DialogueOnGoing)
+                {
+                    UnityEngine.EventSystems.EventSystem.Click(GameObject.Find("DialogueBox"));
                 }
                 Engine.Run(0.25f);
             }
@@ -99,6 +115,22 @@ namespace Wish.Tests
 
             WalkInto("BulletinBoardCutscene2Trigger");
             Assert.False(Cutscene.Active);
+
+            GameSave.Instance.SetProgressBoolCharacter("OpenedBulletinBoard", true);
+            Player.Instance.transform.position = Vector3.zero;
+            Engine.Step();
+            WalkInto("BulletinBoardCutscene2Trigger");
+            Assert.True(Cutscene.Active);
+            Engine.Run(2f);
+            Assert.Equal(new Vector2(0, 24), (Vector2)Player.Instance.transform.position);
+            ReadThrough(0.5f);
+            Assert.True(Player.Instance.Inventory.HasEnough(1110, 1));
+            ClickThrough(4f);
+            Assert.False(Cutscene.Active);
+            Assert.True(Player.Instance.Inventory.HasEnough(3044, 5));
+            Assert.Null(GameObject.Find("BoardBarrier"));
+            Assert.Null(GameObject.Find("Lucia (Temporary)"));
+            Assert.True(GameSave.Instance.GetProgressBoolCharacter("BulletinBoardCutscene2"));
         }
     
         [Fact]

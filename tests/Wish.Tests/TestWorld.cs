@@ -27,6 +27,9 @@ namespace Wish.Tests
             Cutscene.WithinMultipartCutscene = false;
             Cutscene.InInstancedCustcene = false;
             MainMusic.mainMusicMultipliers.Clear();
+            // Fish spawn and the fishing minigame's win hook are game-wide.
+            FishSpawnManager.CanSpawnFish = true;
+            FishingRod.winMiniGame = null;
         }
     }
 }

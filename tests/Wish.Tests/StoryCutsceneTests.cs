@@ -1,0 +1,143 @@
+using UnityEngine;
+using Xunit;
+using static Wish.Tests.CutsceneTests;
+
+namespace Wish.Tests
+{
+    public class StoryCutsceneTests : WorldRig
+    {
+        static void StepAway()
+        {
+            Player.Instance.transform.position = Vector3.zero;
+            Engine.Step();
+        }
+
+        /// <summary>
+        /// Picks the choice reward at that place and accepts the rewards popup.
+        /// </summary>
+        static void AcceptRewards(int choice)
+        {
+            UnityEngine.EventSystems.EventSystem.Click(GameObject.Find("ChoiceRewards").transform.GetChild(choice).gameObject);
+            UnityEngine.EventSystems.EventSystem.Click(GameObject.Find("AcceptRewards"));
+            Engine.Run(2f);
+        }
+
+        [Fact]
+        public void RozaTakesBackTheTrainingWeaponsAndRewardsThePlayer()
+        {
+            Start(Speed.x1);
+            Cutscene.WithinMultipartCutscene = true;
+            Player.Instance.Inventory.AddItem(4000, 1, false);
+            Player.Instance.Inventory.AddItem(201, 1, false);
+            GameSave.Instance.SetProgressBoolCharacter("BarracksIntro3");
+            WalkInto("BarracksIntro4Trigger");
+            Assert.False(Cutscene.Active);
+
+            GameSave.Instance.SetProgressBoolCharacter("HitDummy5TimesCrossbow");
+            StepAway();
+            WalkInto("BarracksIntro4Trigger");
+            Engine.Run(2f);
+            Assert.Equal(new Vector2(60, 14), (Vector2)Player.Instance.transform.position);
+            Assert.NotNull(GameObject.Find("BarracksBarrier"));
+            ReadThrough(2f);
+            Assert.False(Player.Instance.Inventory.HasEnough(4000, 1));
+            Assert.False(Player.Instance.Inventory.HasEnough(201, 1));
+            AcceptRewards(1);
+            Assert.True(Player.Instance.Inventory.HasEnough(201, 1));
+            Assert.False(Player.Instance.Inventory.HasEnough(4000, 1));
+            Assert.False(Cutscene.Active);
+            Assert.False(Cutscene.WithinMultipartCutscene);
+            Assert.Equal(200, GameSave.Instance.CurrentWorld.coins);
+            Assert.True(Player.Instance.Inventory.HasEnough(60003, 15));
+            Assert.Null(GameObject.Find("BarracksBarrier"));
+            Assert.Null(GameObject.Find("Roza (Temporary)"));
+            Assert.True(GameSave.Instance.GetProgressBoolCharacter("BarracksIntro4"));
+        }
+
+        [Fact]
+        public void PeterHandsOverARodAndCheersTheFirstCatch()
+        {
+            Start(Speed.x1);
+            WalkInto("BeachIntroCutscene1Trigger");
+            Assert.True(Cutscene.WithinMultipartCutscene);
+            Assert.False(FishSpawnManager.CanSpawnFish);
+            Engine.Run(2f);
+            Assert.Equal(new Vector2(102, 2), (Vector2)Player.Instance.transform.position);
+            Assert.NotNull(GameObject.Find("Peter (Temporary)"));
+            ReadThrough(4f);
+            Assert.False(Cutscene.Active);
+            Assert.True(Player.Instance.Inventory.HasEnough(3400, 1));
+            Assert.True(GameSave.Instance.GetProgressBoolCharacter("BeachIntroCutscene1"));
+
+            StepAway();
+            WalkInto("BeachIntroCutscene2Trigger");
+            Assert.False(Cutscene.Active);
+            FishingRod.winMiniGame();
+            StepAway();
+            WalkInto("BeachIntroCutscene2Trigger");
+            Assert.True(Cutscene.Active);
+            ReadThrough(4f);
+            Assert.False(Cutscene.Active);
+            Assert.False(Cutscene.WithinMultipartCutscene);
+            Assert.True(FishSpawnManager.CanSpawnFish);
+            Assert.Null(GameObject.Find("BeachBarrier"));
+            // The first part's Peter stays by his shop until the area unloads.
+            Assert.Single(System.Array.FindAll(Object.FindObjectsOfType<NPCAI>(), npc => npc.name == "Peter (Temporary)"));
+            Assert.True(GameSave.Instance.GetProgressBoolCharacter("BeachIntroCutscene2"));
+        }
+
+        [Fact]
+        public void SolonAsksForTheFallenRocksAndRewardsTheirBreaking()
+        {
+            Start(Speed.x1, "Quarry");
+            Assert.Null(GameObject.Find("QuarryBarrier"));
+            WalkInto("QuarryCutscene1Trigger");
+            Engine.Run(2f);
+            Assert.Equal(new Vector2(10, 6), (Vector2)Player.Instance.transform.position);
+            ReadThrough(4f);
+            Assert.False(Cutscene.Active);
+            Assert.True(Cutscene.WithinMultipartCutscene);
+            Assert.True(Player.Instance.Inventory.HasEnough(3100, 1));
+            Assert.NotNull(GameObject.Find("QuarryBarrier"));
+            Assert.Equal("Help Solon break the fallen rocks", GameObject.Find("HelpNotification").GetComponentInChildren<TMPro.TextMeshProUGUI>().text);
+
+            while (GameObject.Find("FallenRock"))
+            {
+                Assert.False(GameSave.Instance.GetProgressBoolCharacter("BrokeQuarryRocks"));
+                GameObject.Find("FallenRock").GetComponent<Rock>().Hit(2, 1, false);
+                Engine.Step();
+            }
+            Assert.True(GameSave.Instance.GetProgressBoolCharacter("BrokeQuarryRocks"));
+            WalkInto("QuarryCutscene2Trigger");
+            Engine.Run(2f);
+            ReadThrough(2f);
+            AcceptRewards(0);
+            Assert.True(Player.Instance.Inventory.HasEnough(3101, 1));
+            Assert.False(Cutscene.Active);
+            Assert.False(Cutscene.WithinMultipartCutscene);
+            Assert.Equal(200, GameSave.Instance.CurrentWorld.coins);
+            Assert.True(Player.Instance.Inventory.HasEnough(60006, 15));
+            Assert.Null(GameObject.Find("QuarryBarrier"));
+            Assert.Null(GameObject.Find("Solon (Temporary)"));
+            Assert.True(GameSave.Instance.GetProgressBoolCharacter("QuarryCutscene2"));
+        }
+
+        [Fact]
+        public void TheMinesPanOverTheFloorWhileTheKeysAreExplained()
+        {
+            Start(Speed.x1, "Quarry");
+            Assert.Null(GameObject.Find("MinesCinematicCamera"));
+            WalkInto("MinesCutsceneTrigger");
+            Engine.Run(1.5f);
+            Transform camera = GameObject.Find("MinesCinematicCamera").transform;
+            Engine.Run(1f);
+            Assert.True(camera.position.y > 0 && camera.position.y < 20);
+            ClickThrough(3f);
+            Assert.Equal(new Vector3(40, 20, -10), camera.position);
+            Engine.Run(2f);
+            Assert.False(Cutscene.Active);
+            Assert.Null(GameObject.Find("MinesCinematicCamera"));
+            Assert.True(GameSave.Instance.GetProgressBoolCharacter("MinesCutscene"));
+        }
+    }
+}
