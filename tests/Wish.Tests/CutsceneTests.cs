@@ -48,7 +48,7 @@ namespace Wish.Tests
         /// <summary>
         /// Clicks the shown answer with that text.
         /// </summary>
-        static void Choose(string text)
+        internal static void Choose(string text)
         {
             foreach (UnityEngine.UI.Button button in DialogueController.Instance.GetComponentsInChildren<UnityEngine.UI.Button>())
             {

@@ -139,5 +139,32 @@ namespace Wish.Tests
             Assert.Null(GameObject.Find("MinesCinematicCamera"));
             Assert.True(GameSave.Instance.GetProgressBoolCharacter("MinesCutscene"));
         }
+
+        [Fact]
+        public void AnneWalksUpOnTheFirstMorningAndSellsTheStarterTools()
+        {
+            DayCycle dayCycle = Start(Speed.x1, "2playerfarm");
+            GameSave.Instance.CurrentWorld.coins = 500;
+            WalkInto("AnneCutscene1Trigger");
+            Assert.False(dayCycle.IncrementTime);
+            Assert.False(GameSave.Instance.GetProgressBoolCharacter("LeftHouseFirstTime"));
+            Engine.Run(1.5f);
+            Assert.Equal(new Vector2(20, 26), (Vector2)Player.Instance.transform.position);
+            Engine.RunUntil(() => DialogueController.Instance.DialogueOnGoing, 10f);
+            Assert.Equal(new Vector3(20, 24, 0), GameObject.Find("Anne (Temporary)").transform.position);
+            ReadThrough(1f);
+            Choose("I guess so?");
+            Assert.True(Player.Instance.Inventory.HasEnough(3200, 1));
+            Assert.True(Player.Instance.Inventory.HasEnough(12000, 15));
+            Assert.True(GameSave.Instance.GetProgressBoolCharacter("LeftHouseFirstTime"));
+            ClickThrough(1f);
+            Assert.Equal(300, GameSave.Instance.CurrentWorld.coins);
+            Engine.RunUntil(() => !Cutscene.Active, 10f);
+            Assert.False(Cutscene.Active);
+            Assert.True(dayCycle.IncrementTime);
+            Assert.Null(GameObject.Find("Anne (Temporary)"));
+            Assert.True(GameSave.Instance.GetProgressBoolCharacter("TalkedToAnne"));
+            Assert.True(GameSave.Instance.GetProgressBoolCharacter("AnneCutscene1"));
+        }
     }
 }
