@@ -134,9 +134,9 @@ namespace Wish
                 // the train Lynn is gone.
                 Continue();
 
-                // This reassigns lynn to a new temporary NPC in the arrival scene; the train
-                // instance is not destroyed here, so this relies on the scene change having
-                // removed it.
+                // The train's Lynn is removed before lynn is reassigned to a new temporary NPC in
+                // the arrival scene, since temporary NPCs outlast the area they stand in.
+                SingletonBehaviour<NPCManager>.Instance.DestroyTemporaryNPC(lynn);
                 lynn = SingletonBehaviour<NPCManager>.Instance.InstantiateTemporaryNPC("Lynn", lynnPath2[0].location, lynnPath2[0].sceneToLoadString);
                 lynn.FacingDirection = Direction.East;
                 lucia = SingletonBehaviour<NPCManager>.Instance.InstantiateTemporaryNPC("Lucia", luciaPath[0].location, luciaPath[0].sceneToLoadString);

@@ -121,6 +121,7 @@ namespace Wish
             Set(lucia, "_luciaPath", Path(new Vector2(28, 0), new Vector2(28, -8)));
             Set(lucia, "_nathanielPath", Path(new Vector2(28, 2), new Vector2(40, 2)));
             Cutscene<LuciaCutscene2>("LuciaCutscene2");
+            StoryManagers();
 
             // The people the cutscenes bring in for the length of a scene, beside the residents.
             NPCManager npcs = UnityEngine.Object.FindObjectOfType<NPCManager>();

@@ -166,5 +166,44 @@ namespace Wish.Tests
             Assert.True(GameSave.Instance.GetProgressBoolCharacter("TalkedToAnne"));
             Assert.True(GameSave.Instance.GetProgressBoolCharacter("AnneCutscene1"));
         }
+
+        [Fact]
+        public void ANewGameRidesTheTrainIntoTownAndOnToTheFarm()
+        {
+            Start(Speed.x1, "TrainInterior");
+            Engine.RunUntil(() => Cutscene.Active, 1f);
+            Assert.True(Cutscene.Active);
+            Engine.Run(2.5f);
+            Assert.Equal(new Vector2(76.833336f, 62.52002f), (Vector2)Player.Instance.transform.position);
+            Assert.NotNull(GameObject.Find("Lynn (Temporary)"));
+            Choose("没错。");
+            ReadThrough(0.25f);
+            Choose("没听过。");
+            ReadThrough(0.25f);
+            Choose("[想要富有]");
+            Assert.True(Player.Instance.Inventory.HasEnough(6201, 1));
+            ReadThrough(0.25f);
+            Engine.RunUntil(() => ScenePortalManager.ActiveSceneName == "Town9" && !GameManager.SceneTransitioning, 5f);
+            Assert.Equal(new Vector2(-30, 0), (Vector2)Player.Instance.transform.position);
+            Assert.Single(System.Array.FindAll(Object.FindObjectsOfType<NPCAI>(), npc => npc.name == "Lynn (Temporary)"));
+            Assert.Equal(new Vector3(-28, 0, 0), GameObject.Find("Lucia (Temporary)").transform.position);
+            Transform nathaniel = GameObject.Find("Nathaniel (Temporary)").transform;
+            for (int line = 0; line < 8; line++)
+            {
+                ReadThrough(0.5f);
+            }
+            Engine.Run(1.5f);
+            Assert.True(nathaniel.position.x < -28);
+            ReadThrough(0.5f);
+            Engine.RunUntil(() => !Cutscene.Active, 5f);
+            Assert.Equal("2playerfarm", ScenePortalManager.ActiveSceneName);
+            Assert.Equal(new Vector2(355.9167f, 124.1562f), (Vector2)Player.Instance.transform.position);
+            Assert.Null(GameObject.Find("Lynn (Temporary)"));
+            Assert.Null(GameObject.Find("Lucia (Temporary)"));
+            Assert.Null(GameObject.Find("Nathaniel (Temporary)"));
+            Assert.True(GameSave.Instance.GetProgressBoolCharacter("Intro"));
+            Assert.True(GameSave.Instance.GetProgressBoolCharacter("TalkedToLynn"));
+            Assert.True(GameSave.Instance.GetProgressBoolCharacter("TrainIntroCutscene"));
+        }
     }
 }
