@@ -205,5 +205,29 @@ namespace Wish.Tests
             Assert.True(GameSave.Instance.GetProgressBoolCharacter("TalkedToLynn"));
             Assert.True(GameSave.Instance.GetProgressBoolCharacter("TrainIntroCutscene"));
         }
+
+        [Fact]
+        public void EmmettWelcomesThePlayerAndOpensTheGeneralStore()
+        {
+            Start(Speed.x1);
+            WalkInto("GeneralStoreCutsceneTrigger");
+            NPCAI emmett = GameObject.Find("Emmett").GetComponent<NPCAI>();
+            Assert.False(emmett.canInteract);
+            Engine.RunUntil(() => DialogueController.Instance.DialogueOnGoing, 10f);
+            Assert.Equal(new Vector2(120, 4), (Vector2)Player.Instance.transform.position);
+            Assert.Equal(new Vector3(122, 6, 0), emmett.transform.position);
+            ReadThrough(0.25f);
+            Engine.RunUntil(() => DialogueController.Instance.DialogueOnGoing, 10f);
+            Assert.Equal(new Vector2(121, 4), (Vector2)Player.Instance.transform.position);
+            Assert.Equal(new Vector3(122, 6, 0), emmett.transform.position);
+            Assert.False(GameObject.Find("ShopUI"));
+            ReadThrough(1f);
+            Assert.False(Cutscene.Active);
+            Assert.True(emmett.canInteract);
+            Assert.True(GameObject.Find("ShopUI").activeInHierarchy);
+            Assert.Equal(3, GameObject.Find("ShopPanel").GetComponentsInChildren<BuyableItem>().Length);
+            Assert.True(GameSave.Instance.GetProgressBoolCharacter("TalkedToEmmett"));
+            Assert.True(GameSave.Instance.GetProgressBoolCharacter("GeneralStoreCutscene"));
+        }
     }
 }

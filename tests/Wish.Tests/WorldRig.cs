@@ -56,7 +56,15 @@ namespace Wish.Tests
             };
             // The mail and shop managers the overnight pass reaches, kept for the whole game.
             UnityEngine.Object.DontDestroyOnLoad(MailScene.AddMailManager().gameObject);
-            UnityEngine.Object.DontDestroyOnLoad(new GameObject("SaleManager").AddComponent<SaleManager>().gameObject);
+            // The shop manager rolls the general store's stock as it wakes, its table set as in
+            // the inspector.
+            GameObject sales = new GameObject("SaleManager");
+            sales.SetActive(false);
+            SaleManager saleManager = sales.AddComponent<SaleManager>();
+            saleManager.merchantTables = new List<MerchantTable> { ShopScene.GeneralStore };
+            saleManager.saleTables = new Dictionary<SaleType, MerchantTable>();
+            sales.SetActive(true);
+            UnityEngine.Object.DontDestroyOnLoad(sales);
             ScenePortalManager.Instance.StartGame(Vector2.zero, area);
             Engine.RunUntil(() => ScenePortalManager.Instance.FinishedLoadingInitialScenes && !GameManager.SceneTransitioning, 5f);
             Play.DayCycleSpeed = speed;
