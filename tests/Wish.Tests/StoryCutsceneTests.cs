@@ -13,6 +13,26 @@ namespace Wish.Tests
         }
 
         /// <summary>
+        /// Reads on until the answer with that text is offered, and picks it.
+        /// </summary>
+        static void Say(string answer)
+        {
+            for (int i = 0; i < 40; i++)
+            {
+                foreach (UnityEngine.UI.Button button in DialogueController.Instance.GetComponentsInChildren<UnityEngine.UI.Button>())
+                {
+                    if (button.name.StartsWith("Response") && button.GetComponentInChildren<TMPro.TextMeshProUGUI>().text.Contains(answer))
+                    {
+                        Choose(answer);
+                        return;
+                    }
+                }
+                ReadThrough(0.25f);
+            }
+            throw new System.InvalidOperationException("Never offered " + answer);
+        }
+
+        /// <summary>
         /// Picks the choice reward at that place and accepts the rewards popup.
         /// </summary>
         static void AcceptRewards(int choice)
@@ -228,6 +248,45 @@ namespace Wish.Tests
             Assert.Equal(3, GameObject.Find("ShopPanel").GetComponentsInChildren<BuyableItem>().Length);
             Assert.True(GameSave.Instance.GetProgressBoolCharacter("TalkedToEmmett"));
             Assert.True(GameSave.Instance.GetProgressBoolCharacter("GeneralStoreCutscene"));
+        }
+
+        [Fact]
+        public void LynnTalksThingsOverInTownAndWarmsToTheKindAnswers()
+        {
+            Start(Speed.x1, "2playerfarm");
+            WalkInto("LynnHangoutCutscene1Trigger");
+            Engine.RunUntil(() => ScenePortalManager.ActiveSceneName == "Town9" && !GameManager.SceneTransitioning, 5f);
+            Assert.Equal(new Vector2(412f, 274.4753f), (Vector2)Player.Instance.transform.position);
+            Assert.Equal(new Vector3(410, 274.4753f, 0), GameObject.Find("Lynn (Temporary)").transform.position);
+            foreach (string answer in new[] { "How is your apprenticeship going?", "At least you're keeping up", "hard at work on the farm", "I'll bring you some!", "Go ahead.", "You deserve to be here", "I wish we could stay all day." })
+            {
+                Say(answer);
+            }
+            ReadThrough(3f);
+            Assert.False(Cutscene.Active);
+            Assert.Equal(7f, GameSave.Instance.CurrentSave.characterData.Relationships["Lynn"]);
+            Assert.Null(GameObject.Find("Lynn (Temporary)"));
+            Assert.True(GameSave.Instance.GetProgressBoolCharacter("LynnHangoutCutscene1"));
+        }
+
+        [Fact]
+        public void AHangoutVisitsTownThroughItsDialogueChainAndReturns()
+        {
+            Start(Speed.x1, "2playerfarm");
+            WalkInto("NathanielHangoutTrigger");
+            Engine.RunUntil(() => ScenePortalManager.ActiveSceneName == "Town9" && !GameManager.SceneTransitioning, 5f);
+            Assert.Equal(new Vector2(-40, 10), (Vector2)Player.Instance.transform.position);
+            Assert.Equal(new Vector3(-38, 10, 0), GameObject.Find("Nathaniel (Temporary)").transform.position);
+            foreach (string answer in new[] { "I love it here.", "Never.", "Farming is my fight.", "See you around." })
+            {
+                Say(answer);
+            }
+            Engine.RunUntil(() => !Cutscene.Active, 5f);
+            Assert.Equal("2playerfarm", ScenePortalManager.ActiveSceneName);
+            Assert.Equal(new Vector2(60, 30), (Vector2)Player.Instance.transform.position);
+            Assert.Equal(4f, GameSave.Instance.CurrentSave.characterData.Relationships["Nathaniel"]);
+            Assert.Null(GameObject.Find("Nathaniel (Temporary)"));
+            Assert.True(GameSave.Instance.GetProgressBoolCharacter("NathanielHangout"));
         }
     }
 }
