@@ -125,7 +125,7 @@ namespace Wish
 
             // The people the cutscenes bring in for the length of a scene, beside the residents.
             NPCManager npcs = UnityEngine.Object.FindObjectOfType<NPCManager>();
-            List<NPCAI> temporary = new List<NPCAI> { Npc("Lucia"), Npc("Nathaniel"), Npc("Emmett"), Npc("Roza"), Npc("Anne"), Npc("Solon"), Npc("Peter"), Npc("Lynn") };
+            List<NPCAI> temporary = new List<NPCAI> { Npc("Lucia"), Npc("Nathaniel"), Npc("Emmett"), Npc("Roza"), Npc("Anne"), Npc("Solon"), Npc("Peter"), Npc("Lynn"), Npc("Liam"), Npc("GenericGuard1") };
             Set(npcs, "temporaryNPCPrefabs", temporary);
             // The barracks post a weekly commission, drawn at the world's setup and each week.
             Set(UnityEngine.Object.FindObjectOfType<BulletinBoardManager>(), "barracksCommissionQuests", new List<QuestAsset> { Task("BarracksCommissionQuest", 7) });

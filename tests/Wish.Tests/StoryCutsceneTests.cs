@@ -288,5 +288,35 @@ namespace Wish.Tests
             Assert.Null(GameObject.Find("Nathaniel (Temporary)"));
             Assert.True(GameSave.Instance.GetProgressBoolCharacter("NathanielHangout"));
         }
+
+        [Fact]
+        public void CuttingLiamsWheatBringsAWarningThenTheGuardAndAFine()
+        {
+            Start(Speed.x1, "Leftoffarm");
+            Player.Instance.transform.position = new Vector3(10, 8, 0);
+            GameObject.Find("LiamWheat").GetComponent<LiamWheat>().ReceiveDamage(new DamageInfo { hitType = HitType.Scythe });
+            Assert.True(Cutscene.Active);
+            Engine.RunUntil(() => DialogueController.Instance.DialogueOnGoing, 10f);
+            Assert.Equal(new Vector3(10, 10, 0), GameObject.Find("Liam (Temporary)").transform.position);
+            Say("I'm so sorry, it won't happen again.");
+            ReadThrough(3f);
+            Assert.False(Cutscene.Active);
+            Assert.Equal(-1f, GameSave.Instance.CurrentSave.characterData.Relationships["Liam"]);
+            Assert.Null(GameObject.Find("Liam (Temporary)"));
+
+            GameObject.Find("LiamWheat").GetComponent<LiamWheat>().ReceiveDamage(new DamageInfo { hitType = HitType.Scythe });
+            Assert.Equal(2, GameSave.Instance.GetProgressIntCharacter("LiamWheatCutCount"));
+            Say("Go ahead and call them, then.");
+            ReadThrough(0.25f);
+            Engine.RunUntil(() => DialogueController.Instance.DialogueOnGoing, 10f);
+            Assert.Equal(new Vector3(12, 8, 0), GameObject.Find("GenericGuard1 (Temporary)").transform.position);
+            ReadThrough(4f);
+            Engine.RunUntil(() => ScenePortalManager.ActiveSceneName == "Town9" && !GameManager.SceneTransitioning, 5f);
+            Assert.False(Cutscene.Active);
+            Assert.Equal(new Vector2(384f, 392.9746f), (Vector2)Player.Instance.transform.position);
+            Assert.Equal(-100, GameSave.Instance.CurrentWorld.coins);
+            Assert.Equal(-2f, GameSave.Instance.CurrentSave.characterData.Relationships["Liam"]);
+            Assert.Null(GameObject.Find("GenericGuard1 (Temporary)"));
+        }
     }
 }

@@ -30,6 +30,7 @@ namespace Wish.Tests
             // Fish spawn and the fishing minigame's win hook are game-wide.
             FishSpawnManager.CanSpawnFish = true;
             FishingRod.winMiniGame = null;
+            LiamWheat.onCutLiamWheat = null;
         }
     }
 }
