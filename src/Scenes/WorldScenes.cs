@@ -39,6 +39,7 @@ namespace Wish
             (26, "Tier1House5", MapType.House, TownType.SunHaven, true, 1f),
             (27, "Tier1House6", MapType.House, TownType.SunHaven, true, 1f),
             (28, "Tier1House7", MapType.House, TownType.SunHaven, true, 1f),
+            (29, "IntroWagon", MapType.Normal, TownType.SunHaven, false, 1f),
         };
 
         private static readonly Dictionary<TownType, AudioClip> Music = new Dictionary<TownType, AudioClip>();

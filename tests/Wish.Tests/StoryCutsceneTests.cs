@@ -318,5 +318,33 @@ namespace Wish.Tests
             Assert.Equal(-2f, GameSave.Instance.CurrentSave.characterData.Relationships["Liam"]);
             Assert.Null(GameObject.Find("GenericGuard1 (Temporary)"));
         }
+
+        [Fact]
+        public void TheWagonRideTalksThePlayerToTheFarmAtNight()
+        {
+            DayCycle dayCycle = Start(Speed.x1, "IntroWagon");
+            Engine.RunUntil(() => Cutscene.Active, 1f);
+            Assert.True(Cutscene.InInstancedCustcene);
+            Assert.Equal(new System.DateTime(1, 2, 1, 6, 0, 0), dayCycle.Time);
+            Transform wagon = GameObject.Find("Wagon").transform;
+            Assert.Equal(wagon, Player.Instance.transform.parent);
+            Engine.Run(3f);
+            Assert.InRange(wagon.position.y, 5f, 7f);
+            foreach (string answer in new[] { "No, I haven't. Are we safe?", "Community.", "[Wish for Peace]" })
+            {
+                Say(answer);
+            }
+            Assert.True(Player.Instance.Inventory.HasEnough(6203, 1));
+            ClickThrough(1.5f);
+            Engine.RunUntil(() => ScenePortalManager.ActiveSceneName == "2playerfarm" && !GameManager.SceneTransitioning, 5f);
+            Assert.False(Cutscene.Active);
+            Assert.False(Cutscene.InInstancedCustcene);
+            Assert.Null(Player.Instance.transform.parent);
+            Assert.Equal(new Vector2(396.7917f, 296.5135f), (Vector2)Player.Instance.transform.position);
+            Assert.Equal(21, dayCycle.Time.Hour);
+            Assert.True(GameSave.Instance.GetProgressBoolCharacter("Intro"));
+            Assert.True(GameSave.Instance.GetProgressBoolCharacter("TalkedToAnne"));
+            Assert.True(GameSave.Instance.GetProgressBoolCharacter("IntroCutscene"));
+        }
     }
 }
