@@ -56,11 +56,12 @@ namespace Wish
 
         /// <summary>
         /// Starts the scene. Also fits UnityAction, so events can start it directly. A scene whose
-        /// routine is still running is not started a second time.
+        /// routine is still running is not started a second time, nor one whose progress flag is
+        /// saved already.
         /// </summary>
         public void Begin()
         {
-            if (_running)
+            if (_running || (_cutsceneProgress && SingletonBehaviour<GameSave>.Instance.GetProgressBoolCharacter(_cutsceneProgress.progressID)))
             {
                 return;
             }

@@ -13,7 +13,7 @@ namespace Wish
     /// looks up by name or type (the "GlobalLight", the scene settings table, the area's main
     /// music) and the portals that lead out of it.
     /// </summary>
-    public static class WorldScenes
+    public static partial class WorldScenes
     {
         /// <summary>
         /// Build index, name, map type, town, interior, light multiplier.
@@ -40,6 +40,7 @@ namespace Wish
             (27, "Tier1House6", MapType.House, TownType.SunHaven, true, 1f),
             (28, "Tier1House7", MapType.House, TownType.SunHaven, true, 1f),
             (29, "BigBridge", MapType.Normal, TownType.SunHaven, false, 1f),
+            (32, "IntroWagon", MapType.Normal, TownType.SunHaven, false, 1f),
         };
 
         private static readonly Dictionary<TownType, AudioClip> Music = new Dictionary<TownType, AudioClip>();
@@ -122,10 +123,11 @@ namespace Wish
             Set(lucia, "_luciaPath", Path(new Vector2(28, 0), new Vector2(28, -8)));
             Set(lucia, "_nathanielPath", Path(new Vector2(28, 2), new Vector2(40, 2)));
             Cutscene<LuciaCutscene2>("LuciaCutscene2");
+            StoryManagers();
 
             // The people the cutscenes bring in for the length of a scene, beside the residents.
             NPCManager npcs = UnityEngine.Object.FindObjectOfType<NPCManager>();
-            List<NPCAI> temporary = new List<NPCAI> { Npc("Lucia"), Npc("Nathaniel"), Npc("Emmett"), Npc("Roza"), Npc("Anne") };
+            List<NPCAI> temporary = new List<NPCAI> { Npc("Lucia"), Npc("Nathaniel"), Npc("Emmett"), Npc("Roza"), Npc("Anne"), Npc("Solon"), Npc("Peter"), Npc("Lynn"), Npc("Liam"), Npc("GenericGuard1") };
             Set(npcs, "temporaryNPCPrefabs", temporary);
             // The barracks post a weekly commission, drawn at the world's setup and each week.
             Set(UnityEngine.Object.FindObjectOfType<BulletinBoardManager>(), "barracksCommissionQuests", new List<QuestAsset> { Task("BarracksCommissionQuest", 7) });
@@ -333,6 +335,7 @@ namespace Wish
                     break;
             }
             WorldObjects.Build(name);
+            BuildStory(name);
         }
 
         /// <summary>

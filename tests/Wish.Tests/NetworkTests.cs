@@ -383,6 +383,9 @@ namespace Wish.Tests
                 Click(name);
             }
             Assert.True(RunBothUntil(second, () => MainMenuController.Instance.lobbyMenu.activeInHierarchy));
+            // This character has seen the train intro already: a joiner's clock does not follow
+            // the host's while a cutscene of its own plays.
+            GameSave.Instance.SetProgressBoolCharacter("TrainIntroCutscene", true);
             Click("Start");
 
             // A new game starts on the train.
