@@ -139,6 +139,121 @@ namespace Wish.Tests
             Assert.Contains("Go speak with Elios.", Shown());
         }
 
+[Fact]
+        public void EliosBlessesThePlayerAndLuciaTakesThemHome()
+        {
+            Start(Speed.x1, "DragonsMeet");
+            Quests.StartQuest("TheSunDragonsProtection2Quest");
+            WalkInto("JourneyToDragonsMeetCutscene2Trigger");
+            Assert.False(Cutscene.Active);
+
+            GameSave.Instance.SetProgressBoolCharacter("journeyToDragonsMeetCutscene1");
+            WalkInto("JourneyToDragonsMeetCutscene2Trigger");
+            Assert.True(Cutscene.Active);
+            Engine.Run(4f);
+            Assert.Equal(new Vector2(114, 100), (Vector2)Player.Instance.transform.position);
+            Assert.Equal(Direction.North, Player.Instance.facingDirection);
+            GameObject camera = GameObject.Find("BlessingCamera");
+            Assert.True(camera.activeSelf);
+            Assert.Equal(new Vector3(114, 110, -10), camera.transform.position);
+
+            Choose("My family.");
+            Assert.Contains("Your family, I see.", Shown());
+            Choose("A flowing river.");
+            Choose("Living in the moment.");
+            ReadThrough(3f);
+            Assert.False(Cutscene.Active);
+            Assert.False(camera.activeSelf);
+            Assert.True(Flag("JourneyToDragonsMeetCutscene2"));
+            Assert.True(Flag("TheSunDragonsProtection2Quest"));
+            Assert.True(Quests.HasQuest("TheSunDragonsProtection3Quest"));
+
+            GameObject lucia = GameObject.Find("Lucia (Temporary)");
+            Assert.Equal(new Vector3(116, 87.85802f, 0), lucia.transform.position);
+            TalkTo(lucia);
+            Choose("I'm ready to go.");
+            Engine.RunUntil(() => ScenePortalManager.ActiveSceneName == "Town9" && !GameManager.SceneTransitioning, 5f);
+            Assert.Equal(new Vector2(421.2083f, 312.0143f), (Vector2)Player.Instance.transform.position);
+            Assert.Equal(Direction.South, Player.Instance.facingDirection);
+            Assert.Null(GameObject.Find("Lucia (Temporary)"));
+        }
+
+/// <summary>
+        /// Walks into a Dragon's Meet scene and plays it through: the player walks up to the
+        /// dragon while the camera pans to him.
+        /// </summary>
+        static void PlayAtTheLair(string cutscene, string camera)
+        {
+            WalkInto(cutscene + "Trigger");
+            Assert.True(Cutscene.Active);
+            Engine.Run(3f);
+            Assert.Equal(new Vector2(114, 100), (Vector2)Player.Instance.transform.position);
+            Assert.Equal(Direction.North, Player.Instance.facingDirection);
+            GameObject pan = GameObject.Find(camera);
+            Assert.Equal(new Vector3(114, 110, -10), pan.transform.position);
+            ReadThrough(8f);
+            Assert.False(Cutscene.Active);
+            Assert.False(pan.activeSelf);
+            Assert.True(Flag(cutscene));
+        }
+
+        [Fact]
+        public void EliosAsksForTheCrystalAndRozaRidesThePlayerHome()
+        {
+            Start(Speed.x1, "DragonsMeet");
+            Quests.StartQuest("TheSunDragonsProtection5Quest");
+            PlayAtTheLair("TheSunDragonsProtectionCutscene2", "CrystalCamera");
+            Assert.True(Flag("TheSunDragonsProtection5Quest"));
+            Assert.True(Quests.HasQuest("TheSunDragonsProtection6Quest"));
+
+            GameObject roza = GameObject.Find("Roza (Temporary)");
+            Assert.Equal(new Vector3(116, 87.85802f, 0), roza.transform.position);
+            TalkTo(roza);
+            Choose("I'm ready to go.");
+            Engine.RunUntil(() => ScenePortalManager.ActiveSceneName == "Town9" && !GameManager.SceneTransitioning, 5f);
+            Assert.Equal(new Vector2(421.2083f, 312.0143f), (Vector2)Player.Instance.transform.position);
+            // The lair's Roza is gone; in town Roza waits to escort the player back once the
+            // crystal quest is done.
+            NPCAI escort = System.Linq.Enumerable.Single(UnityEngine.Object.FindObjectsOfType<NPCAI>(), x => x.name == "Roza (Temporary)");
+            Assert.Equal(new Vector3(386.625f, 393.8585f, 0), escort.transform.position);
+        }
+
+        [Fact]
+        public void EliosTakesTheCrystalAndLeavesBehindAFade()
+        {
+            DayCycle dayCycle = Start(Speed.x1, "DragonsMeet");
+            Quests.StartQuest("TheSunDragonsProtection7Quest");
+            GameObject elios = GameObject.Find("Lair").transform.Find("Elios").gameObject;
+            Assert.False(elios.activeSelf);
+            WalkInto("TheSunDragonsProtectionCutscene5Trigger");
+            Assert.True(elios.activeSelf);
+            ReadThrough(1.5f);
+            PlayAtTheLair("TheSunDragonsProtectionCutscene5", "TurninCamera");
+            Assert.False(elios.activeSelf);
+            Assert.True(Flag("TheSunDragonsProtection7Quest"));
+            Assert.True(Quests.HasQuest("TheSunDragonsProtection8Quest"));
+            Assert.Equal(DayCycle.Day, GameSave.Instance.GetProgressIntCharacter("EliosLeftDay"));
+
+            // Staying keeps Roza for a later ride.
+            TalkTo(GameObject.Find("Roza (Temporary)"));
+            Choose("I'd rather stay.");
+            Assert.False(DialogueController.Instance.DialogueOnGoing);
+            Assert.Equal("DragonsMeet", ScenePortalManager.ActiveSceneName);
+            Assert.NotNull(GameObject.Find("Roza (Temporary)"));
+        }
+
+        [Fact]
+        public void EliosSendsThePlayerToNelvariAndTheNorthRoad()
+        {
+            Start(Speed.x1, "DragonsMeet");
+            Quests.StartQuest("TheSunDragonsProtection9Quest");
+            PlayAtTheLair("TimeOfNeedCutscene2", "NeedCamera");
+            Assert.True(Flag("TheSunDragonsProtection9Quest"));
+            Assert.True(Quests.HasQuest("TheMysteryOfNelvari1Quest"));
+            Assert.True(Quests.HasQuest("ClearingTheRoad1Quest"));
+            Assert.NotNull(GameObject.Find("Roza (Temporary)"));
+        }
+
         static string Shown() => DialogueController.Instance.transform.Find("DialogueBox/Text").GetComponent<TMPro.TextMeshProUGUI>().text;
     }
 }
