@@ -254,6 +254,95 @@ namespace Wish.Tests
             Assert.NotNull(GameObject.Find("Roza (Temporary)"));
         }
 
+[Fact]
+        public void TheSunDragonCallsThePlayerAtLevelFiveAndSendsThemBack()
+        {
+            Start(Speed.x1);
+            Engine.Run(2f);
+            Quests.StartQuest("TheSunDragonsProtection3Quest");
+            Player.Instance.transform.position = new Vector3(6, 4, 0);
+            Player.Instance.AddEXP(ProfessionType.Combat, 1000000);
+            Assert.True(Cutscene.Active);
+            Assert.True(Player.Instance.Invincible);
+            ReadThrough(1.5f);
+            Engine.RunUntil(() => ScenePortalManager.ActiveSceneName == "DragonsMeet" && DialogueController.Instance.DialogueOnGoing, 5f);
+            Assert.Equal(new Vector2(114, 112.9725f), (Vector2)Player.Instance.transform.position);
+            Assert.False(Player.Instance.transform.Find("Graphics").gameObject.activeSelf);
+
+            Choose("I'm sorry, I can't right now.");
+            Assert.Contains("Sun Haven needs you.", Shown());
+            Assert.True(Flag("TheSunDragonsProtection3Quest"));
+            Assert.True(Quests.HasQuest("TheSunDragonsProtection4Quest"));
+            ReadThrough(4f);
+            Assert.False(Cutscene.Active);
+            Assert.Equal("Town9", ScenePortalManager.ActiveSceneName);
+            Assert.Equal(new Vector2(6, 4), (Vector2)Player.Instance.transform.position);
+            Assert.True(Player.Instance.transform.Find("Graphics").gameObject.activeSelf);
+            Assert.False(Player.Instance.Invincible);
+            Assert.True(Flag("TheSunDragonsProtectionCutscene1"));
+
+            // Further level-ups do not call again.
+            Player.Instance.AddEXP(ProfessionType.Farming, 1000000);
+            Assert.False(Cutscene.Active);
+        }
+
+static void Travel(string scene, Vector2 position)
+        {
+            ScenePortalManager.Instance.ChangeScene(position, scene, null, null, null);
+            Engine.RunUntil(() => ScenePortalManager.ActiveSceneName == scene && !GameManager.SceneTransitioning, 5f);
+            Engine.Run(1f);
+        }
+
+        [Fact]
+        public void TheRoadToWithergateLooksOutThenCharonFerriesThePlayerThroughTheSewer()
+        {
+            Start(Speed.x1, "2playerfarm");
+            Quests.StartQuest("JourneyToWithergate1Quest");
+            Travel("Leftoffarm", new Vector2(0, 0));
+            Assert.True(Flag("JourneyToWithergate1Quest"));
+            Assert.True(Quests.HasQuest("JourneyToWithergate2Quest"));
+
+            WalkInto("JourneyToWithergateCutscene1Trigger");
+            Assert.True(Cutscene.Active);
+            Engine.Run(2.5f);
+            GameObject lookout = GameObject.Find("LookoutCamera");
+            Assert.Equal(new Vector3(10, 40, -10), lookout.transform.position);
+            Engine.Run(7f);
+            Assert.False(lookout.activeSelf);
+            Assert.False(Cutscene.Active);
+            Assert.True(Flag("JourneyToWithergateCutscene1"));
+
+            Travel("Town9", new Vector2(-30, 20));
+            Assert.True(Quests.HasQuest("JourneyToWithergate3Quest"));
+            WalkInto("JourneyToWithergateCutscene2Trigger");
+            Engine.Run(2f);
+            Assert.Equal(new Vector2(-30, 4), (Vector2)Player.Instance.transform.position);
+            Assert.Equal(Direction.North, Player.Instance.facingDirection);
+            Choose("I'm ready.");
+            Assert.True(Flag("JourneyToWithergateCutscene2"));
+
+            // Charon walks beside the player to the boat, then on through the sewer.
+            Assert.True(Cutscene.Active);
+            Engine.RunUntil(() => GameManager.SceneTransitioning, 5f);
+            Assert.Equal(new Vector2(-40, 0), (Vector2)Player.Instance.transform.position);
+            Vector3 charon = GameObject.Find("Ferry/Charon").transform.position;
+            Assert.InRange(charon.x, -37.75f, -37f);
+            Assert.Equal(0, charon.y);
+            Engine.RunUntil(() => ScenePortalManager.ActiveSceneName == "Sewer" && DialogueController.Instance.DialogueOnGoing, 5f);
+            Choose("I need to talk to Dynus, the Moon Dragon.");
+            Choose("Do you know what is causing it?");
+            Choose("How do I do that?");
+            Choose("The old fashioned way?");
+            ReadThrough(40f);
+            Assert.False(Cutscene.Active);
+            Assert.Equal(new Vector2(134.5833f, 129.813f), (Vector2)Player.Instance.transform.position);
+            Assert.Equal(new Vector2(136.8333f, 133.4075f), (Vector2)GameObject.Find("SewerFerry/Charon").transform.position);
+            Assert.False(Player.Instance.FreezeWalkAnimations);
+            Assert.True(Flag("JourneyToWithergateCutscene3"));
+            Assert.True(Flag("JourneyToWithergate3Quest"));
+            Assert.True(Quests.HasQuest("JourneyToWithergate4Quest"));
+        }
+
         static string Shown() => DialogueController.Instance.transform.Find("DialogueBox/Text").GetComponent<TMPro.TextMeshProUGUI>().text;
     }
 }

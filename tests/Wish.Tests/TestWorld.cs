@@ -22,6 +22,8 @@ namespace Wish.Tests
             DayCycle.OnDayStart = null;
             DayCycle.OnHourChange = null;
             QuestList.OnAcceptQuest = null;
+            CharacterData.onLevelUp = null;
+            Player.onCompleteSleep = null;
             // No cutscene and no music zone is running.
             Cutscene.Active = false;
             Cutscene.WithinMultipartCutscene = false;
