@@ -343,6 +343,41 @@ static void Travel(string scene, Vector2 position)
             Assert.True(Quests.HasQuest("JourneyToWithergate4Quest"));
         }
 
+[Fact]
+        public void CordeliaBringsTheIntruderToThePrinceAndTheyPointToTheApartment()
+        {
+            Start(Speed.x1, "Withergate");
+            Engine.Run(2f);
+            Quests.StartQuest("JourneyToWithergate4Quest");
+            WalkInto("JourneyToWithergateCutscene4Trigger");
+            Engine.RunUntil(() => DialogueController.Instance.DialogueOnGoing, 8f);
+            Assert.Equal(new Vector2(20, 14), (Vector2)Player.Instance.transform.position);
+            Assert.Equal(new Vector2(20, 16), (Vector2)GameObject.Find("Cordelia (Temporary)").transform.position);
+            ReadThrough(0.5f);
+            Engine.RunUntil(() => ScenePortalManager.ActiveSceneName == "Withergatecastletransition" && DialogueController.Instance.DialogueOnGoing, 8f);
+            Assert.Equal(new Vector2(10, 18), (Vector2)GameObject.Find("Darius (Temporary)").transform.position);
+            Assert.Equal(new Vector2(12, 14), (Vector2)GameObject.Find("Cordelia (Temporary)").transform.position);
+
+            Choose("It's none of your business.");
+            Assert.Contains("You're in OUR custody.", Shown());
+            // Cordelia is on her way out east.
+            Assert.InRange(GameObject.Find("Cordelia (Temporary)").transform.position.x, 20, 30);
+            Assert.Equal(new Vector2(8, 18), (Vector2)GameObject.Find("Xyla (Temporary)").transform.position);
+            Choose("I need to speak with Dynus.");
+            ReadThrough(12f);
+            Assert.False(Cutscene.Active);
+            Assert.Equal("Withergate", ScenePortalManager.ActiveSceneName);
+            Assert.Equal(new Vector2(20, 10), (Vector2)Player.Instance.transform.position);
+            foreach (string person in new[] { "Cordelia", "Darius", "Xyla" })
+            {
+                Assert.Null(GameObject.Find(person + " (Temporary)"));
+                Assert.True(Flag("TalkedTo" + person));
+            }
+            Assert.True(Flag("JourneyToWithergate4Quest"));
+            Assert.True(Quests.HasQuest("JourneyToWithergate5Quest"));
+            Assert.True(Flag("JourneyToWithergateCutscene4"));
+        }
+
         static string Shown() => DialogueController.Instance.transform.Find("DialogueBox/Text").GetComponent<TMPro.TextMeshProUGUI>().text;
     }
 }
