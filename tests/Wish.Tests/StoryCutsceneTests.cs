@@ -378,6 +378,91 @@ static void Travel(string scene, Vector2 position)
             Assert.True(Flag("JourneyToWithergateCutscene4"));
         }
 
+[Fact]
+        public void TheGuardsFindTheMonsterOnTheRoadAndNathanielComesToSee()
+        {
+            Start(Speed.x1);
+            Engine.Run(2f);
+            GameObject guard1 = GameObject.Find("NorthRoad/Guard1");
+            Assert.Equal(new Vector2(-2, 66), (Vector2)guard1.transform.position);
+            WalkInto("ClearingTheRoadCutscene1Trigger");
+            Assert.True(Cutscene.Active);
+            Assert.Equal(new Vector2(-2, 62), (Vector2)guard1.transform.position);
+            Assert.Equal(new Vector2(4, 58), (Vector2)GameObject.Find("Nathaniel (Temporary)").transform.position);
+            Engine.Run(3.5f);
+            Assert.Equal(new Vector2(0, 58), (Vector2)Player.Instance.transform.position);
+            Assert.Equal(new Vector3(0, 70, -10), GameObject.Find("RoadCamera").transform.position);
+
+            ReadThrough(1f);
+            ReadThrough(1f);
+            ReadThrough(1f);
+            Engine.RunUntil(() => DialogueController.Instance.DialogueOnGoing, 5f);
+            Assert.Equal(new Vector2(1, 58), (Vector2)GameObject.Find("Nathaniel (Temporary)").transform.position);
+            Assert.Equal(Direction.East, Player.Instance.facingDirection);
+            // The guards walk back to their posts meanwhile.
+            Assert.InRange(guard1.transform.position.y, 62.5f, 66f);
+            ReadThrough(6f);
+            Assert.False(Cutscene.Active);
+            Assert.Null(GameObject.Find("Nathaniel (Temporary)"));
+            Assert.True(Flag("ClearingTheRoadCutscene1"));
+            Assert.False(GameObject.Find("NorthRoad").transform.Find("Nathaniel").gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void OnceTheMonsterIsFedItsFootprintsLeadAwayAndTheGuardsLeave()
+        {
+            Start(Speed.x1);
+            Engine.Run(2f);
+            Quests.StartQuest("ClearingTheRoad1Quest");
+            GameSave.Instance.SetProgressBoolCharacter("ClearingTheRoadCutscene1");
+            GameObject footprints = GameObject.Find("NorthRoad").transform.Find("Footprints").gameObject;
+            Assert.False(footprints.activeSelf);
+
+            HungryMonster monster = UnityEngine.Object.FindObjectOfType<HungryMonster>();
+            Inventory belly = monster.transform.Find("MonsterUI/Belly").GetComponent<Inventory>();
+            TalkTo(monster.gameObject);
+            ReadThrough(0.5f);
+            Assert.True(Quests.HasQuest("ClearingTheRoad2Quest"));
+            // Three things that fill a slot each.
+            belly.AddItem(3301, 1);
+            belly.AddItem(3101, 1);
+            belly.AddItem(2200, 1);
+            monster.EndInteract(0);
+            Assert.True(GameSave.Instance.GetProgressBoolWorld("NorthTownMonster"));
+            Assert.True(Flag("ClearingTheRoad2Quest"));
+            Assert.True(Quests.HasQuest("JourneyToWithergate1Quest"));
+
+            WalkInto("ClearingTheRoadCutscene2Trigger");
+            Assert.True(Cutscene.Active);
+            Engine.Run(3f);
+            Assert.True(footprints.activeSelf);
+            Assert.False(monster.gameObject.activeSelf);
+            Engine.RunUntil(() => DialogueController.Instance.DialogueOnGoing, 5f);
+            Assert.Equal(new Vector2(1, 68), (Vector2)GameObject.Find("NorthRoad/Guard2").transform.position);
+            Assert.Equal(Direction.North, GameObject.Find("NorthRoad/Guard2").GetComponent<NPCAI>().FacingDirection);
+            ReadThrough(1f);
+            ReadThrough(1f);
+            Engine.Run(3f);
+            Assert.False(Cutscene.Active);
+            Assert.True(Flag("ClearingTheRoadCutscene2"));
+            Assert.Null(GameObject.Find("NorthRoad/Guard1"));
+            Assert.Null(GameObject.Find("NorthRoad/Guard2"));
+        }
+
+[Fact]
+        public void ARoadWhoseMonsterWasFedLoadsClearedAndItsScenesCountAsPlayed()
+        {
+            Start(Speed.x1, "2playerfarm");
+            GameSave.Instance.SetProgressBoolWorld("NorthTownMonster", true);
+            Travel("Town9", Vector2.zero);
+            Assert.False(GameObject.Find("Decorations").transform.Find("HungryMonster").gameObject.activeSelf);
+            Assert.Null(GameObject.Find("NorthRoad/Guard1"));
+            Assert.NotNull(GameObject.Find("NorthRoad/Footprints"));
+            Assert.True(Flag("ClearingTheRoadCutscene1"));
+            Assert.True(Flag("ClearingTheRoadCutscene2"));
+            Assert.False(Cutscene.Active);
+        }
+
         static string Shown() => DialogueController.Instance.transform.Find("DialogueBox/Text").GetComponent<TMPro.TextMeshProUGUI>().text;
     }
 }
