@@ -463,6 +463,92 @@ static void Travel(string scene, Vector2 position)
             Assert.False(Cutscene.Active);
         }
 
+static NPCAI Bandit(int number) => GameObject.Find("BanditCamp/Bandit" + number).GetComponent<NPCAI>();
+
+        [Fact]
+        public void ReasonSendsOneBanditAwayAndFiveHundredGoldBuysTheCrystalBack()
+        {
+            Start(Speed.x1, "Wilderness1");
+            Engine.Run(2f);
+            Quests.StartQuest("TheSunDragonsProtection6Quest");
+            GameSave.Instance.CurrentWorld.coins = 600;
+            WalkInto("TheSunDragonsProtectionCutscene3Trigger");
+            Assert.True(Cutscene.WithinMultipartCutscene);
+            Assert.True(Cutscene.InInstancedCustcene);
+            Assert.Equal(1, Quests.GetQuest("TheSunDragonsProtection6Quest").GetProgress("investigate"));
+            Choose("You're a bad liar.");
+            Assert.False(Answer("(Pay 1000 gold)").GetComponent<UnityEngine.UI.Button>().interactable);
+            Choose("(Reason)");
+            ReadThrough(3f);
+            Assert.InRange(Bandit(3).transform.position.x, 155, 174.5f);
+            Choose("(Pay 500 gold)");
+            Assert.Equal(100, GameSave.Instance.CurrentWorld.coins);
+            ReadThrough(2f);
+            Assert.False(Cutscene.Active);
+            Assert.True(Flag("TheSunDragonsProtectionCutscene3"));
+            Assert.True(Cutscene.WithinMultipartCutscene);
+
+            // The crystal drops where the first bandit stood, and is the player's once picked up.
+            Player.Instance.transform.position = new Vector3(150, 100, 0);
+            Engine.Run(3f);
+            Assert.True(Player.Instance.Inventory.HasEnough(21006, 1));
+            Assert.True(Flag("CollectedGloriteCrystal"));
+            Assert.True(Flag("TheSunDragonsProtectionCutscene4"));
+            Engine.Run(4f);
+            Assert.Equal(new Vector2(174.5f, 108), (Vector2)Bandit(1).transform.position);
+        }
+
+        [Fact]
+        public void TheBanditsFightAndThenSurrenderTheCrystal()
+        {
+            Start(Speed.x1, "Wilderness1");
+            Engine.Run(2f);
+            WalkInto("TheSunDragonsProtectionCutscene4Trigger");
+            Assert.False(Cutscene.Active);
+
+            WalkInto("TheSunDragonsProtectionCutscene3Trigger");
+            Choose("I won't let you take all those crystals!");
+            Assert.False(Answer("(Pay 1000 gold)").GetComponent<UnityEngine.UI.Button>().interactable);
+            Choose("(Fight)");
+            ReadThrough(2f);
+            Assert.False(Cutscene.Active);
+            Assert.Equal(AIState.Chase, Bandit(1).AIState);
+            Assert.Null(GameObject.Find("Pickup(Clone)"));
+            WalkInto("TheSunDragonsProtectionCutscene4Trigger");
+            Assert.True(Cutscene.Active);
+            Vector3 surrender = Bandit(1).transform.position;
+            Choose("Consider yourself lucky.");
+            Assert.False(Bandit(2).transform.Find("Damage").gameObject.activeSelf);
+            ReadThrough(2f);
+            Assert.False(Cutscene.Active);
+            Assert.False(Cutscene.WithinMultipartCutscene);
+            Assert.True(Flag("TheSunDragonsProtectionCutscene4"));
+            // The crystal drops where the first bandit gave up.
+            Player.Instance.transform.position = surrender;
+            Engine.Run(3f);
+            Assert.True(Player.Instance.Inventory.HasEnough(21006, 1));
+            Assert.True(Flag("CollectedGloriteCrystal"));
+        }
+
+[Fact]
+        public void TheBanditsAreGoneOnceTheCrystalIsHeldAndBackIfItIsLost()
+        {
+            Start(Speed.x1, "2playerfarm");
+            Quests.StartQuest("TheSunDragonsProtection6Quest");
+            GameSave.Instance.SetProgressBoolCharacter("CollectedGloriteCrystal");
+            GameSave.Instance.SetProgressBoolCharacter("TheSunDragonsProtectionCutscene3");
+            Player.Instance.Inventory.AddItem(21006, 1, false);
+            Travel("Wilderness1", new Vector2(100, 90));
+            Assert.Null(GameObject.Find("BanditCamp/Bandit1"));
+
+            Player.Instance.Inventory.RemoveItem(21006, 1);
+            Travel("2playerfarm", Vector2.zero);
+            Travel("Wilderness1", new Vector2(100, 90));
+            Assert.NotNull(GameObject.Find("BanditCamp/Bandit1"));
+            Assert.False(Flag("CollectedGloriteCrystal"));
+            Assert.False(Flag("TheSunDragonsProtectionCutscene3"));
+        }
+
         static string Shown() => DialogueController.Instance.transform.Find("DialogueBox/Text").GetComponent<TMPro.TextMeshProUGUI>().text;
     }
 }
