@@ -128,7 +128,7 @@ namespace Wish
             Set(npcs, "temporaryNPCPrefabs", temporary);
             // The barracks post a weekly commission, drawn at the world's setup and each week.
             Set(UnityEngine.Object.FindObjectOfType<BulletinBoardManager>(), "barracksCommissionQuests", new List<QuestAsset> { Task("BarracksCommissionQuest", 7) });
-            StoryScenes.BuildManagers();
+            StoryCutsceneScenes.BuildManagers();
         }
 
         /// <summary>
@@ -282,7 +282,7 @@ namespace Wish
                         new List<Progress> { Flag("LuciaCutscene") });
                     break;
             }
-            StoryScenes.Build(name);
+            StoryCutsceneScenes.Build(name);
         }
 
         /// <summary>
