@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Wish.Tests
 {
-    public class StoryCutsceneTests : WorldRig
+    public class JourneyCutsceneTests : WorldRig
     {
         static void WalkInto(string trigger)
         {
@@ -125,7 +125,7 @@ namespace Wish.Tests
             Assert.True(Quests.HasQuest("TheSunDragonsProtection2Quest"));
             Engine.RunUntil(() => DialogueController.Instance.DialogueOnGoing, 5f);
             Assert.Equal("DragonsMeet", ScenePortalManager.ActiveSceneName);
-            Assert.Equal(StoryScenes.DragonsMeetArrival, (Vector2)Player.Instance.transform.position);
+            Assert.Equal(StoryCutsceneScenes.DragonsMeetArrival, (Vector2)Player.Instance.transform.position);
             // The Lucia made for the arrival stands beside the player, facing them.
             NPCAI arrived = System.Linq.Enumerable.Single(UnityEngine.Object.FindObjectsOfType<NPCAI>(), x => x.Scene == "DragonsMeet");
             Assert.Equal(new Vector3(116, 87.85802f, 0), arrived.transform.position);
