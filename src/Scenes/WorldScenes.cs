@@ -134,11 +134,7 @@ namespace Wish
             // The letters of the day and the merchants' daily stock.
             MailScene.AddMailManager();
             ShopScene.AddSaleManager(ShopScene.GeneralStore);
-
-            // The story's own beats: the intro's planting and watering count, and part 2 starts on
-            // a level-up.
-            MainQuestLineManager mainQuestLine = new GameObject("MainQuestLineManager").AddComponent<MainQuestLineManager>();
-            Set(mainQuestLine, "part2Cutscene", Cutscene<TheSunDragonsProtectionCutscene1>("TheSunDragonsProtectionCutscene1"));
+            StoryCutsceneScenes.BuildManagers();
         }
 
         /// <summary>
@@ -291,7 +287,8 @@ namespace Wish
                     SunHavenTownQuestManager story = new GameObject("SunHavenTownQuestManager").AddComponent<SunHavenTownQuestManager>();
                     Set(story, "journeyToDragonsMeet1", QuestManager.Instance.GetQuest("TheSunDragonsProtection1Quest"));
                     Set(story, "journeyToDragonsMeet2", QuestManager.Instance.GetQuest("TheSunDragonsProtection2Quest"));
-                    Set(story, "journeyToDragonsMeetCutscene1", Cutscene<JourneyToDragonsMeetCutscene1>("JourneyToDragonsMeetCutscene1"));
+                    // The journey cutscene lives next to the player, as it changes area halfway.
+                    Set(story, "journeyToDragonsMeetCutscene1", UnityEngine.Object.FindObjectOfType<JourneyToDragonsMeetCutscene1>());
                     Set(story, "nathanielTalkingGuard", new GameObject("NathanielTalkingGuard"));
                     Set(story, "stopPlayer", Guard("NorthGuard", new Vector2(0, 60), new Vector2(10, 1), story.StopPlayer));
                     Set(story, "resetPlayerSpot", Path(new Vector2(0, 56)));
@@ -336,6 +333,7 @@ namespace Wish
             }
             WorldObjects.Build(name);
             BuildStory(name);
+            StoryCutsceneScenes.Build(name);
         }
 
         /// <summary>
