@@ -4,6 +4,7 @@ using System.Reflection;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using static Wish.SceneFields;
 
 namespace Wish
 {
@@ -62,19 +63,5 @@ namespace Wish
             return Sprite.Create(new Texture2D(24, 24), new Rect(0, 0, 24, 24), new Vector2(0.5f, 0.5f));
         }
 
-        /// <summary>
-        /// Sets a serialized private field, as the scene file would.
-        /// </summary>
-        public static void Set(object target, string field, object value)
-        {
-            Type type = target.GetType();
-            FieldInfo info = null;
-            while (info == null && type != null)
-            {
-                info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                type = type.BaseType;
-            }
-            info.SetValue(target, value);
-        }
     }
 }

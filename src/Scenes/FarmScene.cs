@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.Tilemaps;
+using static Wish.SceneFields;
 
 namespace Wish
 {
@@ -316,21 +317,5 @@ namespace Wish
             return house;
         }
 
-        /// <summary>
-        /// Sets a serialized field that has no setter, as the editor's inspector would.
-        /// </summary>
-        private static void Set(object target, string field, object value)
-        {
-            for (System.Type type = target.GetType(); type != null; type = type.BaseType)
-            {
-                FieldInfo info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (info != null)
-                {
-                    info.SetValue(target, value);
-                    return;
-                }
-            }
-            throw new System.MissingFieldException(target.GetType().Name + "." + field);
-        }
     }
 }

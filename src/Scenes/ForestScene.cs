@@ -4,6 +4,7 @@ using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Tilemaps;
+using static Wish.SceneFields;
 
 namespace Wish
 {
@@ -384,23 +385,6 @@ namespace Wish
         private static Sprite Blank()
         {
             return Sprite.Create(new Texture2D(24, 24), new Rect(0, 0, 24, 24), new Vector2(0.5f, 0.5f), 24);
-        }
-
-        /// <summary>
-        /// Sets a serialized field that has no setter, as the scene file would.
-        /// </summary>
-        private static void Set(object target, string field, object value)
-        {
-            for (Type type = target.GetType(); type != null; type = type.BaseType)
-            {
-                FieldInfo info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (info != null)
-                {
-                    info.SetValue(target, value);
-                    return;
-                }
-            }
-            throw new MissingFieldException(target.GetType().Name + "." + field);
         }
 
         #endregion

@@ -8,6 +8,7 @@ using UnityEngine.Events;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
 using UIButton = UnityEngine.UI.Button;
+using static Wish.SceneFields;
 
 namespace Wish
 {
@@ -43,7 +44,7 @@ namespace Wish
             GameObject boot = new GameObject("SharedManager");
             boot.AddComponent<SharedManager>();
             boot.AddComponent<GameSave>();
-            SetField(boot.AddComponent<CharacterClothingStyles>(), "_styles", styles);
+            Set(boot.AddComponent<CharacterClothingStyles>(), "_styles", styles);
             ScenePortalManager portals = boot.AddComponent<ScenePortalManager>();
             portals.screenFade = Child("ScreenFade", boot.transform).AddComponent<Image>();
             portals.screenFade.color = Color.clear;
@@ -65,7 +66,7 @@ namespace Wish
             Player player = root.AddComponent<Player>();
             root.AddComponent<PlayerMainMenu>();
             PlayerAnimationLayers layers = Child("Graphics", root.transform).AddComponent<PlayerAnimationLayers>();
-            SetField(layers, "_player", player);
+            Set(layers, "_player", player);
             Rig(layers);
             return player;
         }
@@ -110,8 +111,8 @@ namespace Wish
 
             menu.loadCharacterMenu = Menu("LoadCharacterMenu", root, "Load Character");
             LoadCharacterMenu load = menu.loadCharacterMenu.AddComponent<LoadCharacterMenu>();
-            SetField(load, "_characterSelectPanel", Child("Saves", menu.loadCharacterMenu.transform).transform);
-            SetField(load, "_savePanelPrefab", SavePanelPrefab());
+            Set(load, "_characterSelectPanel", Child("Saves", menu.loadCharacterMenu.transform).transform);
+            Set(load, "_savePanelPrefab", SavePanelPrefab());
             Button("Back", menu.loadCharacterMenu, "Back", menu.LoadSinglePlayerMenu);
 
             menu.connectMenu = Menu("ConnectMenu", root, "Connect");
@@ -152,8 +153,8 @@ namespace Wish
             creation.nameInputField = Child("NameInput", parent).AddComponent<TMP_InputField>();
             creation.nameInputField.onEndEdit.AddListener(delegate { creation.SetCharacterName(); });
 
-            SetField(creation, "maleImage", Button("Male", screen, "Male", creation.SetMale).GetComponent<Image>());
-            SetField(creation, "femaleImage", Button("Female", screen, "Female", creation.SetFemale).GetComponent<Image>());
+            Set(creation, "maleImage", Button("Male", screen, "Male", creation.SetMale).GetComponent<Image>());
+            Set(creation, "femaleImage", Button("Female", screen, "Female", creation.SetFemale).GetComponent<Image>());
 
             List<UIButton> layerButtons = new List<UIButton> { Button("RaceTab", screen, "Race", creation.SetRaceImages) };
             string[] tabs = { "Body", "Hair", "Eyes", "Chest", "Pants", "FrontGloves", "Hat", "Back", "Tail" };
@@ -161,7 +162,7 @@ namespace Wish
             {
                 layerButtons.Add(Button(layer + "Tab", screen, layer, () => creation.SetClothingImages(layer)));
             }
-            SetField(creation, "layerButtons", layerButtons);
+            Set(creation, "layerButtons", layerButtons);
 
             foreach (string layer in new[] { "Body", "Hair", "Eyes", "Chest", "Pants" })
             {
@@ -170,20 +171,20 @@ namespace Wish
             }
             Button("Random", screen, "Random", creation.RandomClothing);
 
-            SetField(creation, "currentLayerText", Text("CurrentLayer", parent, ""));
+            Set(creation, "currentLayerText", Text("CurrentLayer", parent, ""));
             creation.currentClothingTMP = Text("CurrentClothing", parent, "");
-            SetField(creation, "clothingImagesParent", Child("ClothingImages", parent).transform);
-            SetField(creation, "colorsText", Text("ColorsLabel", parent, "Colors").gameObject);
-            SetField(creation, "clothingColorsParent", Child("ClothingColors", parent).transform);
+            Set(creation, "clothingImagesParent", Child("ClothingImages", parent).transform);
+            Set(creation, "colorsText", Text("ColorsLabel", parent, "Colors").gameObject);
+            Set(creation, "clothingColorsParent", Child("ClothingColors", parent).transform);
 
-            SetField(creation, "_layers", menuPlayer.GetComponentInChildren<PlayerAnimationLayers>(true));
-            SetField(creation, "raceButtonPrefab", TilePrefab<RaceButton>("RaceButton"));
-            SetField(creation, "clothingImageButtonPrefab", TilePrefab<ClothingImageButton>("ClothingButton"));
+            Set(creation, "_layers", menuPlayer.GetComponentInChildren<PlayerAnimationLayers>(true));
+            Set(creation, "raceButtonPrefab", TilePrefab<RaceButton>("RaceButton"));
+            Set(creation, "clothingImageButtonPrefab", TilePrefab<ClothingImageButton>("ClothingButton"));
             ClothingColorButton colorPrefab = Engine.Prefab("ColorButton").AddComponent<ClothingColorButton>();
-            SetField(colorPrefab, "clothingImage", colorPrefab.gameObject.AddComponent<Image>());
-            SetField(creation, "clothingColorButtonPrefab", colorPrefab);
-            SetField(creation, "activeClothingLayerImageSprite", BlankSprite());
-            SetField(creation, "unactiveClothingLayerImageSprite", BlankSprite());
+            Set(colorPrefab, "clothingImage", colorPrefab.gameObject.AddComponent<Image>());
+            Set(creation, "clothingColorButtonPrefab", colorPrefab);
+            Set(creation, "activeClothingLayerImageSprite", BlankSprite());
+            Set(creation, "unactiveClothingLayerImageSprite", BlankSprite());
 
             foreach (ClothingColor color in Enum.GetValues(typeof(ClothingColor)))
             {
@@ -203,7 +204,7 @@ namespace Wish
             menu.backCharacterButton = Button("Back", screen, "Back", menu.LoadSinglePlayerMenu);
 
             PlayerAnimationLayersMainMenu preview = Child("Preview", parent).AddComponent<PlayerAnimationLayersMainMenu>();
-            SetField(preview, "_characterCreation", creation);
+            Set(preview, "_characterCreation", creation);
             Rig(preview);
             menu.createCharacterAnimationLayers = preview;
             return creation;
@@ -212,17 +213,17 @@ namespace Wish
         private static void BuildOptions(GameObject options)
         {
             PlayerSettings settings = options.AddComponent<PlayerSettings>();
-            SetField(settings, "_masterVolumeSlider", Slider("MasterVolume", options, settings.SetMasterAudioLevel));
-            SetField(settings, "_musicVolumeSlider", Slider("MusicVolume", options, settings.SetMusicAudioLevel));
-            SetField(settings, "_soundEffectsVolumeSlider", Slider("SoundEffectsVolume", options, settings.SetSoundEffectsAudioLevel));
-            SetField(settings, "_ambientVolumeSlider", Slider("AmbientVolume", options, settings.SetAmbientSoundAudioLevel));
-            SetField(settings, "zoomSlider", Slider("Zoom", options, settings.SetZoomLevel));
-            SetField(settings, "zoomTMP", Text("ZoomLevel", options.transform, ""));
+            Set(settings, "_masterVolumeSlider", Slider("MasterVolume", options, settings.SetMasterAudioLevel));
+            Set(settings, "_musicVolumeSlider", Slider("MusicVolume", options, settings.SetMusicAudioLevel));
+            Set(settings, "_soundEffectsVolumeSlider", Slider("SoundEffectsVolume", options, settings.SetSoundEffectsAudioLevel));
+            Set(settings, "_ambientVolumeSlider", Slider("AmbientVolume", options, settings.SetAmbientSoundAudioLevel));
+            Set(settings, "zoomSlider", Slider("Zoom", options, settings.SetZoomLevel));
+            Set(settings, "zoomTMP", Text("ZoomLevel", options.transform, ""));
 
             TMP_Dropdown resolution = Child("Resolution", options.transform).AddComponent<TMP_Dropdown>();
             resolution.captionText = Text("ResolutionText", resolution.transform, "");
             resolution.onValueChanged.AddListener(settings.SetResolution);
-            SetField(settings, "_resolutionDropdown", resolution);
+            Set(settings, "_resolutionDropdown", resolution);
 
             Toggle fullscreen = Child("Fullscreen", options.transform).AddComponent<Toggle>();
             Text("FullscreenLabel", fullscreen.transform, "Fullscreen");
@@ -238,11 +239,11 @@ namespace Wish
         {
             GameObject prefab = Engine.Prefab("PlayerInfoPanel");
             PlayerInfoPanel panel = prefab.AddComponent<PlayerInfoPanel>();
-            SetField(panel, "_readyButton", Button("Ready", prefab, "Ready", panel.ChangeReady));
-            SetField(panel, "_editButton", Button("Edit", prefab, "Edit", panel.EditAppearance));
+            Set(panel, "_readyButton", Button("Ready", prefab, "Ready", panel.ChangeReady));
+            Set(panel, "_editButton", Button("Edit", prefab, "Edit", panel.EditAppearance));
             PlayerAnimationLayersMainMenu preview = Child("Preview", prefab.transform).AddComponent<PlayerAnimationLayersMainMenu>();
             Rig(preview);
-            SetField(panel, "playerAnimations", preview);
+            Set(panel, "playerAnimations", preview);
             return prefab;
         }
 
@@ -270,8 +271,8 @@ namespace Wish
         {
             GameObject prefab = Engine.Prefab(name);
             T tile = prefab.AddComponent<T>();
-            SetField(tile, "background", prefab.AddComponent<Image>());
-            SetField(tile, "clothingImage", Child("Image", prefab.transform).AddComponent<Image>());
+            Set(tile, "background", prefab.AddComponent<Image>());
+            Set(tile, "clothingImage", Child("Image", prefab.transform).AddComponent<Image>());
             return tile;
         }
 
@@ -426,19 +427,5 @@ namespace Wish
             return Sprite.Create(new Texture2D(24, 24), new Rect(0, 0, 24, 24), new Vector2(0.5f, 0f), 24f);
         }
 
-        /// <summary>
-        /// Sets a serialized field that has no public setter, as the editor does.
-        /// </summary>
-        private static void SetField(object target, string field, object value)
-        {
-            Type type = target.GetType();
-            FieldInfo info = null;
-            while (info == null && type != null)
-            {
-                info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                type = type.BaseType;
-            }
-            info.SetValue(target, value);
-        }
     }
 }

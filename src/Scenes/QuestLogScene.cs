@@ -16,22 +16,22 @@ namespace Wish
         {
             GameObject root = DialogueScene.Child(parent, "QuestList", typeof(RectTransform));
             QuestList questList = root.AddComponent<QuestList>();
-            DialogueScene.Set(questList, "questPanelPrefab", BuildQuestPanelPrefab());
-            DialogueScene.Set(questList, "questTrackingDescriptionPrefab", BuildTrackingPrefab());
-            DialogueScene.Set(questList, "questListPanel", DialogueScene.Child(root, "QuestListPanel", typeof(RectTransform)).transform);
+            SceneFields.Set(questList, "questPanelPrefab", BuildQuestPanelPrefab());
+            SceneFields.Set(questList, "questTrackingDescriptionPrefab", BuildTrackingPrefab());
+            SceneFields.Set(questList, "questListPanel", DialogueScene.Child(root, "QuestListPanel", typeof(RectTransform)).transform);
             GameObject tracker = DialogueScene.Child(root, "QuestTrackingPanel", typeof(RectTransform));
             DialogueScene.Child(tracker, "Header", typeof(RectTransform));
-            DialogueScene.Set(questList, "questTrackingPanel", tracker.transform);
+            SceneFields.Set(questList, "questTrackingPanel", tracker.transform);
             // The eye button that shows and hides the tracker's lines; each image shows what a
             // click will do.
             GameObject toggle = DialogueScene.Child(root, "QuestTracker", typeof(RectTransform));
             QuestTracker questTracker = toggle.AddComponent<QuestTracker>();
-            DialogueScene.Set(questTracker, "visibleImage", DialogueScene.Child(toggle, "Show", typeof(RectTransform)));
-            DialogueScene.Set(questTracker, "unvisibleImage", DialogueScene.Child(toggle, "Hide", typeof(RectTransform)));
-            DialogueScene.Set(questTracker, "questTracker", tracker);
+            SceneFields.Set(questTracker, "visibleImage", DialogueScene.Child(toggle, "Show", typeof(RectTransform)));
+            SceneFields.Set(questTracker, "unvisibleImage", DialogueScene.Child(toggle, "Hide", typeof(RectTransform)));
+            SceneFields.Set(questTracker, "questTracker", tracker);
             GameObject banner = DialogueScene.Child(root, "QuestStart", typeof(RectTransform));
-            DialogueScene.Set(questList, "questStart", banner.AddComponent<CanvasGroup>());
-            DialogueScene.Set(questList, "questStartNameTMP", DialogueScene.Child(banner, "Name", typeof(RectTransform)).AddComponent<TextMeshProUGUI>());
+            SceneFields.Set(questList, "questStart", banner.AddComponent<CanvasGroup>());
+            SceneFields.Set(questList, "questStartNameTMP", DialogueScene.Child(banner, "Name", typeof(RectTransform)).AddComponent<TextMeshProUGUI>());
             return questList;
         }
 
@@ -43,7 +43,7 @@ namespace Wish
         {
             GameObject root = DialogueScene.Child(parent, "Relationships", typeof(RectTransform));
             Relationships relationships = root.AddComponent<Relationships>();
-            DialogueScene.Set(relationships, "panel", DialogueScene.Child(root, "Rows", typeof(RectTransform)).transform);
+            SceneFields.Set(relationships, "panel", DialogueScene.Child(root, "Rows", typeof(RectTransform)).transform);
 
             GameObject row = Engine.Prefab("RelationshipPanel");
             row.AddComponent<RectTransform>();
@@ -61,7 +61,7 @@ namespace Wish
             panel.keepsakeImage = DialogueScene.Child(row, "Keepsake", typeof(RectTransform)).AddComponent<Image>();
             panel.checkBoxOff = DialogueScene.BlankSprite();
             panel.checkBoxOn = DialogueScene.BlankSprite();
-            DialogueScene.Set(relationships, "relationshipPanelPrefab", panel);
+            SceneFields.Set(relationships, "relationshipPanelPrefab", panel);
             return relationships;
         }
 

@@ -5,6 +5,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.Tilemaps;
 using UnityEngine.UI;
+using static Wish.SceneFields;
 
 namespace Wish
 {
@@ -416,21 +417,6 @@ namespace Wish
         private static Sprite Blank()
         {
             return Sprite.Create(new Texture2D(24, 24), new Rect(0, 0, 24, 24), new Vector2(0.5f, 0.5f));
-        }
-
-        /// <summary>
-        /// Sets a serialized private field, as the scene file would.
-        /// </summary>
-        private static void Set(object target, string field, object value)
-        {
-            Type type = target.GetType();
-            FieldInfo info = null;
-            while (info == null && type != null)
-            {
-                info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                type = type.BaseType;
-            }
-            info.SetValue(target, value);
         }
 
         #endregion

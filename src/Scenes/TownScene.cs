@@ -31,7 +31,7 @@ namespace Wish
             GameObject sign = new GameObject("Sign");
             sign.transform.position = new Vector3(20f, 10f, 0f);
             sign.AddComponent<BoxCollider2D>();
-            DialogueScene.Set(sign.AddComponent<Sign>(), "chatBubble", DialogueScene.Child(sign, "ChatBubble"));
+            SceneFields.Set(sign.AddComponent<Sign>(), "chatBubble", DialogueScene.Child(sign, "ChatBubble"));
 
             GameObject inspectable = new GameObject("Well");
             inspectable.transform.position = new Vector3(25f, 10f, 0f);
@@ -55,8 +55,8 @@ namespace Wish
             DialogueScene.Child(root, "Graphics").AddComponent<SpriteRenderer>().sprite = DialogueScene.BlankSprite();
             QuestHealthDecoration bramble = root.AddComponent<QuestHealthDecoration>();
             bramble.health = 10f;
-            DialogueScene.Set(bramble, "quest", QuestManager.Instance.GetQuest("ClearTheBrambleQuest"));
-            DialogueScene.Set(bramble, "progressTrigger", "cleared");
+            SceneFields.Set(bramble, "quest", QuestManager.Instance.GetQuest("ClearTheBrambleQuest"));
+            SceneFields.Set(bramble, "progressTrigger", "cleared");
         }
 
         /// <summary>
@@ -74,9 +74,9 @@ namespace Wish
             mesh.sprite = DialogueScene.BlankSprite();
             mesh.shader = new Material(Shader.Find("Sprites/Default"));
             QuestPlaceable placeable = root.AddComponent<QuestPlaceable>();
-            DialogueScene.Set(placeable, "itemToPlace", ItemDatabase.GetItemData(ItemID.JunsFlower));
-            DialogueScene.Set(placeable, "quest", QuestManager.Instance.GetQuest("PlantJunsFlowerQuest"));
-            DialogueScene.Set(placeable, "progressTrigger", "planted");
+            SceneFields.Set(placeable, "itemToPlace", ItemDatabase.GetItemData(ItemID.JunsFlower));
+            SceneFields.Set(placeable, "quest", QuestManager.Instance.GetQuest("PlantJunsFlowerQuest"));
+            SceneFields.Set(placeable, "progressTrigger", "planted");
         }
 
         /// <summary>
@@ -89,14 +89,14 @@ namespace Wish
             List<QuestAsset> quests = QuestContent.Quests();
 
             QuestManager questManager = new GameObject("QuestManager").AddComponent<QuestManager>();
-            DialogueScene.Set(questManager, "quests", quests);
+            SceneFields.Set(questManager, "quests", quests);
 
             NPCManager npcManager = new GameObject("NPCManager").AddComponent<NPCManager>();
-            DialogueScene.Set(npcManager, "npcPrefabs", new List<NPCAI> { BuildMiraPrefab(quests[0]) });
+            SceneFields.Set(npcManager, "npcPrefabs", new List<NPCAI> { BuildMiraPrefab(quests[0]) });
             npcManager.npcImages[QuestContent.NPCName] = DialogueScene.BlankSprite();
 
             BulletinBoardManager boardManager = new GameObject("BulletinBoardManager").AddComponent<BulletinBoardManager>();
-            DialogueScene.Set(boardManager, "sunHavenBulletinBoardQuests", new List<QuestAsset> { quests[1], quests[2] });
+            SceneFields.Set(boardManager, "sunHavenBulletinBoardQuests", new List<QuestAsset> { quests[1], quests[2] });
 
             BuildRelationshipHUD();
             BuildQuestRewards();
@@ -121,23 +121,23 @@ namespace Wish
 
             GameObject icons = DialogueScene.Child(root, "QuestIcons");
             NPCQuestIcons questIcons = icons.AddComponent<NPCQuestIcons>();
-            DialogueScene.Set(questIcons, "questReadyIcon", DialogueScene.Child(icons, "QuestReady"));
-            DialogueScene.Set(questIcons, "questCompleteIcon", DialogueScene.Child(icons, "QuestComplete"));
+            SceneFields.Set(questIcons, "questReadyIcon", DialogueScene.Child(icons, "QuestReady"));
+            SceneFields.Set(questIcons, "questCompleteIcon", DialogueScene.Child(icons, "QuestComplete"));
 
-            DialogueScene.Set(npc, "_npcName", QuestContent.NPCName);
+            SceneFields.Set(npc, "_npcName", QuestContent.NPCName);
             npc.title = "Gardener";
-            DialogueScene.Set(npc, "_romanceable", true);
-            DialogueScene.Set(npc, "_bust", DialogueScene.BlankSprite());
-            DialogueScene.Set(npc, "npcImage", DialogueScene.BlankSprite());
-            DialogueScene.Set(npc, "_dialogueCycles", new List<DialogueCycle>
+            SceneFields.Set(npc, "_romanceable", true);
+            SceneFields.Set(npc, "_bust", DialogueScene.BlankSprite());
+            SceneFields.Set(npc, "npcImage", DialogueScene.BlankSprite());
+            SceneFields.Set(npc, "_dialogueCycles", new List<DialogueCycle>
             {
                 new DialogueCycle { text = QuestContent.Text("MiraCycle1", QuestContent.MiraCycle), oneLiners = new List<DialogueSelection>() }
             });
-            DialogueScene.Set(npc, "_oneLiners", new List<DialogueSelection>
+            SceneFields.Set(npc, "_oneLiners", new List<DialogueSelection>
             {
                 new DialogueSelection { characterProgressTokens = new List<Progress>(), worldProgressTokens = new List<Progress>(), text = new List<TextAsset> { QuestContent.Text("MiraOneLiner", QuestContent.MiraOneLiner) } }
             });
-            DialogueScene.Set(npc, "_quests", new List<QuestAsset> { quest });
+            SceneFields.Set(npc, "_quests", new List<QuestAsset> { quest });
 
             NPCGiftTable giftTable = ScriptableObject.CreateInstance<NPCGiftTable>();
             giftTable.love = new List<ItemData> { ItemDatabase.GetItemData(3044) };
@@ -148,14 +148,14 @@ namespace Wish
             giftTable.goodResponses = new List<string>();
             giftTable.dislike = new List<ItemData> { ItemDatabase.GetItemData(2001) };
             giftTable.dislikeResponses = new List<string> { "A ITEM? Really?" };
-            DialogueScene.Set(npc, "giftTable", giftTable);
+            SceneFields.Set(npc, "giftTable", giftTable);
 
             NPCWalkCycle walkCycle = ScriptableObject.CreateInstance<NPCWalkCycle>();
             walkCycle.paths.Add(new NPCPath
             {
                 path = new List<PathDescription> { new PathDescription { location = MiraPosition }, new PathDescription { location = MiraWalkTarget } }
             });
-            DialogueScene.Set(npc, "walkCycle", walkCycle);
+            SceneFields.Set(npc, "walkCycle", walkCycle);
             return npc;
         }
 
@@ -166,8 +166,8 @@ namespace Wish
             GameObject heart = Engine.Prefab("HeartIcon");
             heart.AddComponent<Image>();
             heart.AddComponent<Animator>();
-            DialogueScene.Set(relationshipHUD, "heartIconPrefab", heart);
-            DialogueScene.Set(relationshipHUD, "heartIconPanel", DialogueScene.Child(hud, "Hearts", typeof(RectTransform)).transform);
+            SceneFields.Set(relationshipHUD, "heartIconPrefab", heart);
+            SceneFields.Set(relationshipHUD, "heartIconPanel", DialogueScene.Child(hud, "Hearts", typeof(RectTransform)).transform);
         }
 
         private static void BuildQuestRewards()
@@ -176,11 +176,11 @@ namespace Wish
             QuestRewards rewards = root.AddComponent<QuestRewards>();
             GameObject popup = DialogueScene.Child(root, "RewardsPopup", typeof(RectTransform));
             popup.SetActive(false);
-            DialogueScene.Set(rewards, "rewardsPopup", popup);
-            DialogueScene.Set(rewards, "guaranteedRewardsPanel", DialogueScene.Child(popup, "GuaranteedRewards", typeof(RectTransform)).transform);
-            DialogueScene.Set(rewards, "choiceRewardsPanel", DialogueScene.Child(popup, "ChoiceRewards", typeof(RectTransform)).transform);
-            DialogueScene.Set(rewards, "itemImagePrefab", BuildItemImagePrefab());
-            DialogueScene.Set(rewards, "acceptButton", DialogueScene.Child(popup, "AcceptRewards", typeof(RectTransform)).AddComponent<UnityEngine.UI.Button>());
+            SceneFields.Set(rewards, "rewardsPopup", popup);
+            SceneFields.Set(rewards, "guaranteedRewardsPanel", DialogueScene.Child(popup, "GuaranteedRewards", typeof(RectTransform)).transform);
+            SceneFields.Set(rewards, "choiceRewardsPanel", DialogueScene.Child(popup, "ChoiceRewards", typeof(RectTransform)).transform);
+            SceneFields.Set(rewards, "itemImagePrefab", BuildItemImagePrefab());
+            SceneFields.Set(rewards, "acceptButton", DialogueScene.Child(popup, "AcceptRewards", typeof(RectTransform)).AddComponent<UnityEngine.UI.Button>());
         }
 
         public static ItemImage BuildItemImagePrefab()
@@ -194,10 +194,10 @@ namespace Wish
 
         private static void ItemImageFields(ItemImage image, GameObject root)
         {
-            DialogueScene.Set(image, "_image", DialogueScene.Child(root, "Image", typeof(RectTransform)).AddComponent<Image>());
-            DialogueScene.Set(image, "_rarityBackground", DialogueScene.Child(root, "Rarity", typeof(RectTransform)).AddComponent<Image>());
-            DialogueScene.Set(image, "_amountTMP", DialogueScene.Child(root, "Amount", typeof(RectTransform)).AddComponent<TextMeshProUGUI>());
-            DialogueScene.Set(image, "_extra", DialogueScene.Child(root, "Extra", typeof(RectTransform)).transform);
+            SceneFields.Set(image, "_image", DialogueScene.Child(root, "Image", typeof(RectTransform)).AddComponent<Image>());
+            SceneFields.Set(image, "_rarityBackground", DialogueScene.Child(root, "Rarity", typeof(RectTransform)).AddComponent<Image>());
+            SceneFields.Set(image, "_amountTMP", DialogueScene.Child(root, "Amount", typeof(RectTransform)).AddComponent<TextMeshProUGUI>());
+            SceneFields.Set(image, "_extra", DialogueScene.Child(root, "Extra", typeof(RectTransform)).transform);
         }
 
         /// <summary>
@@ -210,32 +210,32 @@ namespace Wish
             root.transform.position = new Vector3(16f, 12f, 0f);
             root.AddComponent<BoxCollider2D>();
             BulletinBoard board = root.AddComponent<BulletinBoard>();
-            DialogueScene.Set(board, "bulletinBoardType", BulletinBoardType.SunHaven);
-            DialogueScene.Set(board, "inOrder", true);
+            SceneFields.Set(board, "bulletinBoardType", BulletinBoardType.SunHaven);
+            SceneFields.Set(board, "inOrder", true);
 
             GameObject icons = DialogueScene.Child(root, "QuestIcons");
             NPCQuestIcons questIcons = icons.AddComponent<NPCQuestIcons>();
-            DialogueScene.Set(questIcons, "questReadyIcon", DialogueScene.Child(icons, "QuestReady"));
-            DialogueScene.Set(questIcons, "questCompleteIcon", DialogueScene.Child(icons, "QuestComplete"));
+            SceneFields.Set(questIcons, "questReadyIcon", DialogueScene.Child(icons, "QuestReady"));
+            SceneFields.Set(questIcons, "questCompleteIcon", DialogueScene.Child(icons, "QuestComplete"));
 
             GameObject ui = DialogueScene.Child(root, "BulletinBoardUI", typeof(RectTransform));
-            DialogueScene.Set(board, "ui", ui);
-            DialogueScene.Set(board, "task1", BuildPostit(ui, "Task0"));
-            DialogueScene.Set(board, "task2", BuildPostit(ui, "Task1"));
+            SceneFields.Set(board, "ui", ui);
+            SceneFields.Set(board, "task1", BuildPostit(ui, "Task0"));
+            SceneFields.Set(board, "task2", BuildPostit(ui, "Task1"));
 
             GameObject popupObject = DialogueScene.Child(ui, "TaskPopup", typeof(RectTransform));
             TaskPopup popup = popupObject.AddComponent<TaskPopup>();
-            DialogueScene.Set(popup, "questNameTMP", Text(popupObject, "Name"));
-            DialogueScene.Set(popup, "questDecriptionTMP", Text(popupObject, "Description"));
-            DialogueScene.Set(popup, "questReceiverTMP", Text(popupObject, "Receiver"));
-            DialogueScene.Set(popup, "npcImage", DialogueScene.Child(popupObject, "NPCImage", typeof(RectTransform)).AddComponent<Image>());
-            DialogueScene.Set(popup, "rewardsTMP", DialogueScene.Child(popupObject, "Rewards", typeof(RectTransform)).transform);
-            DialogueScene.Set(popup, "itemIcons", Icons(popupObject, 2));
+            SceneFields.Set(popup, "questNameTMP", Text(popupObject, "Name"));
+            SceneFields.Set(popup, "questDecriptionTMP", Text(popupObject, "Description"));
+            SceneFields.Set(popup, "questReceiverTMP", Text(popupObject, "Receiver"));
+            SceneFields.Set(popup, "npcImage", DialogueScene.Child(popupObject, "NPCImage", typeof(RectTransform)).AddComponent<Image>());
+            SceneFields.Set(popup, "rewardsTMP", DialogueScene.Child(popupObject, "Rewards", typeof(RectTransform)).transform);
+            SceneFields.Set(popup, "itemIcons", Icons(popupObject, 2));
             UnityEngine.UI.Button accept = DialogueScene.Child(popupObject, "AcceptTask", typeof(RectTransform)).AddComponent<UnityEngine.UI.Button>();
             accept.onClick.AddListener(popup.AcceptQuest);
-            DialogueScene.Set(popup, "button", accept);
+            SceneFields.Set(popup, "button", accept);
             DialogueScene.Child(popupObject, "ClosePopup", typeof(RectTransform)).AddComponent<UnityEngine.UI.Button>().onClick.AddListener(popup.ClosePopup);
-            DialogueScene.Set(board, "taskPopup", popup);
+            SceneFields.Set(board, "taskPopup", popup);
 
             DialogueScene.Child(ui, "CloseBoard", typeof(RectTransform)).AddComponent<UnityEngine.UI.Button>().onClick.AddListener(board.CloseUI);
         }
@@ -245,13 +245,13 @@ namespace Wish
             GameObject root = DialogueScene.Child(ui, name, typeof(RectTransform));
             TaskPostit postit = root.AddComponent<TaskPostit>();
             root.AddComponent<Image>();
-            DialogueScene.Set(postit, "canvasGroup", root.AddComponent<CanvasGroup>());
-            DialogueScene.Set(postit, "questNameTMP", Text(root, "Name"));
-            DialogueScene.Set(postit, "questReceiverTMP", Text(root, "Receiver"));
-            DialogueScene.Set(postit, "questPointsTMP", Text(root, "Points"));
-            DialogueScene.Set(postit, "coinsTMP", Text(root, "Coins"));
-            DialogueScene.Set(postit, "rewardsTMP", DialogueScene.Child(root, "Rewards", typeof(RectTransform)).transform);
-            DialogueScene.Set(postit, "rewardIcons", Icons(root, 2));
+            SceneFields.Set(postit, "canvasGroup", root.AddComponent<CanvasGroup>());
+            SceneFields.Set(postit, "questNameTMP", Text(root, "Name"));
+            SceneFields.Set(postit, "questReceiverTMP", Text(root, "Receiver"));
+            SceneFields.Set(postit, "questPointsTMP", Text(root, "Points"));
+            SceneFields.Set(postit, "coinsTMP", Text(root, "Coins"));
+            SceneFields.Set(postit, "rewardsTMP", DialogueScene.Child(root, "Rewards", typeof(RectTransform)).transform);
+            SceneFields.Set(postit, "rewardIcons", Icons(root, 2));
             return postit;
         }
 
@@ -275,7 +275,7 @@ namespace Wish
         private static void BuildSpawner(QuestAsset quest)
         {
             NPCSpawnManager spawner = new GameObject("NPCSpawnManager").AddComponent<NPCSpawnManager>();
-            DialogueScene.Set(spawner, "npcSpawnInfos", new List<NPCSpawnInfo>
+            SceneFields.Set(spawner, "npcSpawnInfos", new List<NPCSpawnInfo>
             {
                 new NPCSpawnInfo
                 {

@@ -30,8 +30,8 @@ namespace Wish
             blocked.playerEntered = new UnityEvent();
             blocked.playerEntered.AddListener(manager.StopPlayer);
 
-            DialogueScene.Set(manager, "stopPlayer", zone);
-            DialogueScene.Set(manager, "resetPlayerSpot", new List<PathDescription> { new PathDescription { location = ResetSpot } });
+            SceneFields.Set(manager, "stopPlayer", zone);
+            SceneFields.Set(manager, "resetPlayerSpot", new List<PathDescription> { new PathDescription { location = ResetSpot } });
         }
     }
 }

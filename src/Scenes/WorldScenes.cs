@@ -5,6 +5,7 @@ using UnityEngine;
 using TMPro;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
+using static Wish.SceneFields;
 
 namespace Wish
 {
@@ -456,19 +457,5 @@ namespace Wish
             return portal;
         }
 
-        /// <summary>
-        /// Sets a private serialized field, as the inspector does.
-        /// </summary>
-        private static void Set(object target, string field, object value)
-        {
-            Type type = target.GetType();
-            FieldInfo info = null;
-            while (info == null && type != null)
-            {
-                info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                type = type.BaseType;
-            }
-            info.SetValue(target, value);
-        }
     }
 }

@@ -31,10 +31,10 @@ namespace Wish.Tests
                 // hour and day events), and the play settings that set walking speed.
                 using (Engine.Build())
                 {
-                    DialogueScene.Set(new GameObject("DayCycle").AddComponent<DayCycle>(), "_timeTMP", new GameObject("Time").AddComponent<TextMeshProUGUI>());
+                    SceneFields.Set(new GameObject("DayCycle").AddComponent<DayCycle>(), "_timeTMP", new GameObject("Time").AddComponent<TextMeshProUGUI>());
                     PlaySettings play = ScriptableObject.CreateInstance<PlaySettings>();
                     play.DayCycleSpeed = Speed.x1;
-                    DialogueScene.Set(new GameObject("PlaySettingsManager").AddComponent<PlaySettingsManager>(), "_playSettings", play);
+                    SceneFields.Set(new GameObject("PlaySettingsManager").AddComponent<PlaySettingsManager>(), "_playSettings", play);
                 }
             }
             GameSave.Instance.CurrentSave = new GameSaveData
