@@ -410,13 +410,17 @@ static void Travel(string scene, Vector2 position)
             Assert.False(GameObject.Find("NorthRoad").transform.Find("Nathaniel").gameObject.activeSelf);
         }
 
-        [Fact(Skip = "Fails since the town, decoration and story scene builders were merged: open in issue 10")]
+        [Fact]
         public void OnceTheMonsterIsFedItsFootprintsLeadAwayAndTheGuardsLeave()
         {
-            Start(Speed.x1);
-            Engine.Run(2f);
+            // The road is cleared after the Sun Dragon's protection (quest 8 done, as Time of Need
+            // then starts ClearingTheRoad1Quest), so the town's north guard has stood down.
+            Start(Speed.x1, "2playerfarm");
+            GameSave.Instance.SetProgressBoolCharacter("TheSunDragonsProtection8Quest");
             Quests.StartQuest("ClearingTheRoad1Quest");
             GameSave.Instance.SetProgressBoolCharacter("ClearingTheRoadCutscene1");
+            Travel("Town9", Vector2.zero);
+            Engine.Run(1f);
             GameObject footprints = GameObject.Find("NorthRoad").transform.Find("Footprints").gameObject;
             Assert.False(footprints.activeSelf);
 
@@ -467,7 +471,7 @@ static void Travel(string scene, Vector2 position)
 
 static NPCAI Bandit(int number) => GameObject.Find("BanditCamp/Bandit" + number).GetComponent<NPCAI>();
 
-        [Fact(Skip = "Fails since the town, decoration and story scene builders were merged: open in issue 10")]
+        [Fact]
         public void ReasonSendsOneBanditAwayAndFiveHundredGoldBuysTheCrystalBack()
         {
             Start(Speed.x1, "Wilderness1");
@@ -490,8 +494,11 @@ static NPCAI Bandit(int number) => GameObject.Find("BanditCamp/Bandit" + number)
             Assert.True(Flag("TheSunDragonsProtectionCutscene3"));
             Assert.True(Cutscene.WithinMultipartCutscene);
 
-            // The crystal drops where the first bandit stood, and is the player's once picked up.
-            Player.Instance.transform.position = new Vector3(150, 100, 0);
+            // The crystal drops where the first bandit stood (pushed a random bit), and is the
+            // player's once picked up.
+            Vector3 crystal = UnityEngine.Object.FindObjectOfType<Pickup>().transform.position;
+            Assert.InRange(Vector2.Distance(crystal, new Vector2(150, 100)), 0, 1f);
+            Player.Instance.transform.position = crystal;
             Engine.Run(3f);
             Assert.True(Player.Instance.Inventory.HasEnough(21006, 1));
             Assert.True(Flag("CollectedGloriteCrystal"));
