@@ -147,9 +147,10 @@ namespace Wish
         }
 
         /// <summary>
-        /// Releases one WaitForContinue; passed as the callback of paths, fades and dialogue.
+        /// Releases one WaitForContinue; passed as the callback of paths, fades and dialogue, and
+        /// called from outside for a scene that waits on something else (TemplateCutscene).
         /// </summary>
-        protected void Continue()
+        public void Continue()
         {
             _continues++;
         }

@@ -213,5 +213,26 @@ namespace Wish.Tests
             Assert.Null(GameObject.Find("GloriteThugAssets"));
             Assert.True(GameSave.Instance.GetProgressBoolCharacter("GloriteThugCutscene"));
         }
+
+        [Fact]
+        public void TheTemplateCutsceneWaitsForOneContinueThenCompletesAndShowsTheUI()
+        {
+            Start(Speed.x1);
+            TemplateCutscene template = new GameObject("TemplateCutscene").AddComponent<TemplateCutscene>();
+            Progress progress = ScriptableObject.CreateInstance<Progress>();
+            progress.progressID = "TemplateCutscene";
+            SceneFields.Set(template, "_cutsceneProgress", progress);
+            UIHandler.Instance.HideAllUI(true);
+            template.Begin();
+            Engine.Run(1f);
+            Assert.True(Cutscene.Active);
+            Assert.False(GameSave.Instance.GetProgressBoolCharacter("TemplateCutscene"));
+
+            template.Continue();
+            Engine.Run(0.5f);
+            Assert.False(Cutscene.Active);
+            Assert.True(GameSave.Instance.GetProgressBoolCharacter("TemplateCutscene"));
+            Assert.False((bool)typeof(UIHandler).GetField("uiHidden", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).GetValue(UIHandler.Instance));
+        }
     }
 }
