@@ -385,7 +385,7 @@ namespace Wish
         /// <summary>
         /// A cutscene with its progress flag, started by a trigger the player walks into.
         /// </summary>
-        private static T Scene<T>(string name, Vector2 trigger) where T : Cutscene
+        internal static T Scene<T>(string name, Vector2 trigger) where T : Cutscene
         {
             T cutscene = Cutscene<T>(name);
             Trigger(name, cutscene, trigger);
@@ -395,7 +395,7 @@ namespace Wish
         /// <summary>
         /// A cutscene object saving the flag of its name when it completes.
         /// </summary>
-        private static T Cutscene<T>(string name) where T : Cutscene
+        internal static T Cutscene<T>(string name) where T : Cutscene
         {
             T cutscene = new GameObject(name).AddComponent<T>();
             Set(cutscene, "_cutsceneProgress", Flag(name));
@@ -405,7 +405,7 @@ namespace Wish
         /// <summary>
         /// The trigger that starts a cutscene when the player walks into it.
         /// </summary>
-        private static void Trigger(string name, Cutscene cutscene, Vector2 trigger)
+        internal static void Trigger(string name, Cutscene cutscene, Vector2 trigger)
         {
             GameObject triggerObject = new GameObject(name + "Trigger");
             triggerObject.transform.position = trigger;
@@ -427,7 +427,7 @@ namespace Wish
             return progress;
         }
 
-        private static List<PathDescription> Path(params Vector2[] points)
+        internal static List<PathDescription> Path(params Vector2[] points)
         {
             List<PathDescription> path = new List<PathDescription>();
             foreach (Vector2 point in points)
