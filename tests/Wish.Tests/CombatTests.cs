@@ -13,42 +13,10 @@ namespace Wish.Tests
     /// Combat and spells, played in the "Player" scene with the "CombatTest" area (one enemy 10
     /// units east) loaded next to it.
     /// </summary>
-    public class CombatTests : IDisposable
+    public class CombatTests : PlayerSceneTest
     {
-        readonly string dataPath = Path.Combine(Path.GetTempPath(), "wish-combat-" + Guid.NewGuid().ToString("N"));
-        readonly CharacterData character = new CharacterData
+        public CombatTests() : base(CombatScene.Name)
         {
-            professions = new Dictionary<ProfessionType, Profession>
-            {
-                { ProfessionType.Combat, new Profession() },
-                { ProfessionType.Farming, new Profession() },
-                { ProfessionType.Mining, new Profession() },
-                { ProfessionType.Exploration, new Profession() }
-            }
-        };
-
-        public CombatTests()
-        {
-            TestWorld.Reset();
-            Environment.SetEnvironmentVariable("WISH_DATA_PATH", dataPath);
-            Settings.LoadSettings();
-            Scenes.Register();
-            GameSave save = new GameObject("GameSave").AddComponent<GameSave>();
-            UnityEngine.Object.DontDestroyOnLoad(save);
-            save.CurrentSave = new GameSaveData { characterData = character, worldData = new WorldData() };
-            SceneManager.LoadScene(PlayerScene.Name);
-            SceneManager.LoadScene(CombatScene.Name, LoadSceneMode.Additive);
-            Engine.Step();
-        }
-
-        public void Dispose()
-        {
-            TestWorld.Reset();
-            Environment.SetEnvironmentVariable("WISH_DATA_PATH", null);
-            if (Directory.Exists(dataPath))
-            {
-                Directory.Delete(dataPath, true);
-            }
         }
 
         static Player Player => Player.Instance;

@@ -14,41 +14,10 @@ namespace Wish.Tests
     /// The player's jobs, played in the "Player" scene with the small "PlayerTest" area loaded
     /// next to it, as StartGame loads the player and then an area.
     /// </summary>
-    public class PlayerTests : IDisposable
+    public class PlayerTests : PlayerSceneTest
     {
-        readonly string dataPath = Path.Combine(Path.GetTempPath(), "wish-player-" + Guid.NewGuid().ToString("N"));
-        readonly CharacterData character = new CharacterData
+        public PlayerTests() : base(PlayerScene.TestName)
         {
-            professions = new Dictionary<ProfessionType, Profession>
-            {
-                { ProfessionType.Combat, new Profession() },
-                { ProfessionType.Farming, new Profession() },
-                { ProfessionType.Mining, new Profession() },
-                { ProfessionType.Exploration, new Profession() }
-            }
-        };
-
-        public PlayerTests()
-        {
-            TestWorld.Reset();
-            Environment.SetEnvironmentVariable("WISH_DATA_PATH", dataPath);
-            Settings.LoadSettings();
-            Scenes.Register();
-            // The save lives on the boot object of the first scene, which outlasts scene loads.
-            UnityEngine.Object.DontDestroyOnLoad(new GameObject("GameSave").AddComponent<GameSave>());
-            SceneManager.LoadScene(PlayerScene.Name);
-            SceneManager.LoadScene(PlayerScene.TestName, LoadSceneMode.Additive);
-            GameSave.Instance.CurrentSave = new GameSaveData { characterData = character, worldData = new WorldData() };
-            Engine.Step();
-        }
-
-        public void Dispose()
-        {
-            TestWorld.Reset();
-            if (Directory.Exists(dataPath))
-            {
-                Directory.Delete(dataPath, true);
-            }
         }
 
         static PlayerInventory Inventory => Player.Instance.Inventory;

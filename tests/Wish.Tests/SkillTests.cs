@@ -11,42 +11,10 @@ using Xunit;
 
 namespace Wish.Tests
 {
-    public class SkillTests : IDisposable
+    public class SkillTests : PlayerSceneTest
     {
-        readonly string dataPath = Path.Combine(Path.GetTempPath(), "wish-skills-" + Guid.NewGuid().ToString("N"));
-        readonly CharacterData character = new CharacterData
+        public SkillTests() : base(PlayerScene.TestName)
         {
-            professions = new Dictionary<ProfessionType, Profession>
-            {
-                { ProfessionType.Combat, new Profession() },
-                { ProfessionType.Farming, new Profession() },
-                { ProfessionType.Mining, new Profession() },
-                { ProfessionType.Exploration, new Profession() }
-            }
-        };
-
-        public SkillTests()
-        {
-            TestWorld.Reset();
-            Environment.SetEnvironmentVariable("WISH_DATA_PATH", dataPath);
-            Settings.LoadSettings();
-            Scenes.Register();
-            GameSave save = new GameObject("GameSave").AddComponent<GameSave>();
-            UnityEngine.Object.DontDestroyOnLoad(save);
-            save.CurrentSave = new GameSaveData { characterData = character, worldData = new WorldData() };
-            SceneManager.LoadScene(PlayerScene.Name);
-            SceneManager.LoadScene(PlayerScene.TestName, LoadSceneMode.Additive);
-            Engine.Step();
-        }
-
-        public void Dispose()
-        {
-            TestWorld.Reset();
-            Environment.SetEnvironmentVariable("WISH_DATA_PATH", null);
-            if (Directory.Exists(dataPath))
-            {
-                Directory.Delete(dataPath, true);
-            }
         }
 
         static Skills OpenSkills(string panel)
