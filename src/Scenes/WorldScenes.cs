@@ -218,6 +218,7 @@ namespace Wish
             DecorationScene.RegisterDecorations(new GameObject("GameManager").AddComponent<GameManager>());
             SettingsTable();
             MainMusic(town);
+            Cursor();
             switch (name)
             {
                 case "Town9":
@@ -358,6 +359,18 @@ namespace Wish
                 manager.sceneNameDictionary[area.name] = settings;
                 manager.sceneIndexDictionary[area.name] = area.index;
             }
+        }
+
+        /// <summary>
+        /// The cursor that portals and held items change as the mouse passes over them.
+        /// </summary>
+        private static void Cursor()
+        {
+            GameObject cursor = new GameObject("Cursor", typeof(RectTransform));
+            MouseVisualManager mouse = cursor.AddComponent<MouseVisualManager>();
+            Set(mouse, "_cursorImage", cursor.AddComponent<Image>());
+            Set(mouse, "_defaultCursor", Blank());
+            Set(mouse, "_useCursor", Blank());
         }
 
         /// <summary>
