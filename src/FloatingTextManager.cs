@@ -66,17 +66,28 @@ namespace Wish
 
         public void SpawnFloatingGoldText(int coins, Vector3 position)
         {
-            Spawn("+" + coins + Item.GOLD_ICON, position, _currencyColor);
+            SpawnCurrency(coins, Item.GOLD_ICON, position);
         }
 
         public void SpawnFloatingTicketsText(int tickets, Vector3 position)
         {
-            Spawn("+" + tickets + Item.TICKET_ICON, position, _currencyColor);
+            SpawnCurrency(tickets, Item.TICKET_ICON, position);
         }
 
         public void SpawnFloatingOrbsText(int orbs, Vector3 position)
         {
-            Spawn("+" + orbs + Item.ORB_ICON, position, _currencyColor);
+            SpawnCurrency(orbs, Item.ORB_ICON, position);
+        }
+
+        /// <summary>
+        /// A gain shows as "+n", a cost as "-n"; an amount of nothing shows nothing.
+        /// </summary>
+        private void SpawnCurrency(int amount, string icon, Vector3 position)
+        {
+            if (amount != 0)
+            {
+                Spawn((amount > 0 ? "+" : "") + amount + icon, position, _currencyColor);
+            }
         }
 
         private TMP_Text Spawn(string text, Vector3 position, Color color)

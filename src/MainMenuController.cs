@@ -68,7 +68,7 @@ namespace Wish
             Destroy(mainMenuPlayerController.gameObject);
             SingletonBehaviour<GameSave>.Instance.WriteCharacterToFile();
             CutsceneProgressManager.HandleCutsceneProgress();
-            SingletonBehaviour<GameSave>.Instance.SetProgressBoolCharacter("LuciaCutscene1", true);
+            SingletonBehaviour<GameSave>.Instance.SetProgressBoolCharacter("LuciaCutscene", true);
             SingletonBehaviour<GameSave>.Instance.SetProgressBoolCharacter("Slept", true);
             // Add-on content flags are only set when Steam is running; without it no add-on
             // unlocks are granted.

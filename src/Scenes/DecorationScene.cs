@@ -75,10 +75,16 @@ namespace Wish
                 AddSlot(bag, PlayerInventory.GetIndexByArmorType(armorType));
                 AddSlot(bag, PlayerInventory.GetVanityIndexByArmorType(armorType));
             }
+            // Each belly slot takes one food and is full at its number: five planks, a bread, a
+            // mushroom.
             Inventory belly = SceneFields.Child("Belly", ui.transform).AddComponent<Inventory>();
-            for (int i = 0; i < 3; i++)
+            (int id, int amount)[] meal = { (2003, 5), (3032, 1), (3001, 1) };
+            for (int i = 0; i < meal.Length; i++)
             {
-                AddSlot(belly, i);
+                Slot slot = AddSlot(belly, i);
+                slot.onlyAcceptSpecificItem = true;
+                slot.itemToAccept = ItemDatabase.GetItemData(meal[i].id);
+                slot.numberOfItemToAccept = meal[i].amount;
             }
             SceneFields.Set(monster, "ui", ui);
             SceneFields.Set(monster, "playerInventory", bag);
@@ -86,11 +92,12 @@ namespace Wish
             return monster;
         }
 
-        private static void AddSlot(Inventory inventory, int number)
+        private static Slot AddSlot(Inventory inventory, int number)
         {
             Slot slot = SceneFields.Child("Slot" + number, inventory.transform).AddComponent<Slot>();
             slot.inventory = inventory;
             slot.slotNumber = number;
+            return slot;
         }
 
         /// <summary>

@@ -138,6 +138,7 @@ namespace Wish
             Child(backpack, "TrashSlot", typeof(RectTransform)).AddComponent<TrashSlot>().inventory = inventory;
             Set(inventory, "_panels", panels);
             QuestLogScene.BuildRelationships(panels[(int)MajorInventoryPanel.Quests]);
+            RanchScene.BuildPetPanel(backpack);
 
             Set(handler, "_inventoryUI", inventoryUI);
             Set(handler, "_actionBar", (RectTransform)actionBar.transform);

@@ -41,31 +41,20 @@ namespace Wish
             {
                 Quest("WheatForMiraQuest", "Wheat for Mira", "Mira needs 3 wheat for her bread.", NPCName, "Thank you for the wheat!", new ItemInfo[] { Info(11000, 3) }, new ItemInfo[] { Info(3044, 2) }, Text("MiraWheatQuestDialogue", MiraWheatQuestDialogue)),
                 // The two tasks the SunHaven board posts before its second cutscene.
-                Quest("FireCrystalDeliveryQuest", "Stone Delivery", "Bring Mira a stone.", NPCName, "", new ItemInfo[] { Info(2001, 1) }, new ItemInfo[] { Info(3032, 1) }, null),
+                Quest("FireCrystalDeliveryQuest", "Stone Delivery", "Bring Mira a stone.", NPCName, "", new ItemInfo[] { Info(2001, 1) }, new ItemInfo[] { Info(3032, 1), Info(60002, 25) }, null),
                 Quest("PracticeApplesQuest", "Practice Apples", "Bring Mira an apple.", NPCName, "", new ItemInfo[] { Info(3044, 1) }, new ItemInfo[] { Info(3001, 1) }, null),
-                // The quest the plank letter starts, and the road north the hungry monster blocks.
+                // The quest the plank letter starts, and the hungry monster's belly on the road north.
                 Quest("PlankOrderQuest", "Plank Order", "Make planks at a crafting table.", "Lynn", "", new ItemInfo[0], new ItemInfo[0], null),
-                Quest("ClearingTheRoad1Quest", "Clearing the Road", "Find a way past the hungry monster.", NPCName, "", new ItemInfo[0], new ItemInfo[0], null),
                 Quest("ClearingTheRoad2Quest", "Feed the Monster", "Fill the hungry monster's belly.", NPCName, "", new ItemInfo[0], new ItemInfo[0], null),
-                Quest("JourneyToWithergate1Quest", "Journey to Withergate", "Take the cleared road north.", NPCName, "", new ItemInfo[0], new ItemInfo[0], null),
                 // The quest items of the areas: a flower to set in its bed, a bramble to cut down, a
                 // sprout to water.
                 Quest("PlantJunsFlowerQuest", "Jun's Flower", "Plant Jun's flower in the town's flower bed.", NPCName, "", new ItemInfo[0], new ItemInfo[0], null),
                 Quest("ClearTheBrambleQuest", "Bramble Trouble", "Cut down the bramble on the garden path.", NPCName, "", new ItemInfo[0], new ItemInfo[0], null),
                 Quest("WaterTheSproutQuest", "A Thirsty Sprout", "Water the wilted sprout on the farm.", NPCName, "", new ItemInfo[0], new ItemInfo[0], null),
-                // The story quests the area quest managers read: Anne's farm lessons, then the
-                // journey to the Sun Dragon in nine stages.
+                // The story quests the area quest managers read: Anne's farm lessons (the journey to
+                // the Sun Dragon and the road north are StoryCutsceneScenes' story quests).
                 Story("Intro1Quest", "Starting Out", "Plant and water your seeds.", "Anne"),
                 Story("Intro2Quest", "Meet the Town", "Walk to town.", "Anne"),
-                Story("TheSunDragonsProtection1Quest", "Journey to Dragon's Meet", "Meet Lucia in town.", "Lucia"),
-                Story("TheSunDragonsProtection2Quest", "The Sun Dragon's Protection", "Speak with Elios.", "Lucia"),
-                Story("TheSunDragonsProtection3Quest", "The Sun Dragon's Protection", "Grow stronger.", "Lucia"),
-                Story("TheSunDragonsProtection4Quest", "The Sun Dragon's Protection", "Find an escort.", "Roza"),
-                Story("TheSunDragonsProtection5Quest", "The Sun Dragon's Protection", "Speak with Elios.", "Roza"),
-                Story("TheSunDragonsProtection6Quest", "The Sun Dragon's Protection", "Find an escort.", "Roza"),
-                Story("TheSunDragonsProtection7Quest", "The Sun Dragon's Protection", "Speak with Elios.", "Roza"),
-                Story("TheSunDragonsProtection8Quest", "The Sun Dragon's Protection", "Find an escort.", "Roza"),
-                Story("TheSunDragonsProtection9Quest", "The Sun Dragon's Protection", "Speak with Elios.", "Roza"),
             };
         }
 

@@ -10,69 +10,60 @@ using static Wish.SceneFields;
 namespace Wish
 {
     /// <summary>
-    /// "Ranch": a small farm area for the animal jobs. Ground that takes decorations, a barn, the
-    /// managers the animals, pets and mounts reach (farm animal room, NPC records, pets, mounts,
-    /// scene settings, play settings, cursor), an animal stand for each price kind, a pet stand,
-    /// the pet panel (hidden until opened), and the ambient creatures: a bird, two linked deer,
-    /// the dog with its walk to the king, and Pod's chase. It also builds the held items of the
-    /// animals, the pet, the leash and the mount whistle. Art is blank.
+    /// The farm's animal corner, west of the field on "2playerfarm": ground that takes
+    /// decorations, a barn, an animal stand for each price kind, a pet stand, the ambient
+    /// creatures (a bird, two linked deer, the dog with its walk to the king, and Pod's chase) and
+    /// the path west to the wheat field beyond the farm. The "Player" scene holds what the animals,
+    /// pets and mounts reach from every area: the farm animal room, the pets and mounts, the held
+    /// items of the animals, the pet, the leash and the mount whistle, and the pet panel in the
+    /// inventory. Art is blank.
     /// </summary>
     public static class RanchScene
     {
-        public const int BuildIndex = 92;
-        public const string Name = "Ranch";
-
-        public const int Width = 24;
+        /// <summary>
+        /// The ground that takes decorations: tiles from (Left, 0) to (Left + Width, Height).
+        /// </summary>
+        public const int Left = -40;
+        public const int Width = 30;
         public const int Height = 20;
 
         public const int CowPrice = 500;
         public const int ChickenTickets = 20;
         public const int DogPrice = 1000;
 
-        public static readonly Vector3 BarnPosition = new Vector3(20f, 2f, 0f);
-        public static readonly Vector3 CowStandPosition = new Vector3(2f, 2f, 0f);
-        public static readonly Vector3 ChickenStandPosition = new Vector3(2f, 6f, 0f);
-        public static readonly Vector3 PetStandPosition = new Vector3(2f, 10f, 0f);
-        public static readonly Vector3 BirdPosition = new Vector3(12f, 24f, 0f);
-        public static readonly Vector3 DeerPosition = new Vector3(-10f, 20f, 0f);
-        public static readonly Vector3 DogPosition = new Vector3(-10f, -10f, 0f);
-        public static readonly Vector3 PodPosition = new Vector3(-20f, -20f, 0f);
+        public static readonly Vector3 BarnPosition = new Vector3(-20f, 2f, 0f);
+        public static readonly Vector3 CowStandPosition = new Vector3(-38f, 2f, 0f);
+        public static readonly Vector3 ChickenStandPosition = new Vector3(-38f, 6f, 0f);
+        public static readonly Vector3 PetStandPosition = new Vector3(-38f, 10f, 0f);
+        public static readonly Vector3 BirdPosition = new Vector3(-28f, 24f, 0f);
+        public static readonly Vector3 DeerPosition = new Vector3(-14f, 24f, 0f);
+        public static readonly Vector3 DogPosition = new Vector3(-36f, -10f, 0f);
+        public static readonly Vector3 PodPosition = new Vector3(-36f, -20f, 0f);
 
-        public static void Build()
+        /// <summary>
+        /// The west path to the wheat field ("Leftoffarm") and where it sets the player down.
+        /// </summary>
+        public static readonly Vector2 WestPath = new Vector2(-48f, 10f);
+
+        /// <summary>
+        /// The farm animal room, the pets and mounts, and the held items, in the "Player" scene.
+        /// </summary>
+        public static void BuildManagers()
         {
-            Sprite blank = Blank();
-            GameManager gameManager = new GameObject("GameManager").AddComponent<GameManager>();
-            gameManager.dataTileSprite = blank;
-            DataLayer(gameManager);
-
-            SceneSettingsManager sceneSettings = new GameObject("SceneSettingsManager").AddComponent<SceneSettingsManager>();
-            SceneSettings settings = ScriptableObject.CreateInstance<SceneSettings>();
-            settings.sceneName = Name;
-            settings.mapType = MapType.Farm;
-            sceneSettings.sceneDictionary[BuildIndex] = settings;
-            sceneSettings.sceneNameDictionary[Name] = settings;
-            sceneSettings.sceneIndexDictionary[Name] = BuildIndex;
-
-            PlaySettings playSettings = ScriptableObject.CreateInstance<PlaySettings>();
-            playSettings.DayCycleSpeed = Speed.x1;
-            Set(new GameObject("PlaySettingsManager").AddComponent<PlaySettingsManager>(), "_playSettings", playSettings);
-
-            GameObject cursor = new GameObject("Cursor", typeof(RectTransform));
-            MouseVisualManager mouse = cursor.AddComponent<MouseVisualManager>();
-            Set(mouse, "_cursorImage", cursor.AddComponent<Image>());
-            Set(mouse, "_defaultCursor", Blank());
-            Set(mouse, "_useCursor", Blank());
-
-            new GameObject("NPCManager").AddComponent<NPCManager>();
             new GameObject("FarmAnimalHandler").AddComponent<FarmAnimalHandler>();
-
             Pet dog = PetPrefab("Dog", 13100);
             Set(new GameObject("PetManager").AddComponent<PetManager>(), "_pets", new List<Pet> { dog });
             PlayerMount lion = MountPrefab("Lion", 1, new Vector2(0f, 0.5f));
             Set(new GameObject("MountManager").AddComponent<MountManager>(), "mounts", new List<PlayerMount> { lion });
-
             HeldItems(dog, lion);
+        }
 
+        /// <summary>
+        /// The animal corner of the farm.
+        /// </summary>
+        public static void Build()
+        {
+            DataLayer(GameManager.Instance);
             GameObject prePlaced = new GameObject("Pre-Placed");
             Barn barn = Decoration<Barn>("Barn", new Vector2Int(24, 18));
             barn.transform.SetParent(prePlaced.transform, false);
@@ -84,27 +75,30 @@ namespace Wish
             Set(petStand, "petToBuy", "Dog");
             Set(petStand, "price", DogPrice);
 
-            BuildPetPanel();
             BuildBird();
             BuildDeer();
             BuildDog();
             BuildPod();
+            WorldScenes.Portal("ToWheatField", WestPath, "Leftoffarm", WheatFieldScene.Entry);
         }
 
         #region Ground and decorations
 
         /// <summary>
-        /// Width x Height tiles of ground that takes decorations (the tiles tint the layer they
-        /// are set on, so the layer is the GameManager's first).
+        /// Width x Height tiles of ground that takes decorations, on the area's data layer (made
+        /// here if the area has none; the tiles tint the layer they are set on).
         /// </summary>
         private static void DataLayer(GameManager gameManager)
         {
-            GameObject grid = new GameObject("Grid");
-            GameObject layer = new GameObject("DataLayer");
-            layer.transform.SetParent(grid.transform);
-            Tilemap dataLayer = layer.AddComponent<Tilemap>();
-            gameManager.dataLayer = dataLayer;
-            for (int x = 0; x < Width; x++)
+            gameManager.dataTileSprite = Blank();
+            Tilemap dataLayer = gameManager.dataLayer;
+            if (!dataLayer)
+            {
+                GameObject layer = new GameObject("DataLayer");
+                layer.transform.SetParent(new GameObject("Grid").transform);
+                dataLayer = gameManager.dataLayer = layer.AddComponent<Tilemap>();
+            }
+            for (int x = Left; x < Left + Width; x++)
             {
                 for (int y = 0; y < Height; y++)
                 {
@@ -153,14 +147,13 @@ namespace Wish
         }
 
         /// <summary>
-        /// The pet panel: the no-pet icon, the dog's icon and the lion mount's icon, each a
-        /// button. It starts hidden; opening it tints the icons by what is unlocked and chosen.
+        /// The pet panel in the inventory: the no-pet icon, the dog's icon and the lion mount's
+        /// icon, each a button; opening the inventory tints the icons by what is unlocked and
+        /// chosen.
         /// </summary>
-        private static void BuildPetPanel()
+        public static void BuildPetPanel(GameObject parent)
         {
-            GameObject canvas = new GameObject("PetCanvas", typeof(RectTransform));
-            canvas.AddComponent<Canvas>();
-            GameObject panel = Child(canvas, "PetPanel", typeof(RectTransform));
+            GameObject panel = Child(parent, "PetPanel", typeof(RectTransform));
             panel.AddComponent<PetPanel>();
 
             PetIcon none = Icon<PetIcon>(panel, "NoPetIcon");
@@ -172,7 +165,6 @@ namespace Wish
             MountIcon lion = Icon<MountIcon>(panel, "LionIcon");
             lion.pet = "Lion";
             lion.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(lion.SetPet);
-            panel.SetActive(false);
         }
 
         private static T Icon<T>(GameObject panel, string name) where T : Component

@@ -19,8 +19,9 @@ namespace Wish
         private static MerchantTable _generalStore;
 
         /// <summary>
-        /// Bread for 50 coins always; two apples for 3 orbs once the orchard flag is set; two of
-        /// stone, mushroom, wheat and angel fish rotating each day.
+        /// Bread for 50 coins always; two apples for 3 orbs once the orchard flag is set; pet food,
+        /// the lion mount whistle, the jazz record and (for tickets) the wish bottle; two of stone,
+        /// mushroom, wheat and angel fish rotating each day.
         /// </summary>
         public static MerchantTable GeneralStore
         {
@@ -36,7 +37,12 @@ namespace Wish
                     _generalStore.startingItems = new List<ShopItemInfo>
                     {
                         new ShopItemInfo { item = ItemDatabase.GetItemData(3032), price = 50, amount = 1, characterProgressIDs = new List<Progress>(), worldProgressIDs = new List<Progress>() },
-                        new ShopItemInfo { item = ItemDatabase.GetItemData(3044), price = 0, orbs = 3, amount = 2, characterProgressIDs = new List<Progress> { orchard }, worldProgressIDs = new List<Progress>() }
+                        new ShopItemInfo { item = ItemDatabase.GetItemData(3044), price = 0, orbs = 3, amount = 2, characterProgressIDs = new List<Progress> { orchard }, worldProgressIDs = new List<Progress>() },
+                        // The animals' feed, the lion's whistle, a record for the record player and a wish jar.
+                        new ShopItemInfo { item = ItemDatabase.GetItemData(13201), price = 5, amount = 1, characterProgressIDs = new List<Progress>(), worldProgressIDs = new List<Progress>() },
+                        new ShopItemInfo { item = ItemDatabase.GetItemData(250), price = 200, amount = 1, characterProgressIDs = new List<Progress>(), worldProgressIDs = new List<Progress>() },
+                        new ShopItemInfo { item = ItemDatabase.GetItemData(2200), price = 100, amount = 1, characterProgressIDs = new List<Progress>(), worldProgressIDs = new List<Progress>() },
+                        new ShopItemInfo { item = ItemDatabase.GetItemData(42001), price = 0, tickets = 5, amount = 1, characterProgressIDs = new List<Progress>(), worldProgressIDs = new List<Progress>() }
                     };
                     _generalStore.randomShopItems = new List<RandomShopTable>
                     {

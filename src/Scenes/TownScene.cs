@@ -6,41 +6,71 @@ using UnityEngine.UI;
 namespace Wish
 {
     /// <summary>
-    /// The town area the dialogue, quest and board jobs play in: the SunHaven bulletin board with
-    /// its task popup, a quest NPC spawner, a sign, an inspectable, and a flower bed and a bramble
-    /// for quests; and the quest and NPC managers (with the resident Mira: her dialogue, quest and
-    /// gift table) that the "Player" scene holds. Art is blank.
+    /// The content of the areas for the dialogue, quest, board, animal and decoration jobs: in
+    /// "Town9" the SunHaven bulletin board with its task popup, a quest NPC spawner, a sign, an
+    /// inspectable, a flower bed and a bramble for quests, and the mana infuser; the farm's animal
+    /// corner; the guarded wheat field beyond it; the present in the first house; a treasure chest
+    /// in the woods. The quest and NPC managers (with the resident Mira: her dialogue, quest and
+    /// gift table) live in the "Player" scene. Art is blank.
     /// </summary>
     public static class TownScene
     {
-        public const int BuildIndex = 30;
-        public const string Name = "Town";
-
         /// <summary>
         /// Where Mira stands at first and where her route ends.
         /// </summary>
-        public static readonly Vector2 MiraPosition = new Vector2(10f, 10f);
-        public static readonly Vector2 MiraWalkTarget = new Vector2(14f, 10f);
+        public static readonly Vector2 MiraPosition = new Vector2(20f, 30f);
+        public static readonly Vector2 MiraWalkTarget = new Vector2(24f, 30f);
 
-        public static void Build()
+        public static readonly Vector3 BoardPosition = new Vector3(4f, 26f, 0f);
+        public static readonly Vector3 ManaInfuserPosition = new Vector3(30f, 40f, 0f);
+
+        /// <summary>
+        /// Adds this content to the area being built.
+        /// </summary>
+        public static void Build(string area)
         {
-            new GameObject("GameManager").AddComponent<GameManager>();
+            switch (area)
+            {
+                case "Town9":
+                    BuildTown();
+                    break;
+                case "2playerfarm":
+                    RanchScene.Build();
+                    break;
+                case "Leftoffarm":
+                    WheatFieldScene.Build();
+                    break;
+                case "Wilderness1":
+                    TreasureChest chest = Object.Instantiate(DecorationScene.TreasureChestPrefab(), new Vector3(-20f, 20f, 0f), Quaternion.identity, GameManager.DecorationContainer);
+                    chest.name = "TreasureChest";
+                    chest.SetMeta(new DecorationPositionData());
+                    break;
+            }
+            if (area.StartsWith("Tier1House"))
+            {
+                DecorationScene.AddPresent(new Vector3(50f, 68f, 0f));
+            }
+        }
+
+        private static void BuildTown()
+        {
             BuildBulletinBoard();
             BuildSpawner(QuestManager.Instance.GetQuest("WheatForMiraQuest"));
 
             GameObject sign = new GameObject("Sign");
-            sign.transform.position = new Vector3(20f, 10f, 0f);
+            sign.transform.position = new Vector3(40f, 30f, 0f);
             sign.AddComponent<BoxCollider2D>();
             SceneFields.Set(sign.AddComponent<Sign>(), "chatBubble", DialogueScene.Child(sign, "ChatBubble"));
 
             GameObject inspectable = new GameObject("Well");
-            inspectable.transform.position = new Vector3(25f, 10f, 0f);
+            inspectable.transform.position = new Vector3(44f, 30f, 0f);
             inspectable.AddComponent<BoxCollider2D>();
             Inspectable well = inspectable.AddComponent<Inspectable>();
             well.inspectionText = "An old stone well.";
 
             BuildFlowerBed();
             BuildBramble();
+            DecorationScene.AddManaInfuser(ManaInfuserPosition);
         }
 
         /// <summary>
@@ -50,7 +80,7 @@ namespace Wish
         private static void BuildBramble()
         {
             GameObject root = new GameObject("Bramble");
-            root.transform.position = new Vector3(40f, 10f, 0f);
+            root.transform.position = new Vector3(52f, 30f, 0f);
             root.AddComponent<BoxCollider2D>();
             DialogueScene.Child(root, "Graphics").AddComponent<SpriteRenderer>().sprite = DialogueScene.BlankSprite();
             QuestHealthDecoration bramble = root.AddComponent<QuestHealthDecoration>();
@@ -65,7 +95,7 @@ namespace Wish
         private static void BuildFlowerBed()
         {
             GameObject root = new GameObject("FlowerBed");
-            root.transform.position = new Vector3(35f, 10f, 0f);
+            root.transform.position = new Vector3(48f, 30f, 0f);
             root.AddComponent<BoxCollider2D>();
             GameObject graphics = DialogueScene.Child(root, "Graphics");
             graphics.AddComponent<MeshFilter>();
@@ -100,12 +130,13 @@ namespace Wish
 
             BuildRelationshipHUD();
             BuildQuestRewards();
+            RanchScene.BuildManagers();
         }
 
         /// <summary>
         /// Mira: a villager with a body, graphics with an animator, quest icons, a daily dialogue
-        /// cycle and a one-liner, the wheat quest, a gift table (loves apples, dislikes stone) and a
-        /// walk route to MiraWalkTarget.
+        /// cycle and a one-liner, the wheat quest, a gift table (loves apples, likes wheat and
+        /// bread, dislikes stone) and a walk route to MiraWalkTarget.
         /// </summary>
         public static NPCAI BuildMiraPrefab(QuestAsset quest)
         {
@@ -142,7 +173,7 @@ namespace Wish
             NPCGiftTable giftTable = ScriptableObject.CreateInstance<NPCGiftTable>();
             giftTable.love = new List<ItemData> { ItemDatabase.GetItemData(3044) };
             giftTable.loveResponses = new List<string> { "An ITEM! My favourite!" };
-            giftTable.like = new List<ItemData>();
+            giftTable.like = new List<ItemData> { ItemDatabase.GetItemData(11000), ItemDatabase.GetItemData(3032) };
             giftTable.likeResponses = new List<string>();
             giftTable.good = new List<ItemData>();
             giftTable.goodResponses = new List<string>();
@@ -207,7 +238,7 @@ namespace Wish
         private static void BuildBulletinBoard()
         {
             GameObject root = new GameObject("BulletinBoard");
-            root.transform.position = new Vector3(16f, 12f, 0f);
+            root.transform.position = BoardPosition;
             root.AddComponent<BoxCollider2D>();
             BulletinBoard board = root.AddComponent<BulletinBoard>();
             SceneFields.Set(board, "bulletinBoardType", BulletinBoardType.SunHaven);
@@ -280,7 +311,7 @@ namespace Wish
                 new NPCSpawnInfo
                 {
                     npcName = QuestContent.NPCName,
-                    npcLocation = new PathDescription { location = new Vector2(30f, 10f) },
+                    npcLocation = new PathDescription { location = new Vector2(30f, 34f) },
                     npcDialogueText = "Did you bring the wheat?",
                     quest = quest,
                     spawnTime = new Vector2Int(10, 14)

@@ -336,6 +336,7 @@ namespace Wish
             WorldObjects.Build(name);
             BuildStory(name);
             StoryCutsceneScenes.Build(name);
+            TownScene.Build(name);
         }
 
         /// <summary>

@@ -11,43 +11,22 @@ using Xunit;
 namespace Wish.Tests
 {
     /// <summary>
-    /// The world the animal and pet tests play in: the "Player" scene with the "Ranch" area loaded
-    /// beside it, and a character whose save is kept in a temporary folder.
+    /// The world the animal and pet tests play in: a new character's game started on the farm
+    /// ("2playerfarm", build index Farm) as Play starts it, by the animal corner west of the field.
     /// </summary>
-    public abstract class RanchTest : IDisposable
+    public abstract class RanchTest : WorldRig
     {
-        protected readonly string dataPath = Path.Combine(Path.GetTempPath(), "wish-ranch-" + Guid.NewGuid().ToString("N"));
+        protected const int Farm = 10;
 
         protected RanchTest()
         {
-            TestWorld.Reset();
+            Start(Speed.x1, "2playerfarm");
+            // The screen fades in from the start before the player may act.
+            Engine.Run(2f);
             UnityEngine.Random.InitState(12);
-            Environment.SetEnvironmentVariable("WISH_DATA_PATH", dataPath);
-            Settings.LoadSettings();
-            Scenes.Register();
-            UnityEngine.Object.DontDestroyOnLoad(new GameObject("GameSave").AddComponent<GameSave>());
-            SceneManager.LoadScene(PlayerScene.Name);
-            GameSave.Instance.AddNewCharacter(new CharacterData
-            {
-                professions = new Dictionary<ProfessionType, Profession>
-                {
-                    { ProfessionType.Combat, new Profession() },
-                    { ProfessionType.Farming, new Profession() },
-                    { ProfessionType.Mining, new Profession() },
-                    { ProfessionType.Exploration, new Profession() }
-                }
-            });
-            SceneManager.LoadScene(RanchScene.Name, LoadSceneMode.Additive);
-            Engine.Step();
-        }
-
-        public void Dispose()
-        {
-            TestWorld.Reset();
-            if (Directory.Exists(dataPath))
-            {
-                Directory.Delete(dataPath, true);
-            }
+            // The farm hands a new character the house to place; these tests keep the bar for
+            // the animals.
+            Inventory.RemoveItemAt(0);
         }
 
         protected static Player Player => Player.Instance;
@@ -101,14 +80,14 @@ namespace Wish.Tests
 
     public class AnimalTests : RanchTest
     {
-        static readonly Vector3 Spot = new Vector3(9f, 9f, 0f);
+        static readonly Vector3 Spot = new Vector3(-31f, 9f, 0f);
 
         /// <summary>
         /// The player stands on the farm and places the cow in slot 1 at the spot.
         /// </summary>
         static Animal PlaceCow(int slot = 1)
         {
-            Player.SetPosition(new Vector2(8f, 8f));
+            Player.SetPosition(new Vector2(-32f, 8f));
             UseSlot(slot, Spot);
             return UnityEngine.Object.FindObjectsOfType<Animal>().LastOrDefault();
         }
@@ -158,13 +137,13 @@ namespace Wish.Tests
             Animal cow = PlaceCow();
 
             Assert.NotNull(cow);
-            Assert.Equal(9f, cow.transform.position.x, 1);
+            Assert.Equal(Spot.x, cow.transform.position.x, 1);
             Assert.Equal(0, Count(13050));
             AnimalPositionData data = Assert.Single(World.animals);
             Assert.Same(data, cow.animalItem.animalData);
             Assert.Equal(5, data.hunger);
             Assert.Equal(4f, data.relationship);
-            Assert.Equal(RanchScene.BuildIndex, data.scene);
+            Assert.Equal(Farm, data.scene);
             Assert.Equal("Cow", cow.GetComponentInChildren<AnimalCanvas>().name.text);
         }
 
@@ -281,13 +260,13 @@ namespace Wish.Tests
             Assert.Equal("Bessie", data.name);
             Assert.Equal(13050, data.id);
             Assert.Equal(5, data.hunger);
-            Assert.Equal(9f, data.x, 1);
+            Assert.Equal(Spot.x, data.x, 1);
         }
 
         [Fact]
         public void AnAnimalCannotBePlacedOffTheFarm()
         {
-            SceneSettingsManager.Instance.sceneDictionary[RanchScene.BuildIndex].mapType = MapType.Normal;
+            SceneSettingsManager.Instance.sceneDictionary[Farm].mapType = MapType.Normal;
             Inventory.AddItem(13050, 1);
             PlaceCow();
 
@@ -298,14 +277,14 @@ namespace Wish.Tests
         static GameObject Find(string name) => Engine.Objects<Transform>().First(t => t.name == name).gameObject;
 
         [Fact]
-        public void ABirdFliesInFadingInThenFliesOffAndIsGone()
+        public void ABirdFliesInThenFliesOffAndIsGone()
         {
             GameObject bird = Find("Bird");
             Renderer renderer = bird.GetComponentInChildren<Renderer>();
-            Assert.Equal(RanchScene.BirdPosition.x - 10f, bird.transform.position.x, 0);
-            Assert.True(renderer.material.GetColor("_Color").a < 0.2f);
+            // Still flying in while the screen fades in from the start.
+            Assert.True(bird.transform.position.x < RanchScene.BirdPosition.x - 1f);
 
-            Engine.Run(3.1f);
+            Engine.Run(1.1f);
             Assert.Equal(RanchScene.BirdPosition.x, bird.transform.position.x, 1);
             Assert.Equal(RanchScene.BirdPosition.z, bird.transform.position.z, 1);
             Assert.Equal(1f, renderer.material.GetColor("_Color").a, 2);

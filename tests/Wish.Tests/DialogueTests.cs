@@ -63,12 +63,13 @@ namespace Wish.Tests
         [Fact]
         public void TheRelationshipsPageShowsAGiftedVillagersHearts()
         {
-            Player.Instance.Inventory.AddItem(3044, 1);
+            Player.Instance.Inventory.AddItem(11000, 1);
             Interact(Mira.transform);
             Key(KeyCode.Space);
             Choose("Give gift");
             Click(Player.Instance.Inventory.Items[0].slot.GetComponentInChildren<ItemIcon>().gameObject);
             Engine.Run(0.6f);
+            Assert.Equal("I like this Wheat.", Shown());
             Choose("See ya!");
             Engine.Run(2f);
 
@@ -78,13 +79,14 @@ namespace Wish.Tests
             Assert.Equal(1, UI("Rows").transform.childCount);
             Assert.Equal("Mira", row.Find("Name").GetComponent<TextMeshProUGUI>().text);
             Assert.Equal("Gardener", row.Find("Title").GetComponent<TextMeshProUGUI>().text);
-            Assert.Equal(0.8f, row.Find("Heart0").GetComponent<UnityEngine.UI.Slider>().value, 3);
+            Assert.Equal(0.6f, row.Find("Heart0").GetComponent<UnityEngine.UI.Slider>().value, 3);
             Assert.Equal(0f, row.Find("Heart1").GetComponent<UnityEngine.UI.Slider>().value);
         }
 
         [Fact]
         public void NPCsWalkTheirRouteAndAQuestNPCSpawnsOnItsHours()
         {
+            WorldRig.Play.DayCycleSpeed = Speed.x1;
             DayCycle.OnDayStart();
             Engine.Run(4f);
             Assert.Equal(TownScene.MiraWalkTarget.x, Mira.transform.position.x, 1);
@@ -99,7 +101,7 @@ namespace Wish.Tests
             DayCycle.Instance.Time = new DateTime(1, 1, 2, 10, 0, 0);
             DayCycle.OnHourChange(10, 0);
             NPCAI visitor = Engine.Objects<NPCAI>().First(x => x.temporary);
-            Assert.Equal(new Vector3(30f, 10f, 0f), visitor.transform.position);
+            Assert.Equal(new Vector3(30f, 34f, 0f), visitor.transform.position);
             Interact(visitor.transform);
             Assert.Equal("Did you bring the wheat?", Shown());
             Choose("not ready");

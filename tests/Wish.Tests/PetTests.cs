@@ -49,7 +49,7 @@ namespace Wish.Tests
         public void TheDogChosenOnThePetPanelComesAndFollowsThePlayer()
         {
             GameSave.Instance.SetProgressBoolCharacter("petunlockDog", true);
-            Panel.SetActive(true);
+            Key(KeyCode.E);
             Assert.Equal(new Color(1, 1, 1, 0.4f), Tint("DogIcon"));
             Assert.Equal(Color.white, Tint("NoPetIcon"));
 
@@ -75,7 +75,7 @@ namespace Wish.Tests
         [Fact]
         public void ALockedPetCannotBeChosen()
         {
-            Panel.SetActive(true);
+            Key(KeyCode.E);
             Assert.Equal(Color.black, Tint("DogIcon"));
 
             EventSystem.Click(Icon("DogIcon"));
@@ -86,13 +86,13 @@ namespace Wish.Tests
         public void ThePetItemPlacesTheDogOnTheFarmToWanderThere()
         {
             Inventory.AddItem(13100, 1);
-            Player.SetPosition(new Vector2(8f, 8f));
-            UseSlot(1, new Vector3(9f, 9f, 0f));
+            Player.SetPosition(new Vector2(-32f, 8f));
+            UseSlot(1, new Vector3(-31f, 9f, 0f));
 
             Pet dog = Object.FindObjectsOfType<Pet>().Single();
             PetPositionData data = Assert.Single(World.pets);
             Assert.Equal(data.x, dog.transform.position.x, 3);
-            Assert.Equal(RanchScene.BuildIndex, data.scene);
+            Assert.Equal(Farm, data.scene);
             Assert.False(dog.followPlayer);
             Assert.Equal(AIState.Wander, dog.AIState);
             Assert.Equal(0, Count(13100));
@@ -102,7 +102,7 @@ namespace Wish.Tests
         public void TheWhistleSummonsTheLionToRideFasterAndAgainSendsItAway()
         {
             Inventory.AddItem(250, 1);
-            Player.SetPosition(new Vector2(8f, 8f));
+            Player.SetPosition(new Vector2(-32f, 8f));
             Input.Press(KeyCode.D);
             Engine.Run(0.2f);
             float walking = Player.GetComponent<Rigidbody2D>().velocity.x;

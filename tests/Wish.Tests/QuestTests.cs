@@ -115,9 +115,11 @@ namespace Wish.Tests
         [Fact]
         public void TheWheatFieldGuardTurnsThePlayerBackUntilTheWeaponFlagIsSetOnLoad()
         {
-            SceneManager.LoadScene(WheatFieldScene.Name, LoadSceneMode.Additive);
-            InitializeArea(WheatFieldScene.Name);
-            Player.Instance.transform.position = new Vector3(3f, 0f, 0f);
+            Travel("2playerfarm", RanchScene.WestPath + new Vector2(4f, 0f));
+            Player.Instance.transform.position = RanchScene.WestPath;
+            Engine.RunUntil(() => ScenePortalManager.ActiveSceneName == "Leftoffarm" && !GameManager.SceneTransitioning, 5f);
+            Assert.Equal("Leftoffarm", ScenePortalManager.ActiveSceneName);
+            Player.Instance.transform.position = new Vector3(WheatFieldScene.ZonePosition.x - 2f, WheatFieldScene.ZonePosition.y, 0f);
             Engine.Step();
 
             Input.Press(KeyCode.D);
@@ -134,10 +136,8 @@ namespace Wish.Tests
             Assert.False(Player.Instance.Paused);
 
             GameSave.Instance.SetProgressBoolCharacter("ObtainedWeapon");
-            SceneManager.UnloadSceneAsync(WheatFieldScene.Name);
-            Engine.Step();
-            SceneManager.LoadScene(WheatFieldScene.Name, LoadSceneMode.Additive);
-            InitializeArea(WheatFieldScene.Name);
+            Travel("2playerfarm", Vector2.zero);
+            Travel("Leftoffarm", WheatFieldScene.Entry);
             Assert.Null(GameObject.Find("StopPlayer"));
         }
 
@@ -169,11 +169,8 @@ namespace Wish.Tests
             Assert.Equal(1f, QuestList.GetQuest("PlantJunsFlowerQuest").GetProgress("planted"));
             Assert.Equal(1f, GameObject.Find("FlowerBed/Graphics").GetComponent<MeshRenderer>().material.GetColor("_Color").a);
 
-            SceneManager.UnloadSceneAsync(TownScene.Name);
-            Engine.Step();
-            SceneManager.LoadScene(TownScene.Name, LoadSceneMode.Additive);
-            Engine.Step();
-            QuestManager.Instance.Initialize();
+            Travel("2playerfarm", Vector2.zero);
+            Travel("Town9", Vector2.zero);
             Player.Instance.Inventory.AddItem(ItemID.JunsFlower, 1);
             Interact(GameObject.Find("FlowerBed").transform);
             Assert.True(Player.Instance.Inventory.HasEnough(ItemID.JunsFlower, 1));
@@ -201,12 +198,8 @@ namespace Wish.Tests
             Assert.True(cut);
             Assert.Equal(1f, QuestList.GetQuest("ClearTheBrambleQuest").GetProgress("cleared"));
 
-            SceneManager.UnloadSceneAsync(TownScene.Name);
-            Engine.Step();
-            SceneManager.LoadScene(TownScene.Name, LoadSceneMode.Additive);
-            Engine.Step();
-            Assert.NotNull(GameObject.Find("Bramble/Graphics"));
-            QuestManager.Instance.Initialize();
+            Travel("2playerfarm", Vector2.zero);
+            Travel("Town9", Vector2.zero);
             Assert.Null(GameObject.Find("Bramble/Graphics"));
             Assert.False(GameObject.Find("Bramble").GetComponent<Collider2D>().enabled);
         }

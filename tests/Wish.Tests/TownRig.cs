@@ -10,73 +10,26 @@ using UnityEngine.SceneManagement;
 namespace Wish.Tests
 {
     /// <summary>
-    /// The "Player" scene with the "Town" area loaded next to it, as StartGame loads them, and the
-    /// player's input: keys, clicks, walking up to someone.
+    /// A new character's game started in "Town9" as Play starts it, with the clock stopped (tests
+    /// raise its hour and day events), and the player's input: keys, clicks, walking up to
+    /// someone.
     /// </summary>
-    public abstract class TownRig : IDisposable
+    public abstract class TownRig : WorldRig
     {
-        readonly string dataPath = Path.Combine(Path.GetTempPath(), "wish-town-" + Guid.NewGuid().ToString("N"));
-
         protected TownRig()
         {
-            TestWorld.Reset();
-            Environment.SetEnvironmentVariable("WISH_DATA_PATH", dataPath);
-            Settings.LoadSettings();
-            Scenes.Register();
-            UnityEngine.Object.DontDestroyOnLoad(new GameObject("GameSave").AddComponent<GameSave>());
-            SceneManager.LoadScene(PlayerScene.Name);
-            if (!DayCycle.Instance)
-            {
-                // The clock the spawners read the day and hour from (not run here: tests raise its
-                // hour and day events), and the play settings that set walking speed.
-                using (Engine.Build())
-                {
-                    SceneFields.Set(new GameObject("DayCycle").AddComponent<DayCycle>(), "_timeTMP", new GameObject("Time").AddComponent<TextMeshProUGUI>());
-                    PlaySettings play = ScriptableObject.CreateInstance<PlaySettings>();
-                    play.DayCycleSpeed = Speed.x1;
-                    SceneFields.Set(new GameObject("PlaySettingsManager").AddComponent<PlaySettingsManager>(), "_playSettings", play);
-                }
-            }
-            GameSave.Instance.CurrentSave = new GameSaveData
-            {
-                characterData = new CharacterData
-                {
-                    professions = new Dictionary<ProfessionType, Profession>
-                    {
-                        { ProfessionType.Combat, new Profession() },
-                        { ProfessionType.Farming, new Profession() },
-                        { ProfessionType.Mining, new Profession() },
-                        { ProfessionType.Exploration, new Profession() }
-                    }
-                },
-                worldData = new WorldData()
-            };
-            Engine.Step();
-            SceneManager.LoadScene(TownScene.Name, LoadSceneMode.Additive);
-            InitializeArea(TownScene.Name);
-            Engine.Step();
+            Start(Speed.x0);
+            // The screen fades in from the start before the player may act.
+            Engine.Run(2f);
         }
 
         /// <summary>
-        /// Runs the area's scene-load scripts in their order, as ScenePortalManager.InitializeScene
-        /// does after an area loads.
+        /// Travels to the area by the game's scene change, as a portal does.
         /// </summary>
-        protected static void InitializeArea(string area)
+        protected static void Travel(string area, Vector2 position)
         {
-            foreach (IInitializeOnSceneLoad script in Engine.Objects<MonoBehaviour>().Where(x => x.gameObject.scene.name == area).OfType<IInitializeOnSceneLoad>().OrderBy(x => x.Order).ToList())
-            {
-                script.Initialize();
-            }
-        }
-
-        public void Dispose()
-        {
-            TestWorld.Reset();
-            Environment.SetEnvironmentVariable("WISH_DATA_PATH", null);
-            if (Directory.Exists(dataPath))
-            {
-                Directory.Delete(dataPath, true);
-            }
+            ScenePortalManager.Instance.ChangeScene(position, area, null, null, null);
+            Engine.RunUntil(() => ScenePortalManager.ActiveSceneName == area && !GameManager.SceneTransitioning, 5f);
         }
 
         protected static NPCAI Mira => NPCManager.Instance.GetRealNPC(QuestContent.NPCName);
