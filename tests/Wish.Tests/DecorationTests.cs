@@ -8,8 +8,24 @@ using ZeroFormatter;
 
 namespace Wish.Tests
 {
-    public class DecorationTests : PlayerWorld
+    /// <summary>
+    /// The decorations where a new game finds them: the record player on the farm, the treasure
+    /// chest in the woods, the present in the first house, the mana infuser and the hungry monster
+    /// in town, and the wish jar from the store.
+    /// </summary>
+    public class DecorationTests : WorldRig
     {
+        static CharacterData Character => GameSave.Instance.CurrentSave.characterData;
+
+        /// <summary>
+        /// Starts a new game in the area and waits out the screen's fade-in.
+        /// </summary>
+        static void StartIn(string area)
+        {
+            Start(Speed.x0, area);
+            Engine.Run(2f);
+        }
+
         static void PressInteract()
         {
             Input.Press(KeyCode.F);
@@ -18,13 +34,18 @@ namespace Wish.Tests
             Engine.Step();
         }
 
-        static T Place<T>(int id, int x = 3) where T : Decoration
+        /// <summary>
+        /// Stands the player just left of the object and lets the interaction trigger find it.
+        /// </summary>
+        static void StandBy(Component target)
         {
-            DecorationScene.RegisterDecorations(GameManager.Instance);
-            T decoration = (T)GameManager.Instance.SetDecorationSubTile(new Vector3Int(x, 0, 0), id, null);
-            Engine.Step();
-            return decoration;
+            Player.Instance.SetPosition((Vector2)target.transform.position + new Vector2(-0.8f, 0f));
+            Engine.Run(0.1f);
         }
+
+        static int Count(int id) => PlayerWorld.Count(id);
+
+        static void Click(GameObject go) => PlayerWorld.Click(go);
 
         static AudioSource Record => AudioManager.Instance.GetComponents<AudioSource>().Single(source => source.loop);
 
@@ -36,14 +57,24 @@ namespace Wish.Tests
         static string DialogueText => DialogueController.Instance.transform.Find("DialogueBox/Text").GetComponent<TextMeshProUGUI>().text;
 
         [Fact]
-        public void TheRecordPlayerPlaysTheHeldRecordAndStopsOnTheNextUse()
+        public void TheFarmsRecordPlayerPlaysTheHeldRecordAndStopsOnTheNextUse()
         {
-            RecordPlayer recordPlayer = Place<RecordPlayer>(10116);
+            // The world's setup sets it on the farm, which a new game walks to from town.
+            StartIn("Town9");
+            Player.Instance.transform.position = GameObject.Find("ToFarm").transform.position;
+            Engine.Run(2f);
+            RecordPlayer recordPlayer = UnityEngine.Object.FindObjectOfType<RecordPlayer>();
+            Player.Instance.transform.position = recordPlayer.transform.position + new Vector3(0.5f, -0.5f, 0f);
+            Engine.Step();
             PressInteract();
             Assert.False(Record.isPlaying);
             Assert.True(Notified("Requires a record to play!"));
 
+            // The record in hand, in the slot after the house the farm hands out.
             Player.Instance.Inventory.AddItem(2200, 1);
+            Input.Press(KeyCode.Alpha2);
+            Engine.Step();
+            Input.Release(KeyCode.Alpha2);
             Engine.Step();
             PressInteract();
             Assert.True(Record.isPlaying);
@@ -53,42 +84,28 @@ namespace Wish.Tests
             Assert.True(saved.on);
             Assert.Equal(2200, saved.recordID);
 
-            PressInteract();
-            Assert.False(Record.isPlaying);
-            Assert.Equal("Play", recordPlayer.InteractionPoint.interactionText[0]);
-        }
-
-        [Fact]
-        public void TurningOneRecordPlayerOnTurnsTheOtherOff()
-        {
-            RecordPlayer first = Place<RecordPlayer>(10116);
-            RecordPlayer second = Place<RecordPlayer>(10116, 30);
-            Player.Instance.Inventory.AddItem(2200, 1);
+            // A second record player placed beside it: turning one on turns the other off.
+            RecordPlayer second = (RecordPlayer)GameManager.Instance.SetDecorationSubTile(recordPlayer.Position + new Vector3Int(30, 0, 0), 10116, null);
             Engine.Step();
-            PressInteract();
-            Assert.Equal("Stop", first.InteractionPoint.interactionText[0]);
-
             second.Interact(0);
-            Assert.Equal("Play", first.InteractionPoint.interactionText[0]);
+            Assert.Equal("Play", recordPlayer.InteractionPoint.interactionText[0]);
             Assert.Equal("Stop", second.InteractionPoint.interactionText[0]);
             Assert.True(Record.isPlaying);
+
+            second.Interact(0);
+            Assert.False(Record.isPlaying);
         }
 
         [Fact]
-        public void TheTreasureChestOpensOnceWithTenDropsAndExperience()
+        public void TheWoodsTreasureChestOpensOnceWithTenDropsAndExperience()
         {
-            TreasureChest chest;
-            using (Engine.Build())
-            {
-                chest = UnityEngine.Object.Instantiate(DecorationScene.TreasureChestPrefab(), new Vector3(0.5f, 0, 0), Quaternion.identity);
-            }
-            chest.SetMeta(new DecorationPositionData());
-            Engine.Step();
-
+            StartIn("Wilderness1");
+            TreasureChest chest = UnityEngine.Object.FindObjectOfType<TreasureChest>();
+            StandBy(chest);
             PressInteract();
             PressInteract();
             // Stepping away so that no drop is picked up before it is counted.
-            Player.Instance.SetPosition(new Vector2(20, 0));
+            Player.Instance.SetPosition((Vector2)chest.transform.position + new Vector2(20, 0));
             Assert.Equal(10f, Character.Professions[ProfessionType.Exploration].experience);
             Assert.True(chest.Graphics.GetComponent<Animator>().GetBool("Open"));
             Engine.Run(2f);
@@ -98,12 +115,11 @@ namespace Wish.Tests
         }
 
         [Fact]
-        public void TheStartingPresentGivesTheToolsOnceAndIsGone()
+        public void TheFirstHousesPresentGivesTheToolsOnceAndIsGone()
         {
-            Present present = DecorationScene.AddPresent(new Vector3(0.5f, 0, 0));
-            Engine.Step();
-
-            PressInteract();
+            StartIn("Tier1House0");
+            Present present = UnityEngine.Object.FindObjectOfType<Present>();
+            StandBy(present);
             PressInteract();
             Assert.Equal("You receive an Copper Axe and a Copper Pickaxe!", DialogueText);
             Assert.Equal(1, Count(3301));
@@ -113,21 +129,24 @@ namespace Wish.Tests
             Engine.Step();
             Assert.True(present == null);
 
-            Present again = DecorationScene.AddPresent(new Vector3(0.5f, 0, 0));
-            Engine.Step();
-            Assert.True(again == null);
+            ScenePortalManager.Instance.ChangeScene(Vector2.zero, "2playerfarm", null, null, null);
+            Engine.RunUntil(() => ScenePortalManager.ActiveSceneName == "2playerfarm" && !GameManager.SceneTransitioning, 5f);
+            ScenePortalManager.Instance.ChangeScene(Vector2.zero, "Tier1House0", null, null, null);
+            Engine.RunUntil(() => ScenePortalManager.ActiveSceneName == "Tier1House0" && !GameManager.SceneTransitioning, 5f);
+            Assert.Null(UnityEngine.Object.FindObjectOfType<Present>());
         }
 
         [Fact]
-        public void TheManaInfuserTradesTenManaForAnOrb()
+        public void TheTownsManaInfuserTradesTenManaForAnOrb()
         {
-            DecorationScene.AddManaInfuser(new Vector3(0.5f, 0, 0));
+            StartIn("Town9");
             Character.StatBonuses[StatType.Mana] = 50;
             Engine.Step();
             Player.Instance.UseMana(Player.Instance.Mana);
             Player.Instance.AddMana(15);
             float mana = Player.Instance.Mana;
 
+            StandBy(UnityEngine.Object.FindObjectOfType<ManaInfuser>());
             PressInteract();
             GameObject infuseTen = DialogueController.Instance.transform.Find("DialogueBox/Response0").gameObject;
             GameObject infuseHundred = DialogueController.Instance.transform.Find("DialogueBox/Response1").gameObject;
@@ -146,12 +165,7 @@ namespace Wish.Tests
         [Fact]
         public void TheWishJarReleasesAStarThenFadesItAwayOncePerWish()
         {
-            using (Engine.Build())
-            {
-                ScenePortalManager portals = new GameObject("ScenePortalManager").AddComponent<ScenePortalManager>();
-                portals.screenFade = new GameObject("ScreenFade").AddComponent<UnityEngine.UI.Image>();
-                portals.loadingGameTMP = new GameObject("LoadingGame").AddComponent<TextMeshProUGUI>();
-            }
+            StartIn("Town9");
             GameObject bottleUI = Player.Instance.transform.Find("UI/WishBottle").gameObject;
             Player.Instance.Inventory.AddItem(42001, 1);
             Engine.Step();
@@ -176,64 +190,40 @@ namespace Wish.Tests
             Assert.True(jar.CompletedWish);
         }
 
-        static HungryMonster PlaceMonster(string fullFlag = "ForestMonsterFed")
-        {
-            HungryMonster monster;
-            using (Engine.Build())
-            {
-                monster = UnityEngine.Object.Instantiate(DecorationScene.HungryMonsterPrefab(fullFlag), new Vector3(0.5f, 0, 0), Quaternion.identity);
-            }
-            monster.SetMeta(new DecorationPositionData());
-            Engine.Step();
-            return monster;
-        }
-
         [Fact]
-        public void TheHungryMonsterLeavesOnceEveryBellySlotIsFull()
+        public void TheTownsHungryMonsterTakesOnlyItsMealAndLeavesOnceFull()
         {
-            HungryMonster monster = PlaceMonster();
-            Inventory belly = monster.transform.Find("MonsterUI/Belly").GetComponent<Inventory>();
-            belly.AddItem(2001, 5);
-            belly.AddItem(3301, 1);
-            monster.EndInteract(0);
-            Assert.False(GameSave.Instance.GetProgressBoolWorld("ForestMonsterFed"));
-            Assert.True(monster.gameObject.activeSelf);
-
-            belly.AddItem(3101, 1);
-            belly.RemoveItemAt(0);
-            belly.AddItem(2200, 1);
-            monster.EndInteract(0);
-            Assert.True(GameSave.Instance.GetProgressBoolWorld("ForestMonsterFed"));
-            Assert.False(monster.gameObject.activeSelf);
-
-            Assert.False(PlaceMonster().gameObject.activeSelf);
-        }
-
-        [Fact]
-        public void FeedingTheNorthTownMonsterMovesTheRoadQuestsOn()
-        {
+            StartIn("Town9");
             QuestList quests = Player.Instance.QuestList;
             quests.StartQuest("ClearingTheRoad1Quest");
-            HungryMonster monster = PlaceMonster("NorthTownMonster");
+            HungryMonster monster = UnityEngine.Object.FindObjectOfType<HungryMonster>();
             Inventory belly = monster.transform.Find("MonsterUI/Belly").GetComponent<Inventory>();
 
-            PressInteract();
+            monster.Interact(0);
             Input.Press(KeyCode.Space);
             Engine.Step();
             Input.Release(KeyCode.Space);
             Engine.Step();
             Assert.True(belly.gameObject.activeInHierarchy);
-            Assert.False(quests.HasQuest("ClearingTheRoad1Quest"));
             Assert.True(quests.HasQuest("ClearingTheRoad2Quest"));
 
-            belly.AddItem(3301, 1);
-            belly.AddItem(3101, 1);
-            belly.AddItem(2200, 1);
+            // Stone is no food of its; four planks, a bread and a mushroom leave it hungry.
+            belly.AddItem(2001, 5);
+            belly.AddItem(2003, 4);
+            belly.AddItem(3032, 1);
+            belly.AddItem(3001, 1);
+            Assert.DoesNotContain(belly.Items, e => e.item != null && e.item.ID() == 2001);
             monster.EndInteract(0);
-            Assert.False(quests.HasQuest("ClearingTheRoad2Quest"));
+            Assert.False(GameSave.Instance.GetProgressBoolWorld("NorthTownMonster"));
+            Assert.True(monster.gameObject.activeSelf);
+
+            belly.AddItem(2003, 3);
+            Assert.Equal(5, belly.Items[0].amount);
+            monster.EndInteract(0);
+            Assert.True(GameSave.Instance.GetProgressBoolWorld("NorthTownMonster"));
+            Assert.False(monster.gameObject.activeSelf);
             Assert.True(GameSave.Instance.GetProgressBoolCharacter("ClearingTheRoad2Quest"));
             Assert.Equal("JourneyToWithergate1Quest", Assert.Single(quests.questLog).Key);
-            Assert.False(monster.gameObject.activeSelf);
         }
     }
 }

@@ -429,10 +429,10 @@ static void Travel(string scene, Vector2 position)
             TalkTo(monster.gameObject);
             ReadThrough(0.5f);
             Assert.True(Quests.HasQuest("ClearingTheRoad2Quest"));
-            // Three things that fill a slot each.
-            belly.AddItem(3301, 1);
-            belly.AddItem(3101, 1);
-            belly.AddItem(2200, 1);
+            // The meal that fills its belly: five planks, a bread, a mushroom.
+            belly.AddItem(2003, 5);
+            belly.AddItem(3032, 1);
+            belly.AddItem(3001, 1);
             monster.EndInteract(0);
             Assert.True(GameSave.Instance.GetProgressBoolWorld("NorthTownMonster"));
             Assert.True(Flag("ClearingTheRoad2Quest"));

@@ -90,9 +90,10 @@ namespace Wish.Tests
 
             List<string> rows = Rows(shop).Select(row => row.itemNameTMP.text + " " + row.priceTMP.text).ToList();
             List<ShopLoot> stock = SaleManager.Instance.merchantItems[ShopScene.GeneralStore][0];
-            Assert.Equal(3, rows.Count);
+            Assert.Equal(7, rows.Count);
             Assert.Equal("Bread 50 <sprite=\"gold_icon\" index=0>", rows[0]);
-            Assert.Equal(stock.Select(loot => loot.item.name), Rows(shop).Skip(1).Select(row => row.itemNameTMP.text));
+            Assert.Equal("Wish Bottle 5 <sprite=\"ticket_icon\" index=0>", rows[4]);
+            Assert.Equal(stock.Select(loot => loot.item.name), Rows(shop).Skip(5).Select(row => row.itemNameTMP.text));
             Assert.Equal("100", shop.transform.Find("Money/Coins").GetComponent<TextMeshProUGUI>().text);
         }
 
@@ -117,7 +118,7 @@ namespace Wish.Tests
         public void ARotatingItemCostsItsOwnCurrencyAndGivesOne()
         {
             Shop shop = OpenShop();
-            BuyableItem row = Rows(shop).Skip(1).First();
+            BuyableItem row = Rows(shop).Skip(5).First();
             ShopLoot loot = SaleManager.Instance.merchantItems[ShopScene.GeneralStore][0][0];
             GameSave.Instance.CurrentWorld.tickets = 10;
 
