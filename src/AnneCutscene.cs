@@ -29,6 +29,7 @@ namespace Wish {
             
             SingletonBehaviour<GameSave>.Instance.SetProgressBoolCharacter("LeftHouseFirstTime", true);
             SingletonBehaviour<GameSave>.Instance.SetProgressBoolCharacter("TalkedToAnne", true);
+            FindObjectOfType<PlayerFarmQuestManager>().SendStartingNotifications();
         }
 
         protected override IEnumerator SceneRoutine()

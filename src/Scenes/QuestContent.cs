@@ -53,18 +53,23 @@ namespace Wish
                 Quest("WaterTheSproutQuest", "A Thirsty Sprout", "Water the wilted sprout on the farm.", NPCName, "", new ItemInfo[0], new ItemInfo[0], null),
                 // The story quests the area quest managers read: Anne's farm lessons (the journey to
                 // the Sun Dragon and the road north are StoryCutsceneScenes' story quests).
-                Story("Intro1Quest", "Starting Out", "Plant and water your seeds.", "Anne"),
+                Story("Intro1Quest", "Starting Out", "Plant and water your seeds.", "Anne", ("plant", "Plant seeds"), ("water", "Water seeds")),
                 Story("Intro2Quest", "Meet the Town", "Walk to town.", "Anne"),
             };
         }
 
         /// <summary>
-        /// A main story quest: no items asked or given, never abandoned.
+        /// A main story quest: no items asked or given, never abandoned; done once each step named
+        /// has been counted once.
         /// </summary>
-        private static QuestAsset Story(string name, string questName, string description, string npc)
+        private static QuestAsset Story(string name, string questName, string description, string npc, params (string progress, string line)[] steps)
         {
             QuestAsset quest = Quest(name, questName, description, npc, "", new ItemInfo[0], new ItemInfo[0], null);
             quest.questType = QuestType.Main;
+            foreach ((string progress, string line) in steps)
+            {
+                quest.requiredProgress.Add(new QuestAsset.ProgressRequirement { progressName = progress, amount = 1f, description = line });
+            }
             return quest;
         }
 

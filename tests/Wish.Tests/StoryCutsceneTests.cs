@@ -185,6 +185,8 @@ namespace Wish.Tests
             Assert.Null(GameObject.Find("Anne (Temporary)"));
             Assert.True(GameSave.Instance.GetProgressBoolCharacter("TalkedToAnne"));
             Assert.True(GameSave.Instance.GetProgressBoolCharacter("AnneCutscene1"));
+            // The farm's first quest starts as the scene ends.
+            Assert.True(Player.Instance.QuestList.HasQuest("Intro1Quest"));
         }
 
         [Fact]

@@ -102,17 +102,20 @@ namespace Wish.Tests
         }
 
         [Fact]
-        public void TheIntroQuestCountsPlantingAndWateringOfItsSeedsOnly()
+        public void TheIntroQuestCountsPlantingAndWateringOfItsSeedsOnlyAndIsDoneWithBoth()
         {
             Start(Speed.x0);
             Quests.StartQuest("Intro1Quest");
+            Quest intro = Quests.GetQuest("Intro1Quest");
+            Assert.False(intro.CheckForCompletion());
             Seeds.onPlant(12000);
             Seeds.onPlant(12001);
+            Assert.False(intro.CheckForCompletion());
             Crop.onCropWatered(12000);
 
-            Quest intro = Quests.GetQuest("Intro1Quest");
             Assert.Equal(1f, intro.GetProgress("plant"));
             Assert.Equal(1f, intro.GetProgress("water"));
+            Assert.True(intro.CheckForCompletion());
         }
     }
 }
