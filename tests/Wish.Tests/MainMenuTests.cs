@@ -177,6 +177,8 @@ namespace Wish.Tests
             Assert.Equal("TrainInterior", SceneManager.GetSceneAt(1).name);
             Assert.Null(Named("MenuPlayer"));
             Assert.True(GameSave.Instance.GetProgressBoolCharacter("Slept"));
+            // Lucia's first scene, which the train intro plays, is not played again in town.
+            Assert.True(GameSave.Instance.GetProgressBoolCharacter("LuciaCutscene"));
             Assert.False(GameSave.Instance.GetProgressBoolCharacter("BabyDragon"));
             Engine.Run(3f);
             Assert.NotNull(Player.Instance);

@@ -196,6 +196,8 @@ namespace Wish.Tests
             PlayerWorld.Click(bread.buyButton.gameObject);
             Assert.Equal(50, GameSave.Instance.CurrentWorld.coins);
             Assert.Equal(1, PlayerWorld.Count(3032));
+            // The cost floats as "-50"; the orbs and tickets it did not cost float nothing.
+            Assert.Equal(new[] { "-50" + Item.GOLD_ICON }, Engine.Objects<TMP_Text>().Where(t => t.name == "FloatingText(Clone)").Select(t => t.text));
         }
 
         [Fact]
