@@ -6,22 +6,28 @@ using Xunit;
 
 namespace Wish.Tests
 {
-    public class CraftingTests : PlayerWorld
+    /// <summary>
+    /// The crafting table the world's setup sets on the farm, which a new game walks to from town.
+    /// </summary>
+    public class CraftingTests : WorldRig
     {
         readonly CraftingTable table;
         readonly Transform ui;
 
         public CraftingTests()
         {
-            using (Engine.Build())
-            {
-                SceneFields.Set(new GameObject("DayCycle").AddComponent<DayCycle>(), "_timeTMP", new GameObject("Time").AddComponent<TextMeshProUGUI>());
-            }
-            DecorationScene.RegisterDecorations(GameManager.Instance);
-            table = (CraftingTable)GameManager.Instance.SetDecorationSubTile(new Vector3Int(3, 0, 0), 9350, null);
+            Start(Speed.x1);
+            Player.Instance.transform.position = GameObject.Find("ToFarm").transform.position;
+            Engine.Run(2f);
+            table = Object.FindObjectOfType<CraftingTable>();
             ui = table.transform.Find("CraftingPanelUI");
+            Player.Instance.transform.position = table.transform.position + new Vector3(0.5f, -0.5f, 0f);
             Engine.Step();
         }
+
+        static int Count(int id) => PlayerWorld.Count(id);
+
+        static void Click(GameObject go) => PlayerWorld.Click(go);
 
         static void PressInteract()
         {

@@ -6,15 +6,31 @@ using Xunit;
 
 namespace Wish.Tests
 {
-    public class MailTests : PlayerWorld
+    /// <summary>
+    /// The mailbox the world's setup sets on the farm, which a new game walks to from town.
+    /// </summary>
+    public class MailTests : WorldRig
     {
+        public MailTests()
+        {
+            Start(Speed.x0);
+            Player.Instance.transform.position = GameObject.Find("ToFarm").transform.position;
+            Engine.Run(2f);
+        }
+
+        static CharacterData Character => GameSave.Instance.CurrentSave.characterData;
+
+        static int Count(int id) => PlayerWorld.Count(id);
+
+        static void Click(GameObject go) => PlayerWorld.Click(go);
+
+        /// <summary>
+        /// The farm's mailbox, with the player standing at it.
+        /// </summary>
         static Mailbox PlaceMailbox()
         {
-            Mailbox mailbox;
-            using (Engine.Build())
-            {
-                mailbox = Object.Instantiate(MailScene.MailboxPrefab(), new Vector3(0.5f, 0, 0), Quaternion.identity);
-            }
+            Mailbox mailbox = Object.FindObjectOfType<Mailbox>();
+            Player.Instance.transform.position = mailbox.transform.position + new Vector3(0.5f, -0.5f, 0f);
             Engine.Step();
             return mailbox;
         }
@@ -31,6 +47,8 @@ namespace Wish.Tests
         public void TheDaysLetterArrivesIsReadAndItsItemsAreGrantedOnce()
         {
             Assert.Equal(new[] { "Welcome" }, Character.Mail.Keys);
+            Assert.NotNull(Object.FindObjectOfType<CraftingTable>());
+            Assert.NotNull(Object.FindObjectOfType<RecordPlayer>());
             Mailbox mailbox = PlaceMailbox();
             Engine.Run(0.5f);
             Assert.True(mailbox.transform.Find("MailBubble").gameObject.activeSelf);
@@ -99,33 +117,6 @@ namespace Wish.Tests
             PressInteract();
             Assert.False(panel.activeSelf);
             Assert.True(Player.Instance.Paused);
-        }
-    }
-
-    /// <summary>
-    /// The farm a new game walks to from town holds the mailbox, a crafting table and the record
-    /// player, set there by the world's setup.
-    /// </summary>
-    public class FarmMailboxTests : WorldRig
-    {
-        [Fact]
-        public void TheFarmsMailboxHoldsTheWelcomeLetterBesideTheTableAndRecordPlayer()
-        {
-            Start(Speed.x0);
-            Player.Instance.transform.position = GameObject.Find("ToFarm").transform.position;
-            Engine.Run(2f);
-            Assert.Equal("2playerfarm", ScenePortalManager.ActiveSceneName);
-            Assert.NotNull(Object.FindObjectOfType<CraftingTable>());
-            Assert.NotNull(Object.FindObjectOfType<RecordPlayer>());
-
-            Mailbox mailbox = Object.FindObjectOfType<Mailbox>();
-            Player.Instance.transform.position = mailbox.transform.position + new Vector3(0.5f, -0.5f, 0f);
-            Engine.Step();
-            Input.Press(KeyCode.F);
-            Engine.Step();
-            Input.Release(KeyCode.F);
-            Engine.Step();
-            Assert.Equal("Welcome to town, Ana!", Object.FindObjectOfType<MailUI>().messageTMP.text);
         }
     }
 }
