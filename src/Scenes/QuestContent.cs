@@ -41,7 +41,7 @@ namespace Wish
             {
                 Quest("WheatForMiraQuest", "Wheat for Mira", "Mira needs 3 wheat for her bread.", NPCName, "Thank you for the wheat!", new ItemInfo[] { Info(11000, 3) }, new ItemInfo[] { Info(3044, 2) }, Text("MiraWheatQuestDialogue", MiraWheatQuestDialogue)),
                 // The two tasks the SunHaven board posts before its second cutscene.
-                Quest("FireCrystalDeliveryQuest", "Stone Delivery", "Bring Mira a stone.", NPCName, "", new ItemInfo[] { Info(2001, 1) }, new ItemInfo[] { Info(3032, 1), Info(60002, 25) }, null),
+                Quest("FireCrystalDeliveryQuest", "Bread Delivery", "Bring Mira a bread.", NPCName, "", new ItemInfo[] { Info(3032, 1) }, new ItemInfo[] { Info(3001, 1), Info(60002, 25) }, null),
                 Quest("PracticeApplesQuest", "Practice Apples", "Bring Mira an apple.", NPCName, "", new ItemInfo[] { Info(3044, 1) }, new ItemInfo[] { Info(3001, 1) }, null),
                 // The quest the plank letter starts, and the hungry monster's belly on the road north.
                 Quest("PlankOrderQuest", "Plank Order", "Make planks at a crafting table.", "Lynn", "", new ItemInfo[0], new ItemInfo[0], null),

@@ -86,12 +86,12 @@ namespace Wish.Tests
             Interact(board.transform);
             Transform ui = board.transform.Find("BulletinBoardUI");
             Assert.True(ui.gameObject.activeSelf);
-            Assert.Equal("Stone Delivery", ui.Find("Task0/Name").GetComponent<TextMeshProUGUI>().text);
+            Assert.Equal("Bread Delivery", ui.Find("Task0/Name").GetComponent<TextMeshProUGUI>().text);
             Assert.Equal("Practice Apples", ui.Find("Task1/Name").GetComponent<TextMeshProUGUI>().text);
             Assert.True(board.transform.Find("QuestIcons/QuestReady").gameObject.activeSelf);
 
             Click(ui.Find("Task0").gameObject);
-            Assert.Equal("Bring Mira a stone.", ui.Find("TaskPopup/Description").GetComponent<TextMeshProUGUI>().text);
+            Assert.Equal("Bring Mira a bread.", ui.Find("TaskPopup/Description").GetComponent<TextMeshProUGUI>().text);
             Click(ui.Find("TaskPopup/AcceptTask").gameObject);
 
             Assert.True(QuestList.HasQuest("FireCrystalDeliveryQuest"));
@@ -101,15 +101,16 @@ namespace Wish.Tests
             Click(ui.Find("CloseBoard").gameObject);
             Assert.False(ui.gameObject.activeSelf);
 
-            Player.Instance.Inventory.AddItem(2001, 1);
+            Player.Instance.Inventory.AddItem(3032, 1);
             Engine.Step();
             Interact(Mira.transform);
             Click(GameObject.Find("QuestRewards/RewardsPopup/AcceptRewards"));
             Engine.Step();
 
             Assert.True(GameSave.Instance.GetProgressBoolCharacter("FireCrystalDeliveryQuest"));
-            Assert.True(Player.Instance.Inventory.HasEnough(3032, 1));
-            Assert.False(Player.Instance.Inventory.HasEnough(2001, 1));
+            Assert.True(Player.Instance.Inventory.HasEnough(3001, 1));
+            Assert.Equal(25, GameSave.Instance.CurrentWorld.tickets);
+            Assert.False(Player.Instance.Inventory.HasEnough(3032, 1));
         }
 
         [Fact]
