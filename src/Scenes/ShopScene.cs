@@ -142,18 +142,5 @@ namespace Wish
             SceneFields.Set(emmett, "ui", AddShop(GeneralStore, root.transform).gameObject);
             return emmett;
         }
-
-        /// <summary>
-        /// The general store's closed panel in the current scene, on its own canvas; its stock
-        /// comes from the Player scene's SaleManager.
-        /// </summary>
-        public static Shop Build()
-        {
-            using (Engine.Build())
-            {
-                GameObject canvas = new GameObject("ShopCanvas", typeof(RectTransform), typeof(UnityEngine.Canvas));
-                return AddShop(GeneralStore, canvas.transform);
-            }
-        }
     }
 }

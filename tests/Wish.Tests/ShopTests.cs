@@ -12,48 +12,16 @@ using Xunit;
 namespace Wish.Tests
 {
     /// <summary>
-    /// The "Player" scene with the "PlayerTest" area next to it, as StartGame loads them, and a
-    /// fresh character; the shop, mail and crafting tests play in it.
+    /// A new character's game started in "Town9" as Play starts it, by Emmett's general store;
+    /// the item helpers the decoration, mail and crafting tests share.
     /// </summary>
-    public class PlayerWorld : IDisposable
+    public class PlayerWorld : WorldRig
     {
-        readonly string dataPath = Path.Combine(Path.GetTempPath(), "wish-shop-" + Guid.NewGuid().ToString("N"));
-
-        public readonly CharacterData Character = new CharacterData
-        {
-            characterName = "Ana",
-            professions = new Dictionary<ProfessionType, Profession>
-            {
-                { ProfessionType.Combat, new Profession() },
-                { ProfessionType.Farming, new Profession() },
-                { ProfessionType.Mining, new Profession() },
-                { ProfessionType.Exploration, new Profession() }
-            }
-        };
-
         public PlayerWorld()
         {
-            TestWorld.Reset();
-            UnityEngine.Random.InitState(7);
-            Environment.SetEnvironmentVariable("WISH_DATA_PATH", dataPath);
-            Settings.LoadSettings();
-            Scenes.Register();
-            // The save lives on the boot object of the first scene, which outlasts scene loads.
-            UnityEngine.Object.DontDestroyOnLoad(new GameObject("GameSave").AddComponent<GameSave>());
-            SceneManager.LoadScene(PlayerScene.Name);
-            SceneManager.LoadScene(PlayerScene.TestName, LoadSceneMode.Additive);
-            GameSave.Instance.CurrentSave = new GameSaveData { characterData = Character, worldData = new WorldData() };
-            Engine.Step();
-        }
-
-        public void Dispose()
-        {
-            TestWorld.Reset();
-            Environment.SetEnvironmentVariable("WISH_DATA_PATH", null);
-            if (Directory.Exists(dataPath))
-            {
-                Directory.Delete(dataPath, true);
-            }
+            Start(Speed.x0);
+            // The screen fades in from the start before the player may act.
+            Engine.Run(2f);
         }
 
         public static int Count(int id)
@@ -75,11 +43,24 @@ namespace Wish.Tests
             return shop.GetComponentsInChildren<BuyableItem>().ToList();
         }
 
+        /// <summary>
+        /// Talks to Emmett and asks what he is selling.
+        /// </summary>
         static Shop OpenShop()
         {
-            Shop shop = ShopScene.Build();
-            shop.gameObject.SetActive(true);
+            Transform emmett = GameObject.Find("Emmett").transform;
+            Player.Instance.transform.position = emmett.position + new Vector3(-0.8f, 0f, 0f);
             Engine.Step();
+            Input.Press(KeyCode.F);
+            Engine.Step();
+            Input.Release(KeyCode.F);
+            Engine.Step();
+            Transform box = DialogueController.Instance.transform.Find("DialogueBox");
+            Assert.Equal("Welcome to the General Store!", box.Find("Text").GetComponent<TextMeshProUGUI>().text);
+            Click(Enumerable.Range(0, DialogueScene.ResponseButtons).Select(i => box.Find("Response" + i).gameObject)
+                .First(button => button.activeInHierarchy && button.GetComponentInChildren<TextMeshProUGUI>().text.Contains("What are you selling?")));
+            Shop shop = UnityEngine.Object.FindObjectOfType<Shop>();
+            Assert.True(shop.gameObject.activeInHierarchy);
             return shop;
         }
 
@@ -107,6 +88,8 @@ namespace Wish.Tests
             Assert.Equal(50, GameSave.Instance.CurrentWorld.coins);
             Assert.Equal(1, Count(3032));
             Assert.Equal("50", shop.transform.Find("Money/Coins").GetComponent<TextMeshProUGUI>().text);
+            // The cost floats as "-50"; the orbs and tickets it did not cost float nothing.
+            Assert.Equal(new[] { "-50" + Item.GOLD_ICON }, Engine.Objects<TMP_Text>().Where(t => t.name == "FloatingText(Clone)").Select(t => t.text));
 
             Click(buyBread);
             Click(buyBread);
@@ -132,7 +115,6 @@ namespace Wish.Tests
         [Fact]
         public void MerchantStockRollsDistinctItemsEachDay()
         {
-            ShopScene.Build();
             SaleManager sales = SaleManager.Instance;
             HashSet<string> seen = new HashSet<string>();
             for (int day = 0; day < 20; day++)
@@ -169,37 +151,6 @@ namespace Wish.Tests
     /// </summary>
     public class TownStoreTests : WorldRig
     {
-        [Fact]
-        public void EmmettInTownOpensTheGeneralStoreAndSells()
-        {
-            Start(Speed.x0);
-            // The screen fades in from the start before the player may act.
-            Engine.Run(2f);
-            Transform emmett = GameObject.Find("Emmett").transform;
-            Player.Instance.transform.position = emmett.position + new Vector3(-0.8f, 0f, 0f);
-            Engine.Step();
-            Input.Press(KeyCode.F);
-            Engine.Step();
-            Input.Release(KeyCode.F);
-            Engine.Step();
-            Transform box = DialogueController.Instance.transform.Find("DialogueBox");
-            Assert.Equal("Welcome to the General Store!", box.Find("Text").GetComponent<TextMeshProUGUI>().text);
-
-            GameObject selling = Enumerable.Range(0, DialogueScene.ResponseButtons).Select(i => box.Find("Response" + i).gameObject)
-                .First(button => button.activeInHierarchy && button.GetComponentInChildren<TextMeshProUGUI>().text.Contains("What are you selling?"));
-            PlayerWorld.Click(selling);
-            Shop shop = UnityEngine.Object.FindObjectOfType<Shop>();
-            Assert.True(shop.gameObject.activeInHierarchy);
-            BuyableItem bread = shop.GetComponentsInChildren<BuyableItem>().First();
-            Assert.Equal("Bread", bread.itemNameTMP.text);
-
-            PlayerWorld.Click(bread.buyButton.gameObject);
-            Assert.Equal(50, GameSave.Instance.CurrentWorld.coins);
-            Assert.Equal(1, PlayerWorld.Count(3032));
-            // The cost floats as "-50"; the orbs and tickets it did not cost float nothing.
-            Assert.Equal(new[] { "-50" + Item.GOLD_ICON }, Engine.Objects<TMP_Text>().Where(t => t.name == "FloatingText(Clone)").Select(t => t.text));
-        }
-
         [Fact]
         public void TheStoresRotatingStockIsRolledAgainOvernight()
         {
