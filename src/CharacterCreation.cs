@@ -503,7 +503,7 @@ namespace Wish
             ClothingLayerData clothingLayerData;
             do
             {
-                index = Random.Range(0, CharacterClothingStyles.Instance.OrderedIDs[layer].Count - 1);
+                index = Random.Range(0, CharacterClothingStyles.Instance.OrderedIDs[layer].Count);
                 clothingLayerData = CharacterClothingStyles.Instance.ClothingStyles[layer][list[index]];
             } while (!clothingLayerData.availableRaces.Contains((Race) CurrentCharacter.race) ||
                      (clothingLayerData.requiresCompatibleBody &&

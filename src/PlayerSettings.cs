@@ -13,6 +13,7 @@ namespace Wish
         [SerializeField] private Slider _ambientVolumeSlider;
 
         [SerializeField] private TMP_Dropdown _resolutionDropdown;
+        [SerializeField] private Toggle _fullscreenToggle;
 
         [SerializeField] private Slider zoomSlider;
 
@@ -73,6 +74,7 @@ namespace Wish
             // Resolution packs width, height, FullScreenMode as an int and refresh rate into x, y,
             // z and w. It is applied before Screen.width is read below.
             Screen.SetResolution(Settings.Resolution.x, Settings.Resolution.y, (FullScreenMode) Settings.Resolution.z, Settings.Resolution.w);
+            _fullscreenToggle.isOn = (FullScreenMode) Settings.Resolution.z != FullScreenMode.Windowed;
             resolutions = Screen.resolutions;
             _resolutionDropdown.ClearOptions();
             List<string> options = new List<string>();

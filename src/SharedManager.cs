@@ -29,6 +29,7 @@ namespace Wish
 
             ItemDatabase.ConstructDatabase();
             Settings.LoadSettings();
+            Screen.SetResolution(Settings.Resolution.x, Settings.Resolution.y, (FullScreenMode) Settings.Resolution.z, Settings.Resolution.w);
 
             SteamAPI.Init();
             // Without Steam no stats are requested. The callback is kept in a field so it stays

@@ -164,7 +164,7 @@ namespace Wish
             }
             Set(creation, "layerButtons", layerButtons);
 
-            foreach (string layer in new[] { "Body", "Hair", "Eyes", "Chest", "Pants" })
+            foreach (string layer in new[] { "Hair", "Eyes", "Chest", "Pants" })
             {
                 Button(layer + "Previous", screen, "<", () => creation.CycleLayerBackward(layer));
                 Button(layer + "Next", screen, ">", () => creation.CycleLayerForward(layer));
@@ -210,7 +210,7 @@ namespace Wish
             return creation;
         }
 
-        private static void BuildOptions(GameObject options)
+        internal static void BuildOptions(GameObject options)
         {
             PlayerSettings settings = options.AddComponent<PlayerSettings>();
             Set(settings, "_masterVolumeSlider", Slider("MasterVolume", options, settings.SetMasterAudioLevel));
@@ -229,6 +229,7 @@ namespace Wish
             Text("FullscreenLabel", fullscreen.transform, "Fullscreen");
             fullscreen.isOn = true;
             fullscreen.onValueChanged.AddListener(settings.SetFullscreen);
+            Set(settings, "_fullscreenToggle", fullscreen);
         }
 
         /// <summary>
@@ -398,7 +399,7 @@ namespace Wish
         /// <summary>
         /// A button whose label shares its name, so clicking either clicks the button.
         /// </summary>
-        private static UIButton Button(string name, GameObject parent, string label, params UnityAction[] onClick)
+        internal static UIButton Button(string name, GameObject parent, string label, params UnityAction[] onClick)
         {
             GameObject go = Child(name, parent.transform);
             go.AddComponent<Image>();

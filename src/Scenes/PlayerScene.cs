@@ -138,6 +138,10 @@ namespace Wish
             Child(backpack, "TrashSlot", typeof(RectTransform)).AddComponent<TrashSlot>().inventory = inventory;
             Set(inventory, "_panels", panels);
             QuestLogScene.BuildRelationships(panels[(int)MajorInventoryPanel.Quests]);
+            // The in-game menu (Escape): the main menu's options, and an exit that saves and goes
+            // back to the main menu.
+            MainMenuScene.BuildOptions(panels[(int)MajorInventoryPanel.Options]);
+            MainMenuScene.Button("Exit", panels[(int)MajorInventoryPanel.Options], "Exit", handler.ExitGame);
 
             Set(handler, "_inventoryUI", inventoryUI);
             Set(handler, "_actionBar", (RectTransform)actionBar.transform);

@@ -156,14 +156,20 @@ namespace Wish.Tests
             Named("MusicVolume").GetComponent<Slider>().value = 0.2f;
             Named("Zoom").GetComponent<Slider>().value = 0.9f;
             Assert.Equal(new[] { "4x" }, Shown("ZoomLevel"));
+            Named("Resolution").GetComponent<TMP_Dropdown>().value = 0;
+            Named("Fullscreen").GetComponent<Toggle>().isOn = false;
 
             StartProgram();
+            Assert.Equal(new[] { 1280, 720 }, new[] { Screen.width, Screen.height });
+            Assert.Equal(FullScreenMode.Windowed, Screen.fullScreenMode);
             Engine.Run(8f);
             Assert.Equal(0.8f * 0.2f, Named("MenuMusic").GetComponent<AudioSource>().volume, 3);
             Click("Options");
             Assert.Equal(0.8f, Named("MasterVolume").GetComponent<Slider>().value);
             Assert.Equal(1f, Named("Zoom").GetComponent<Slider>().value);
             Assert.Equal(new[] { "4x" }, Shown("ZoomLevel"));
+            Assert.Equal(new[] { "1280 x 720 (60)" }, Shown("ResolutionText"));
+            Assert.False(Named("Fullscreen").GetComponent<Toggle>().isOn);
         }
 
         [Fact]
@@ -185,7 +191,21 @@ namespace Wish.Tests
         }
 
         [Fact]
-        public void ACharacterPastTheIntroWithAPlacedHouseStartsInTheHouse()
+        public void RandomPicksEveryStyleOfALayerTheLastIncludedAndTheBodyHasNoArrows()
+        {
+            OpenNewCharacter();
+            Assert.Null(Named("BodyNext"));
+            System.Collections.Generic.HashSet<string> hair = new System.Collections.Generic.HashSet<string>();
+            for (int i = 0; i < 30; i++)
+            {
+                Click("Random");
+                hair.Add(MainMenuController.Instance.characterCreation.CurrentCharacter.StyleData[(byte)ClothingLayer.Hair]);
+            }
+            Assert.Equal(new[] { "Hair1", "Hair2", "Hair3" }, hair.OrderBy(h => h));
+        }
+
+        [Fact]
+        public void ACharacterPastTheIntroWithAPlacedHouseStartsInTheHouseAndTheInGameMenuSavesAndExits()
         {
             OpenNewCharacter();
             GameSave.Instance.AddNewCharacter(MainMenuController.Instance.characterCreation.CurrentCharacter);
@@ -202,6 +222,24 @@ namespace Wish.Tests
             Assert.Equal("Tier1House0", SceneManager.GetSceneAt(1).name);
             Assert.Equal(48f, Player.Instance.transform.position.x, 2);
             Assert.Equal(68f, Player.Instance.transform.position.y, 2);
+
+            Engine.Run(20f);
+            Input.Press(KeyCode.Escape);
+            Engine.Step();
+            Input.Release(KeyCode.Escape);
+            Assert.Equal(new[] { "3x" }, Shown("ZoomLevel"));
+            Assert.Equal(0f, Time.timeScale);
+            Click("Exit");
+            Engine.Run(3f);
+            Assert.Equal(new[] { "Main Menu" }, Shown("HomeMenuTitle"));
+            Click("Play");
+            Click("SinglePlayer");
+            Click("LoadCharacter");
+            Assert.Equal(new[] { "06:23" }, Shown("TimeOfDay"));
+            Click("Select");
+            Engine.Run(3f);
+            Assert.Equal("Tier1House0", SceneManager.GetSceneAt(1).name);
+            Assert.Equal("06:26", DayCycle.Instance.Time.ToString("HH:mm"));
         }
     }
 }
