@@ -113,16 +113,18 @@ namespace Wish.Host
         static void Click(string command, GameObject go, string name)
         {
             KeyCode button = command == "rclick" ? KeyCode.Mouse1 : KeyCode.Mouse0;
-            KeyCode shift = command == "sclick" ? KeyCode.LeftShift : button;
             Input.Press(button);
-            Input.Press(shift);
+            if (command == "sclick")
+            {
+                Input.Press(KeyCode.LeftShift);
+            }
             if (!EventSystem.Click(go, button == KeyCode.Mouse1 ? PointerEventData.InputButton.Right : PointerEventData.InputButton.Left))
             {
                 Console.WriteLine("? nothing to click: " + name);
             }
             Engine.Step();
             Input.Release(button);
-            Input.Release(shift);
+            Input.Release(KeyCode.LeftShift);
             Engine.Step();
         }
 
@@ -170,8 +172,9 @@ namespace Wish.Host
         }
 
         /// <summary>
-        /// The screen: the area (the active scene), each text and slider, and, with a camera, the player's
-        /// position, the mouse's world point and each other object with a collider or a renderer in view.
+        /// The screen: the area (the active scene), each text and slider, each item icon with its item and slot,
+        /// and, with a camera, the player's position, the mouse's world point and tile, and each other object
+        /// with a collider or a renderer in view.
         /// </summary>
         static void Look()
         {
@@ -199,7 +202,8 @@ namespace Wish.Host
             {
                 Console.WriteLine("player at " + Where(player.position));
             }
-            Console.WriteLine("mouse at " + Where(camera.ScreenToWorldPoint(Input.mousePosition)));
+            Vector2Int tile = Utilities.MousePositionInt();
+            Console.WriteLine("mouse at " + Where(camera.ScreenToWorldPoint(Input.mousePosition)) + ", tile " + tile.x + " " + tile.y);
             Vector3 low = camera.ScreenToWorldPoint(Vector3.zero);
             Vector3 high = camera.ScreenToWorldPoint(new Vector3(Screen.width, Screen.height, 0f));
             GameObject[] shown = Object.FindObjectsOfType<Component>().Where(c => c is Collider2D || c is Renderer).Select(c => c.gameObject).Distinct()

@@ -90,7 +90,7 @@ namespace Wish.Tests
             int split = shown.IndexOf("ItemIcon(Clone) 3: item 3032 x1 in Slot2\nItemIcon(Clone) 4: item 3032 x1 in Slot15\n");
             int moved = shown.IndexOf("ItemIcon(Clone) 3: item 3032 x1 in Slot2\nItemIcon(Clone) 4: item 3032 x1 in Slot3\n");
             Assert.True(split > 0 && moved > split, shown);
-            Assert.Contains("mouse at -25 2\n", shown);
+            Assert.Contains("mouse at -25 2, tile -25 1\n", shown);
         }
     }
 }
