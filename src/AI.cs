@@ -317,7 +317,8 @@ namespace Wish
 		}
 
 		protected virtual void FixedUpdate() {
-			if( !Player.Instance ) {
+			// Also waits for the area's GameManager, which the ground checks below read.
+			if( !Player.Instance || !GameManager.Instance ) {
 				return;
 			}
 

@@ -24,7 +24,8 @@ namespace Wish
         /// </summary>
         private void OnDisable()
         {
-            Player.Instance.FreezeWalkAnimations = false;
+            if (Player.Instance)
+                Player.Instance.FreezeWalkAnimations = false;
         }
 
         public override void Complete()

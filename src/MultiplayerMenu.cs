@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using BeardedManStudios.Forge.Networking;
 using BeardedManStudios.Forge.Networking.Generated;
 using BeardedManStudios.Forge.Networking.Unity;
@@ -102,15 +103,58 @@ namespace Wish
             networker.objectCreated += OnObjectCreated;
 
             MainMenuController.Instance.LoadLobbyMenu();
-            PlaceInLobby(manager.InstantiatePlayerInfoPanel());
+            // A joiner's own panel waits for the host's: a host that has started its game has no
+            // panel left, and its world arriving takes the joiner into the game instead.
+            if (networker.IsServer)
+            {
+                PlaceInLobby(manager.InstantiatePlayerInfoPanel());
+            }
         }
 
         private void OnObjectCreated(NetworkObject obj)
         {
+            // Only while the main menu is up and no game is starting here.
+            if (!MainMenuController.Instance || GameManager.SceneTransitioning)
+            {
+                return;
+            }
+
             if (obj.AttachedBehavior is PlayerInfoPanelBehavior panel && panel)
             {
                 PlaceInLobby(panel);
+                if (!_networker.IsServer && obj.Owner.IsHost)
+                {
+                    PlaceInLobby(NetworkManager.Instance.InstantiatePlayerInfoPanel());
+                }
             }
+            else if (obj.AttachedBehavior is WorldBehavior && !_networker.IsServer)
+            {
+                // The host's world exists once the host has started its game (its Start, or every
+                // panel ready): the joiner starts too and waits for that world to load.
+                MainMenuController.Instance.PlayGame();
+            }
+        }
+
+        /// <summary>
+        /// The lobby's Back: leaves the session (its panels go with it) and opens the home menu,
+        /// so joining again opens one connection.
+        /// </summary>
+        public void Leave()
+        {
+            if (_networker != null)
+            {
+                _networker.objectCreated -= OnObjectCreated;
+                _networker = null;
+            }
+            if (NetworkManager.Instance)
+            {
+                NetworkManager.Instance.Disconnect();
+            }
+            if (SingletonBehaviour<NetworkGameManager>.Instance)
+            {
+                Destroy(SingletonBehaviour<NetworkGameManager>.Instance.gameObject);
+            }
+            MainMenuController.Instance.HomeMenu();
         }
 
         private static void PlaceInLobby(PlayerInfoPanelBehavior panel)
@@ -118,11 +162,22 @@ namespace Wish
             panel.transform.SetParent(MainMenuController.Instance.playerList, false);
         }
 
+        /// <summary>
+        /// The lobby ends with the menu: the host removes every panel of the session, a joiner
+        /// its own, so none is left on a game screen or sent to a later joiner.
+        /// </summary>
         private void OnDestroy()
         {
             if (_networker != null)
             {
                 _networker.objectCreated -= OnObjectCreated;
+                foreach (NetworkObject panel in _networker.NetworkObjects.Values.OfType<PlayerInfoPanelNetworkObject>().ToList())
+                {
+                    if (_networker.IsServer || panel.IsOwner)
+                    {
+                        panel.Destroy();
+                    }
+                }
             }
         }
     }

@@ -253,7 +253,7 @@ namespace Wish
         /// An angel fish: a body that swims (no ground to follow, nothing to steer around), named
         /// as the spawners name it.
         /// </summary>
-        private static Fish FishPrefab()
+        public static Fish FishPrefab()
         {
             GameObject root = Engine.Prefab(FishName);
             root.AddComponent<Rigidbody2D>();

@@ -128,7 +128,7 @@ namespace Wish
             menu.playerList.gameObject.AddComponent<Lobby>();
             menu.nativeMenu.networkManager = NetworkPrefabs.NetworkManager(PlayerInfoPanelPrefab());
             Button("Start", menu.lobbyMenu, "Start", menu.PlayGame);
-            Button("Back", menu.lobbyMenu, "Back", menu.HomeMenu);
+            Button("Back", menu.lobbyMenu, "Back", menu.nativeMenu.Leave);
 
             menu.optionsMenu = Menu("OptionsMenu", root, "Options");
             BuildOptions(menu.optionsMenu);

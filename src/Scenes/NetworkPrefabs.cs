@@ -6,8 +6,8 @@ namespace Wish
     /// <summary>
     /// The session's prefabs: the NetworkManager with its prefab lists (a network object's create
     /// code is its prefab's index there, so host and clients build the same lists), the copy of
-    /// another machine's player, and the world object that carries world time, progress flags
-    /// and money.
+    /// another machine's player, the world object that carries world time, progress flags
+    /// and money, and the dropped items, fish and enemies the session spawns.
     /// </summary>
     public static class NetworkPrefabs
     {
@@ -20,6 +20,10 @@ namespace Wish
                 manager.PlayerInfoPanelNetworkObject = new[] { playerInfoPanel };
                 manager.PlayerNetworkObject = new[] { RemotePlayer() };
                 manager.WorldNetworkObject = new[] { World() };
+                // Pickup.Spawn asks for prefab 0; fish go by their index in the pond's fish list.
+                manager.PickupNetworkObject = new[] { PlayerScene.BuildPickupPrefab() };
+                manager.FishNetworkObject = new[] { Networked<NetworkFish>(ForestScene.FishPrefab().gameObject) };
+                manager.EnemyNetworkObject = new[] { Networked<NetworkEnemy>(CombatPrefabs.Enemy("Slime", 2001).gameObject) };
                 return go;
             }
         }
@@ -41,6 +45,15 @@ namespace Wish
                 go.AddComponent<NetworkPlayer>();
                 return go;
             }
+        }
+
+        /// <summary>
+        /// A fish or enemy prefab that also carries the behaviour sending its state to the session.
+        /// </summary>
+        private static GameObject Networked<T>(GameObject prefab) where T : NetworkBehavior
+        {
+            prefab.AddComponent<T>();
+            return prefab;
         }
 
         public static GameObject World()

@@ -259,7 +259,7 @@ namespace Wish
         /// A pickup: a body with a trigger the player walks into, child 0 the bobbing picture,
         /// and a "Hitbox" child.
         /// </summary>
-        private static GameObject BuildPickupPrefab()
+        public static GameObject BuildPickupPrefab()
         {
             GameObject root = Engine.Prefab("Pickup");
             // Drag settles a dropped item near where it fell, as the spawn push would otherwise

@@ -63,6 +63,7 @@ namespace Wish.Tests
         // Host (or join) a multiplayer game with a new character, as a player does from the main menu.
         static readonly string[] HostClicks = { "Play", "Multiplayer", "Host", "NewCharacter", "Confirm" };
         static readonly string[] JoinClicks = { "Play", "Multiplayer", "Join", "NewCharacter", "Confirm", "Connect" };
+        static readonly Vector2 Train = new Vector2(76.833336f, 62.520020f);
 
         static PlayerInfoPanel[] Panels()
         {
@@ -338,7 +339,7 @@ namespace Wish.Tests
         }
 
         [Fact]
-        public void ASecondProgramJoinsTheHostOverLoopbackAndBothListTwoPanels()
+        public void ASecondProgramJoinsLeavesAndJoinsAgainThenEntersTheHostsGameWhenEveryPanelIsReady()
         {
             int port = FreePort();
             Environment.SetEnvironmentVariable("WISH_PORT", port.ToString());
@@ -351,17 +352,48 @@ namespace Wish.Tests
             Process second = StartSecondProgram(port);
             Send(second, JoinClicks.Select(name => "click " + name).ToArray());
             Assert.True(RunBothUntil(second, () => Panels().Length == 2));
-            Send(second, "wait 0.5", "click Ready");
-            Assert.True(RunBothUntil(second, () => Panels().Any(p => p.networkObject.ready)));
-            PlayerInfoPanel[] panels = Panels();
-            Send(second, "look");
+            // The lobby's Back leaves the session: joining again is one player, not a second one.
+            Send(second, "click Back");
+            Assert.True(RunBothUntil(second, () => Panels().Length == 1));
+            Send(second, JoinClicks.Select(name => "click " + name).ToArray());
+            Assert.True(RunBothUntil(second, () => Panels().Length == 2));
+            Assert.Single(NetworkManager.Instance.Networker.Players, p => !p.IsHost);
+            // The joiner's own panel follows the host's; each button holds a label of its name.
+            Send(second, "wait 0.5", "look", "click Ready 3");
+            Assert.True(RunBothUntil(second, () => Panels().Any(p => !p.networkObject.IsOwner && p.networkObject.ready)), Printed(second));
+
+            // Every panel ready starts the host's game, and the joiner's with it.
+            StringWriter printed = new StringWriter();
+            TextWriter console = Console.Out;
+            Console.SetOut(printed);
+            NetworkPlayer joiner = null;
+            try
+            {
+                Assert.True(EventSystem.Click(Panels().Single(p => p.networkObject.IsOwner).transform.Find("Ready").gameObject));
+                // A new game starts on the train.
+                Assert.True(RunBothUntil(second, () => (joiner = Object.FindObjectsOfType<NetworkPlayer>().FirstOrDefault(p => p.networkObject != null && !p.networkObject.IsOwner)) != null
+                    && Vector2.Distance(joiner.transform.position, Train) < 0.01f));
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+            Assert.DoesNotContain("Exception", printed.ToString());
+            Assert.Empty(Object.FindObjectsOfType<PlayerInfoPanel>(true));
+
+            // Coins the host's world gains reach the joiner's; coins dropped at the joiner's feet
+            // are seen there and picked up by the joiner alone, into the world both share.
+            int coins = GameSave.Instance.CurrentWorld.coins;
+            GameSave.Instance.AddCoins(Player.Instance.ID, 50);
+            Player.Instance.transform.position += new Vector3(6, 0, 0);
+            Pickup drop = Pickup.Spawn(joiner.transform.position, 60000, 25);
+            Assert.True(RunBothUntil(second, () => !drop && GameSave.Instance.CurrentWorld.coins == coins + 75));
+            Send(second, "wait 4", "look");
             string seen = Finish(second);
 
-            Assert.Contains("Connecting to 127.0.0.1:" + port, seen);
             Assert.Equal(2, seen.Split('\n').Count(line => line.Trim() == "Ready: Ready"));
-            Assert.Equal(2, panels.Length);
-            Assert.True(panels.Single(p => !p.networkObject.IsOwner).networkObject.ready);
-            Assert.False(panels.Single(p => p.networkObject.IsOwner).networkObject.ready);
+            Assert.Contains("moneyText: " + (coins + 75), seen);
+            Assert.Equal(coins + 75, GameSave.Instance.CurrentWorld.coins);
         }
 
         [Fact]

@@ -109,7 +109,8 @@ namespace BeardedManStudios.Forge.Networking
         protected void Stop()
         {
             live.Remove(this);
-            foreach (NetworkObject obj in NetworkObjects.Values.ToList())
+            // Objects still waiting for the server's id end with the session too.
+            foreach (NetworkObject obj in NetworkObjects.Values.Concat(pendingCreates.Values).ToList())
             {
                 obj.MarkDestroyed();
             }
