@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Reflection;
 using BeardedManStudios.Forge.Networking;
 using BeardedManStudios.Forge.Networking.Unity;
 using TMPro;
@@ -170,26 +169,6 @@ namespace Wish.Tests
             return condition();
         }
 
-        static GameSave NewWorld()
-        {
-            GameSave save = new GameObject("GameSave").AddComponent<GameSave>();
-            save.AddNewCharacter(new CharacterData { characterName = "Ana" });
-            return save;
-        }
-
-        // The clock the world time runs on; it shows the time in a text.
-        static DayCycle NewDayCycle()
-        {
-            using (Engine.Build())
-            {
-                DayCycle dayCycle = new GameObject("DayCycle").AddComponent<DayCycle>();
-                TextMeshProUGUI clock = new GameObject("Time").AddComponent<TextMeshProUGUI>();
-                clock.transform.SetParent(dayCycle.transform);
-                typeof(DayCycle).GetField("_timeTMP", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(dayCycle, clock);
-                return dayCycle;
-            }
-        }
-
         [Fact]
         public void BootKeepsOneSharedManagerAcrossScenesBuildsTheItemsAndFindsNoSteam()
         {
@@ -235,57 +214,6 @@ namespace Wish.Tests
         }
 
         [Fact]
-        public void WorldTimeFlagsAndMoneySentByTheHostsWorldReachTheClientsHandlers()
-        {
-            GameSave save = NewWorld();
-            NewDayCycle().IncrementTime = false;
-            new GameObject("Network Game Manager").AddComponent<NetworkGameManager>();
-            TCPServer server = new TCPServer(3);
-            server.Connect("127.0.0.1", 0);
-            NetworkManager manager = Object.Instantiate(NetworkPrefabs.NetworkManager(null)).GetComponent<NetworkManager>();
-            manager.Initialize(server);
-            NetworkWorld hostWorld = Object.Instantiate(manager.WorldNetworkObject[0]).GetComponent<NetworkWorld>();
-            hostWorld.Initialize(server);
-
-            TCPClient client = new TCPClient();
-            client.Connect("127.0.0.1", server.Port);
-            NetworkWorld clientWorld = null;
-            Assert.True(RunRealTimeUntil(() => (clientWorld = Object.FindObjectsOfType<NetworkWorld>()
-                .FirstOrDefault(w => w.networkObject != null && w.networkObject.Networker == client)) != null, 30));
-            Assert.True(hostWorld.networkObject.IsOwner);
-            Assert.False(clientWorld.networkObject.IsOwner);
-
-            float rain = 0;
-            string mayor = null;
-            UnityEngine.Events.UnityAction<string, float> onFloat = (name, value) => rain = value;
-            UnityEngine.Events.UnityAction<string, string> onString = (name, value) => mayor = value;
-            GameSave.onSetProgressFloatWorld += onFloat;
-            GameSave.onSetProgressStringWorld += onString;
-            save.CurrentWorld.time = new DateTime(1, 1, 9, 14, 30, 0, DateTimeKind.Utc);
-            int coins = save.CurrentWorld.coins;
-            hostWorld.SendAddCoinsRPC(7, 50);
-            hostWorld.SendAddOrbsRPC(7, 3);
-            hostWorld.SendAddTicketsRPC(7, 2);
-            hostWorld.SendSetProgressBoolWorldRPC("BridgeFixed", true);
-            hostWorld.SendSetProgressFloatWorldRPC("Rain", 0.5f);
-            hostWorld.SendSetProgressStringWorldRPC("Mayor", "Ana");
-            hostWorld.SendSetProgressIntWorldRPC("Bells", 4);
-            Assert.True(RunRealTimeUntil(() => save.GetProgressIntWorld("Bells") == 4 && clientWorld.networkObject.hour == 14, 30));
-
-            // Sent to the others only, each change is applied once, by the client's handler.
-            Assert.Equal(coins + 50, save.CurrentWorld.coins);
-            Assert.Equal(3, save.CurrentWorld.orbs);
-            Assert.Equal(2, save.CurrentWorld.tickets);
-            Assert.True(save.GetProgressBoolWorld("BridgeFixed"));
-            GameSave.onSetProgressFloatWorld -= onFloat;
-            GameSave.onSetProgressStringWorld -= onString;
-            Assert.Equal(0.5f, rain);
-            Assert.Equal("Ana", mayor);
-            Assert.Equal(new[] { 9, 14, 30 }, new[] { clientWorld.networkObject.day, clientWorld.networkObject.hour, clientWorld.networkObject.minute });
-            client.Disconnect(false);
-        }
-
-        [Fact]
         public void HostingFromTheMainMenuStartsTheSessionAndListsTheHostsOwnPanel()
         {
             Environment.SetEnvironmentVariable("WISH_PORT", FreePort().ToString());
@@ -304,7 +232,7 @@ namespace Wish.Tests
         }
 
         [Fact]
-        public void AGameHostedFromTheMainMenuSendsItsPlayersPositionAndAnimationToAJoiner()
+        public void AGameHostedFromTheMainMenuSendsItsPlayerAndWorldToAJoiner()
         {
             Environment.SetEnvironmentVariable("WISH_PORT", FreePort().ToString());
             StartProgram();
@@ -335,7 +263,41 @@ namespace Wish.Tests
             Assert.True(copy.networkObject.grounded);
             Assert.False(copy.GetComponent<Player>().IsOwner);
             Assert.Same(host, Player.Instance);
+
+            // World time, flags and money the host's world sends reach the joiner's copy, each
+            // applied once (sent to the others only) by the copy's handler.
+            NetworkWorld hostWorld = Object.FindObjectsOfType<NetworkWorld>().Single(w => w.networkObject != null && w.networkObject.IsOwner);
+            NetworkWorld clientWorld = Object.FindObjectsOfType<NetworkWorld>().Single(w => w.networkObject != null && w.networkObject.Networker == client);
+            GameSave save = GameSave.Instance;
+            float rain = 0;
+            string mayor = null;
+            UnityEngine.Events.UnityAction<string, float> onFloat = (name, value) => rain = value;
+            UnityEngine.Events.UnityAction<string, string> onString = (name, value) => mayor = value;
+            GameSave.onSetProgressFloatWorld += onFloat;
+            GameSave.onSetProgressStringWorld += onString;
+            save.CurrentWorld.time = new DateTime(1, 1, 9, 14, 30, 0, DateTimeKind.Utc);
+            int coins = save.CurrentWorld.coins;
+            int orbs = save.CurrentWorld.orbs;
+            int tickets = save.CurrentWorld.tickets;
+            hostWorld.SendAddCoinsRPC(7, 50);
+            hostWorld.SendAddOrbsRPC(7, 3);
+            hostWorld.SendAddTicketsRPC(7, 2);
+            hostWorld.SendSetProgressBoolWorldRPC("BridgeFixed", true);
+            hostWorld.SendSetProgressFloatWorldRPC("Rain", 0.5f);
+            hostWorld.SendSetProgressStringWorldRPC("Mayor", "Ana");
+            hostWorld.SendSetProgressIntWorldRPC("Bells", 4);
+            Assert.True(RunRealTimeUntil(() => save.GetProgressIntWorld("Bells") == 4 && clientWorld.networkObject.hour == 14, 30));
+            GameSave.onSetProgressFloatWorld -= onFloat;
+            GameSave.onSetProgressStringWorld -= onString;
             client.Disconnect(false);
+
+            Assert.Equal(coins + 50, save.CurrentWorld.coins);
+            Assert.Equal(orbs + 3, save.CurrentWorld.orbs);
+            Assert.Equal(tickets + 2, save.CurrentWorld.tickets);
+            Assert.True(save.GetProgressBoolWorld("BridgeFixed"));
+            Assert.Equal(0.5f, rain);
+            Assert.Equal("Ana", mayor);
+            Assert.Equal(new[] { 9, 14, 30 }, new[] { clientWorld.networkObject.day, clientWorld.networkObject.hour, clientWorld.networkObject.minute });
         }
 
         [Fact]
@@ -397,7 +359,7 @@ namespace Wish.Tests
         }
 
         [Fact]
-        public void JoiningAGameAnotherProgramHostsShowsTheHostsPlayerAndWorld()
+        public void JoiningAGameAnotherProgramHostsEntersItOnTheFarmWhereTheClockFollowsTheHosts()
         {
             int port = FreePort();
             Environment.SetEnvironmentVariable("WISH_PORT", port.ToString());
@@ -410,23 +372,21 @@ namespace Wish.Tests
                 System.Threading.Thread.Sleep(20);
             }
             StartProgram();
-            foreach (string name in JoinClicks)
+            foreach (string name in JoinClicks.Take(5))
             {
                 Click(name);
             }
-            Assert.True(RunBothUntil(second, () => MainMenuController.Instance.lobbyMenu.activeInHierarchy));
-            // This character has seen the train intro already: a joiner's clock does not follow
-            // the host's while a cutscene of its own plays.
-            GameSave.Instance.SetProgressBoolCharacter("TrainIntroCutscene", true);
-            Click("Start");
+            // This character is through the intro, so its game starts on the farm.
+            GameSave.Instance.SetProgressBoolCharacter("Intro", true);
+            Click("Connect");
 
-            // A new game starts on the train.
-            Vector2 train = new Vector2(76.833336f, 62.520020f);
+            // The host has started: the joiner goes straight into the game, with no lobby panel.
             NetworkPlayer hostPlayer = null;
             NetworkWorld hostWorld = null;
-            RunBothUntil(second, () => (hostPlayer = Object.FindObjectsOfType<NetworkPlayer>().FirstOrDefault(p => p.networkObject != null && !p.networkObject.IsOwner)) != null
+            Assert.True(RunBothUntil(second, () => (hostPlayer = Object.FindObjectsOfType<NetworkPlayer>().FirstOrDefault(p => p.networkObject != null && !p.networkObject.IsOwner)) != null
                 && (hostWorld = Object.FindObjectsOfType<NetworkWorld>().FirstOrDefault(w => w.networkObject != null)) != null
-                && Vector2.Distance(hostPlayer.transform.position, train) < 0.01f);
+                && Vector2.Distance(hostPlayer.transform.position, Train) < 0.01f && ScenePortalManager.ActiveSceneName == "2playerfarm"));
+            Assert.Empty(Object.FindObjectsOfType<PlayerInfoPanel>(true));
 
             // The host's clock runs on past 6:10; a joiner's clock only follows the host's.
             Send(second, "wait 12", "look");
@@ -440,12 +400,26 @@ namespace Wish.Tests
                 && world.time.Hour == hostWorld.networkObject.hour && world.time.Minute == hostWorld.networkObject.minute, 30),
                 "host " + hostClock + ", joiner " + clockText.text + " at " + world.time);
             Assert.True(world.time.Hour * 60 + world.time.Minute >= 6 * 60 + 10);
+
+            // Leaving the game leaves the session and returns to the main menu cleanly.
+            StringWriter printed = new StringWriter();
+            TextWriter console = Console.Out;
+            Console.SetOut(printed);
+            try
+            {
+                UIHandler.Instance.ExitGame();
+                Assert.True(RunBothUntil(second, () => MainMenuController.Instance && !NetworkManager.Instance));
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+            Assert.DoesNotContain("Exception", printed.ToString());
             string seen = Finish(second);
 
             Assert.Contains("Hosting at 127.0.0.1:" + port, seen);
-            Assert.NotNull(hostPlayer);
+            Assert.DoesNotContain("Ready: Ready", seen);
             Assert.True(hostPlayer.networkObject.Owner.IsHost);
-            Assert.True(Vector2.Distance(hostPlayer.transform.position, train) < 0.01f);
             Assert.True(hostWorld.networkObject.Owner.IsHost);
             Assert.False(hostWorld.networkObject.IsOwner);
         }
@@ -455,12 +429,14 @@ namespace Wish.Tests
         {
             Environment.SetEnvironmentVariable("WISH_HOST", "127.0.0.1");
             Environment.SetEnvironmentVariable("WISH_PORT", FreePort().ToString());
-            MultiplayerMenu menu = new GameObject("Native Connect").AddComponent<MultiplayerMenu>();
-            menu.networkManager = NetworkPrefabs.NetworkManager(null);
-
-            menu.Connect();
+            StartProgram();
+            foreach (string name in JoinClicks)
+            {
+                Click(name);
+            }
             Engine.Run(0.5f);
 
+            Assert.True(MainMenuController.Instance.connectMenu.activeSelf);
             Assert.False(NetworkManager.Instance);
             Assert.False(SingletonBehaviour<NetworkGameManager>.Instance);
         }
