@@ -11,7 +11,7 @@ namespace Wish
     /// The native (non-Steam) multiplayer menu. It hosts a session with TCPServer or joins one
     /// with TCPClient at the address and port named by the WISH_HOST and WISH_PORT environment
     /// variables (127.0.0.1 and 15937 when unset), then starts the NetworkManager and opens the
-    /// lobby with this player's panel in it.
+    /// lobby with this player's panel in it (a joiner's once the host's panel is there).
     /// </summary>
     public class MultiplayerMenu : MonoBehaviour
     {
