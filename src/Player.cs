@@ -189,9 +189,10 @@ namespace Wish
         public Transform Transform => transform;
 
         /// <summary>
-        /// Where the player stands, unrounded.
+        /// Where the player stands, unrounded, in tile units (world y divided by √2), as the mouse's
+        /// tile position is.
         /// </summary>
-        public Vector2 ExactPosition => transform.position;
+        public Vector2 ExactPosition => new Vector2(transform.position.x, transform.position.y / Constants.SQRT_TWO);
 
         /// <summary>
         /// The tile the player stands on.
@@ -203,7 +204,7 @@ namespace Wish
         /// </summary>
         public Vector3 GraphicsPosition => Graphics ? Graphics.position : transform.position;
 
-        public Vector2 ExactGraphicsPosition => GraphicsPosition;
+        public Vector2 ExactGraphicsPosition => new Vector2(GraphicsPosition.x, GraphicsPosition.y / Constants.SQRT_TWO);
 
         public Vector3 HitPosition => GraphicsPosition;
 

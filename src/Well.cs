@@ -32,7 +32,9 @@ namespace Wish
         protected void OnDisable()
         {
             WateringCan.OverWaterSource = false;
-            MouseVisualManager.Instance.SetDefault();
+            // The cursor may be gone first when the area unloads.
+            if (MouseVisualManager.Instance)
+                MouseVisualManager.Instance.SetDefault();
         }
     }
 }

@@ -7,33 +7,34 @@ using static Wish.SceneFields;
 namespace Wish
 {
     /// <summary>
-    /// A small farm: a 24x20 data layer (farmable ground on x 0-19, a pond on x 20-23), the four
-    /// BottomLayer tilemaps TileManager finds by name, GameManager with the decoration prefabs the
-    /// placing jobs spawn, TileManager, the scene settings, the cursor and a well by the field;
-    /// and the held items of the farm's items.
+    /// The farm's ground on "2playerfarm" (a 26x19 data layer: farmable ground on x 0-21, a pond on
+    /// x 22-25; the four BottomLayer tilemaps TileManager finds by name, TileManager, the decoration
+    /// prefabs the placing jobs spawn, a well by the field and the quest's wilted sprout); and, in
+    /// the Player scene, the held items of the farm's items and tools.
     /// </summary>
     public static class FarmScene
     {
-        public const int BuildIndex = 2;
-        public const string Name = "Farm";
+        public const string Name = "2playerfarm";
 
-        public const int Width = 24;
-        public const int Height = 20;
-        public const int PondStart = 20;
+        public const int Width = 26;
+        public const int Height = 19;
+        public const int PondStart = 22;
 
         /// <summary>
-        /// Build indices of the first player's house interiors (tier 1 and tier 2), which the
-        /// house upgrade copies between; the interiors themselves are not built here.
+        /// The decorations placed from held items, keyed by item id; built with the held items.
         /// </summary>
-        public const int Tier1HouseIndex = 40;
-        public const int Tier2HouseIndex = 41;
+        private static Dictionary<int, Decoration> _decorations;
 
-        public static void Build()
+        public static void Build(string name)
         {
+            if (name != Name)
+            {
+                return;
+            }
             Sprite blank = Blank();
-            GameManager gameManager = new GameObject("GameManager").AddComponent<GameManager>();
-            gameManager.dataTileSprite = blank;
             GameObject grid = new GameObject("Grid");
+            GameManager gameManager = System.Array.Find(Object.FindObjectsOfType<GameManager>(), g => g.gameObject.scene == grid.scene);
+            gameManager.dataTileSprite = blank;
             Tilemap dataLayer = Tilemap(grid, "DataLayer");
             gameManager.dataLayer = dataLayer;
             for (int x = 0; x < Width; x++)
@@ -53,20 +54,11 @@ namespace Wish
             Tilemap(grid, "BottomLayer: 0 -Farm");
             Tilemap(grid, "BottomLayer: 0 -Tiles");
 
-            Dictionary<int, Decoration> prefabs = new Dictionary<int, Decoration>
+            Dictionary<int, Decoration> prefabs = (Dictionary<int, Decoration>)typeof(GameManager).GetField("decorationPrefabs", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(gameManager);
+            foreach (KeyValuePair<int, Decoration> decoration in _decorations)
             {
-                { 12000, CropPrefab(12000, 11000) },
-                { 12100, CropPrefab(12100, 11000) },
-                { 10110, ChestPrefab<Chest>("Chest") },
-                { 10990, ChestPrefab<FarmSellingCrate>("Shipping Crate") },
-                { 10112, FencePrefab("Wooden Fence") },
-                { 10991, FencePrefab("Stone Wall") },
-                { 10003, TablePrefab() },
-                { 14000, RockPrefab() },
-                { 10992, HousePrefab() },
-            };
-            Set(gameManager, "decorationPrefabs", prefabs);
-            HoldItems(prefabs);
+                prefabs[decoration.Key] = decoration.Value;
+            }
 
             TileManager tileManager = new GameObject("TileManager").AddComponent<TileManager>();
             tileManager.farmableTiles = Tiles(blank);
@@ -75,24 +67,8 @@ namespace Wish
             tileManager.wateredTiles = Tiles(blank);
             tileManager.tiles = new List<List<TileBase>> { Tiles(blank), Tiles(blank), Tiles(blank) };
 
-            SceneSettingsManager sceneSettings = new GameObject("SceneSettingsManager").AddComponent<SceneSettingsManager>();
-            SceneSettings farm = ScriptableObject.CreateInstance<SceneSettings>();
-            farm.sceneName = Name;
-            farm.mapType = MapType.Farm;
-            sceneSettings.sceneDictionary[BuildIndex] = farm;
-            sceneSettings.sceneNameDictionary[Name] = farm;
-            sceneSettings.sceneIndexDictionary[Name] = BuildIndex;
-            sceneSettings.sceneIndexDictionary["Tier1House0"] = Tier1HouseIndex;
-            sceneSettings.sceneIndexDictionary["Tier2House0"] = Tier2HouseIndex;
-
-            GameObject cursor = new GameObject("Cursor", typeof(RectTransform));
-            MouseVisualManager mouse = cursor.AddComponent<MouseVisualManager>();
-            Set(mouse, "_cursorImage", cursor.AddComponent<UnityEngine.UI.Image>());
-            Set(mouse, "_defaultCursor", blank);
-            Set(mouse, "_useCursor", blank);
-
             GameObject well = new GameObject("Well");
-            well.transform.position = new Vector3(18f, 2f * Constants.SQRT_TWO, 0f);
+            well.transform.position = new Vector3(20f, 2f * Constants.SQRT_TWO, 0f);
             well.AddComponent<BoxCollider2D>().size = new Vector2(1f, 1f);
             well.AddComponent<Well>().size = new Vector2Int(6, 6);
 
@@ -111,13 +87,26 @@ namespace Wish
         public static readonly Vector2Int SproutTile = new Vector2Int(10, 2);
 
         /// <summary>
-        /// The held-item prefab of each farming item, registered at the path its item names,
-        /// and the forest's tools (the scythe harvests crops here).
+        /// The held-item prefab of each farming item and tool, registered at the path its item
+        /// names, and the decorations the seeds and placeables put down.
         /// </summary>
-        private static void HoldItems(Dictionary<int, Decoration> decorations)
+        public static void BuildHeldItems()
         {
-            ForestScene.BuildHeldItems();
+            _decorations = new Dictionary<int, Decoration>
+            {
+                { 12000, CropPrefab(12000, 11000) },
+                { 12100, CropPrefab(12100, 11000) },
+                { 10110, ChestPrefab<Chest>("Chest") },
+                { 10990, ChestPrefab<FarmSellingCrate>("Shipping Crate") },
+                { 10112, FencePrefab("Wooden Fence") },
+                { 10991, FencePrefab("Stone Wall") },
+                { 10003, TablePrefab() },
+                { 10100, HousePrefab() },
+            };
+            Dictionary<int, Decoration> decorations = _decorations;
+            ForestTools();
             Hold(Tool<Hoe>("Rusty Hoe"));
+            Hold(Tool<Pickaxe>("Rusty Pickaxe"));
             Hold(Tool<Pickaxe>("Copper Pickaxe"));
             Hold(Tool<WateringCan>("Rusty Watering Can"));
             foreach (int seed in new[] { 12000, 12100 })
@@ -132,13 +121,14 @@ namespace Wish
             fertilizer.fertilizerType = FertilizerType.Earth1;
             Hold(fertilizer);
             Hold(HeldPrefab<HouseUpgrade>("House Upgrade Kit"));
-            foreach (int id in new[] { 10110, 10990, 10112, 10991, 10003 })
+            foreach (int id in new[] { 10110, 10990, 10112, 10991, 10003, 10100 })
             {
-                Placeable placeable = HeldPrefab<Placeable>(ItemDatabase.GetItemData(id).name);
+                Placeable placeable = id == 10100 ? HeldPrefab<HousePlaceable>("House") : HeldPrefab<Placeable>(ItemDatabase.GetItemData(id).name);
                 placeable._decoration = decorations[id];
                 placeable._itemData = ItemDatabase.GetItemData(id);
                 placeable._previewSprite = Blank();
                 placeable.snapToTile = true;
+                placeable.confirmPlacement = id == 10100;
                 Hold(placeable);
             }
             TilePlaceable floor = HeldPrefab<TilePlaceable>("Wood Floor Tile");
@@ -174,6 +164,7 @@ namespace Wish
             T tool = HeldPrefab<T>(name);
             Set(tool, "_selection", tool.transform.Find("Selection").gameObject);
             Set(tool, "_actionDelay", 0.2f);
+            Set(tool, "_attackAnimation", new UnityEngine.AnimationClip { length = 0.4f });
             return tool;
         }
 
@@ -291,15 +282,6 @@ namespace Wish
             return table;
         }
 
-        private static Rock RockPrefab()
-        {
-            Rock rock = Prefab<Rock>("Copper Rock", new Vector2Int(6, 6));
-            Set(rock, "_itemData", ItemDatabase.GetItemData(1100));
-            Set(rock, "_health", 2f);
-            Set(rock, "_experience", 3f);
-            return rock;
-        }
-
         private static PlayerHouse HousePrefab()
         {
             PlayerHouse house = Prefab<PlayerHouse>("Player House", new Vector2Int(24, 18));
@@ -309,12 +291,91 @@ namespace Wish
                 tiers[i] = new GameObject("Tier " + i);
                 tiers[i].transform.SetParent(house.transform);
             }
-            GameObject portal = new GameObject("Door");
-            portal.transform.SetParent(house.transform);
-            portal.transform.localPosition = new Vector3(2f, 0f, 0f);
+            // The door: walking into it enters the house its tier and owner name.
+            GameObject door = new GameObject("Door");
+            door.transform.SetParent(house.transform);
+            door.transform.localPosition = new Vector3(2f, 0f, 0f);
+            BoxCollider2D box = door.AddComponent<BoxCollider2D>();
+            box.size = new Vector2(1f, 1f);
+            box.isTrigger = true;
+            ScenePortalSpot portal = door.AddComponent<ScenePortalSpot>();
+            Set(portal, "_facingDirection", Direction.Any);
+            Set(portal, "_progessChecks", new List<Progress>());
+            Set(portal, "_cantEnterNotificiation", "");
+            Set(portal, "enterOverrideText", "");
             Set(house, "_builtHouseGraphics", tiers);
-            Set(house, "_portal", portal.AddComponent<ScenePortalSpot>());
+            Set(house, "_portal", portal);
             return house;
+        }
+
+        /// <summary>
+        /// The axe, scythe and fishing rod.
+        /// </summary>
+        private static void ForestTools()
+        {
+            Axe axe = HeldPrefab<Axe>("Rusty Axe");
+            Set(axe, "_selection", axe.transform.Find("Selection").gameObject);
+            Set(axe, "_actionDelay", 0.2f);
+            Set(axe, "_attackAnimation", new UnityEngine.AnimationClip { length = 0.4f });
+            Hold(axe);
+
+            Scythe scythe = Weapon<Scythe>("Scythe");
+            GameObject hitbox = Child(scythe.gameObject, "Hitbox");
+            BoxCollider2D blade = hitbox.AddComponent<BoxCollider2D>();
+            blade.isTrigger = true;
+            blade.size = new Vector2(1f, 1f);
+            DamageSource damage = hitbox.AddComponent<DamageSource>();
+            Set(damage, "_damageType", DamageType.Player);
+            Set(damage, "_hitType", HitType.Scythe);
+            Set(damage, "_damageRange", new Vector2(1f, 1f));
+            Set(damage, "_hitParticles", new List<GameObject>());
+            Set(scythe, "_hitbox", hitbox);
+            Hold(scythe);
+
+            Hold(FishingRodPrefab());
+        }
+
+        /// <summary>
+        /// The rod with its bobber (the object named "Bobber" that water detects), line, power
+        /// slider and splash effects.
+        /// </summary>
+        private static FishingRod FishingRodPrefab()
+        {
+            FishingRod rod = Weapon<FishingRod>("Copper Fishing Rod");
+            GameObject bobber = Child(rod.gameObject, "Bobber");
+            bobber.AddComponent<CircleCollider2D>().isTrigger = true;
+            bobber.GetComponent<CircleCollider2D>().radius = 0.1f;
+            Set(rod, "_bobber", bobber.AddComponent<Bobber>());
+            Set(rod, "_bobberCurve", new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f)));
+            Set(rod, "_bobberStart", Child(rod.gameObject, "BobberStart").transform);
+            Set(rod, "_lineRenderer", Child(rod.gameObject, "Line").AddComponent<LineRenderer>());
+            Set(rod, "_catenary", Child(rod.gameObject, "Catenary").AddComponent<CatenaryLineRenderer>());
+            Set(rod, "_bobberHitWaterParticles", Engine.Prefab("Splash").AddComponent<ParticleSystem>());
+            Set(rod, "_waterDistortionParticles", Engine.Prefab("Ripples").AddComponent<ParticleSystem>());
+            Set(rod, "bobberHitWaterSound", AudioClip.Create("Splash", 1, 1, 44100, false));
+            Set(rod, "pullFishSound", AudioClip.Create("Pull", 1, 1, 44100, false));
+            GameObject slider = Child(rod.gameObject, "PowerSlider", typeof(RectTransform));
+            Set(rod, "_powerSlider", slider.AddComponent<UnityEngine.UI.Slider>());
+            UnityEngine.UI.Image fill = Child(slider, "Fill", typeof(RectTransform)).AddComponent<UnityEngine.UI.Image>();
+            Set(rod, "_powerSliderFillImage", fill);
+            Set(rod, "_sliderImages", new List<UnityEngine.UI.Image> { fill });
+            return rod;
+        }
+
+        private static T Weapon<T>(string name) where T : Weapon
+        {
+            GameObject root = Engine.Prefab(name);
+            root.AddComponent<Animator>();
+            T item = root.AddComponent<T>();
+            Set(item, "_attackAnimation", new UnityEngine.AnimationClip { length = 0.4f });
+            return item;
+        }
+
+        private static GameObject Child(GameObject parent, string name, params System.Type[] components)
+        {
+            GameObject child = new GameObject(name, components);
+            child.transform.SetParent(parent.transform, false);
+            return child;
         }
 
     }

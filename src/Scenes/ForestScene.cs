@@ -12,7 +12,7 @@ namespace Wish
     /// A small wild area: a 30x12 data layer with ground on x 0-19 and a pond on x 20-29, the
     /// pond's water trigger with three fish spawners in it, GameManager with the tree, wood
     /// debris, forageable, fruit tree and forage chest prefabs, the scene's settings (a Forest
-    /// map), and the axe, scythe and fishing rod the player holds here. Art is blank.
+    /// map). Art is blank.
     /// </summary>
     public static class ForestScene
     {
@@ -38,8 +38,6 @@ namespace Wish
 
         public static void Build()
         {
-            BuildHeldItems();
-
             GameObject grid = new GameObject("Grid");
             GameObject layer = new GameObject("DataLayer");
             layer.transform.SetParent(grid.transform);
@@ -266,85 +264,6 @@ namespace Wish
             fish.followGround = false;
             Set(fish, "_avoidCollisionOnWander", false);
             return fish;
-        }
-
-        #endregion
-
-        #region Held items
-
-        /// <summary>
-        /// The axe, scythe and fishing rod, each registered at the path its item names. The farm
-        /// builds them too.
-        /// </summary>
-        public static void BuildHeldItems()
-        {
-            Axe axe = HeldPrefab<Axe>("Rusty Axe");
-            Set(axe, "_selection", Selection(axe.gameObject));
-            Set(axe, "_actionDelay", 0.2f);
-            Register(axe);
-
-            Scythe scythe = HeldPrefab<Scythe>("Scythe");
-            GameObject hitbox = Child(scythe.gameObject, "Hitbox");
-            BoxCollider2D blade = hitbox.AddComponent<BoxCollider2D>();
-            blade.isTrigger = true;
-            blade.size = new Vector2(1f, 1f);
-            DamageSource damage = hitbox.AddComponent<DamageSource>();
-            Set(damage, "_damageType", DamageType.Player);
-            Set(damage, "_hitType", HitType.Scythe);
-            Set(damage, "_damageRange", new Vector2(1f, 1f));
-            Set(damage, "_hitParticles", new List<GameObject>());
-            Set(scythe, "_hitbox", hitbox);
-            Register(scythe);
-
-            Register(FishingRodPrefab());
-        }
-
-        /// <summary>
-        /// The rod with its bobber (the object named "Bobber" that water detects), line, power
-        /// slider and splash effects.
-        /// </summary>
-        private static FishingRod FishingRodPrefab()
-        {
-            FishingRod rod = HeldPrefab<FishingRod>("Copper Fishing Rod");
-            GameObject bobber = Child(rod.gameObject, "Bobber");
-            bobber.AddComponent<CircleCollider2D>().isTrigger = true;
-            bobber.GetComponent<CircleCollider2D>().radius = 0.1f;
-            Set(rod, "_bobber", bobber.AddComponent<Bobber>());
-            Set(rod, "_bobberCurve", new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f)));
-            Set(rod, "_bobberStart", Child(rod.gameObject, "BobberStart").transform);
-            Set(rod, "_lineRenderer", Child(rod.gameObject, "Line").AddComponent<LineRenderer>());
-            Set(rod, "_catenary", Child(rod.gameObject, "Catenary").AddComponent<CatenaryLineRenderer>());
-            Set(rod, "_bobberHitWaterParticles", Particle("Splash"));
-            Set(rod, "_waterDistortionParticles", Particle("Ripples"));
-            Set(rod, "bobberHitWaterSound", Clip("Splash"));
-            Set(rod, "pullFishSound", Clip("Pull"));
-            GameObject slider = Child(rod.gameObject, "PowerSlider", typeof(RectTransform));
-            Set(rod, "_powerSlider", slider.AddComponent<Slider>());
-            Image fill = Child(slider, "Fill", typeof(RectTransform)).AddComponent<Image>();
-            Set(rod, "_powerSliderFillImage", fill);
-            Set(rod, "_sliderImages", new List<Image> { fill });
-            return rod;
-        }
-
-        private static T HeldPrefab<T>(string name) where T : Weapon
-        {
-            GameObject root = Engine.Prefab(name);
-            root.AddComponent<Animator>();
-            T item = root.AddComponent<T>();
-            Set(item, "_attackAnimation", new UnityEngine.AnimationClip { length = 0.4f });
-            return item;
-        }
-
-        private static GameObject Selection(GameObject parent)
-        {
-            GameObject selection = Child(parent, "Selection");
-            selection.AddComponent<SpriteRenderer>();
-            return selection;
-        }
-
-        private static void Register(UseItem useItem)
-        {
-            Resources.Register(PlayerScene.UseItemFolder + "/" + useItem.gameObject.name, useItem);
         }
 
         #endregion

@@ -16,8 +16,8 @@ namespace Wish
 
         /// <summary>
         /// Welcome (always, five planks), Plank Order (once the tool shed flag is set, two logs and the
-        /// QuestManager's plank quest) and Lynn's Thanks (once Lynn's relationship is 10 or more, a
-        /// mushroom).
+        /// QuestManager's plank quest), Lynn's Thanks (once Lynn's relationship is 10 or more, a
+        /// mushroom) and four letters of farm supplies once the house is placed.
         /// </summary>
         public static void RegisterMail()
         {
@@ -35,6 +35,24 @@ namespace Wish
             thanks.hasRelationshipRequirement = true;
             thanks.npcRelationship = new NPCRelationship { NPCname = "Lynn", relationship = 10 };
             Resources.Register("Mail Assets/LynnThanks", thanks);
+
+            // Once the house stands, the farm's supplies: seeds, fertilizer, the chest, crate,
+            // fences, wall, floor tiles and table to place, a tome and a loot bag.
+            Progress house = ScriptableObject.CreateInstance<Progress>();
+            house.name = "PlacedHouse";
+            house.progressID = "PlacedHouse";
+            foreach ((string name, List<ItemInfo> items) in new[]
+            {
+                ("FarmSupplies", new List<ItemInfo> { Info(10110, 1), Info(10990, 1), Info(12000, 10) }),
+                ("FarmFences", new List<ItemInfo> { Info(10112, 5), Info(10991, 5), Info(17000, 5) }),
+                ("FarmGifts", new List<ItemInfo> { Info(10003, 1), Info(18100, 1), Info(18001, 1) }),
+                ("FarmFertilizer", new List<ItemInfo> { Info(4501, 5) }),
+            })
+            {
+                MailAsset supplies = Letter(name, "XX, a few things for your new farm.", items);
+                supplies.worldProgressIDs.Add(house);
+                Resources.Register("Mail Assets/" + name, supplies);
+            }
         }
 
         private static MailAsset Letter(string name, string message, List<ItemInfo> items)

@@ -322,12 +322,8 @@ namespace Wish
             });
             Register(bag);
 
-            GameObject stick = Engine.Prefab("Stick");
-            stick.AddComponent<Animator>();
-            Tool tool = stick.AddComponent<Tool>();
-            Set(tool, "_attackAnimation", new UnityEngine.AnimationClip { length = 0.5f });
-            Register(tool);
-
+            // The farm's items and the tools.
+            FarmScene.BuildHeldItems();
             Register(DecorationScene.WishJarPrefab());
         }
 

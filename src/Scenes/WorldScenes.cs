@@ -334,6 +334,7 @@ namespace Wish
                     break;
             }
             WorldObjects.Build(name);
+            FarmScene.Build(name);
             BuildStory(name);
             StoryCutsceneScenes.Build(name);
         }

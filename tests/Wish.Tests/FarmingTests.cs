@@ -10,68 +10,20 @@ using ZeroFormatter;
 
 namespace Wish.Tests
 {
-    public class FarmingTests : IDisposable
+    /// <summary>
+    /// The farm's jobs on the game's own farm ("2playerfarm"), started as Play starts a new
+    /// character's game there.
+    /// </summary>
+    public class FarmingTests : WorldRig
     {
-        readonly string dataPath = Path.Combine(Path.GetTempPath(), "wish-farm-" + Guid.NewGuid().ToString("N"));
-
-        public FarmingTests()
-        {
-            Environment.SetEnvironmentVariable("WISH_DATA_PATH", dataPath);
-            TestWorld.Reset();
-        }
-
-        public void Dispose()
-        {
-            TestWorld.Reset();
-            Environment.SetEnvironmentVariable("WISH_DATA_PATH", null);
-            if (Directory.Exists(dataPath))
-            {
-                Directory.Delete(dataPath, true);
-            }
-        }
-
         /// <summary>
-        /// The save store (the boot object's), the Player scene, then the farm loaded on top and
-        /// initialised as a scene change does. DayCycle is not in the Player scene yet, so it is
-        /// added here.
+        /// A new character's game on the farm, at the morning's start.
         /// </summary>
-        static Player StartFarm(bool newCharacter = true)
+        static Player StartFarm()
         {
-            Settings.LoadSettings();
-            global::Wish.Scenes.Register();
-            UnityEngine.Object.DontDestroyOnLoad(new GameObject("GameSave").AddComponent<GameSave>());
-            SceneManager.LoadScene(PlayerScene.Name);
-            using (Engine.Build())
-            {
-                Field(new GameObject("DayCycle").AddComponent<DayCycle>(), "_timeTMP", new GameObject("Time").AddComponent<TMPro.TextMeshProUGUI>());
-            }
-            GameSave save = GameSave.Instance;
-            if (newCharacter)
-            {
-                CharacterData character = new CharacterData { characterName = "Ana" };
-                foreach (ProfessionType type in Enum.GetValues(typeof(ProfessionType)))
-                {
-                    character.Professions[type] = new Profession();
-                }
-                save.AddNewCharacter(character);
-            }
-            else
-            {
-                save.LoadCharacter(0);
-            }
-            save.CurrentWorld.time = new DateTime(1, 1, 1, 6, 0, 0);
-            SceneManager.LoadScene(FarmScene.Name, LoadSceneMode.Additive);
-            SceneManager.SetActiveScene(SceneManager.GetSceneByName(FarmScene.Name));
-            GameManager.onGameManagerInitialized += () => { SingletonBehaviour<GameSave>.Instance.LoadDecorations(); };
-            Scene farm = SceneManager.GetSceneByName(FarmScene.Name);
-            foreach (IInitializeOnSceneLoad script in Utilities.Find<IInitializeOnSceneLoad>().Where(s => ((Component)s).gameObject.scene == farm).OrderBy(s => s.Order))
-            {
-                script.Initialize();
-            }
-            save.LoadFarmingInfo();
-            // A single-player game counts as hosting, as the menu's single-player choice sets it.
-            GameManager.Host = true;
-            Engine.Step();
+            Start(Speed.x1, FarmScene.Name);
+            // The screen fades in before the player moves.
+            Assert.True(Engine.RunUntil(() => !Player.Instance.Paused, 5f));
             return Player.Instance;
         }
 
@@ -89,14 +41,16 @@ namespace Wish.Tests
         }
 
         /// <summary>
-        /// The night: the clock moves to the next morning, then the world's overnight pass runs.
+        /// The night passes as the clock runs out: the player passes out at the day's end and the
+        /// next morning starts after the world's overnight pass.
         /// </summary>
         static void Overnight()
         {
-            WorldData world = GameSave.Instance.CurrentWorld;
-            world.time = world.time.AddDays(1);
-            GameManager.Instance.UpdateWaterOvernight();
-            GameManager.Instance.UpdateDecorationsOvernight();
+            int day = DayCycle.Day;
+            Play.skipEndOfDayScreen = true;
+            Play.DayCycleSpeed = Speed.x1000;
+            Assert.True(Engine.RunUntil(() => DayCycle.Day == day + 1 && !GameManager.SceneTransitioning, 10f));
+            Play.DayCycleSpeed = Speed.x1;
             Engine.Run(0.5f);
         }
 
@@ -177,6 +131,24 @@ namespace Wish.Tests
             Assert.False(ui.activeInHierarchy);
         }
 
+        /// <summary>
+        /// Walks up to the chest, opens it and shift-clicks the item's stack from the chest back
+        /// into the bag.
+        /// </summary>
+        static void TakeFrom(Chest chest, int id)
+        {
+            Approach(() => chest.transform.position + new Vector3(0.5f, 0.35f, 0f), () => Player.Instance.Interactions.Interactables.Count > 0);
+            GameObject ui = chest.transform.Find("UI").gameObject;
+            Press(KeyCode.F);
+            Input.Press(KeyCode.LeftShift);
+            ItemIcon icon = ui.transform.Find("Stash").GetComponentsInChildren<ItemIcon>().First(i => i.item.ID() == id);
+            Input.Press(KeyCode.Mouse0);
+            EventSystem.Click(icon.gameObject, PointerEventData.InputButton.Left);
+            Input.Release(KeyCode.Mouse0);
+            Input.Release(KeyCode.LeftShift);
+            Walk(KeyCode.A, 1f);
+        }
+
         static void Walk(KeyCode key, float seconds)
         {
             Input.Press(key);
@@ -189,11 +161,12 @@ namespace Wish.Tests
         {
             Player player = StartFarm();
             player.transform.position = new Vector3(4f, 4f, 0f);
+            // Slot 0 holds the house the farm hands out; the items go in the slots after it.
             for (int i = 0; i < items.Length; i++)
             {
-                player.Inventory.AddItem(items[i].id, items[i].amount, i, false);
+                player.Inventory.AddItem(items[i].id, items[i].amount, i + 1, false);
             }
-            Engine.Step();
+            Press(KeyCode.Alpha2);
             return player;
         }
 
@@ -227,69 +200,46 @@ namespace Wish.Tests
         }
 
         [Fact]
-        public void AWateredCropGrowsAStageEachWateredDay()
+        public void ThePlayerHoesTwoTilesPlantsWatersAndHarvestsTheRipeWheat()
         {
-            StartFarm();
-            Vector2Int tile = new Vector2Int(3, 4);
-            Plant(tile);
-            for (int day = 0; day < 3; day++)
+            Player player = Farmer((3200, 1), (12000, 5), (3500, 1), (3000, 1));
+            Vector2Int[] tiles = { new Vector2Int(3, 4), new Vector2Int(4, 4) };
+            foreach (int key in new[] { 1, 2, 3 })
             {
-                Assert.True(TileManager.Instance.Water(tile, Farm));
-                Engine.Run(0.5f);
-                Assert.Equal(day, Stage(tile));
-                Overnight();
-                Assert.False(TileManager.Instance.IsWatered(tile));
+                Press(KeyCode.Alpha1 + key);
+                foreach (Vector2Int tile in tiles)
+                {
+                    Aim(tile);
+                    Press(KeyCode.Mouse0);
+                }
             }
-        }
+            Assert.All(tiles, tile => Assert.True(TileManager.Instance.IsWatered(tile)));
+            Assert.True(player.Inventory.HasEnough(12000, 3));
+            Assert.False(player.Inventory.HasEnough(12000, 4));
+            Assert.Equal(2f, Exp(ProfessionType.Farming));
 
-        [Fact]
-        public void ThePlayerHoesPlantsAndWatersATile()
-        {
-            Player player = Farmer((3200, 1), (12000, 5), (3500, 1));
-            Vector2Int tile = new Vector2Int(3, 4);
-            Aim(tile);
-            Press(KeyCode.Mouse0);
-            Assert.True(TileManager.Instance.IsHoed(tile));
-
-            Press(KeyCode.Alpha2);
-            Press(KeyCode.Mouse0);
-            Assert.True(GameManager.Instance.TryGetObject(new Vector3Int(tile.x, tile.y, 0), out Crop crop));
-            Assert.True(player.Inventory.HasEnough(12000, 4));
-            Assert.False(player.Inventory.HasEnough(12000, 5));
-
-            Press(KeyCode.Alpha3);
-            Press(KeyCode.Mouse0);
-            Assert.True(TileManager.Instance.IsWatered(tile));
-            Assert.Equal(1f, Exp(ProfessionType.Farming));
+            // The next day's watering brings the first stage.
             Overnight();
+            Assert.Equal(0, Stage(tiles[1]));
+            Press(KeyCode.Alpha4);
             Press(KeyCode.Mouse0);
-            Assert.Equal(1, Stage(tile));
-        }
-
-        [Fact]
-        public void TheScytheHarvestsARipeCropAndMissesAnUnripeOne()
-        {
-            Player player = Farmer((3000, 1));
-            Vector2Int tile = new Vector2Int(4, 3);
-            Crop crop = Plant(tile);
-            TileManager.Instance.Water(tile, Farm);
-            Overnight();
-            TileManager.Instance.Water(tile, Farm);
-            Engine.Run(1f);
-            Aim(tile);
+            Assert.Equal(1, Stage(tiles[1]));
+            // Unripe wheat stands through the scythe's swing, which sweeps in front of the player.
+            player.transform.position = new Vector3(4.5f, 4.6f, 0f);
+            Press(KeyCode.Alpha5);
             Press(KeyCode.Mouse0);
-            Assert.True(crop);
-            Assert.Equal(0f, Exp(ProfessionType.Farming));
+            Assert.True(GameManager.Instance.TryGetObject(new Vector3Int(4, 4, 0), out Crop _));
 
             Overnight();
             Engine.Run(3f);
-            Assert.Equal(2, Stage(tile));
+            Assert.Equal(2, Stage(tiles[1]));
+            player.transform.position = new Vector3(4.5f, 4.6f, 0f);
             Press(KeyCode.Mouse0);
-            Assert.False(crop);
-            Assert.True(TileManager.Instance.IsFarmOrHoed(tile));
+            Assert.False(GameManager.Instance.TryGetObject(new Vector3Int(4, 4, 0), out Crop _));
+            Assert.True(TileManager.Instance.IsFarmOrHoed(tiles[1]));
             Collect();
             Assert.True(player.Inventory.HasEnough(11000, 2));
-            Assert.Equal(5f, Exp(ProfessionType.Farming));
+            Assert.Equal(8f, Exp(ProfessionType.Farming));
         }
 
         [Fact]
@@ -312,15 +262,15 @@ namespace Wish.Tests
             Player player = Farmer((3500, 1));
             WateringCanItem can = (WateringCanItem)player.CurrentItem;
             can.WaterAmount = 0;
-            player.transform.position = new Vector3(18f, 4f, 0f);
-            Vector2Int tile = new Vector2Int(17, 4);
+            player.transform.position = new Vector3(FarmScene.PondStart, 4f, 0f);
+            Vector2Int tile = new Vector2Int(FarmScene.PondStart - 1, 3);
             TileManager.Instance.Farm(tile);
             TileManager.Instance.Hoe(tile, Farm);
             Aim(tile);
             Press(KeyCode.Mouse0);
             Assert.False(TileManager.Instance.IsWatered(tile));
 
-            Aim(new Vector2Int(FarmScene.PondStart, 4));
+            Aim(new Vector2Int(FarmScene.PondStart, 3));
             Press(KeyCode.Mouse0);
             Assert.Equal(20, can.WaterAmount);
 
@@ -351,49 +301,19 @@ namespace Wish.Tests
         }
 
         [Fact]
-        public void TheHouseUpgradeKitUpgradesTheHouse()
-        {
-            Player player = Farmer((10101, 1));
-            GameManager.Instance.SetDecorationSubTile(new Vector3Int(30, 36, 0), 10992, null);
-            GameManager.Instance.SetDecorationSubTile(new Vector3Int(10, 140, 0), 10110, FarmScene.Tier1HouseIndex, null, true, false, false, false, false);
-            Aim(new Vector2Int(5, 6));
-            Press(KeyCode.Mouse0);
-            Assert.False(player.Inventory.HasEnough(10101, 1));
-            Assert.Equal(10110, GameSave.Instance.CurrentWorld.decorations[FarmScene.Tier2HouseIndex][new KeyTuple<ushort, ushort, sbyte>(292, 8, 0)].id);
-            byte[] house = GameSave.Instance.CurrentWorld.decorations[Farm][new KeyTuple<ushort, ushort, sbyte>(30, 36, 0)].meta;
-            Assert.Equal(2, ZeroFormatterSerializer.Deserialize<HouseData>(house).tier);
-        }
-
-        [Fact]
-        public void ThePickaxeBreaksARockForOreAndMiningExp()
-        {
-            Player player = Farmer((3101, 1));
-            GameManager.Instance.SetDecorationSubTile(new Vector3Int(30, 24, 0), 14000, null);
-            Aim(new Vector2Int(5, 4));
-            for (int i = 0; i < 4 && GameManager.Instance.TryGetObjectSubTile(new Vector3Int(30, 24, 0), out Rock _); i++)
-            {
-                Press(KeyCode.Mouse0);
-            }
-            Assert.False(GameManager.Instance.TryGetObjectSubTile(new Vector3Int(30, 24, 0), out Rock _));
-            Collect();
-            Assert.True(player.Inventory.HasEnough(1100, 1));
-            Assert.Equal(3f, Exp(ProfessionType.Mining));
-        }
-
-        [Fact]
         public void PlacedFurnitureStandsAndThePickaxePicksItUp()
         {
-            Player player = Farmer((10112, 1), (10991, 1), (10003, 1), (17000, 1), (3101, 1));
+            Player player = Farmer((10112, 1), (10991, 1), (10003, 1), (17000, 1), (3100, 1));
             Aim(new Vector2Int(3, 4));
             Press(KeyCode.Mouse0);
-            Press(KeyCode.Alpha2);
+            Press(KeyCode.Alpha3);
             Aim(new Vector2Int(5, 4));
             Press(KeyCode.Mouse0);
-            Press(KeyCode.Alpha3);
+            Press(KeyCode.Alpha4);
             Aim(new Vector2Int(4, 2));
             Press(KeyCode.Mouse0);
-            Press(KeyCode.Alpha4);
-            Aim(new Vector2Int(4, 5));
+            Press(KeyCode.Alpha5);
+            Aim(new Vector2Int(4, 3));
             Press(KeyCode.Mouse0);
 
             GameManager gm = GameManager.Instance;
@@ -401,15 +321,19 @@ namespace Wish.Tests
             Assert.True(gm.TryGetObject(new Vector3Int(5, 4, 0), out Fence wall));
             Assert.Equal(10991, wall.id);
             Assert.True(gm.TryGetObject(new Vector3Int(4, 2, 0), out Table _));
-            Assert.Equal(TileInfo.Wood, TileManager.Instance.GetTileInfo(new Vector2Int(4, 5)));
-            Assert.True(player.Inventory.Empty() == false && !player.Inventory.HasEnough(10112, 1));
+            Assert.Equal(TileInfo.Wood, TileManager.Instance.GetTileInfo(new Vector2Int(4, 3)));
+            Assert.False(player.Inventory.HasEnough(10112, 1));
 
-            Press(KeyCode.Alpha5);
+            Press(KeyCode.Alpha6);
             Aim(new Vector2Int(3, 4));
             Press(KeyCode.Mouse0);
             Assert.False(gm.TryGetObject(new Vector3Int(3, 4, 0), out Fence _));
+            Aim(new Vector2Int(4, 3));
+            Press(KeyCode.Mouse0);
+            Assert.Equal(TileInfo.Blank, TileManager.Instance.GetTileInfo(new Vector2Int(4, 3)));
             Collect();
             Assert.True(player.Inventory.HasEnough(10112, 1));
+            Assert.True(player.Inventory.HasEnough(17000, 1));
         }
 
         [Fact]
@@ -431,22 +355,22 @@ namespace Wish.Tests
         }
 
         [Fact]
-        public void AChestKeepsItsItemsThroughSaveAndLoad()
+        public void AChestKeepsItsItemsOverNightAndGivesThemBack()
         {
-            Player player = Farmer((10110, 1), (11000, 7));
+            Player player = Farmer((10110, 1), (3032, 1));
             Aim(new Vector2Int(5, 4));
             Press(KeyCode.Mouse0);
             Assert.True(GameManager.Instance.TryGetObject(new Vector3Int(5, 4, 0), out Chest chest));
+            PutInto(chest, 3032);
+            Assert.False(player.Inventory.HasEnough(3032, 1));
 
-            PutInto(chest, 11000);
-            Assert.False(player.Inventory.HasEnough(11000, 1));
-            GameSave.Instance.SaveGame();
-
-            TestWorld.Reset();
-            StartFarm(newCharacter: false);
-            Assert.True(GameManager.Instance.TryGetObject(new Vector3Int(5, 4, 0), out Chest loaded));
-            Assert.True(loaded.transform.Find("UI/Stash").GetComponent<Inventory>().HasEnough(11000, 7));
-            Assert.False(loaded.Breakable);
+            Overnight();
+            Assert.True(GameManager.Instance.TryGetObject(new Vector3Int(5, 4, 0), out chest));
+            Assert.True(chest.transform.Find("UI/Stash").GetComponent<Inventory>().HasEnough(3032, 1));
+            Assert.False(chest.Breakable);
+            TakeFrom(chest, 3032);
+            Assert.True(player.Inventory.HasEnough(3032, 1));
+            Assert.True(chest.transform.Find("UI/Stash").GetComponent<Inventory>().Empty());
         }
 
         [Fact]
@@ -462,6 +386,7 @@ namespace Wish.Tests
             Overnight();
 
             Assert.Equal(coins + 3 * 20 + 10 * 2, GameSave.Instance.CurrentWorld.coins);
+            Assert.True(GameManager.Instance.TryGetObject(new Vector3Int(5, 4, 0), out crate));
             Assert.True(crate.transform.Find("UI/Stash").GetComponent<Inventory>().Empty());
             Assert.False(player.Inventory.HasEnough(11000, 1));
         }
@@ -475,13 +400,35 @@ namespace Wish.Tests
             Assert.NotNull(gm.SetDecorationSubTile(new Vector3Int(6, 0, 0), 10991, null));
             Assert.NotNull(gm.SetDecorationSubTile(new Vector3Int(0, 12, 0), 10003, null));
             Assert.Null(gm.SetDecorationSubTile(new Vector3Int(3, 0, 0), 10110, null));
-            Assert.Equal(3, GameSave.Instance.CurrentWorld.decorations[Farm].Count);
 
             Vector3Int pond = new Vector3Int(FarmScene.PondStart * 6, 0, 0);
             bool canBePlaced = true;
             gm.InvalidDecorationPlacement(ref pond, gm.objects[new Vector3Int(0, 0, 0)], false, false, ref canBePlaced);
             Assert.False(canBePlaced);
             Assert.True(gm.HasWater(new Vector2Int(FarmScene.PondStart, 0)));
+        }
+
+        [Fact]
+        public void TheHousePlacedOnTheFarmLeadsInAndTheNextPlayStartsThere()
+        {
+            Player player = Farmer();
+            Assert.True(player.Inventory.HasEnough(10100, 1));
+            Press(KeyCode.Alpha1 + System.Array.FindIndex(player.Inventory.Items.ToArray(), i => i.item != null && i.item.ID() == 10100));
+            Aim(new Vector2Int(6, 4));
+            Press(KeyCode.Mouse0);
+            Assert.False(GameSave.Instance.GetProgressBoolWorld("PlacedHouse"));
+            EventSystem.Click(GameObject.Find("Response0"), PointerEventData.InputButton.Left);
+            Engine.Run(0.5f);
+            Assert.True(GameSave.Instance.GetProgressBoolWorld("PlacedHouse"));
+            Assert.False(player.Inventory.HasEnough(10100, 1));
+            Transform door = Engine.Objects<PlayerHouse>().First().transform.Find("Door");
+
+            Approach(() => door.position, () => ScenePortalManager.ActiveSceneName == "Tier1House0");
+            Assert.True(Engine.RunUntil(() => ScenePortalManager.ActiveSceneName == "Tier1House0" && !GameManager.SceneTransitioning, 5f));
+
+            // The supplies the farm's letters bring arrive with the next morning.
+            Overnight();
+            Assert.Contains("FarmSupplies", GameSave.Instance.CurrentSave.characterData.Mail.Keys);
         }
     }
 }

@@ -205,7 +205,7 @@ namespace Wish.Tests
         {
             Inventory.AddItem(3100, 1);
             Engine.Step();
-            Tool tool = Assert.IsType<Tool>(Player.Instance.UseItem);
+            Tool tool = Assert.IsAssignableFrom<Tool>(Player.Instance.UseItem);
             int uses = 0;
             UnityEngine.Events.UnityAction<Vector2, byte[]> count = (offset, meta) => uses++;
             Player.useEvent += count;
@@ -232,7 +232,7 @@ namespace Wish.Tests
 
             Key(KeyCode.Alpha2);
             Assert.Equal(1, Player.Instance.ItemIndex);
-            Tool tool = Assert.IsType<Tool>(Player.Instance.UseItem);
+            Tool tool = Assert.IsAssignableFrom<Tool>(Player.Instance.UseItem);
 
             OpenInventory();
             Input.Press(KeyCode.Mouse0);

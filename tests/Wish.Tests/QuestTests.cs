@@ -184,11 +184,6 @@ namespace Wish.Tests
         public void ABrambleCutDownCountsForTheQuestAndStaysGoneWhenTheTownLoadsAgain()
         {
             QuestList.StartQuest("ClearTheBrambleQuest");
-            // The scythe, whose prefab the farm and forest register.
-            using (Engine.Build())
-            {
-                ForestScene.BuildHeldItems();
-            }
             Player.Instance.Inventory.AddItem(ItemDatabase.GetItemData(3000).GenerateItem(), 1, true);
             Transform bramble = GameObject.Find("Bramble").transform;
             Player.Instance.transform.position = bramble.position + new Vector3(-1f, 0f, 0f);
