@@ -203,7 +203,8 @@ namespace Wish.Tests
         public void ThePlayerHoesTwoTilesPlantsWatersAndHarvestsTheRipeWheat()
         {
             Player player = Farmer((3200, 1), (12000, 5), (3500, 1), (3000, 1));
-            Vector2Int[] tiles = { new Vector2Int(3, 4), new Vector2Int(4, 4) };
+            // Tiles a row and a half below the player's feet, in reach (tile rows are √2 high).
+            Vector2Int[] tiles = { new Vector2Int(3, 1), new Vector2Int(4, 1) };
             foreach (int key in new[] { 1, 2, 3 })
             {
                 Press(KeyCode.Alpha1 + key);
@@ -225,17 +226,19 @@ namespace Wish.Tests
             Press(KeyCode.Mouse0);
             Assert.Equal(1, Stage(tiles[1]));
             // Unripe wheat stands through the scythe's swing, which sweeps in front of the player.
-            player.transform.position = new Vector3(4.5f, 4.6f, 0f);
+            player.transform.position = new Vector3(4.5f, 0.5f, 0f);
+            Aim(tiles[1]);
             Press(KeyCode.Alpha5);
             Press(KeyCode.Mouse0);
-            Assert.True(GameManager.Instance.TryGetObject(new Vector3Int(4, 4, 0), out Crop _));
+            Assert.True(GameManager.Instance.TryGetObject(new Vector3Int(4, 1, 0), out Crop _));
 
             Overnight();
             Engine.Run(3f);
             Assert.Equal(2, Stage(tiles[1]));
-            player.transform.position = new Vector3(4.5f, 4.6f, 0f);
+            player.transform.position = new Vector3(4.5f, 0.5f, 0f);
+            Aim(tiles[1]);
             Press(KeyCode.Mouse0);
-            Assert.False(GameManager.Instance.TryGetObject(new Vector3Int(4, 4, 0), out Crop _));
+            Assert.False(GameManager.Instance.TryGetObject(new Vector3Int(4, 1, 0), out Crop _));
             Assert.True(TileManager.Instance.IsFarmOrHoed(tiles[1]));
             Collect();
             Assert.True(player.Inventory.HasEnough(11000, 2));
