@@ -9,8 +9,8 @@ namespace Wish
     /// <summary>
     /// The farm's ground on "2playerfarm" (a 26x19 data layer: farmable ground on x 0-21, a pond on
     /// x 22-25; the four BottomLayer tilemaps TileManager finds by name, TileManager, the decoration
-    /// prefabs the placing jobs spawn, a well by the field and the quest's wilted sprout); and, in
-    /// the Player scene, the held items of the farm's items and tools.
+    /// prefabs the placing jobs spawn, a well by the field and the quest's wilted sprout), the way
+    /// out of the house; and, in the Player scene, the held items of the farm's items and tools.
     /// </summary>
     public static class FarmScene
     {
@@ -27,6 +27,11 @@ namespace Wish
 
         public static void Build(string name)
         {
+            if (name == "Tier1House0")
+            {
+                // The way out of the first player's house, back to the farm by the house's door.
+                Set(WorldScenes.Portal("HouseExit", new Vector2(48, 60), Name, Vector2.zero), "_playerHousePortal", true);
+            }
             if (name != Name)
             {
                 return;

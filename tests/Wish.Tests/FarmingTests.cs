@@ -412,7 +412,7 @@ namespace Wish.Tests
         }
 
         [Fact]
-        public void TheHousePlacedOnTheFarmLeadsInAndTheNextPlayStartsThere()
+        public void TheHousePlacedOnTheFarmLeadsInAndOutAndBringsTheSupplyLetters()
         {
             Player player = Farmer();
             Assert.True(player.Inventory.HasEnough(10100, 1));
@@ -428,6 +428,9 @@ namespace Wish.Tests
 
             Approach(() => door.position, () => ScenePortalManager.ActiveSceneName == "Tier1House0");
             Assert.True(Engine.RunUntil(() => ScenePortalManager.ActiveSceneName == "Tier1House0" && !GameManager.SceneTransitioning, 5f));
+            Transform exit = GameObject.Find("HouseExit").transform;
+            Approach(() => exit.position, () => ScenePortalManager.ActiveSceneName == FarmScene.Name);
+            Assert.True(Engine.RunUntil(() => ScenePortalManager.ActiveSceneName == FarmScene.Name && !GameManager.SceneTransitioning, 5f));
 
             // The supplies the farm's letters bring arrive with the next morning.
             Overnight();

@@ -11,16 +11,20 @@ using Xunit;
 namespace Wish.Tests
 {
     /// <summary>
-    /// The player's jobs, played in the "Player" scene with the small "PlayerTest" area loaded
-    /// next to it, as StartGame loads the player and then an area.
+    /// The player's jobs, played in town after a new character's game starts there.
     /// </summary>
-    public class PlayerTests : PlayerSceneTest
+    public class PlayerTests : WorldRig
     {
-        public PlayerTests() : base(PlayerScene.TestName)
+        public PlayerTests()
         {
+            Start(Speed.x1);
+            // The screen fades in before the player moves.
+            Engine.RunUntil(() => !Player.Instance.Paused, 5f);
         }
 
         static PlayerInventory Inventory => Player.Instance.Inventory;
+
+        static CharacterData character => GameSave.Instance.CurrentSave.characterData;
 
         static ItemIcon Carried => global::Wish.Inventory.CurrentItemIcon;
 
