@@ -226,7 +226,7 @@ namespace Wish
                     {
                         DayEnd();
                     }
-                    else
+                    else if (!DayEnding)
                     {
                         Time = new DateTime(previousDay.Year, previousDay.Month, previousDay.Day, 23, 50, 0,
                             DateTimeKind.Utc).ToUniversalTime();

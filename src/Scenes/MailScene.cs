@@ -44,7 +44,7 @@ namespace Wish
             foreach ((string name, List<ItemInfo> items) in new[]
             {
                 ("FarmSupplies", new List<ItemInfo> { Info(10110, 1), Info(10990, 1), Info(12000, 10) }),
-                ("FarmFences", new List<ItemInfo> { Info(10112, 5), Info(10991, 5), Info(17000, 5) }),
+                ("FarmFences", new List<ItemInfo> { Info(10112, 5), Info(17000, 5), Info(10991, 5) }),
                 ("FarmGifts", new List<ItemInfo> { Info(10003, 1), Info(18100, 1), Info(18001, 1) }),
                 ("FarmFertilizer", new List<ItemInfo> { Info(4501, 5) }),
             })

@@ -47,8 +47,12 @@ namespace Wish.Tests
         static void Overnight()
         {
             int day = DayCycle.Day;
-            Play.skipEndOfDayScreen = true;
             Play.DayCycleSpeed = Speed.x1000;
+            Assert.True(Engine.RunUntil(() => Player.Instance.Sleeping, 10f));
+            Engine.Run(1f);
+            Input.Press(KeyCode.Space);
+            Engine.Step();
+            Input.Release(KeyCode.Space);
             Assert.True(Engine.RunUntil(() => DayCycle.Day == day + 1 && !GameManager.SceneTransitioning, 10f));
             Play.DayCycleSpeed = Speed.x1;
             Engine.Run(0.5f);
