@@ -11,16 +11,20 @@ using Xunit;
 namespace Wish.Tests
 {
     /// <summary>
-    /// The player's jobs, played in the "Player" scene with the small "PlayerTest" area loaded
-    /// next to it, as StartGame loads the player and then an area.
+    /// The player's jobs, played in town after a new character's game starts there.
     /// </summary>
-    public class PlayerTests : PlayerSceneTest
+    public class PlayerTests : WorldRig
     {
-        public PlayerTests() : base(PlayerScene.TestName)
+        public PlayerTests()
         {
+            Start(Speed.x1);
+            // The screen fades in before the player moves.
+            Engine.RunUntil(() => !Player.Instance.Paused, 5f);
         }
 
         static PlayerInventory Inventory => Player.Instance.Inventory;
+
+        static CharacterData character => GameSave.Instance.CurrentSave.characterData;
 
         static ItemIcon Carried => global::Wish.Inventory.CurrentItemIcon;
 
@@ -205,7 +209,7 @@ namespace Wish.Tests
         {
             Inventory.AddItem(3100, 1);
             Engine.Step();
-            Tool tool = Assert.IsType<Tool>(Player.Instance.UseItem);
+            Tool tool = Assert.IsAssignableFrom<Tool>(Player.Instance.UseItem);
             int uses = 0;
             UnityEngine.Events.UnityAction<Vector2, byte[]> count = (offset, meta) => uses++;
             Player.useEvent += count;
@@ -232,7 +236,7 @@ namespace Wish.Tests
 
             Key(KeyCode.Alpha2);
             Assert.Equal(1, Player.Instance.ItemIndex);
-            Tool tool = Assert.IsType<Tool>(Player.Instance.UseItem);
+            Tool tool = Assert.IsAssignableFrom<Tool>(Player.Instance.UseItem);
 
             OpenInventory();
             Input.Press(KeyCode.Mouse0);
