@@ -321,7 +321,7 @@ namespace Wish.Tests
             Assert.True(RunBothUntil(second, () => Panels().Length == 2));
             Assert.Single(NetworkManager.Instance.Networker.Players, p => !p.IsHost);
             // The joiner's own panel follows the host's; each button holds a label of its name.
-            Send(second, "wait 0.5", "look", "click Ready 3");
+            Send(second, "wait 0.5", "look", "click Ready 2");
             Assert.True(RunBothUntil(second, () => Panels().Any(p => !p.networkObject.IsOwner && p.networkObject.ready)), Printed(second));
 
             // Every panel ready starts the host's game, and the joiner's with it.
