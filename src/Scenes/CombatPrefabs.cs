@@ -130,12 +130,12 @@ namespace Wish
         /// <summary>
         /// The spell items' ids, as the spell selection lists them.
         /// </summary>
-        public const int Lightning = 301, ArcaneExplosion = 302, Earthquake = 303, Fire = 304, Fireball = 305, RainCloud = 306;
+        public const int FireBeam = 301, Vaccuumulus = 302, RainCloud = 303, ChainLightning = 304, Fireball = 305, Earthquake = 306;
 
         /// <summary>
-        /// The plain sword's id.
+        /// The plain sword's and the copper sword's ids.
         /// </summary>
-        public const int Sword = 100;
+        public const int Sword = 100, CopperSword = 4000;
 
         /// <summary>
         /// The Player scene's combat parts: the player's base health and mana, the skill stats the player reads, the skill tree in
@@ -160,7 +160,29 @@ namespace Wish
             Set(title, "_text", Text(hint.transform, "Text"));
             Set(help, "_notificationPrefab", title);
             UnityEngine.Object.FindObjectOfType<Prefabs>().stunParticles = Engine.Prefab("StunParticles");
+            SpellSlots(ui);
             BuildUseItems();
+        }
+
+        /// <summary>
+        /// The two spell slots on the HUD (keys Z and X), each with the dropdown of the six spells
+        /// that opens while the slot is hovered; a learned spell's row puts it in the slot.
+        /// </summary>
+        static void SpellSlots(Transform ui)
+        {
+            GameObject bar = Child(ui, "SpellBar");
+            ItemImage option = SceneFields.ItemImagePrefab();
+            option.gameObject.name = "SpellOption";
+            option.gameObject.AddComponent<CanvasGroup>();
+            for (int slot = 1; slot <= 2; slot++)
+            {
+                ItemImage image = UnityEngine.Object.Instantiate(SceneFields.ItemImagePrefab(), bar.transform);
+                image.gameObject.name = "SpellSlot" + slot;
+                SpellSelection selection = Child(bar.transform, "SpellSelection" + slot).AddComponent<SpellSelection>();
+                Set(selection, "spellImage", image);
+                Set(selection, "spellSlot", slot);
+                Set(selection, "spellSelectionPrefab", option);
+            }
         }
 
         /// <summary>
@@ -170,7 +192,8 @@ namespace Wish
         static void BuildUseItems()
         {
             Register(Sword, SwordItem());
-            Register(Lightning, Spell<LightningSpell>(15, spell =>
+            Register(CopperSword, SwordItem());
+            Register(ChainLightning, Spell<LightningSpell>(15, spell =>
             {
                 Set(spell, "_fire", FirePiece("LightningPiece", true));
                 Set(spell, "_fireParticles", Particles("LightningParticles"));
@@ -179,9 +202,9 @@ namespace Wish
                     Set(spell, field, new[] { BlankSprite() });
                 }
             }));
-            Register(ArcaneExplosion, Spell<ArcaneExplosionSpell>(15, spell => Set(spell, "_explosionPrefab", Explosion())));
+            Register(Vaccuumulus, Spell<ArcaneExplosionSpell>(15, spell => Set(spell, "_explosionPrefab", Explosion())));
             Register(Earthquake, Spell<EarthquakeSpell>(15, spell => Set(spell, "earthSpike", Earthspike())));
-            Register(Fire, Spell<FireSpell>(20, spell =>
+            Register(FireBeam, Spell<FireSpell>(20, spell =>
             {
                 Set(spell, "_fire", FirePiece("FirePiece", false));
                 Set(spell, "_fireParticles", Particles("FireParticles"));

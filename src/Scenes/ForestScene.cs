@@ -9,15 +9,20 @@ using static Wish.SceneFields;
 namespace Wish
 {
     /// <summary>
-    /// A small wild area: a 30x12 data layer with ground on x 0-19 and a pond on x 20-29, the
-    /// pond's water trigger with three fish spawners in it, GameManager with the tree, wood
-    /// debris, forageable, fruit tree and forage chest prefabs, the scene's settings (a Forest
-    /// map), and the axe, scythe and fishing rod the player holds here. Art is blank.
+    /// The wild areas' content: "Wilderness1" (a Forest map, through a portal at the farm's east
+    /// end) with a 30x12 data layer, ground on x 0-19 and a pond on x 20-29, the pond's water
+    /// trigger with three fish spawners, oak tree tiles, wood debris, a mushroom, fruit trees, a
+    /// forage chest, a breakable pot and a slime; and "Quarry" (a Mine map, through a portal at the town's west
+    /// end) with copper rocks on ore tiles and a slime. Every area holds their decoration prefabs,
+    /// their settings' tile data and pre-placed decorations, and the tree and ore tables the
+    /// overnight spawn reads. Art is blank.
     /// </summary>
     public static class ForestScene
     {
-        public const int BuildIndex = 7;
-        public const string Name = "Forest";
+        public const int BuildIndex = 19;
+        public const string Name = "Wilderness1";
+        public const int QuarryIndex = 18;
+        public const string QuarryName = "Quarry";
 
         public const int Width = 30;
         public const int Height = 12;
@@ -33,56 +38,151 @@ namespace Wish
         public const int ClaudeAppleTree = 16201;
         public const int ForageChest = 16405;
         public const int BreakablePot = 16410;
+        public const int CopperRock = 16100;
 
         public const string FishName = "Angel Fish";
 
-        public static void Build()
-        {
-            BuildHeldItems();
+        /// <summary>
+        /// Tiles (x, y) of the forest's oaks and the quarry's rocks; the forest's other
+        /// decorations stand on the tiles named in PrePlaced.
+        /// </summary>
+        public static readonly Vector2Int[] OakTiles = { new Vector2Int(5, 2), new Vector2Int(10, 2) };
+        public static readonly Vector2Int[] RockTiles = { new Vector2Int(3, 2), new Vector2Int(6, 2), new Vector2Int(9, 2) };
+        public static readonly Vector2Int Debris = new Vector2Int(5, 5), Mushroom = new Vector2Int(8, 5), FruitTree = new Vector2Int(11, 5), Chest = new Vector2Int(15, 5), Pot = new Vector2Int(18, 5);
 
+        /// <summary>
+        /// Where the player arrives in each area, and the enemy's spot.
+        /// </summary>
+        public static readonly Vector2 ForestArrival = new Vector2(1, 8), QuarryArrival = new Vector2(0, 6), SlimeSpot = new Vector2(10, 24);
+
+        /// <summary>
+        /// Adds the wild content to the area being built (called at the end of every area's build).
+        /// </summary>
+        public static void Build(string area)
+        {
+            GameManager gameManager = UnityEngine.Object.FindObjectOfType<GameManager>();
+            RegisterDecorations(gameManager);
+            AreaData(UnityEngine.Object.FindObjectOfType<SceneSettingsManager>());
+            FoliageTables();
+            switch (area)
+            {
+                case "2playerfarm":
+                    WorldScenes.Portal("ToWilderness", new Vector2(60, 10), Name, ForestArrival);
+                    break;
+                case "Town9":
+                    WorldScenes.Portal("ToQuarry", new Vector2(-60, 10), QuarryName, QuarryArrival);
+                    break;
+                case Name:
+                    BuildHeldItems();
+                    WorldScenes.Portal("ToFarm", new Vector2(-3, 8), "2playerfarm", new Vector2(57, 10));
+                    gameManager.dataLayer = DataLayer(Width, Height, PondStart);
+                    gameManager.dataTileSprite = Blank();
+                    BuildPond();
+                    Wild();
+                    break;
+                case QuarryName:
+                    WorldScenes.Portal("ToTown", new Vector2(-3, 6), "Town9", new Vector2(-57, 10));
+                    gameManager.dataLayer = DataLayer(Width, Height, Width);
+                    gameManager.dataTileSprite = Blank();
+                    Wild();
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// The decorations of the wild areas, which any area may place (the world's setup and the
+        /// overnight pass run wherever the player is).
+        /// </summary>
+        private static void RegisterDecorations(GameManager gameManager)
+        {
+            Dictionary<int, Decoration> prefabs = (Dictionary<int, Decoration>)typeof(GameManager).GetField("decorationPrefabs", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(gameManager);
+            prefabs[OakTree] = TreePrefab();
+            prefabs[WoodDebris] = WoodPrefab();
+            prefabs[RedMushroom] = ForageablePrefab();
+            prefabs[AppleTree] = ForageTreePrefab("Apple Tree", false);
+            prefabs[ClaudeAppleTree] = ForageTreePrefab("Claude's Apple Tree", true);
+            prefabs[ForageChest] = ForageChestPrefab();
+            prefabs[BreakablePot] = BreakablePotPrefab();
+            prefabs[CopperRock] = RockPrefab();
+        }
+
+        /// <summary>
+        /// The forest's and the quarry's settings: tile data (oak tiles, ore tiles) and the
+        /// decorations placed at the world's setup.
+        /// </summary>
+        private static void AreaData(SceneSettingsManager manager)
+        {
+            SceneSettings forest = manager.sceneDictionary[BuildIndex];
+            forest.dataTileMap = new Dictionary<Vector2Int, SerializedDataTile>();
+            foreach (Vector2Int tile in OakTiles)
+            {
+                forest.dataTileMap[tile] = new SerializedDataTile { treeType = TreeType.Oak, placementType = PlacementType.Ground };
+            }
+            forest.prePlacedDecorations.Add(Spot(Debris, WoodDebris));
+            forest.prePlacedDecorations.Add(Spot(Mushroom, RedMushroom));
+            forest.prePlacedDecorations.Add(Spot(FruitTree, AppleTree));
+            forest.prePlacedDecorations.Add(Spot(Chest, ForageChest));
+            forest.prePlacedDecorations.Add(Spot(Pot, BreakablePot));
+
+            SceneSettings quarry = manager.sceneDictionary[QuarryIndex];
+            quarry.dataTileMap = new Dictionary<Vector2Int, SerializedDataTile>();
+            foreach (Vector2Int tile in RockTiles)
+            {
+                quarry.dataTileMap[tile] = new SerializedDataTile { forageType = ForageType.Ore, placementType = PlacementType.Ground };
+            }
+        }
+
+        private static DecorationSpot Spot(Vector2Int tile, int id)
+        {
+            return new DecorationSpot { position = new Vector3Int(tile.x * GameManager.tileSize, tile.y * GameManager.tileSize, 0), id = id };
+        }
+
+        /// <summary>
+        /// Oak tiles grow oaks; ore tiles grow copper rocks.
+        /// </summary>
+        private static void FoliageTables()
+        {
+            FoliageManager foliage = UnityEngine.Object.FindObjectOfType<FoliageManager>();
+            if (!foliage)
+            {
+                return;
+            }
+            Set(foliage, "treeDecorations", new Dictionary<TreeType, int> { { TreeType.Oak, OakTree } });
+            Set(foliage, "forageables", new Dictionary<ForageType, RandomArray>
+            {
+                { ForageType.Ore, new RandomArray { drops = new List<Loot> { new Loot { drop = ItemDatabase.GetItemData(CopperRock), dropChance = 1, dropAmount = Vector2Int.one } } } }
+            });
+        }
+
+        private static Tilemap DataLayer(int width, int height, int pondStart)
+        {
             GameObject grid = new GameObject("Grid");
             GameObject layer = new GameObject("DataLayer");
             layer.transform.SetParent(grid.transform);
             Tilemap dataLayer = layer.AddComponent<Tilemap>();
-            for (int x = 0; x < Width; x++)
+            for (int x = 0; x < width; x++)
             {
-                for (int y = 0; y < Height; y++)
+                for (int y = 0; y < height; y++)
                 {
                     DataTile tile = ScriptableObject.CreateInstance<DataTile>();
-                    bool pond = x >= PondStart;
+                    bool pond = x >= pondStart;
                     tile.waterType = pond ? WaterType.Water : WaterType.None;
                     tile.placementType = pond ? PlacementType.None : PlacementType.Ground;
                     dataLayer.SetTile(new Vector3Int(x, y, 0), tile);
                 }
             }
+            return dataLayer;
+        }
 
-            GameManager gameManager = new GameObject("GameManager").AddComponent<GameManager>();
-            gameManager.dataLayer = dataLayer;
-            gameManager.dataTileSprite = Blank();
-            Set(gameManager, "decorationPrefabs", new Dictionary<int, Decoration>
-            {
-                { OakTree, TreePrefab() },
-                { WoodDebris, WoodPrefab() },
-                { RedMushroom, ForageablePrefab() },
-                { AppleTree, ForageTreePrefab("Apple Tree", false) },
-                { ClaudeAppleTree, ForageTreePrefab("Claude's Apple Tree", true) },
-                { ForageChest, ForageChestPrefab() },
-                { BreakablePot, BreakablePotPrefab() },
-            });
-
-            SceneSettingsManager sceneSettings = new GameObject("SceneSettingsManager").AddComponent<SceneSettingsManager>();
-            SceneSettings forest = ScriptableObject.CreateInstance<SceneSettings>();
-            forest.sceneName = Name;
-            forest.mapType = MapType.Forest;
-            sceneSettings.sceneDictionary[BuildIndex] = forest;
-            sceneSettings.sceneNameDictionary[Name] = forest;
-            sceneSettings.sceneIndexDictionary[Name] = BuildIndex;
-
-            PlaySettings playSettings = ScriptableObject.CreateInstance<PlaySettings>();
-            playSettings.spawnFish = true;
-            Set(new GameObject("PlaySettingsManager").AddComponent<PlaySettingsManager>(), "_playSettings", playSettings);
-
-            BuildPond();
+        /// <summary>
+        /// What a wild area holds besides its decorations: the tile manager a pickaxe reads, the
+        /// projectile manager enemies shoot through, and a slime north of the ground.
+        /// </summary>
+        private static void Wild()
+        {
+            new GameObject("TileManager").AddComponent<TileManager>();
+            CombatPrefabs.ProjectileManager(null);
+            UnityEngine.Object.Instantiate(CombatPrefabs.Enemy("Slime", 2001), SlimeSpot, Quaternion.identity);
         }
 
         /// <summary>
@@ -175,6 +275,21 @@ namespace Wish
         }
 
         /// <summary>
+        /// A copper rock: two hits of a pickaxe, one or two copper ore and mining EXP.
+        /// </summary>
+        private static Rock RockPrefab()
+        {
+            Rock rock = Prefab<Rock>("Copper Rock", new Vector2Int(6, 6));
+            Set(rock, "_health", 2f);
+            Set(rock, "_experience", 4f);
+            Set(rock, "_itemData", ItemDatabase.GetItemData(1100));
+            Set(rock, "_dropAmount", new Vector2Int(1, 2));
+            Set(rock, "_rockHitSound", Clip("Rock Hit"));
+            Set(rock, "_rockBreakSound", Clip("Rock Break"));
+            return rock;
+        }
+
+        /// <summary>
         /// A red mushroom picked by hand, back every night it is gone.
         /// </summary>
         private static Forageable ForageablePrefab()
@@ -196,7 +311,7 @@ namespace Wish
         {
             Forageable chest = Prefab<Forageable>("Forageable Chest", new Vector2Int(12, 6));
             chest.gameObject.AddComponent<Animator>();
-            Set(chest, "respawnRate", 0.25f);
+            Set(chest, "respawnRate", 1f);
             Set(chest, "collectionType", ForageCollectType.Chest);
             Set(chest, "pickupSound", Clip("Open"));
             Set(chest, "lootTable", new List<RandomArray> { Loot(2001, 1, 2) });

@@ -18,11 +18,9 @@ namespace Wish
             SceneManager.Register(PlayerScene.TestBuildIndex, PlayerScene.TestName, PlayerScene.BuildTestArea);
             SceneManager.Register(TownScene.BuildIndex, TownScene.Name, TownScene.Build);
             SceneManager.Register(WheatFieldScene.BuildIndex, WheatFieldScene.Name, WheatFieldScene.Build);
-            SceneManager.Register(ForestScene.BuildIndex, ForestScene.Name, ForestScene.Build);
             SceneManager.Register(RanchScene.BuildIndex, RanchScene.Name, RanchScene.Build);
             SceneManager.Register(FarmScene.BuildIndex, FarmScene.Name, FarmScene.Build);
             WorldScenes.Register();
-            SceneManager.Register(CombatScene.BuildIndex, CombatScene.Name, CombatScene.Build);
         }
     }
 }

@@ -336,6 +336,7 @@ namespace Wish
             WorldObjects.Build(name);
             BuildStory(name);
             StoryCutsceneScenes.Build(name);
+            ForestScene.Build(name);
         }
 
         /// <summary>

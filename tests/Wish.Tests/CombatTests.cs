@@ -10,14 +10,16 @@ using Xunit;
 namespace Wish.Tests
 {
     /// <summary>
-    /// Combat and spells, played in the "Player" scene with the "CombatTest" area (one enemy 10
-    /// units east) loaded next to it.
+    /// Combat and spells in the forest (Wilderness1), reached from the farm by its portal: the
+    /// slime north of the forest's ground.
     /// </summary>
-    public class CombatTests : PlayerSceneTest
+    public class CombatTests : IDisposable
     {
-        public CombatTests() : base(CombatScene.Name)
-        {
-        }
+        readonly ForestFixture forest = new ForestFixture();
+
+        public void Dispose() => forest.Dispose();
+
+        CharacterData character => forest.Character;
 
         static Player Player => Player.Instance;
 
@@ -56,7 +58,7 @@ namespace Wish.Tests
         [Fact]
         public void TheSwordKillsAnEnemyThatDropsItsLootAndGivesCombatExp()
         {
-            Player.Inventory.AddItem(ItemDatabase.GetItemData(CombatPrefabs.Sword).GenerateItem(), 1, true);
+            ForestFixture.Hold(CombatPrefabs.Sword);
             EnemyAI enemy = Enemy;
             Player.SetPosition(new Vector2(enemy.transform.position.x - 1f, enemy.transform.position.y));
             Engine.Step();
@@ -83,7 +85,7 @@ namespace Wish.Tests
         public void ACritDoublesTheSwordsHit()
         {
             character.StatBonuses[StatType.Crit] = 1f;
-            Player.Inventory.AddItem(ItemDatabase.GetItemData(CombatPrefabs.Sword).GenerateItem(), 1, true);
+            ForestFixture.Hold(CombatPrefabs.Sword);
             EnemyAI enemy = Enemy;
             Player.SetPosition(new Vector2(enemy.transform.position.x - 1f, enemy.transform.position.y));
             Engine.Step();
@@ -121,6 +123,8 @@ namespace Wish.Tests
         public void ThornsFlyAtThePlayerAndEachHitsOnce()
         {
             float health = Player.Health;
+            Player.SetPosition(new Vector2(Enemy.transform.position.x - 6f, Enemy.transform.position.y));
+            Engine.Step();
             // The enemy's volley: two thorns of 6 to 8 damage, 0.12 s apart.
             Enemy.SpawnThorn();
             Assert.Single(Engine.Objects<Projectile>());
@@ -154,46 +158,38 @@ namespace Wish.Tests
         {
             EnemyAI enemy = Enemy;
             Player.SetPosition(new Vector2(enemy.transform.position.x - 4f, enemy.transform.position.y));
-            Cast(CombatPrefabs.Fire, enemy.transform.position);
+            Cast(CombatPrefabs.FireBeam, enemy.transform.position);
             Engine.Run(1.5f);
             Assert.Equal(80f, Player.Mana, 0);
             float afterFire = EnemyHealth(enemy);
             Assert.True(afterFire < 30f);
 
             Engine.Run(3f);
-            Cast(CombatPrefabs.Lightning, enemy.transform.position);
+            Cast(CombatPrefabs.ChainLightning, enemy.transform.position);
             Engine.Run(1.5f);
             Assert.True(Player.Mana < 80f);
             Assert.True(EnemyHealth(enemy) < afterFire);
         }
 
         [Fact]
-        public void TheCloudWatersAndTheEarthquakeHoesTheGround()
+        public void TheCloudAndTheEarthquakeSpendManaButHoeNoWildGround()
         {
-            TileManager tiles = TileManager.Instance;
-            // A hoed row east of the player; the cloud drifts along it, watering by chance.
-            List<Vector2Int> row = new List<Vector2Int>();
-            for (int x = 1; x <= 4; x++)
-            {
-                row.Add(new Vector2Int(Player.Position.x + x, Player.Position.y));
-                tiles.farmingData[row[x - 1]] = FarmingTileInfo.Hoed;
-            }
             Cast(CombatPrefabs.RainCloud, Player.transform.position + Vector3.right);
-            Assert.True(Engine.RunUntil(() => row.Count(cell => tiles.farmingData[cell] == FarmingTileInfo.Watered) >= 2, 8f));
+            Assert.True(Engine.RunUntil(() => Engine.Objects<Cloud>().Any(), 1f));
             Assert.Equal(85f, Player.Mana, 0);
 
             Engine.Run(1f);
-            Vector2Int below = new Vector2Int(Player.Position.x, Player.Position.y - 2);
-            Assert.False(tiles.farmingData.ContainsKey(below));
             Cast(CombatPrefabs.Earthquake, Player.transform.position + Vector3.down);
-            Assert.True(Engine.RunUntil(() => tiles.farmingData.TryGetValue(below, out FarmingTileInfo tile) && tile == FarmingTileInfo.Hoed, 2f));
+            Engine.Run(2f);
             Assert.Equal(70f, Player.Mana, 0);
+            Assert.Empty(Engine.Objects<Earthspike>());
+            Assert.Empty(TileManager.Instance.farmingData);
         }
 
         [Fact]
-        public void TheArcaneExplosionSpendsManaAndBursts()
+        public void TheVaccuumulusSpendsManaAndBursts()
         {
-            Cast(CombatPrefabs.ArcaneExplosion, Player.transform.position + Vector3.right);
+            Cast(CombatPrefabs.Vaccuumulus, Player.transform.position + Vector3.right);
             Assert.True(Engine.RunUntil(() => Engine.Objects<ArcaneExplosion>().Any(), 1f));
             Assert.Equal(85f, Player.Mana, 0);
         }
@@ -204,7 +200,7 @@ namespace Wish.Tests
             Player.UseMana(95f);
             EnemyAI enemy = Enemy;
             Player.SetPosition(new Vector2(enemy.transform.position.x - 4f, enemy.transform.position.y));
-            foreach (int spell in new[] { CombatPrefabs.Fireball, CombatPrefabs.Fire, CombatPrefabs.Lightning, CombatPrefabs.ArcaneExplosion, CombatPrefabs.RainCloud, CombatPrefabs.Earthquake })
+            foreach (int spell in new[] { CombatPrefabs.Fireball, CombatPrefabs.FireBeam, CombatPrefabs.ChainLightning, CombatPrefabs.Vaccuumulus, CombatPrefabs.RainCloud, CombatPrefabs.Earthquake })
             {
                 Cast(spell, enemy.transform.position);
                 Engine.Run(1f);

@@ -7,7 +7,7 @@ using Xunit;
 namespace Wish.Tests
 {
     /// <summary>
-    /// Fishing at the Forest's pond: the player stands on the bank at x 18.5 and casts east.
+    /// Fishing at the forest's pond (Wilderness1): the player stands on the bank at x 18.5 and casts east.
     /// </summary>
     public class FishingTests : IDisposable
     {

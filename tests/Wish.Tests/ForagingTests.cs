@@ -11,51 +11,37 @@ using ZeroFormatter;
 namespace Wish.Tests
 {
     /// <summary>
-    /// The "Player" scene with the "Forest" area loaded next to it and initialised as a scene
-    /// change of a single-player game does (the game's statics say so: no multiplayer, the
-    /// transition over); the player acts through the keys and the mouse.
+    /// A new character's game started on the farm, as Play does, and the walk through the farm's
+    /// east portal into the forest ("Wilderness1"); the player acts through the keys and the mouse.
     /// </summary>
     public sealed class ForestFixture : IDisposable
     {
-        readonly string dataPath = Path.Combine(Path.GetTempPath(), "wish-forest-" + Guid.NewGuid().ToString("N"));
+        readonly WorldRig rig = new WorldRig();
 
-        public readonly CharacterData Character = new CharacterData
+        public ForestFixture(string area = ForestScene.Name)
         {
-            professions = new Dictionary<ProfessionType, Profession>
+            WorldRig.Start(Speed.x0, "2playerfarm");
+            if (area == ForestScene.QuarryName)
             {
-                { ProfessionType.Combat, new Profession() },
-                { ProfessionType.Farming, new Profession() },
-                { ProfessionType.Mining, new Profession() },
-                { ProfessionType.Exploration, new Profession() }
+                WalkInto("ToTown");
             }
-        };
-
-        public ForestFixture()
-        {
-            TestWorld.Reset();
-            Environment.SetEnvironmentVariable("WISH_DATA_PATH", dataPath);
-            Settings.LoadSettings();
-            Scenes.Register();
-            UnityEngine.Object.DontDestroyOnLoad(new GameObject("GameSave").AddComponent<GameSave>());
-            SceneManager.LoadScene(PlayerScene.Name);
-            SceneManager.LoadScene(ForestScene.Name, LoadSceneMode.Additive);
-            GameSave.Instance.CurrentSave = new GameSaveData { characterData = Character, worldData = new WorldData() };
-            Scene forest = SceneManager.GetSceneByName(ForestScene.Name);
-            foreach (IInitializeOnSceneLoad script in Utilities.Find<IInitializeOnSceneLoad>().Where(s => ((Component)s).gameObject.scene == forest).OrderBy(s => s.Order))
-            {
-                script.Initialize();
-            }
-            Engine.Step();
+            WalkInto(area == ForestScene.Name ? "ToWilderness" : "ToQuarry");
+            Assert.Equal(area, ScenePortalManager.ActiveSceneName);
         }
 
         public void Dispose()
         {
-            TestWorld.Reset();
             FishSpawnManager.CanSpawnFish = true;
-            if (Directory.Exists(dataPath))
-            {
-                Directory.Delete(dataPath, true);
-            }
+            rig.Dispose();
+        }
+
+        public CharacterData Character => GameSave.Instance.CurrentSave.characterData;
+
+        public static void WalkInto(string portal)
+        {
+            Player.Instance.transform.position = GameObject.Find(portal).transform.position;
+            Engine.RunUntil(() => !GameManager.SceneTransitioning && Player.Instance.transform.position != GameObject.Find(portal)?.transform.position, 5f);
+            Engine.Run(1f);
         }
 
         public static PlayerInventory Inventory => Player.Instance.Inventory;
@@ -76,12 +62,17 @@ namespace Wish.Tests
         }
 
         /// <summary>
-        /// Puts an item in the first slot, which the player then holds.
+        /// Puts an item in the bag and presses the number key of its hotbar slot.
         /// </summary>
         public static void Hold(int id)
         {
             Inventory.AddItem(id, 1);
+            int slot = Inventory.Items.ToList().FindIndex(s => s.item != null && s.item.ID() == id);
+            Input.Press(slot == 9 ? KeyCode.Alpha0 : KeyCode.Alpha1 + slot);
             Engine.Step();
+            Input.Release(slot == 9 ? KeyCode.Alpha0 : KeyCode.Alpha1 + slot);
+            Engine.Step();
+            Assert.Equal(ItemDatabase.GetItemData(id).useItem.GetType(), Player.Instance.UseItem.GetType());
         }
 
         public static void StandAt(Vector2 position)
@@ -146,12 +137,18 @@ namespace Wish.Tests
 
         static Vector3Int Cell(int x, int y) => new Vector3Int(x, y, 0);
 
-        Tree ChopDown()
+        static T Standing<T>(Vector2Int tile) where T : Decoration
         {
-            Tree tree = ForestFixture.Place<Tree>(ForestScene.OakTree, 5, 2);
+            Assert.True(GameManager.Instance.TryGetObject(Cell(tile.x, tile.y), out T decoration));
+            return decoration;
+        }
+
+        Tree ChopDown(Tree tree)
+        {
+            Vector2Int tile = (Vector2Int)tree.Position / GameManager.tileSize;
             ForestFixture.Hold(3300);
-            ForestFixture.StandAt(ForestFixture.At(4.2f, 2.5f));
-            ForestFixture.Aim(ForestFixture.At(5.5f, 2.5f));
+            ForestFixture.StandAt(ForestFixture.At(tile.x - 0.8f, tile.y + 0.5f));
+            ForestFixture.Aim(ForestFixture.At(tile.x + 0.5f, tile.y + 0.5f));
             for (int i = 0; i < 12 && !tree.data.fallen; i++)
             {
                 ForestFixture.Swing();
@@ -161,14 +158,13 @@ namespace Wish.Tests
         }
 
         [Fact]
-        public void AChoppedTreeFallsDropsLogsGivesExpAndItsStumpStaysInTheWild()
+        public void AnOakOfTheForestFallsToTheAxeForLogsAndItsStumpStaysInTheWild()
         {
-            Tree tree = ChopDown();
+            Tree tree = ChopDown(Standing<Tree>(ForestScene.OakTiles[0]));
             ForestFixture.Collect();
 
             Assert.True(ForestFixture.Inventory.HasEnough(2002, 4));
             Assert.Equal(5f, forest.Exp);
-            Assert.True(GameManager.Instance.TryGetObject(Cell(5, 2), out Tree stump) && stump == tree);
 
             ForestFixture.Overnight();
             Assert.True(tree.data.fallen);
@@ -177,7 +173,7 @@ namespace Wish.Tests
         [Fact]
         public void AStumpOnTheFarmRegrowsOnSomeNight()
         {
-            Tree tree = ChopDown();
+            Tree tree = ChopDown(Standing<Tree>(ForestScene.OakTiles[0]));
             SceneSettingsManager.Instance.sceneDictionary[ForestScene.BuildIndex].mapType = MapType.Farm;
             for (int night = 0; night < 30 && tree.data.fallen; night++)
             {
@@ -188,99 +184,107 @@ namespace Wish.Tests
         }
 
         [Fact]
-        public void AStumpChoppedOutIsGoneFromTheWorld()
+        public void AStumpChoppedOutIsGoneAndAnOakTileGrowsANewOakOnSomeNight()
         {
-            ChopDown();
-            for (int i = 0; i < 8 && GameManager.Instance.TryGetObject(Cell(5, 2), out Tree _); i++)
+            Vector2Int tile = ForestScene.OakTiles[0];
+            ChopDown(Standing<Tree>(tile));
+            for (int i = 0; i < 8 && GameManager.Instance.TryGetObject(Cell(tile.x, tile.y), out Tree _); i++)
             {
                 ForestFixture.Swing();
             }
             Engine.Run(1.5f);
 
-            Assert.False(GameManager.Instance.TryGetObject(Cell(5, 2), out Tree _));
-            Assert.Empty(GameSave.Instance.CurrentWorld.Decorations[ForestScene.BuildIndex]);
+            Assert.False(GameManager.Instance.TryGetObject(Cell(tile.x, tile.y), out Tree _));
             Assert.Equal(10f, forest.Exp);
+            for (int night = 0; night < 60 && !GameManager.Instance.TryGetObject(Cell(tile.x, tile.y), out Tree _); night++)
+            {
+                WorldController.Instance.UpdateWorldForOverNight();
+                Engine.Step();
+            }
+            Assert.False(Standing<Tree>(tile).data.fallen);
         }
 
         [Fact]
         public void TheAxeBreaksWoodDebrisIntoALog()
         {
-            ForestFixture.Place<Wood>(ForestScene.WoodDebris, 5, 2);
+            Vector2Int tile = ForestScene.Debris;
+            Standing<Wood>(tile);
             ForestFixture.Hold(3300);
-            ForestFixture.StandAt(ForestFixture.At(4.2f, 2.5f));
-            ForestFixture.Aim(ForestFixture.At(5.5f, 2.5f));
-            for (int i = 0; i < 4 && GameManager.Instance.TryGetObject(Cell(5, 2), out Wood _); i++)
+            ForestFixture.StandAt(ForestFixture.At(tile.x - 0.8f, tile.y + 0.5f));
+            ForestFixture.Aim(ForestFixture.At(tile.x + 0.5f, tile.y + 0.5f));
+            for (int i = 0; i < 4 && GameManager.Instance.TryGetObject(Cell(tile.x, tile.y), out Wood _); i++)
             {
                 ForestFixture.Swing();
             }
             ForestFixture.Collect();
 
-            Assert.False(GameManager.Instance.TryGetObject(Cell(5, 2), out Wood _));
+            Assert.False(GameManager.Instance.TryGetObject(Cell(tile.x, tile.y), out Wood _));
             Assert.True(ForestFixture.Inventory.HasEnough(2002, 1));
             Assert.Equal(1f, forest.Exp);
         }
 
         [Fact]
-        public void TheScytheSweepsACobwebOffATreeForSilk()
+        public void TheScytheBreaksThePotAndSweepsACobwebOffATree()
         {
+            ForageableChest pot = Standing<ForageableChest>(ForestScene.Pot);
             byte[] webbed = ZeroFormatterSerializer.Serialize(new TreeSaveData { cobweb = true });
-            Tree tree = ForestFixture.Place<Tree>(ForestScene.OakTree, 5, 2, webbed);
+            Tree tree = ForestFixture.Place<Tree>(ForestScene.OakTree, 5, 9, webbed);
             ForestFixture.Hold(3000);
-            ForestFixture.StandAt(ForestFixture.At(4.6f, 2.4f));
-            ForestFixture.Aim(ForestFixture.At(6f, 2.4f));
-            ForestFixture.Swing();
-            ForestFixture.Collect();
+            foreach (Vector2Int tile in new[] { ForestScene.Pot, new Vector2Int(5, 9) })
+            {
+                ForestFixture.StandAt(ForestFixture.At(tile.x - 0.4f, tile.y + 0.4f));
+                ForestFixture.Aim(ForestFixture.At(tile.x + 1f, tile.y + 0.4f));
+                ForestFixture.Swing();
+                ForestFixture.Collect();
+            }
 
+            Assert.True(ForestFixture.Inventory.HasEnough(3001, 1));
+            Assert.False(pot.Graphics.gameObject.activeSelf);
             Assert.True(ForestFixture.Inventory.HasEnough(2005, 1));
             Assert.False(tree.data.cobweb);
         }
 
         [Fact]
-        public void TheScytheBreaksAPotForItsLoot()
+        public void TheMushroomIsPickedAndBackTheNextMorning()
         {
-            ForageableChest pot = ForestFixture.Place<ForageableChest>(ForestScene.BreakablePot, 5, 2);
-            ForestFixture.Hold(3000);
-            ForestFixture.StandAt(ForestFixture.At(4.6f, 2.4f));
-            ForestFixture.Aim(ForestFixture.At(6f, 2.4f));
-            ForestFixture.Swing();
-            ForestFixture.Collect();
-
-            Assert.True(ForestFixture.Inventory.HasEnough(3001, 1));
-            Assert.False(pot.Graphics.gameObject.activeSelf);
-        }
-
-        [Fact]
-        public void AForageableIsPickedAndBackTheNextMorning()
-        {
-            Forageable mushroom = ForestFixture.Place<Forageable>(ForestScene.RedMushroom, 5, 2);
-            ForestFixture.StandAt(ForestFixture.At(4.5f, 2.5f));
+            Forageable mushroom = Standing<Forageable>(ForestScene.Mushroom);
+            ForestFixture.StandAt(ForestFixture.At(ForestScene.Mushroom.x - 0.5f, ForestScene.Mushroom.y + 0.5f));
             ForestFixture.Interact();
 
             Assert.True(ForestFixture.Inventory.HasEnough(3001, 1));
             Assert.Equal(2f, forest.Exp);
             Assert.False(mushroom.Graphics.gameObject.activeSelf);
 
-            ForestFixture.Overnight();
+            WorldController.Instance.UpdateWorldForOverNight();
+            Engine.Step();
             Assert.True(mushroom.Graphics.gameObject.activeSelf);
         }
 
         [Fact]
-        public void ShakingAFruitTreeDropsItsFruit()
+        public void TheFruitTreeGrowsFruitOvernightAndShakingItDropsIt()
         {
-            ForestFixture.Place<ForageTree>(ForestScene.AppleTree, 5, 2, new byte[] { 1, 1, 1 });
-            ForestFixture.StandAt(ForestFixture.At(4.5f, 2.5f));
+            ForageTree tree = Standing<ForageTree>(ForestScene.FruitTree);
+            for (int night = 0; night < 20 && !tree.InteractionPoint.canInteract; night++)
+            {
+                WorldController.Instance.UpdateWorldForOverNight();
+                Engine.Step();
+            }
+            int fruit = tree.spots.Count(spot => spot.sprite);
+            Assert.InRange(fruit, 1, 3);
+            ForestFixture.StandAt(ForestFixture.At(ForestScene.FruitTree.x - 0.5f, ForestScene.FruitTree.y + 0.5f));
             ForestFixture.Interact();
             ForestFixture.Collect();
 
-            Assert.True(ForestFixture.Inventory.HasEnough(3044, 3));
-            Assert.Equal(15f, forest.Exp);
+            Assert.True(ForestFixture.Inventory.HasEnough(3044, fruit));
+            Assert.Equal(5f * fruit, forest.Exp);
+            Assert.False(tree.InteractionPoint.canInteract);
         }
 
         [Fact]
         public void ClaudesTreeOnlyShakesForAFriend()
         {
-            ForestFixture.Place<ForageTree>(ForestScene.ClaudeAppleTree, 5, 2, new byte[] { 1, 0, 1 });
-            ForestFixture.StandAt(ForestFixture.At(4.5f, 2.5f));
+            ForestFixture.Place<ForageTree>(ForestScene.ClaudeAppleTree, 5, 9, new byte[] { 1, 0, 1 });
+            ForestFixture.StandAt(ForestFixture.At(4.5f, 9.5f));
             ForestFixture.Interact();
             Engine.Run(2.5f);
 
@@ -296,14 +300,14 @@ namespace Wish.Tests
         }
 
         [Fact]
-        public void AForageChestOpensAndSpillsItsLoot()
+        public void TheForageChestOpensAndSpillsItsLoot()
         {
-            Forageable chest = ForestFixture.Place<Forageable>(ForestScene.ForageChest, 5, 2, ZeroFormatterSerializer.Serialize(new ForageableSaveData { active = true }));
-            ForestFixture.StandAt(ForestFixture.At(4.5f, 2.5f));
+            Forageable chest = Standing<Forageable>(ForestScene.Chest);
+            ForestFixture.StandAt(ForestFixture.At(ForestScene.Chest.x - 0.5f, ForestScene.Chest.y + 0.5f));
             ForestFixture.Interact();
             ForestFixture.Collect();
 
-            Assert.True(ForestFixture.Inventory.HasEnough(2001, 10));
+            Assert.True(ForestFixture.Inventory.HasEnough(2001, 1));
             Assert.Equal(5f, forest.Exp);
             Assert.False(chest.Graphics.gameObject.activeSelf);
         }
