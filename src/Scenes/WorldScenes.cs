@@ -72,6 +72,7 @@ namespace Wish
             play.enableEmotes = true;
             play.enableDayCycle = true;
             play.allowDeath = true;
+            play.unlockAllSpells = false;
             play.DayCycleSpeed = Speed.x1;
             Set(new GameObject("PlaySettingsManager").AddComponent<PlaySettingsManager>(), "_playSettings", play);
 

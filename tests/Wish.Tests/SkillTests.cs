@@ -11,11 +11,17 @@ using Xunit;
 
 namespace Wish.Tests
 {
-    public class SkillTests : PlayerSceneTest
+    /// <summary>
+    /// Profession EXP, the skill tree and the spells it unlocks, in a new character's game
+    /// started on the farm and walked into the forest.
+    /// </summary>
+    public class SkillTests : IDisposable
     {
-        public SkillTests() : base(PlayerScene.TestName)
-        {
-        }
+        readonly ForestFixture forest = new ForestFixture();
+
+        public void Dispose() => forest.Dispose();
+
+        CharacterData character => forest.Character;
 
         static Skills OpenSkills(string panel)
         {
@@ -95,6 +101,52 @@ namespace Wish.Tests
             EventSystem.Click(GameObject.Find("Combat2b_node"));
             Engine.Step();
             Assert.Equal(0.35f, Player.Instance.GetStat(StatType.Accuracy));
+        }
+
+        /// <summary>
+        /// Hovers the spell slot until its dropdown opens, then presses the row of the spell.
+        /// </summary>
+        static void PickSpell(int slot, int row)
+        {
+            EventSystem.Hover(GameObject.Find("SpellSlot" + slot));
+            Engine.Run(0.6f);
+            EventSystem.Click(GameObject.Find("SpellSelection" + slot).transform.GetChild(row).gameObject);
+            Engine.Step();
+        }
+
+        [Fact]
+        public void TheFirstCombatNodeTeachesTheFireballWhichTheSpellSlotHoldsAndZCasts()
+        {
+            EnemyAI enemy = UnityEngine.Object.FindObjectOfType<EnemyAI>();
+            Player.Instance.SetPosition(new Vector2(enemy.transform.position.x - 4f, enemy.transform.position.y));
+            // Rows: fireball (Combat1a), chain lightning, fire beam, rain cloud, earthquake, vaccuumulus.
+            PickSpell(1, 0);
+            Input.Press(KeyCode.Z);
+            Engine.Run(0.1f);
+            Input.Release(KeyCode.Z);
+            Engine.Run(1f);
+            Assert.Equal(100f, Player.Instance.Mana, 0);
+
+            Player.Instance.AddEXP(ProfessionType.Combat, 100);
+            OpenSkills("CombatPanel");
+            EventSystem.Click(GameObject.Find("Combat1a_node"));
+            Engine.Step();
+            Input.Press(KeyCode.E);
+            Engine.Step();
+            Input.Release(KeyCode.E);
+            Engine.Step();
+            PickSpell(1, 0);
+            // A locked row does nothing to the other slot.
+            PickSpell(2, 1);
+            Input.mousePosition = Camera.main.WorldToScreenPoint(enemy.transform.position);
+            foreach (KeyCode key in new[] { KeyCode.Z, KeyCode.X })
+            {
+                Input.Press(key);
+                Engine.Run(0.1f);
+                Input.Release(key);
+                Engine.Run(1f);
+            }
+            Assert.Equal(90f, Player.Instance.Mana, 0);
         }
     }
 }
