@@ -483,9 +483,8 @@ namespace Wish
         bool CheckForWater(Vector2 currentPosition, Direction direction)
         {
             Vector2 targetPosition = currentPosition;
-            // Checks 0.175 power past the landing point, e.g. power 0.5 checks 0.675 *
-            // throwDistance ahead.
-            float relativePower = _power + 0.175f;
+            // Checks the landing point, e.g. power 0.5 checks 0.5 * throwDistance ahead.
+            float relativePower = _power;
             switch (direction)
             {
                 case Direction.North:

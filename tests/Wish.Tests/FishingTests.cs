@@ -73,6 +73,25 @@ namespace Wish.Tests
         }
 
         [Fact]
+        public void ACastThatWouldLandOnTheBankIsRefusedAndAStrongerOneLandsInTheWater()
+        {
+            FishSpawnManager.CanSpawnFish = false;
+            ForestFixture.Hold(3400);
+            FishingRod rod = Assert.IsType<FishingRod>(Player.Instance.UseItem);
+            ForestFixture.StandAt(ForestFixture.At(16f, 2f));
+            ForestFixture.Aim(ForestFixture.At(19f, 2f));
+            foreach (float charge in new[] { 1f, 3f })
+            {
+                Input.Press(KeyCode.Mouse0);
+                Engine.Run(charge);
+                Input.Release(KeyCode.Mouse0);
+                Engine.Run(3f);
+                Assert.Equal(charge > 2f, rod.BobberInWater);
+                Assert.Equal(charge > 2f, (bool)GameObject.Find("Bobber"));
+            }
+        }
+
+        [Fact]
         public void ReelingInBeforeABiteLosesTheFish()
         {
             FishingRod rod = Cast();
