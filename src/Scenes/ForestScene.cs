@@ -107,8 +107,8 @@ namespace Wish
         }
 
         /// <summary>
-        /// The forest's and the quarry's settings: tile data (oak tiles, ore tiles) and the
-        /// decorations placed at the world's setup.
+        /// The forest's and the quarry's settings: tile data (oak tiles, ore tiles, which regrow
+        /// what is gone on some nights) and the decorations placed at the world's setup.
         /// </summary>
         private static void AreaData(SceneSettingsManager manager)
         {
@@ -129,6 +129,7 @@ namespace Wish
             foreach (Vector2Int tile in RockTiles)
             {
                 quarry.dataTileMap[tile] = new SerializedDataTile { forageType = ForageType.Ore, placementType = PlacementType.Ground };
+                quarry.prePlacedDecorations.Add(Spot(tile, CopperRock));
             }
         }
 
