@@ -67,26 +67,35 @@ namespace Wish
             switch (area)
             {
                 case "2playerfarm":
-                    WorldScenes.Portal("ToWilderness", new Vector2(60, 10), Name, ForestArrival);
+                    Edge(WorldScenes.Portal("ToWilderness", new Vector2(60, 125), Name, ForestArrival));
                     break;
                 case "Town9":
-                    WorldScenes.Portal("ToQuarry", new Vector2(-60, 10), QuarryName, QuarryArrival);
+                    Edge(WorldScenes.Portal("ToQuarry", new Vector2(-60, 30), QuarryName, QuarryArrival));
                     break;
                 case Name:
                     BuildHeldItems();
-                    WorldScenes.Portal("ToFarm", new Vector2(-3, 8), "2playerfarm", new Vector2(57, 10));
+                    WorldScenes.Portal("ToFarm", new Vector2(-6, 8), "2playerfarm", new Vector2(57, 124));
                     gameManager.dataLayer = DataLayer(Width, Height, PondStart);
                     gameManager.dataTileSprite = Blank();
                     BuildPond();
                     Wild();
                     break;
                 case QuarryName:
-                    WorldScenes.Portal("ToTown", new Vector2(-3, 6), "Town9", new Vector2(-57, 10));
+                    WorldScenes.Portal("ToTown", new Vector2(-6, 6), "Town9", new Vector2(-57, 10));
                     gameManager.dataLayer = DataLayer(Width, Height, Width);
                     gameManager.dataTileSprite = Blank();
                     Wild();
                     break;
             }
+        }
+
+        /// <summary>
+        /// A way out along a side of the area: the portal's box runs 180 north to south (on the
+        /// farm above the hangout spots at y 30).
+        /// </summary>
+        private static void Edge(ScenePortalSpot portal)
+        {
+            portal.GetComponent<BoxCollider2D>().size = new Vector2(2, 180);
         }
 
         /// <summary>
