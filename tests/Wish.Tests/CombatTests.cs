@@ -154,10 +154,14 @@ namespace Wish.Tests
         }
 
         [Fact]
-        public void FireAndLightningDamageTheEnemy()
+        public void FireAndLightningDamageTheEnemyAndLightningAimedAwayFromEnemiesCostsNothing()
         {
             EnemyAI enemy = Enemy;
             Player.SetPosition(new Vector2(enemy.transform.position.x - 4f, enemy.transform.position.y));
+            Cast(CombatPrefabs.ChainLightning, enemy.transform.position + new Vector3(-12f, -12f));
+            Engine.Run(1.5f);
+            Assert.Equal(100f, Player.Mana, 0);
+
             Cast(CombatPrefabs.FireBeam, enemy.transform.position);
             Engine.Run(1.5f);
             Assert.Equal(80f, Player.Mana, 0);
