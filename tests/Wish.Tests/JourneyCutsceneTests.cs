@@ -532,8 +532,11 @@ static NPCAI Bandit(int number) => GameObject.Find("BanditCamp/Bandit" + number)
             Assert.False(Cutscene.Active);
             Assert.False(Cutscene.WithinMultipartCutscene);
             Assert.True(Flag("TheSunDragonsProtectionCutscene4"));
-            // The crystal drops where the first bandit gave up.
-            Player.Instance.transform.position = surrender;
+            // The crystal drops where the first bandit gave up, pushed a random way.
+            Engine.Run(1f);
+            Transform crystal = GameObject.Find("Pickup(Clone)").transform;
+            Assert.InRange(Vector2.Distance(crystal.position, surrender), 0f, 3f);
+            Player.Instance.transform.position = crystal.position;
             Engine.Run(3f);
             Assert.True(Player.Instance.Inventory.HasEnough(21006, 1));
             Assert.True(Flag("CollectedGloriteCrystal"));
