@@ -9,13 +9,13 @@ using static Wish.SceneFields;
 namespace Wish
 {
     /// <summary>
-    /// The wild areas' content: "Wilderness1" (a Forest map, through a portal at the farm's east
-    /// end) with a 30x12 data layer, ground on x 0-19 and a pond on x 20-29, the pond's water
-    /// trigger with three fish spawners, oak tree tiles, wood debris, a mushroom, fruit trees, a
-    /// forage chest, a breakable pot and a slime; and "Quarry" (a Mine map, through a portal at the town's west
-    /// end) with copper rocks on ore tiles and a slime. Every area holds their decoration prefabs,
-    /// their settings' tile data and pre-placed decorations, and the tree and ore tables the
-    /// overnight spawn reads. Art is blank.
+    /// The wild areas' content: "Wilderness1" (a Forest map, through a portal at x 60 on the
+    /// farm) with a 30x12 data layer, ground on x 0-19 and a pond on x 20-29, the pond's water
+    /// trigger with three fish spawners, oak tree tiles, wood debris, a mushroom, a fruit tree, a
+    /// forage chest, a breakable pot and a slime; and "Quarry" (a Mine map, through a portal at
+    /// x -60 in town) with copper rocks on ore tiles and a slime. Every area holds their
+    /// decoration prefabs, their settings' tile data and pre-placed decorations, and the tree and
+    /// ore tables the overnight spawn reads. Art is blank.
     /// </summary>
     public static class ForestScene
     {
@@ -43,8 +43,8 @@ namespace Wish
         public const string FishName = "Angel Fish";
 
         /// <summary>
-        /// Tiles (x, y) of the forest's oaks and the quarry's rocks; the forest's other
-        /// decorations stand on the tiles named in PrePlaced.
+        /// Tiles (x, y) of the forest's oaks and the quarry's rocks, then of the forest's
+        /// pre-placed debris, mushroom, fruit tree, forage chest and pot.
         /// </summary>
         public static readonly Vector2Int[] OakTiles = { new Vector2Int(5, 2), new Vector2Int(10, 2) };
         public static readonly Vector2Int[] RockTiles = { new Vector2Int(3, 2), new Vector2Int(6, 2), new Vector2Int(9, 2) };
