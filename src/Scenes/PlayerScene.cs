@@ -138,6 +138,10 @@ namespace Wish
             Child(backpack, "TrashSlot", typeof(RectTransform)).AddComponent<TrashSlot>().inventory = inventory;
             Set(inventory, "_panels", panels);
             QuestLogScene.BuildRelationships(panels[(int)MajorInventoryPanel.Quests]);
+            // The in-game menu (Escape): the main menu's options, and an exit that saves and goes
+            // back to the main menu.
+            MainMenuScene.BuildOptions(panels[(int)MajorInventoryPanel.Options]);
+            MainMenuScene.Button("Exit", panels[(int)MajorInventoryPanel.Options], "Exit", handler.ExitGame);
 
             Set(handler, "_inventoryUI", inventoryUI);
             Set(handler, "_actionBar", (RectTransform)actionBar.transform);
@@ -259,7 +263,7 @@ namespace Wish
         /// A pickup: a body with a trigger the player walks into, child 0 the bobbing picture,
         /// and a "Hitbox" child.
         /// </summary>
-        private static GameObject BuildPickupPrefab()
+        public static GameObject BuildPickupPrefab()
         {
             GameObject root = Engine.Prefab("Pickup");
             // Drag settles a dropped item near where it fell, as the spawn push would otherwise
