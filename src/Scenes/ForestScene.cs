@@ -9,11 +9,11 @@ using static Wish.SceneFields;
 namespace Wish
 {
     /// <summary>
-    /// The wild areas' content: "Wilderness1" (a Forest map, through a portal at x 60 on the
+    /// The wild areas' content: "Wilderness1" (a Forest map, through a portal at (60, 10) on the
     /// farm) with a 30x12 data layer, ground on x 0-19 and a pond on x 20-29, the pond's water
     /// trigger with three fish spawners, oak tree tiles, wood debris, a mushroom, a fruit tree, a
     /// forage chest, a breakable pot and a slime; and "Quarry" (a Mine map, through a portal at
-    /// x -60 in town) with copper rocks on ore tiles and a slime. Every area holds their
+    /// (-60, 0) in town) with copper rocks on ore tiles and a slime. Every area holds their
     /// decoration prefabs, their settings' tile data and pre-placed decorations, and the tree and
     /// ore tables the overnight spawn reads. Art is blank.
     /// </summary>
@@ -67,35 +67,26 @@ namespace Wish
             switch (area)
             {
                 case "2playerfarm":
-                    Edge(WorldScenes.Portal("ToWilderness", new Vector2(60, 125), Name, ForestArrival));
+                    WorldScenes.Portal("ToWilderness", new Vector2(60, 10), Name, ForestArrival);
                     break;
                 case "Town9":
-                    Edge(WorldScenes.Portal("ToQuarry", new Vector2(-60, 30), QuarryName, QuarryArrival));
+                    WorldScenes.Portal("ToQuarry", new Vector2(-60, 0), QuarryName, QuarryArrival);
                     break;
                 case Name:
                     BuildHeldItems();
-                    WorldScenes.Portal("ToFarm", new Vector2(-6, 8), "2playerfarm", new Vector2(57, 124));
+                    WorldScenes.Portal("ToFarm", new Vector2(-6, 8), "2playerfarm", new Vector2(57, 10));
                     gameManager.dataLayer = DataLayer(Width, Height, PondStart);
                     gameManager.dataTileSprite = Blank();
                     BuildPond();
                     Wild();
                     break;
                 case QuarryName:
-                    WorldScenes.Portal("ToTown", new Vector2(-6, 6), "Town9", new Vector2(-57, 10));
+                    WorldScenes.Portal("ToTown", new Vector2(-6, 6), "Town9", new Vector2(-57, 0));
                     gameManager.dataLayer = DataLayer(Width, Height, Width);
                     gameManager.dataTileSprite = Blank();
                     Wild();
                     break;
             }
-        }
-
-        /// <summary>
-        /// A way out along a side of the area: the portal's box runs 180 north to south (on the
-        /// farm above the hangout spots at y 30).
-        /// </summary>
-        private static void Edge(ScenePortalSpot portal)
-        {
-            portal.GetComponent<BoxCollider2D>().size = new Vector2(2, 180);
         }
 
         /// <summary>
