@@ -72,6 +72,7 @@ namespace Wish
             play.enableEmotes = true;
             play.enableDayCycle = true;
             play.allowDeath = true;
+            play.unlockAllSpells = false;
             play.DayCycleSpeed = Speed.x1;
             Set(new GameObject("PlaySettingsManager").AddComponent<PlaySettingsManager>(), "_playSettings", play);
 
@@ -337,6 +338,7 @@ namespace Wish
             FarmScene.Build(name);
             BuildStory(name);
             StoryCutsceneScenes.Build(name);
+            ForestScene.Build(name);
         }
 
         /// <summary>

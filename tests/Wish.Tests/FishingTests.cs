@@ -7,7 +7,7 @@ using Xunit;
 namespace Wish.Tests
 {
     /// <summary>
-    /// Fishing at the Forest's pond: the player stands on the bank at x 18.5 and casts east.
+    /// Fishing at the forest's pond (Wilderness1): the player stands on the bank at x 18.5 and casts east.
     /// </summary>
     public class FishingTests : IDisposable
     {
@@ -70,6 +70,25 @@ namespace Wish.Tests
             Assert.Equal(ItemQuality.Normal, fish.Quality);
             Assert.Equal(10f, forest.Exp);
             Assert.True(DialogueController.Instance.DialogueOnGoing);
+        }
+
+        [Fact]
+        public void ACastThatWouldLandOnTheBankIsRefusedAndAStrongerOneLandsInTheWater()
+        {
+            FishSpawnManager.CanSpawnFish = false;
+            ForestFixture.Hold(3400);
+            FishingRod rod = Assert.IsType<FishingRod>(Player.Instance.UseItem);
+            ForestFixture.StandAt(ForestFixture.At(16f, 2f));
+            ForestFixture.Aim(ForestFixture.At(19f, 2f));
+            foreach (float charge in new[] { 1f, 3f })
+            {
+                Input.Press(KeyCode.Mouse0);
+                Engine.Run(charge);
+                Input.Release(KeyCode.Mouse0);
+                Engine.Run(3f);
+                Assert.Equal(charge > 2f, rod.BobberInWater);
+                Assert.Equal(charge > 2f, (bool)GameObject.Find("Bobber"));
+            }
         }
 
         [Fact]
