@@ -72,6 +72,7 @@ namespace Wish
             play.enableEmotes = true;
             play.enableDayCycle = true;
             play.allowDeath = true;
+            play.unlockAllSpells = false;
             play.DayCycleSpeed = Speed.x1;
             Set(new GameObject("PlaySettingsManager").AddComponent<PlaySettingsManager>(), "_playSettings", play);
 
@@ -334,8 +335,10 @@ namespace Wish
                     break;
             }
             WorldObjects.Build(name);
+            FarmScene.Build(name);
             BuildStory(name);
             StoryCutsceneScenes.Build(name);
+            ForestScene.Build(name);
             TownScene.Build(name);
         }
 
