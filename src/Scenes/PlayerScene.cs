@@ -24,13 +24,6 @@ namespace Wish
         public const int BackpackSlots = 30;
 
         /// <summary>
-        /// The small area "PlayerTest" that tests load next to "Player": an empty area with the
-        /// scene's GameManager, so pickups have ground depth and a scene index to live in.
-        /// </summary>
-        public const int TestBuildIndex = 90;
-        public const string TestName = "PlayerTest";
-
-        /// <summary>
         /// Where the held-item prefabs that Items.json names (its "useItem" paths) are found.
         /// </summary>
         public const string UseItemFolder = "UseItems";
@@ -85,14 +78,6 @@ namespace Wish
 
             BuildUI(player);
             CombatPrefabs.AddToPlayerScene(player);
-        }
-
-        /// <summary>
-        /// The test area: its scene's GameManager and nothing else.
-        /// </summary>
-        public static void BuildTestArea()
-        {
-            new GameObject("GameManager").AddComponent<GameManager>();
         }
 
         #region UI

@@ -15,7 +15,6 @@ namespace Wish
                 PlayerScene.Build();
                 WorldScenes.BuildManagers();
             });
-            SceneManager.Register(PlayerScene.TestBuildIndex, PlayerScene.TestName, PlayerScene.BuildTestArea);
             WorldScenes.Register();
         }
     }
