@@ -56,7 +56,8 @@ namespace Wish
         public static readonly Vector2 ForestArrival = new Vector2(1, 8), QuarryArrival = new Vector2(0, 6), SlimeSpot = new Vector2(10, 24);
 
         /// <summary>
-        /// Adds the wild content to the area being built (called at the end of every area's build).
+        /// Adds the wild content to the area being built (called at the end of every area's build),
+        /// and the tile manager a held pickaxe reads where the area has none.
         /// </summary>
         public static void Build(string area)
         {
@@ -64,6 +65,10 @@ namespace Wish
             RegisterDecorations(gameManager);
             AreaData(UnityEngine.Object.FindObjectOfType<SceneSettingsManager>());
             FoliageTables();
+            if (!UnityEngine.Object.FindObjectOfType<TileManager>())
+            {
+                new GameObject("TileManager").AddComponent<TileManager>();
+            }
             switch (area)
             {
                 case "2playerfarm":
@@ -175,12 +180,11 @@ namespace Wish
         }
 
         /// <summary>
-        /// What a wild area holds besides its decorations: the tile manager a pickaxe reads, the
-        /// projectile manager enemies shoot through, and a slime north of the ground.
+        /// What a wild area holds besides its decorations: the projectile manager enemies shoot
+        /// through, and a slime north of the ground.
         /// </summary>
         private static void Wild()
         {
-            new GameObject("TileManager").AddComponent<TileManager>();
             CombatPrefabs.ProjectileManager(null);
             UnityEngine.Object.Instantiate(CombatPrefabs.Enemy("Slime", 2001), SlimeSpot, Quaternion.identity);
         }

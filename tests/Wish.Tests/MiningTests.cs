@@ -18,15 +18,17 @@ namespace Wish.Tests
         static bool RockAt(Vector2Int tile) => GameManager.Instance.TryGetObject(new Vector3Int(tile.x, tile.y, 0), out Rock _);
 
         [Fact]
-        public void TheVaccuumulusBreaksTheQuarrysRocksForCopperOreAndAnOreTileGrowsARockOnSomeNight()
+        public void TheRustyPickaxeBreaksAQuarryRockForCopperOreAndAnOreTileGrowsARockOnSomeNight()
         {
             Assert.All(ForestScene.RockTiles, tile => Assert.True(RockAt(tile)));
-            Player.Instance.SetSpell(CombatPrefabs.Vaccuumulus, 1);
-            ForestFixture.StandAt(ForestFixture.At(6.5f, 1.5f));
-            Input.Press(KeyCode.Z);
-            Engine.Run(0.1f);
-            Input.Release(KeyCode.Z);
-            Engine.Run(3f);
+            ForestFixture.Hold(3100);
+            ForestFixture.StandAt(ForestFixture.At(6.5f, 1.2f));
+            ForestFixture.Aim(ForestFixture.At(6.5f, 2.5f));
+            for (int i = 0; i < 8 && RockAt(new Vector2Int(6, 2)); i++)
+            {
+                ForestFixture.Swing();
+            }
+            ForestFixture.Collect();
 
             Assert.False(RockAt(new Vector2Int(6, 2)));
             Assert.True(ForestFixture.Inventory.HasEnough(1100, 1));
@@ -39,6 +41,21 @@ namespace Wish.Tests
                 Engine.Step();
             }
             Assert.True(RockAt(mined));
+
+            // Held in town, which has no ore or farm tiles, the pickaxe's aim still finds a tile manager.
+            System.IO.TextWriter output = Console.Out;
+            System.IO.StringWriter printed = new System.IO.StringWriter();
+            Console.SetOut(printed);
+            try
+            {
+                ForestFixture.WalkInto("ToTown");
+            }
+            finally
+            {
+                Console.SetOut(output);
+            }
+            Assert.Equal("Town9", ScenePortalManager.ActiveSceneName);
+            Assert.DoesNotContain("Exception", printed.ToString());
         }
     }
 }
