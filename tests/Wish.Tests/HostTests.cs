@@ -70,27 +70,34 @@ namespace Wish.Tests
         }
 
         /// <summary>
-        /// From the train to the general store, two loaves bought; in the bag a right click splits one
-        /// off into slot 15 and a shift-click sends it back to the action bar.
+        /// README's run: from the train to the farm, where Anne hands out the tools; the house is placed and a
+        /// tile hoed where the mouse points. The next morning's letters bring a chest: in the bag a stack moves
+        /// to another slot, a shift-click sends the chest to the action bar and a right click splits a seed
+        /// off; the chest is placed, opened, and a shift-click puts the planks in.
         /// </summary>
         [Fact]
-        public void RightClickSplitsAStackAndShiftClickMovesItAndLookShowsWhereThingsAre()
+        public void ThePointedTileIsHoedAndItemsMoveSplitAndGoIntoAnOpenChest()
         {
             string shown = Run(NewCharacter("Ada").Concat(new[] { "wait 3", "click Response0" }).Concat(Read(4)).Concat(new[] { "click Response1" })
-                .Concat(Read(4)).Concat(new[] { "click Response1" }).Concat(Read(20)).Concat(new[]
+                .Concat(Read(4)).Concat(new[] { "click Response1" }).Concat(Read(20))
+                .Concat(new[] { "wait 3", "hold A 66.18", "hold S 18.8", "hold A 1", "wait 3" }).Concat(Read(12)).Concat(new[] { "click Response0" }).Concat(Read(4))
+                .Concat(new[]
                 {
-                    "wait 3", "hold A 65.18", "hold S 16.5", "wait 2", "hold W 3.2", "hold A 3.8", "look", "key F", "wait 1", "click Response0", "wait 1",
-                    "click Buy 1", "click Buy 1", "key Escape", "wait 0.5", "key E", "rclick ItemIcon(Clone) 3", "click Slot15", "look",
-                    "sclick ItemIcon(Clone) 4", "point -25 2", "look"
+                    "click DialogueBox", "wait 5", "hold S 1", "hold A 1.2", "key Alpha2", "point 16.5 20.5", "key Mouse0", "click Response0",
+                    "hold S 2", "hold D 1.5", "key Alpha4", "point 20.5 14.85", "key Mouse0", "wait 1", "look",
+                    "wait 1100", "hold W 5.4", "hold A 2.2", "hold W 0.3", "key F", "click Next", "click Next", "click Next", "click Next", "click Next",
+                    "key E", "click ItemIcon(Clone) 8", "click Slot18", "sclick ItemIcon(Clone) 16", "rclick ItemIcon(Clone) 7", "click Slot19", "look", "key E",
+                    "hold S 3.9", "hold A 0.9", "key Alpha2", "point 7.5 20.5", "key Mouse0", "hold D 0.3", "key F", "sclick ItemIcon(Clone) 25", "look"
                 }).ToArray());
 
-            Assert.Contains("area: Town9\n", shown);
-            Assert.Contains("player at -19 -0.33\nmouse at", shown);
-            Assert.Contains("Emmett at -20 0\n", shown);
-            int split = shown.IndexOf("ItemIcon(Clone) 3: item 3032 x1 in Slot2\nItemIcon(Clone) 4: item 3032 x1 in Slot15\n");
-            int moved = shown.IndexOf("ItemIcon(Clone) 3: item 3032 x1 in Slot2\nItemIcon(Clone) 4: item 3032 x1 in Slot3\n");
-            Assert.True(split > 0 && moved > split, shown);
-            Assert.Contains("mouse at -25 2, tile -25 1\n", shown);
+            Assert.Contains("Text: Plant your seeds on the tilled ground!\n", shown);
+            Assert.Contains("mouse at 20.5 14.85, tile 20 10\n", shown);
+            Assert.Contains("dayText: Day 2\n", shown);
+            Assert.Contains(": item 12000 x24 in Slot7\n", shown);
+            Assert.Contains(": item 12000 x1 in Slot19\n", shown);
+            Assert.Contains(": item 10110 x1 in Slot1\n", shown);
+            Assert.Contains(": item 2003 x5 in Slot18\n", shown);
+            Assert.Contains(": item 2003 x5 in Stash Slot 0\n", shown);
         }
     }
 }
