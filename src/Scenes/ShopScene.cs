@@ -42,7 +42,9 @@ namespace Wish
                         new ShopItemInfo { item = ItemDatabase.GetItemData(13201), price = 5, amount = 1, characterProgressIDs = new List<Progress>(), worldProgressIDs = new List<Progress>() },
                         new ShopItemInfo { item = ItemDatabase.GetItemData(250), price = 200, amount = 1, characterProgressIDs = new List<Progress>(), worldProgressIDs = new List<Progress>() },
                         new ShopItemInfo { item = ItemDatabase.GetItemData(2200), price = 100, amount = 1, characterProgressIDs = new List<Progress>(), worldProgressIDs = new List<Progress>() },
-                        new ShopItemInfo { item = ItemDatabase.GetItemData(42001), price = 0, tickets = 5, amount = 1, characterProgressIDs = new List<Progress>(), worldProgressIDs = new List<Progress>() }
+                        new ShopItemInfo { item = ItemDatabase.GetItemData(42001), price = 0, tickets = 5, amount = 1, characterProgressIDs = new List<Progress>(), worldProgressIDs = new List<Progress>() },
+                        // A helmet to wear, once combat reaches its level.
+                        new ShopItemInfo { item = ItemDatabase.GetItemData(5000), price = 50, amount = 1, characterProgressIDs = new List<Progress>(), worldProgressIDs = new List<Progress>() }
                     };
                     _generalStore.randomShopItems = new List<RandomShopTable>
                     {

@@ -71,10 +71,10 @@ namespace Wish.Tests
 
             List<string> rows = Rows(shop).Select(row => row.itemNameTMP.text + " " + row.priceTMP.text).ToList();
             List<ShopLoot> stock = SaleManager.Instance.merchantItems[ShopScene.GeneralStore][0];
-            Assert.Equal(7, rows.Count);
+            Assert.Equal(8, rows.Count);
             Assert.Equal("Bread 50 <sprite=\"gold_icon\" index=0>", rows[0]);
             Assert.Equal("Wish Bottle 5 <sprite=\"ticket_icon\" index=0>", rows[4]);
-            Assert.Equal(stock.Select(loot => loot.item.name), Rows(shop).Skip(5).Select(row => row.itemNameTMP.text));
+            Assert.Equal(stock.Select(loot => loot.item.name), Rows(shop).Skip(6).Select(row => row.itemNameTMP.text));
             Assert.Equal("100", shop.transform.Find("Money/Coins").GetComponent<TextMeshProUGUI>().text);
         }
 
@@ -101,7 +101,7 @@ namespace Wish.Tests
         public void ARotatingItemCostsItsOwnCurrencyAndGivesOne()
         {
             Shop shop = OpenShop();
-            BuyableItem row = Rows(shop).Skip(5).First();
+            BuyableItem row = Rows(shop).Skip(6).First();
             ShopLoot loot = SaleManager.Instance.merchantItems[ShopScene.GeneralStore][0][0];
             GameSave.Instance.CurrentWorld.tickets = 10;
 
