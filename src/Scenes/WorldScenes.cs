@@ -326,7 +326,7 @@ namespace Wish
                     // Once the house stands, the player walks in for the first time.
                     Trigger("LuciaCutscene2", UnityEngine.Object.FindObjectOfType<LuciaCutscene2>(), new Vector2(40, 30));
                     Set(GameObject.Find("LuciaCutscene2Trigger").GetComponent<ProgressTrigger>(), "_progressCompleteTriggers",
-                        new List<Progress> { Flag("LuciaCutscene") });
+                        new List<Progress> { Flag("LuciaCutscene"), Flag("PlacedHouse") });
 
                     // The farm's first days: the house, the tool tips, Anne's lessons, Lucia's visit.
                     PlayerFarmQuestManager farm = new GameObject("PlayerFarmQuestManager").AddComponent<PlayerFarmQuestManager>();

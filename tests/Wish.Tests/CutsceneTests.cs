@@ -134,7 +134,7 @@ namespace Wish.Tests
         }
     
         [Fact]
-        public void TheFirstEveningEndsOnTheFarmWithTheLanternLitAndTheHouseSceneFollows()
+        public void TheFirstEveningEndsOnTheFarmWithTheLanternLit()
         {
             DayCycle dayCycle = Start(Speed.x1);
             WalkInto("LuciaCutsceneTrigger");
@@ -150,17 +150,6 @@ namespace Wish.Tests
             LightFlicker lantern = Player.Instance.transform.Find("Point Light").GetComponent<LightFlicker>();
             Assert.True(lantern.gameObject.activeSelf);
             Assert.Equal(0.9f, lantern.baseIntensity, 3);
-
-            GameSave.Instance.SetProgressIntWorld("HousesPlaced", 1);
-            GameSave.Instance.CurrentWorld.HousePortalSpots[0] = new SerializedVector2(36, 36);
-            WalkInto("LuciaCutscene2Trigger");
-            Engine.Run(6f);
-            Assert.False(Cutscene.Active);
-            Assert.Equal("Tier1House0", ScenePortalManager.ActiveSceneName);
-            Assert.Equal(new Vector2(48, 64.75f), (Vector2)Player.Instance.transform.position);
-            Assert.False(lantern.gameObject.activeSelf);
-            Assert.Equal(0, ScenePortalSpot.playerHouseNumber);
-            Assert.True(GameSave.Instance.GetProgressBoolCharacter("LuciaCutscene2"));
         }
     
         [Fact]

@@ -419,6 +419,11 @@ namespace Wish.Tests
         public void TheHousePlacedOnTheFarmLeadsInAndOutAndBringsTheSupplyLetters()
         {
             Player player = Farmer();
+            // Play marks Lucia's first scene played; her second waits for the house to stand.
+            GameSave.Instance.SetProgressBoolCharacter("LuciaCutscene", true);
+            CutsceneTests.WalkInto("LuciaCutscene2Trigger");
+            Assert.False(Cutscene.Active);
+            player.transform.position = new Vector3(4f, 4f, 0f);
             Assert.True(player.Inventory.HasEnough(10100, 1));
             Press(KeyCode.Alpha1 + System.Array.FindIndex(player.Inventory.Items.ToArray(), i => i.item != null && i.item.ID() == 10100));
             Aim(new Vector2Int(6, 4));
@@ -435,6 +440,12 @@ namespace Wish.Tests
             Transform exit = GameObject.Find("HouseExit").transform;
             Approach(() => exit.position, () => ScenePortalManager.ActiveSceneName == FarmScene.Name);
             Assert.True(Engine.RunUntil(() => ScenePortalManager.ActiveSceneName == FarmScene.Name && !GameManager.SceneTransitioning, 5f));
+
+            // With the house standing, Lucia's second scene walks the player in.
+            CutsceneTests.WalkInto("LuciaCutscene2Trigger");
+            Assert.True(Engine.RunUntil(() => GameSave.Instance.GetProgressBoolCharacter("LuciaCutscene2") && !GameManager.SceneTransitioning, 10f));
+            Assert.Equal("Tier1House0", ScenePortalManager.ActiveSceneName);
+            Assert.False(Cutscene.WithinMultipartCutscene);
 
             // The supplies the farm's letters bring arrive with the next morning.
             Overnight();
