@@ -314,15 +314,19 @@ namespace Wish
         }
 
         /// <summary>
-        /// The axe, scythe and fishing rod.
+        /// The axes (the rusty one Anne hands out, the copper one in the first house's present),
+        /// scythe and fishing rod.
         /// </summary>
         private static void ForestTools()
         {
-            Axe axe = HeldPrefab<Axe>("Rusty Axe");
-            Set(axe, "_selection", axe.transform.Find("Selection").gameObject);
-            Set(axe, "_actionDelay", 0.2f);
-            Set(axe, "_attackAnimation", new UnityEngine.AnimationClip { length = 0.4f });
-            Hold(axe);
+            foreach (string name in new[] { "Rusty Axe", "Copper Axe" })
+            {
+                Axe axe = HeldPrefab<Axe>(name);
+                Set(axe, "_selection", axe.transform.Find("Selection").gameObject);
+                Set(axe, "_actionDelay", 0.2f);
+                Set(axe, "_attackAnimation", new UnityEngine.AnimationClip { length = 0.4f });
+                Hold(axe);
+            }
 
             Scythe scythe = Weapon<Scythe>("Scythe");
             GameObject hitbox = Child(scythe.gameObject, "Hitbox");
