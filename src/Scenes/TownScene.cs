@@ -16,10 +16,11 @@ namespace Wish
     public static class TownScene
     {
         /// <summary>
-        /// Where Mira stands at first and where her route ends.
+        /// Where Mira stands at first and where her route ends: clear of the farm's first-morning
+        /// trigger and walks, as a resident of the Player scene stands in every area.
         /// </summary>
-        public static readonly Vector2 MiraPosition = new Vector2(20f, 30f);
-        public static readonly Vector2 MiraWalkTarget = new Vector2(24f, 30f);
+        public static readonly Vector2 MiraPosition = new Vector2(12f, 34f);
+        public static readonly Vector2 MiraWalkTarget = new Vector2(16f, 34f);
 
         public static readonly Vector3 BoardPosition = new Vector3(4f, 26f, 0f);
         public static readonly Vector3 ManaInfuserPosition = new Vector3(30f, 40f, 0f);
