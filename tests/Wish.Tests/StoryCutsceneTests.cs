@@ -247,7 +247,7 @@ namespace Wish.Tests
             Assert.False(Cutscene.Active);
             Assert.True(emmett.canInteract);
             Assert.True(GameObject.Find("ShopUI").activeInHierarchy);
-            Assert.Equal(7, GameObject.Find("ShopPanel").GetComponentsInChildren<BuyableItem>().Length);
+            Assert.Equal(8, GameObject.Find("ShopPanel").GetComponentsInChildren<BuyableItem>().Length);
             Assert.True(GameSave.Instance.GetProgressBoolCharacter("TalkedToEmmett"));
             Assert.True(GameSave.Instance.GetProgressBoolCharacter("GeneralStoreCutscene"));
         }
