@@ -159,18 +159,9 @@ namespace Wish
         /// <summary>
         /// A person: a body that walks its paths, with its picture in "Graphics" and its bust.
         /// </summary>
-        private static NPCAI Npc(string name)
+        internal static NPCAI Npc(string name)
         {
-            GameObject root = Engine.Prefab(name);
-            root.AddComponent<Rigidbody2D>();
-            root.AddComponent<BoxCollider2D>().size = new Vector2(0.5f, 0.5f);
-            GameObject graphics = new GameObject("Graphics");
-            graphics.transform.SetParent(root.transform, false);
-            graphics.AddComponent<SpriteRenderer>();
-            NPCAI npc = root.AddComponent<NPCAI>();
-            Set(npc, "_npcName", name);
-            Set(npc, "_bust", Blank());
-            return npc;
+            return Body(Engine.Prefab(name), name);
         }
 
         /// <summary>
@@ -181,6 +172,11 @@ namespace Wish
             GameObject root = new GameObject(name);
             root.transform.SetParent(parent.transform, false);
             root.transform.position = position;
+            return Body(root, name);
+        }
+
+        private static NPCAI Body(GameObject root, string name)
+        {
             root.AddComponent<Rigidbody2D>();
             root.AddComponent<BoxCollider2D>().size = new Vector2(0.5f, 0.5f);
             GameObject graphics = new GameObject("Graphics");
