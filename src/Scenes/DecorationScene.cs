@@ -38,6 +38,7 @@ namespace Wish
             TreasureChest chest = root.AddComponent<TreasureChest>();
             chest.size = new Vector2Int(6, 6);
             chest.placementSize = new Vector2Int(6, 6);
+            chest.pickaxeable = false;
             new GameObject("Graphics", typeof(SpriteRenderer), typeof(Animator)).transform.SetParent(root.transform, false);
             SceneFields.Footprint(root, chest.size);
             RandomArray drops = new RandomArray();

@@ -218,7 +218,8 @@ namespace Wish
 
         /// <summary>
         /// A prefab root with a Graphics child holding a mesh of the blank sprite, and a collider
-        /// over its footprint that the player's reach finds.
+        /// over its footprint that the player's reach finds. Only a rock is the pickaxe's (mined);
+        /// the rest are chopped, swept, picked or opened, never picked up by it.
         /// </summary>
         private static T Prefab<T>(string name, Vector2Int size) where T : Decoration
         {
@@ -230,6 +231,7 @@ namespace Wish
             T decoration = root.AddComponent<T>();
             decoration.size = size;
             decoration.placementSize = size;
+            decoration.pickaxeable = decoration is Rock;
             return decoration;
         }
 

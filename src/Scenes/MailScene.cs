@@ -83,7 +83,8 @@ namespace Wish
 
         /// <summary>
         /// The mailbox: graphics, the bubble shown while letters wait, and the letter panel (message,
-        /// three item images, a next button calling OpenNextMail).
+        /// three item images, a next button calling OpenNextMail). It is no item, so the pickaxe
+        /// leaves it standing.
         /// </summary>
         public static Mailbox MailboxPrefab()
         {
@@ -91,6 +92,7 @@ namespace Wish
             Mailbox mailbox = root.AddComponent<Mailbox>();
             mailbox.size = new Vector2Int(6, 6);
             mailbox.placementSize = new Vector2Int(6, 6);
+            mailbox.pickaxeable = false;
             new GameObject("Graphics", typeof(SpriteRenderer)).transform.SetParent(root.transform, false);
             SceneFields.Footprint(root, mailbox.size);
 

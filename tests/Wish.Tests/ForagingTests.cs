@@ -224,6 +224,22 @@ namespace Wish.Tests
         }
 
         [Fact]
+        public void ThePickaxeLeavesAnOakDebrisAndThePotStanding()
+        {
+            ForestFixture.Hold(3100);
+            foreach (Vector2Int tile in new[] { ForestScene.OakTiles[0], ForestScene.Debris, ForestScene.Pot })
+            {
+                ForestFixture.StandAt(ForestFixture.At(tile.x - 0.8f, tile.y + 0.5f));
+                ForestFixture.Aim(ForestFixture.At(tile.x + 0.5f, tile.y + 0.5f));
+                for (int i = 0; i < 3; i++)
+                {
+                    ForestFixture.Swing();
+                }
+                Assert.True(GameManager.Instance.TryGetObject(Cell(tile.x, tile.y), out Decoration _));
+            }
+        }
+
+        [Fact]
         public void TheScytheBreaksThePotAndSweepsACobwebOffATree()
         {
             ForageableChest pot = Standing<ForageableChest>(ForestScene.Pot);
