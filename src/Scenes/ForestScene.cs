@@ -79,6 +79,8 @@ namespace Wish
                     break;
                 case Name:
                     WorldScenes.Portal("ToFarm", new Vector2(-6, 8), "2playerfarm", new Vector2(57, 10));
+                    // South to the guarded bridge.
+                    WorldScenes.Portal("ToBigBridge", new Vector2(1, -4), "BigBridge", new Vector2(2, 0));
                     gameManager.dataLayer = DataLayer(Width, Height, PondStart);
                     gameManager.dataTileSprite = Blank();
                     BuildPond();

@@ -297,6 +297,8 @@ namespace Wish
                     new GameObject("DragonsMeetQuestManager").AddComponent<DragonsMeetQuestManager>();
                     break;
                 case "BigBridge":
+                    // South out of the forest; the guard stands between the arrival and the far side.
+                    Portal("ToWilderness", new Vector2(-4, 0), "Wilderness1", new Vector2(1, -1));
                     BigBridgeQuestManager bridge = new GameObject("BigBridgeQuestManager").AddComponent<BigBridgeQuestManager>();
                     Set(bridge, "stopPlayer", Guard("BridgeGuard", new Vector2(10, 0), new Vector2(1, 6), bridge.StopPlayer));
                     Set(bridge, "resetPlayerSpot", Path(new Vector2(6, 0)));

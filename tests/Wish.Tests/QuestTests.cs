@@ -143,6 +143,32 @@ namespace Wish.Tests
         }
 
         [Fact]
+        public void TheBridgeSouthOfTheForestIsGuardedUntilTheFirstWeaponIsHeld()
+        {
+            Travel(ForestScene.Name, ForestScene.ForestArrival);
+            ForestFixture.WalkInto("ToBigBridge");
+            Assert.Equal("BigBridge", ScenePortalManager.ActiveSceneName);
+
+            Input.Press(KeyCode.D);
+            Assert.True(Engine.RunUntil(() => Player.Instance.Paused, 5f));
+            Input.Release(KeyCode.D);
+            Engine.Run(3f);
+            Assert.Equal("Sorry, you can't go there without a weapon.", Shown());
+            Assert.Equal(6f, Player.Instance.transform.position.x, 0);
+            Click(DialogueController.Instance.transform.Find("DialogueBox").gameObject);
+            Engine.Run(1f);
+
+            // The scythe is the first weapon held.
+            ForestFixture.Hold(3000);
+            Assert.True(GameSave.Instance.GetProgressBoolCharacter("ObtainedWeapon"));
+            Input.Press(KeyCode.D);
+            Engine.Run(3f);
+            Input.Release(KeyCode.D);
+            Assert.False(Player.Instance.Paused);
+            Assert.True(Player.Instance.transform.position.x > 12f);
+        }
+
+        [Fact]
         public void TheTrackerToggleHidesAndShowsTheTrackedLinesAndKeepsTheChoice()
         {
             QuestList.StartQuest("FireCrystalDeliveryQuest");

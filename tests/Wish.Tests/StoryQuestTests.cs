@@ -88,20 +88,6 @@ namespace Wish.Tests
         }
 
         [Fact]
-        public void TheBridgeGuardStandsUntilTheFirstWeaponIsHeld()
-        {
-            Start(Speed.x0);
-            Travel("BigBridge");
-            GameObject guard = GameObject.Find("BridgeGuard");
-            Assert.True(guard.activeSelf);
-
-            Player.Instance.Inventory.AddItem(ItemDatabase.GetItemData(CombatPrefabs.Sword).GenerateItem(), 1, true);
-            Engine.Step();
-            Assert.True(GameSave.Instance.GetProgressBoolCharacter("ObtainedWeapon"));
-            Assert.False(guard.activeSelf);
-        }
-
-        [Fact]
         public void TheIntroQuestCountsPlantingAndWateringOfItsSeedsOnlyAndIsDoneWithBoth()
         {
             Start(Speed.x0);
