@@ -158,9 +158,10 @@ namespace Wish
             List<DecorationSpot> spots = new List<DecorationSpot>();
             if (area == "2playerfarm")
             {
-                spots.Add(new DecorationSpot { position = new Vector3Int(60, 170, 0), id = 9360 });
-                spots.Add(new DecorationSpot { position = new Vector3Int(90, 170, 0), id = 9350 });
-                spots.Add(new DecorationSpot { position = new Vector3Int(120, 170, 0), id = 10116 });
+                Vector3Int origin = (Vector3Int)WorldScenes.OriginTile(area) * GameManager.tileSize;
+                spots.Add(new DecorationSpot { position = origin + new Vector3Int(60, 170, 0), id = 9360 });
+                spots.Add(new DecorationSpot { position = origin + new Vector3Int(90, 170, 0), id = 9350 });
+                spots.Add(new DecorationSpot { position = origin + new Vector3Int(120, 170, 0), id = 10116 });
             }
             return spots;
         }

@@ -42,6 +42,7 @@ namespace Wish
             gameManager.dataTileSprite = blank;
             Tilemap dataLayer = Tilemap(grid, "DataLayer");
             gameManager.dataLayer = dataLayer;
+            Vector2Int origin = WorldScenes.OriginTile(Name);
             for (int x = 0; x < Width; x++)
             {
                 for (int y = 0; y < Height; y++)
@@ -51,7 +52,7 @@ namespace Wish
                     tile.farmable = !pond;
                     tile.waterType = pond ? WaterType.Water : WaterType.None;
                     tile.placementType = pond ? PlacementType.None : PlacementType.Ground;
-                    dataLayer.SetTile(new Vector3Int(x, y, 0), tile);
+                    dataLayer.SetTile(new Vector3Int(origin.x + x, origin.y + y, 0), tile);
                 }
             }
             Tilemap(grid, "BottomLayer: 0 -Hoe");
@@ -73,13 +74,13 @@ namespace Wish
             tileManager.tiles = new List<List<TileBase>> { Tiles(blank), Tiles(blank), Tiles(blank) };
 
             GameObject well = new GameObject("Well");
-            well.transform.position = new Vector3(20f, 2f * Constants.SQRT_TWO, 0f);
+            well.transform.position = WorldScenes.At(new Vector3(20f, 2f * Constants.SQRT_TWO, 0f));
             well.AddComponent<BoxCollider2D>().size = new Vector2(1f, 1f);
             well.AddComponent<Well>().size = new Vector2Int(6, 6);
 
             // A wilted sprout that a quest asks to water; on the grid once its quest is held.
             GameObject sprout = new GameObject("WiltedSprout");
-            sprout.transform.position = new Vector3(SproutTile.x, SproutTile.y * Constants.SQRT_TWO, 0f);
+            sprout.transform.position = WorldScenes.At(new Vector3(SproutTile.x, SproutTile.y * Constants.SQRT_TWO, 0f));
             GameObject sproutGraphics = new GameObject("Graphics");
             sproutGraphics.transform.SetParent(sprout.transform, false);
             sproutGraphics.AddComponent<SpriteRenderer>().sprite = blank;

@@ -47,7 +47,7 @@ namespace Wish
         /// pre-placed debris, mushroom, fruit tree, forage chest and pot.
         /// </summary>
         public static readonly Vector2Int[] OakTiles = { new Vector2Int(5, 2), new Vector2Int(10, 2) };
-        public static readonly Vector2Int[] RockTiles = { new Vector2Int(3, 2), new Vector2Int(6, 2), new Vector2Int(9, 2) };
+        public static readonly Vector2Int[] RockTiles = { new Vector2Int(3, 2), new Vector2Int(6, 2), new Vector2Int(12, 2) };
         public static readonly Vector2Int Debris = new Vector2Int(5, 5), Mushroom = new Vector2Int(8, 5), FruitTree = new Vector2Int(11, 5), Chest = new Vector2Int(15, 5), Pot = new Vector2Int(18, 5);
 
         /// <summary>
@@ -79,14 +79,14 @@ namespace Wish
                     break;
                 case Name:
                     WorldScenes.Portal("ToFarm", new Vector2(-6, 8), "2playerfarm", new Vector2(57, 10));
-                    gameManager.dataLayer = DataLayer(Width, Height, PondStart);
+                    gameManager.dataLayer = DataLayer(area, Width, Height, PondStart);
                     gameManager.dataTileSprite = Blank();
                     BuildPond();
                     Wild();
                     break;
                 case QuarryName:
                     WorldScenes.Portal("ToTown", new Vector2(-6, 6), "Town9", new Vector2(-57, 0));
-                    gameManager.dataLayer = DataLayer(Width, Height, Width);
+                    gameManager.dataLayer = DataLayer(area, Width, Height, Width);
                     gameManager.dataTileSprite = Blank();
                     Wild();
                     break;
@@ -120,25 +120,29 @@ namespace Wish
             forest.dataTileMap = new Dictionary<Vector2Int, SerializedDataTile>();
             foreach (Vector2Int tile in OakTiles)
             {
-                forest.dataTileMap[tile] = new SerializedDataTile { treeType = TreeType.Oak, placementType = PlacementType.Ground };
+                forest.dataTileMap[tile + WorldScenes.OriginTile(Name)] = new SerializedDataTile { treeType = TreeType.Oak, placementType = PlacementType.Ground };
             }
-            forest.prePlacedDecorations.Add(Spot(Debris, WoodDebris));
-            forest.prePlacedDecorations.Add(Spot(Mushroom, RedMushroom));
-            forest.prePlacedDecorations.Add(Spot(FruitTree, AppleTree));
-            forest.prePlacedDecorations.Add(Spot(Chest, ForageChest));
-            forest.prePlacedDecorations.Add(Spot(Pot, BreakablePot));
+            forest.prePlacedDecorations.Add(Spot(Name, Debris, WoodDebris));
+            forest.prePlacedDecorations.Add(Spot(Name, Mushroom, RedMushroom));
+            forest.prePlacedDecorations.Add(Spot(Name, FruitTree, AppleTree));
+            forest.prePlacedDecorations.Add(Spot(Name, Chest, ForageChest));
+            forest.prePlacedDecorations.Add(Spot(Name, Pot, BreakablePot));
 
             SceneSettings quarry = manager.sceneDictionary[QuarryIndex];
             quarry.dataTileMap = new Dictionary<Vector2Int, SerializedDataTile>();
             foreach (Vector2Int tile in RockTiles)
             {
-                quarry.dataTileMap[tile] = new SerializedDataTile { forageType = ForageType.Ore, placementType = PlacementType.Ground };
-                quarry.prePlacedDecorations.Add(Spot(tile, CopperRock));
+                quarry.dataTileMap[tile + WorldScenes.OriginTile(QuarryName)] = new SerializedDataTile { forageType = ForageType.Ore, placementType = PlacementType.Ground };
+                quarry.prePlacedDecorations.Add(Spot(QuarryName, tile, CopperRock));
             }
         }
 
-        private static DecorationSpot Spot(Vector2Int tile, int id)
+        /// <summary>
+        /// A decoration on a tile of the area's frame.
+        /// </summary>
+        private static DecorationSpot Spot(string area, Vector2Int tile, int id)
         {
+            tile += WorldScenes.OriginTile(area);
             return new DecorationSpot { position = new Vector3Int(tile.x * GameManager.tileSize, tile.y * GameManager.tileSize, 0), id = id };
         }
 
@@ -159,8 +163,9 @@ namespace Wish
             });
         }
 
-        private static Tilemap DataLayer(int width, int height, int pondStart)
+        private static Tilemap DataLayer(string area, int width, int height, int pondStart)
         {
+            Vector2Int origin = WorldScenes.OriginTile(area);
             GameObject grid = new GameObject("Grid");
             GameObject layer = new GameObject("DataLayer");
             layer.transform.SetParent(grid.transform);
@@ -173,7 +178,7 @@ namespace Wish
                     bool pond = x >= pondStart;
                     tile.waterType = pond ? WaterType.Water : WaterType.None;
                     tile.placementType = pond ? PlacementType.None : PlacementType.Ground;
-                    dataLayer.SetTile(new Vector3Int(x, y, 0), tile);
+                    dataLayer.SetTile(new Vector3Int(origin.x + x, origin.y + y, 0), tile);
                 }
             }
             return dataLayer;
@@ -186,7 +191,7 @@ namespace Wish
         private static void Wild()
         {
             CombatPrefabs.ProjectileManager(null);
-            UnityEngine.Object.Instantiate(CombatPrefabs.Enemy("Slime", 2001), SlimeSpot, Quaternion.identity);
+            UnityEngine.Object.Instantiate(CombatPrefabs.Enemy("Slime", 2001), WorldScenes.At(SlimeSpot), Quaternion.identity);
         }
 
         /// <summary>
@@ -197,7 +202,7 @@ namespace Wish
         {
             GameObject water = new GameObject("Water");
             water.layer = LayerMask.NameToLayer("Water");
-            water.transform.position = new Vector3((PondStart + Width) / 2f, Height / 2f * Constants.SQRT_TWO, 0f);
+            water.transform.position = WorldScenes.At(new Vector3((PondStart + Width) / 2f, Height / 2f * Constants.SQRT_TWO, 0f));
             BoxCollider2D surface = water.AddComponent<BoxCollider2D>();
             surface.isTrigger = true;
             surface.size = new Vector2(Width - PondStart, Height * Constants.SQRT_TWO);
@@ -209,7 +214,7 @@ namespace Wish
             foreach (Vector2 spot in new[] { new Vector2(23f, 2f), new Vector2(25f, 6f), new Vector2(27f, 10f) })
             {
                 GameObject spawner = new GameObject("FishSpawner");
-                spawner.transform.position = new Vector3(spot.x, spot.y * Constants.SQRT_TWO, 0f);
+                spawner.transform.position = WorldScenes.At(new Vector3(spot.x, spot.y * Constants.SQRT_TWO, 0f));
                 spawner.AddComponent<FishSpawner>()._fish = new RandomStringArray { items = new List<StringLoot> { new StringLoot { drop = FishName, dropChance = 1f } } };
             }
         }

@@ -67,7 +67,7 @@ namespace Wish
             GameObject prePlaced = new GameObject("Pre-Placed");
             Barn barn = Decoration<Barn>("Barn", new Vector2Int(24, 18));
             barn.transform.SetParent(prePlaced.transform, false);
-            barn.transform.position = BarnPosition;
+            barn.transform.position = WorldScenes.At(BarnPosition);
 
             AnimalStand(CowStandPosition, "CowStand", 13050, CowPrice, GoldType.Gold);
             AnimalStand(ChickenStandPosition, "ChickenStand", 13051, ChickenTickets, GoldType.Tickets);
@@ -98,13 +98,14 @@ namespace Wish
                 layer.transform.SetParent(new GameObject("Grid").transform);
                 dataLayer = gameManager.dataLayer = layer.AddComponent<Tilemap>();
             }
+            Vector2Int origin = WorldScenes.OriginTile(FarmScene.Name);
             for (int x = Left; x < Left + Width; x++)
             {
                 for (int y = 0; y < Height; y++)
                 {
                     DataTile tile = ScriptableObject.CreateInstance<DataTile>();
                     tile.placementType = PlacementType.Ground;
-                    dataLayer.SetTile(new Vector3Int(x, y, 0), tile);
+                    dataLayer.SetTile(new Vector3Int(origin.x + x, origin.y + y, 0), tile);
                 }
             }
         }
@@ -140,7 +141,7 @@ namespace Wish
         private static T Stand<T>(string name, Vector3 position) where T : Component
         {
             GameObject root = new GameObject(name);
-            root.transform.position = position;
+            root.transform.position = WorldScenes.At(position);
             root.AddComponent<BoxCollider2D>().size = new Vector2(1f, 1f);
             Child(root, "Graphics").AddComponent<SpriteRenderer>().sprite = Blank();
             return root.AddComponent<T>();
@@ -304,7 +305,7 @@ namespace Wish
         private static void BuildBird()
         {
             GameObject bird = new GameObject("Bird");
-            bird.transform.position = BirdPosition;
+            bird.transform.position = WorldScenes.At(BirdPosition);
             bird.AddComponent<Animator>();
             SpriteRenderer renderer = Child(bird, "Graphics").AddComponent<SpriteRenderer>();
             renderer.sprite = Blank();
@@ -324,7 +325,7 @@ namespace Wish
         private static Deer Deer(string name, Vector3 position, List<Deer> linked)
         {
             GameObject deer = new GameObject(name);
-            deer.transform.position = position;
+            deer.transform.position = WorldScenes.At(position);
             deer.AddComponent<Rigidbody2D>();
             CircleCollider2D range = deer.AddComponent<CircleCollider2D>();
             range.isTrigger = true;
@@ -343,7 +344,7 @@ namespace Wish
         private static void BuildDog()
         {
             Dog dog = Creature<Dog>(new GameObject("Dog"));
-            dog.transform.position = DogPosition;
+            dog.transform.position = WorldScenes.At(DogPosition);
             Set(dog, "_wanderAmount", 0f);
             Set(dog, "_paths", Path(DogPosition, 2));
             Set(dog, "_lickAnimation", new UnityEngine.AnimationClip { length = 0.5f });
@@ -357,10 +358,10 @@ namespace Wish
         private static void BuildPod()
         {
             AI podDog = Creature<AI>(new GameObject("PodDog"));
-            podDog.transform.position = PodPosition + new Vector3(1f, 0f, 0f);
+            podDog.transform.position = WorldScenes.At(PodPosition + new Vector3(1f, 0f, 0f));
             Set(podDog, "_wanderAmount", 0f);
             AI topee = Creature<AI>(new GameObject("Topee"));
-            topee.transform.position = PodPosition + new Vector3(-1f, 0f, 0f);
+            topee.transform.position = WorldScenes.At(PodPosition + new Vector3(-1f, 0f, 0f));
             Set(topee, "_wanderAmount", 0f);
 
             GameObject podAndDog = new GameObject("PodAndDog");
@@ -369,7 +370,7 @@ namespace Wish
             podAndDog.SetActive(false);
 
             Pod pod = Creature<Pod>(new GameObject("Pod"));
-            pod.transform.position = PodPosition;
+            pod.transform.position = WorldScenes.At(PodPosition);
             Set(pod, "_wanderAmount", 0f);
             Set(pod, "_paths", Path(PodPosition, 5));
             Set(pod, "_podAndDog", podAndDog);
@@ -390,7 +391,7 @@ namespace Wish
             List<PathDescription> path = new List<PathDescription>();
             for (int i = 0; i < points; i++)
             {
-                path.Add(new PathDescription { location = new Vector2(start.x + 2f * i, start.y) });
+                path.Add(new PathDescription { location = WorldScenes.At(new Vector2(start.x + 2f * i, start.y)) });
             }
             return path;
         }

@@ -16,8 +16,9 @@ namespace Wish
     public static class TownScene
     {
         /// <summary>
-        /// Where Mira stands at first and where her route ends: clear of the farm's first-morning
-        /// trigger and walks, as a resident of the Player scene stands in every area.
+        /// Where Mira stands at first and where her route ends, in the town's frame: clear of the
+        /// farm's first-morning trigger and walks, as a resident of the Player scene stands in every
+        /// area.
         /// </summary>
         public static readonly Vector2 MiraPosition = new Vector2(12f, 34f);
         public static readonly Vector2 MiraWalkTarget = new Vector2(16f, 34f);
@@ -42,14 +43,14 @@ namespace Wish
                     WheatFieldScene.Build();
                     break;
                 case "Wilderness1":
-                    TreasureChest chest = Object.Instantiate(DecorationScene.TreasureChestPrefab(), new Vector3(-20f, 20f, 0f), Quaternion.identity, GameManager.DecorationContainer);
+                    TreasureChest chest = Object.Instantiate(DecorationScene.TreasureChestPrefab(), WorldScenes.At(new Vector3(-20f, 20f, 0f)), Quaternion.identity, GameManager.DecorationContainer);
                     chest.name = "TreasureChest";
                     chest.SetMeta(new DecorationPositionData());
                     break;
             }
             if (area.StartsWith("Tier1House"))
             {
-                DecorationScene.AddPresent(new Vector3(50f, 68f, 0f));
+                DecorationScene.AddPresent(WorldScenes.At(new Vector3(50f, 68f, 0f)));
             }
         }
 
@@ -59,19 +60,19 @@ namespace Wish
             BuildSpawner(QuestManager.Instance.GetQuest("WheatForMiraQuest"));
 
             GameObject sign = new GameObject("Sign");
-            sign.transform.position = new Vector3(40f, 30f, 0f);
+            sign.transform.position = WorldScenes.At(new Vector3(40f, 30f, 0f));
             sign.AddComponent<BoxCollider2D>();
             SceneFields.Set(sign.AddComponent<Sign>(), "chatBubble", DialogueScene.Child(sign, "ChatBubble"));
 
             GameObject inspectable = new GameObject("Well");
-            inspectable.transform.position = new Vector3(44f, 30f, 0f);
+            inspectable.transform.position = WorldScenes.At(new Vector3(44f, 30f, 0f));
             inspectable.AddComponent<BoxCollider2D>();
             Inspectable well = inspectable.AddComponent<Inspectable>();
             well.inspectionText = "An old stone well.";
 
             BuildFlowerBed();
             BuildBramble();
-            DecorationScene.AddManaInfuser(ManaInfuserPosition);
+            DecorationScene.AddManaInfuser(WorldScenes.At(ManaInfuserPosition));
         }
 
         /// <summary>
@@ -81,7 +82,7 @@ namespace Wish
         private static void BuildBramble()
         {
             GameObject root = new GameObject("Bramble");
-            root.transform.position = new Vector3(52f, 30f, 0f);
+            root.transform.position = WorldScenes.At(new Vector3(52f, 30f, 0f));
             root.AddComponent<BoxCollider2D>();
             DialogueScene.Child(root, "Graphics").AddComponent<SpriteRenderer>().sprite = DialogueScene.BlankSprite();
             QuestHealthDecoration bramble = root.AddComponent<QuestHealthDecoration>();
@@ -96,7 +97,7 @@ namespace Wish
         private static void BuildFlowerBed()
         {
             GameObject root = new GameObject("FlowerBed");
-            root.transform.position = new Vector3(48f, 30f, 0f);
+            root.transform.position = WorldScenes.At(new Vector3(48f, 30f, 0f));
             root.AddComponent<BoxCollider2D>();
             GameObject graphics = DialogueScene.Child(root, "Graphics");
             graphics.AddComponent<MeshFilter>();
@@ -142,7 +143,7 @@ namespace Wish
         public static NPCAI BuildMiraPrefab(QuestAsset quest)
         {
             GameObject root = Engine.Prefab(QuestContent.NPCName);
-            root.transform.position = MiraPosition;
+            root.transform.position = WorldScenes.Origin("Town9") + MiraPosition;
             root.AddComponent<Rigidbody2D>();
             root.AddComponent<BoxCollider2D>();
             NPCAI npc = root.AddComponent<NPCAI>();
@@ -185,7 +186,7 @@ namespace Wish
             NPCWalkCycle walkCycle = ScriptableObject.CreateInstance<NPCWalkCycle>();
             walkCycle.paths.Add(new NPCPath
             {
-                path = new List<PathDescription> { new PathDescription { location = MiraPosition }, new PathDescription { location = MiraWalkTarget } }
+                path = new List<PathDescription> { new PathDescription { location = WorldScenes.Origin("Town9") + MiraPosition }, new PathDescription { location = WorldScenes.Origin("Town9") + MiraWalkTarget } }
             });
             SceneFields.Set(npc, "walkCycle", walkCycle);
             return npc;
@@ -239,7 +240,7 @@ namespace Wish
         private static void BuildBulletinBoard()
         {
             GameObject root = new GameObject("BulletinBoard");
-            root.transform.position = BoardPosition;
+            root.transform.position = WorldScenes.At(BoardPosition);
             root.AddComponent<BoxCollider2D>();
             BulletinBoard board = root.AddComponent<BulletinBoard>();
             SceneFields.Set(board, "bulletinBoardType", BulletinBoardType.SunHaven);
@@ -312,7 +313,7 @@ namespace Wish
                 new NPCSpawnInfo
                 {
                     npcName = QuestContent.NPCName,
-                    npcLocation = new PathDescription { location = new Vector2(30f, 34f) },
+                    npcLocation = new PathDescription { location = WorldScenes.At(new Vector2(30f, 34f)) },
                     npcDialogueText = "Did you bring the wheat?",
                     quest = quest,
                     spawnTime = new Vector2Int(10, 14)

@@ -23,7 +23,7 @@ namespace Wish
             WheatFieldQuestManager manager = new GameObject("WheatFieldQuestManager").AddComponent<WheatFieldQuestManager>();
 
             GameObject zone = new GameObject("StopPlayer");
-            zone.transform.position = ZonePosition;
+            zone.transform.position = WorldScenes.At(ZonePosition);
             BoxCollider2D trigger = zone.AddComponent<BoxCollider2D>();
             trigger.isTrigger = true;
             trigger.size = new Vector2(1f, 30f);
@@ -32,7 +32,7 @@ namespace Wish
             blocked.playerEntered.AddListener(manager.StopPlayer);
 
             SceneFields.Set(manager, "stopPlayer", zone);
-            SceneFields.Set(manager, "resetPlayerSpot", new List<PathDescription> { new PathDescription { location = ResetSpot } });
+            SceneFields.Set(manager, "resetPlayerSpot", new List<PathDescription> { new PathDescription { location = WorldScenes.At(ResetSpot) } });
             WorldScenes.Portal("ToFarm", new Vector2(-6f, 0f), "2playerfarm", RanchScene.WestPath + new Vector2(4f, 0f));
         }
     }

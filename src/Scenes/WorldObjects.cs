@@ -42,10 +42,11 @@ namespace Wish
         private static void Mine()
         {
             new GameObject("MineGenerator").AddComponent<MineGenerator2>().tier = 1;
-            GameObject gate = Body("MineGate", new Vector2(10, 0), false);
+            // East of the walk from the town's way in to Solon's scene.
+            GameObject gate = Body("MineGate", new Vector2(20, 0), false);
             gate.GetComponent<BoxCollider2D>().size = new Vector2(4, 1);
             MineGate mineGate = gate.AddComponent<MineGate>();
-            MineLock mineLock = Body("MineLock", new Vector2(14, 0), true).AddComponent<MineLock>();
+            MineLock mineLock = Body("MineLock", new Vector2(24, 0), true).AddComponent<MineLock>();
             SceneFields.Set(mineLock, "mineGate", mineGate);
             Body("Elevator", new Vector2(-10, 0), false).AddComponent<Elevator>();
         }
@@ -138,7 +139,7 @@ namespace Wish
         private static GameObject Body(string name, Vector2 position, bool interactable)
         {
             GameObject root = new GameObject(name);
-            root.transform.position = position;
+            root.transform.position = WorldScenes.At(position);
             Child(root, "Graphics").gameObject.AddComponent<SpriteRenderer>().sprite = SceneFields.BlankSprite();
             BoxCollider2D box = root.AddComponent<BoxCollider2D>();
             box.size = new Vector2(1, 1);

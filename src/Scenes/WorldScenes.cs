@@ -44,6 +44,53 @@ namespace Wish
             (32, "IntroWagon", MapType.Normal, TownType.SunHaven, false, 1f),
         };
 
+        /// <summary>
+        /// The origin of each area's frame, in whole tiles (world x, y × √2, so the tile grid stays
+        /// aligned): its builders' positions are taken from it, and a portal's destination from its
+        /// target's, so each area stands where the game's own spots put the player and the people
+        /// (the farm's arrival by the field, the town's streets under Lucia's and Roza's spots, the
+        /// bar's exit by the bar scene's spot, the sewer's dock, the quarry's gate by the mines' way
+        /// out, the wheat field's entry by Charon's landing). Other areas' spots are at zero.
+        /// </summary>
+        private static readonly Dictionary<string, Vector2Int> Origins = new Dictionary<string, Vector2Int>
+        {
+            { "2playerfarm", new Vector2Int(341, 66) },
+            { "Town9", new Vector2Int(390, 237) },
+            { "Bar", new Vector2Int(171, 68) },
+            { "Sewer", new Vector2Int(12, 92) },
+            { "Quarry", new Vector2Int(78, 76) },
+            { "Leftoffarm", new Vector2Int(170, 85) },
+        };
+
+        /// <summary>
+        /// The area being built, whose origin At adds.
+        /// </summary>
+        internal static string Building;
+
+        public static Vector2Int OriginTile(string area)
+        {
+            return area != null && Origins.TryGetValue(area, out Vector2Int tile) ? tile : Vector2Int.zero;
+        }
+
+        public static Vector2 Origin(string area)
+        {
+            Vector2Int tile = OriginTile(area);
+            return new Vector2(tile.x, tile.y * Constants.SQRT_TWO);
+        }
+
+        /// <summary>
+        /// A position of the area being built, in the world.
+        /// </summary>
+        internal static Vector3 At(Vector3 position)
+        {
+            return position + (Vector3)Origin(Building);
+        }
+
+        internal static Vector2 At(Vector2 position)
+        {
+            return position + Origin(Building);
+        }
+
         private static readonly Dictionary<TownType, AudioClip> Music = new Dictionary<TownType, AudioClip>();
         private static AudioClip NightMusic;
 
@@ -120,12 +167,15 @@ namespace Wish
 
             // Scenes that change area halfway live here, beside the player, so they outlast the area
             // they start in; their triggers stand in that area.
+            // Their paths are in the town's frame.
+            Building = "Town9";
             LuciaCutscene lucia = Cutscene<LuciaCutscene>("LuciaCutscene");
             Set(lucia, "_playerPath", Path(new Vector2(30, 0), new Vector2(30, -6)));
             Set(lucia, "_luciaPath", Path(new Vector2(28, 0), new Vector2(28, -8)));
             Set(lucia, "_nathanielPath", Path(new Vector2(28, 2), new Vector2(40, 2)));
             Cutscene<LuciaCutscene2>("LuciaCutscene2");
             StoryManagers();
+            Building = null;
 
             // The people the cutscenes bring in for the length of a scene, beside the residents.
             NPCManager npcs = UnityEngine.Object.FindObjectOfType<NPCManager>();
@@ -146,7 +196,7 @@ namespace Wish
         private static GameObject Guard(string name, Vector2 position, Vector2 size, UnityEngine.Events.UnityAction stopPlayer)
         {
             GameObject zone = new GameObject(name);
-            zone.transform.position = position;
+            zone.transform.position = At(position);
             BoxCollider2D trigger = zone.AddComponent<BoxCollider2D>();
             trigger.isTrigger = true;
             trigger.size = size;
@@ -171,7 +221,7 @@ namespace Wish
         {
             GameObject root = new GameObject(name);
             root.transform.SetParent(parent.transform, false);
-            root.transform.position = position;
+            root.transform.position = At(position);
             return Body(root, name);
         }
 
@@ -211,6 +261,7 @@ namespace Wish
 
         private static void Build(string name, TownType town)
         {
+            Building = name;
             new GameObject("GlobalLight").AddComponent<Light>();
             DecorationScene.RegisterDecorations(new GameObject("GameManager").AddComponent<GameManager>());
             SettingsTable();
@@ -219,7 +270,7 @@ namespace Wish
             switch (name)
             {
                 case "Town9":
-                    ShopScene.AddGeneralStore(new Vector2(-20, 0));
+                    ShopScene.AddGeneralStore(At(new Vector2(-20, 0)));
                     Portal("ToFarm", new Vector2(0, -20), "2playerfarm", new Vector2(30, 40));
                     ScenePortalSpot bar = Portal("BarDoor", new Vector2(10, 10), "Bar", new Vector2(5, 1));
                     Set(bar, "hasOpenAndCloseTime", true);
@@ -263,7 +314,7 @@ namespace Wish
                     GameObject thugScene = new GameObject("GloriteThugAssets");
                     GloriteThugCutscene thug = Scene<GloriteThugCutscene>("GloriteThugCutscene", new Vector2(80, 0));
                     Set(thug, "assets", thugScene);
-                    Set(thug, "playerPath", new PathDescription { location = new Vector2(80, 2) });
+                    Set(thug, "playerPath", new PathDescription { location = At(new Vector2(80, 2)) });
                     Set(thug, "nathaniel", Resident(thugScene, "Nathaniel", new Vector2(84, 2)));
                     Set(thug, "roza", Resident(thugScene, "Roza", new Vector2(84, 0)));
                     Set(thug, "gloriteThug", Resident(thugScene, "Stephen", new Vector2(82, 4)));
@@ -273,10 +324,10 @@ namespace Wish
                     barrier.AddComponent<BoxCollider2D>().size = new Vector2(10, 1);
                     barrier.SetActive(false);
                     BulletinBoardCutscene1_Start boardStart = Scene<BulletinBoardCutscene1_Start>("BulletinBoardCutscene1", new Vector2(0, 20));
-                    Set(boardStart, "luciaLocation", new PathDescription { location = new Vector2(0, 26) });
+                    Set(boardStart, "luciaLocation", new PathDescription { location = At(new Vector2(0, 26)) });
                     Set(boardStart, "barrier", barrier);
                     BulletinBoardCutscene2_End boardEnd = Scene<BulletinBoardCutscene2_End>("BulletinBoardCutscene2", new Vector2(0, 22));
-                    Set(boardEnd, "luciaLocation", new PathDescription { location = new Vector2(0, 26) });
+                    Set(boardEnd, "luciaLocation", new PathDescription { location = At(new Vector2(0, 26)) });
                     Set(boardEnd, "barrier", barrier);
                     Set(GameObject.Find("BulletinBoardCutscene2Trigger").GetComponent<ProgressTrigger>(), "_progressCompleteTriggers",
                         new List<Progress> { Flag("BulletinBoardCutscene1"), Flag("OpenedBulletinBoard") });
@@ -305,7 +356,7 @@ namespace Wish
                     ScenePortalSpot exit = Portal("BarExit", new Vector2(5, -2), "Town9", Vector2.zero);
                     Set(exit, "_returnPortal", true);
                     GameObject bard = new GameObject("BardMusic");
-                    bard.transform.position = new Vector3(10, 10, 0);
+                    bard.transform.position = At(new Vector3(10, 10, 0));
                     AudioSource song = bard.AddComponent<AudioSource>();
                     song.clip = AudioClip.Create("bard", 44100, 1, 44100, false);
                     song.loop = true;
@@ -336,6 +387,7 @@ namespace Wish
             StoryCutsceneScenes.Build(name);
             ForestScene.Build(name);
             TownScene.Build(name);
+            Building = null;
         }
 
         /// <summary>
@@ -421,7 +473,7 @@ namespace Wish
         internal static void Trigger(string name, Cutscene cutscene, Vector2 trigger)
         {
             GameObject triggerObject = new GameObject(name + "Trigger");
-            triggerObject.transform.position = trigger;
+            triggerObject.transform.position = At(trigger);
             BoxCollider2D box = triggerObject.AddComponent<BoxCollider2D>();
             box.size = new Vector2(2, 2);
             box.isTrigger = true;
@@ -445,24 +497,25 @@ namespace Wish
             List<PathDescription> path = new List<PathDescription>();
             foreach (Vector2 point in points)
             {
-                path.Add(new PathDescription { location = point });
+                path.Add(new PathDescription { location = At(point) });
             }
             return path;
         }
 
         /// <summary>
-        /// A walk-in portal: a trigger box that sends the player to the target scene and spot.
+        /// A walk-in portal: a trigger box that sends the player to the target scene and spot (in
+        /// the target's frame).
         /// </summary>
         internal static ScenePortalSpot Portal(string name, Vector2 position, string scene, Vector2 destination)
         {
             GameObject go = new GameObject(name);
-            go.transform.position = position;
+            go.transform.position = At(position);
             BoxCollider2D box = go.AddComponent<BoxCollider2D>();
             box.size = new Vector2(2, 2);
             box.isTrigger = true;
             ScenePortalSpot portal = go.AddComponent<ScenePortalSpot>();
             portal.SetScene(scene);
-            portal.SetTeleportDestination(destination);
+            portal.SetTeleportDestination(destination + Origin(scene));
             Set(portal, "_facingDirection", Direction.Any);
             Set(portal, "_progessChecks", new List<Progress>());
             Set(portal, "_cantEnterNotificiation", "");
