@@ -197,7 +197,7 @@ namespace Wish
         /// <summary>
         /// The tile the player stands on.
         /// </summary>
-        public Vector2Int Position => new Vector2Int((int)Math.Floor(transform.position.x), (int)Math.Floor(transform.position.y));
+        public Vector2Int Position => new Vector2Int((int)Math.Floor(transform.position.x), (int)Math.Floor(transform.position.y / Constants.SQRT_TWO));
 
         /// <summary>
         /// Where the drawn character is, including the height of a jump.

@@ -55,6 +55,11 @@ namespace Wish.Tests
         }
 
         /// <summary>
+        /// A spot of the farm's frame, in the world.
+        /// </summary>
+        protected static Vector3 OnFarm(Vector3 position) => In(FarmScene.Name, position);
+
+        /// <summary>
         /// Puts the mouse over a world point, as seen by the player's camera.
         /// </summary>
         protected static void MouseAt(Vector3 world)
@@ -87,8 +92,8 @@ namespace Wish.Tests
         /// </summary>
         static Animal PlaceCow(int slot = 1)
         {
-            Player.SetPosition(new Vector2(-32f, 8f));
-            UseSlot(slot, Spot);
+            Player.SetPosition(OnFarm(new Vector3(-32f, 8f, 0f)));
+            UseSlot(slot, OnFarm(Spot));
             return UnityEngine.Object.FindObjectsOfType<Animal>().LastOrDefault();
         }
 
@@ -96,7 +101,7 @@ namespace Wish.Tests
         public void ACowIsBoughtAtTheStandForGoldAndRefusedWhenTheGoldIsShort()
         {
             World.coins = RanchScene.CowPrice + 100;
-            StandBy(RanchScene.CowStandPosition);
+            StandBy(OnFarm(RanchScene.CowStandPosition));
             Key(KeyCode.F);
             Assert.StartsWith("Should I buy Cow for 500", Shown("Text"));
             Assert.StartsWith("Buy 1 (500", Shown("Response0/Text"));
@@ -119,7 +124,7 @@ namespace Wish.Tests
         public void AChickenIsPricedInTickets()
         {
             World.tickets = 5;
-            StandBy(RanchScene.ChickenStandPosition);
+            StandBy(OnFarm(RanchScene.ChickenStandPosition));
             Key(KeyCode.F);
             EventSystem.Click(Dialogue("Response0"));
             Assert.Equal(0, Count(13051));
@@ -137,7 +142,7 @@ namespace Wish.Tests
             Animal cow = PlaceCow();
 
             Assert.NotNull(cow);
-            Assert.Equal(Spot.x, cow.transform.position.x, 1);
+            Assert.Equal(OnFarm(Spot).x, cow.transform.position.x, 1);
             Assert.Equal(0, Count(13050));
             AnimalPositionData data = Assert.Single(World.animals);
             Assert.Same(data, cow.animalItem.animalData);
@@ -260,7 +265,7 @@ namespace Wish.Tests
             Assert.Equal("Bessie", data.name);
             Assert.Equal(13050, data.id);
             Assert.Equal(5, data.hunger);
-            Assert.Equal(Spot.x, data.x, 1);
+            Assert.Equal(OnFarm(Spot).x, data.x, 1);
         }
 
         [Fact]
@@ -282,11 +287,11 @@ namespace Wish.Tests
             GameObject bird = Find("Bird");
             Renderer renderer = bird.GetComponentInChildren<Renderer>();
             // Still flying in while the screen fades in from the start.
-            Assert.True(bird.transform.position.x < RanchScene.BirdPosition.x - 1f);
+            Assert.True(bird.transform.position.x < OnFarm(RanchScene.BirdPosition).x - 1f);
 
             Engine.Run(1.1f);
-            Assert.Equal(RanchScene.BirdPosition.x, bird.transform.position.x, 1);
-            Assert.Equal(RanchScene.BirdPosition.z, bird.transform.position.z, 1);
+            Assert.Equal(OnFarm(RanchScene.BirdPosition).x, bird.transform.position.x, 1);
+            Assert.Equal(OnFarm(RanchScene.BirdPosition).z, bird.transform.position.z, 1);
             Assert.Equal(1f, renderer.material.GetColor("_Color").a, 2);
             Assert.Equal(0, bird.GetComponent<Animator>().GetInteger("Animation"));
 
@@ -298,13 +303,13 @@ namespace Wish.Tests
         {
             GameObject deer = Find("Deer");
             GameObject follower = Find("Deer2");
-            Player.SetPosition(new Vector2(RanchScene.DeerPosition.x + 1f, RanchScene.DeerPosition.y - 1f));
+            Player.SetPosition(new Vector2(OnFarm(RanchScene.DeerPosition).x + 1f, OnFarm(RanchScene.DeerPosition).y - 1f));
             Engine.Run(0.3f);
-            Assert.Equal(RanchScene.DeerPosition.x, deer.transform.position.x, 3);
+            Assert.Equal(OnFarm(RanchScene.DeerPosition).x, deer.transform.position.x, 3);
 
             Engine.Run(1.5f);
-            Assert.True(deer.transform.position.x < RanchScene.DeerPosition.x - 1f);
-            Assert.True(follower.transform.position.x < RanchScene.DeerPosition.x - 2f);
+            Assert.True(deer.transform.position.x < OnFarm(RanchScene.DeerPosition).x - 1f);
+            Assert.True(follower.transform.position.x < OnFarm(RanchScene.DeerPosition).x - 2f);
             Animator animator = deer.GetComponentInChildren<Animator>();
             Assert.Equal(1, animator.GetInteger("Animation"));
             Assert.Equal(1, animator.GetInteger("Direction"));
@@ -319,7 +324,7 @@ namespace Wish.Tests
             Dog dog = Find("Dog").GetComponent<Dog>();
             Key(KeyCode.Y);
             Assert.True(Engine.RunUntil(() => dog.animation == 3, 3f));
-            Assert.Equal(RanchScene.DogPosition.x + 2f, dog.transform.position.x, 2);
+            Assert.Equal(OnFarm(RanchScene.DogPosition).x + 2f, dog.transform.position.x, 2);
             Assert.Equal(Direction.East, dog.FacingDirection);
 
             Assert.True(Engine.RunUntil(() => dog.animation == 4, 1.2f));
@@ -333,7 +338,7 @@ namespace Wish.Tests
             GameObject podAndDog = Find("PodAndDog");
             GameObject podDog = Find("PodDog");
             AI topee = Find("Topee").GetComponent<AI>();
-            Vector3 end = RanchScene.PodPosition + new Vector3(8f, 0f, 0f);
+            Vector3 end = OnFarm(RanchScene.PodPosition) + new Vector3(8f, 0f, 0f);
 
             Key(KeyCode.F9);
             Assert.True(Engine.RunUntil(() => podAndDog.activeSelf, 6f));
@@ -350,8 +355,8 @@ namespace Wish.Tests
 
             // Topee ends a unit below the second path point, facing south.
             Assert.True(Engine.RunUntil(() => topee.AIState == AIState.Still, 3f));
-            Assert.Equal(RanchScene.PodPosition.x + 2f, topee.transform.position.x, 1);
-            Assert.Equal(RanchScene.PodPosition.y - 1f, topee.transform.position.y, 1);
+            Assert.Equal(OnFarm(RanchScene.PodPosition).x + 2f, topee.transform.position.x, 1);
+            Assert.Equal(OnFarm(RanchScene.PodPosition).y - 1f, topee.transform.position.y, 1);
             Assert.Equal(Direction.South, topee.FacingDirection);
         }
     }

@@ -69,12 +69,14 @@ namespace Wish.Tests
             WalkInto("BarCutsceneTrigger");
             Assert.True(Cutscene.Active);
             Engine.Run(3f);
-            Assert.Equal(new Vector3(14, 0, 0), GameObject.Find("Lucia (Temporary)").transform.position);
+            Assert.Equal(In("Town9", new Vector3(14, 0, 0)), GameObject.Find("Lucia (Temporary)").transform.position);
             Assert.True(DialogueController.Instance.DialogueOnGoing);
             ReadThrough(5f);
             Assert.False(Cutscene.Active);
             Assert.Equal("Bar", ScenePortalManager.ActiveSceneName);
             Assert.Equal(new Vector2(175.9167f, 97.81644f), (Vector2)Player.Instance.transform.position);
+            // Inside the bar, by its way out.
+            Assert.InRange(Vector2.Distance(Player.Instance.transform.position, GameObject.Find("BarExit").transform.position), 0f, 5f);
             Assert.True(GameSave.Instance.GetProgressBoolCharacter("BarCutscene"));
             Assert.True(GameSave.Instance.GetProgressBoolCharacter("luciacutscene"));
             Assert.Null(GameObject.Find("Lucia (Temporary)"));
@@ -87,7 +89,7 @@ namespace Wish.Tests
             Player.Instance.Inventory.AddItem(2001, 5, false);
             WalkInto("GuardForestCutsceneTrigger");
             Engine.Run(2f);
-            Assert.Equal(new Vector3(32, 22, 0), GameObject.Find("Lucia (Temporary)").transform.position);
+            Assert.Equal(In("2playerfarm", new Vector3(32, 22, 0)), GameObject.Find("Lucia (Temporary)").transform.position);
             ReadThrough(6f);
             Assert.False(Cutscene.Active);
             Assert.False(Player.Instance.Inventory.HasEnough(2001, 1));
@@ -106,7 +108,7 @@ namespace Wish.Tests
             WalkInto("BulletinBoardCutscene1Trigger");
             Engine.Run(2f);
             Assert.NotNull(GameObject.Find("BoardBarrier"));
-            Assert.Equal(new Vector2(0, 24), (Vector2)Player.Instance.transform.position);
+            Assert.Equal((Vector2)In("Town9", new Vector2(0, 24)), (Vector2)Player.Instance.transform.position);
             ReadThrough(4f);
             Assert.False(Cutscene.Active);
             Assert.False(GameSave.Instance.GetProgressBoolCharacter("OpenedBulletinBoard"));
@@ -117,12 +119,12 @@ namespace Wish.Tests
             Assert.False(Cutscene.Active);
 
             GameSave.Instance.SetProgressBoolCharacter("OpenedBulletinBoard", true);
-            Player.Instance.transform.position = Vector3.zero;
+            Player.Instance.transform.position = In("Town9", Vector3.zero);
             Engine.Step();
             WalkInto("BulletinBoardCutscene2Trigger");
             Assert.True(Cutscene.Active);
             Engine.Run(2f);
-            Assert.Equal(new Vector2(0, 24), (Vector2)Player.Instance.transform.position);
+            Assert.Equal((Vector2)In("Town9", new Vector2(0, 24)), (Vector2)Player.Instance.transform.position);
             ReadThrough(0.5f);
             Assert.True(Player.Instance.Inventory.HasEnough(1110, 1));
             ClickThrough(4f);

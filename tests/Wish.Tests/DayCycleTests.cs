@@ -119,10 +119,10 @@ namespace Wish.Tests
             Assert.Equal("SunHavenMusic", music.clip.name);
             Engine.Run(8f);
             Assert.True(music.isPlaying);
-            Player.Instance.transform.position = new Vector3(50, 50, 0);
+            Player.Instance.transform.position = WorldRig.In("Bar", new Vector3(50, 50, 0));
             Engine.Step();
             Assert.Equal(0.5f * Settings.MasterAudioLevel * Settings.MusicAudioLevel, music.volume, 3);
-            Player.Instance.transform.position = new Vector3(10, 11, 0);
+            Player.Instance.transform.position = WorldRig.In("Bar", new Vector3(10, 11, 0));
             Engine.Step();
             Engine.Step();
             Assert.Equal(0f, music.volume, 3);

@@ -89,7 +89,7 @@ namespace Wish.Tests
             WorldRig.Play.DayCycleSpeed = Speed.x1;
             DayCycle.OnDayStart();
             Engine.Run(4f);
-            Assert.Equal(TownScene.MiraWalkTarget.x, Mira.transform.position.x, 1);
+            Assert.Equal(In("Town9", TownScene.MiraWalkTarget).x, Mira.transform.position.x, 1);
 
             GameSave.Instance.SetProgressBoolCharacter("TalkedToMira");
             Mira.GenerateQuestAndCycle(true);
@@ -101,7 +101,7 @@ namespace Wish.Tests
             DayCycle.Instance.Time = new DateTime(1, 1, 2, 10, 0, 0);
             DayCycle.OnHourChange(10, 0);
             NPCAI visitor = Engine.Objects<NPCAI>().First(x => x.temporary);
-            Assert.Equal(new Vector3(30f, 34f, 0f), visitor.transform.position);
+            Assert.Equal(In("Town9", new Vector3(30f, 34f, 0f)), visitor.transform.position);
             Interact(visitor.transform);
             Assert.Equal("Did you bring the wheat?", Shown());
             Choose("not ready");

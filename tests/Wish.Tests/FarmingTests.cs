@@ -27,6 +27,11 @@ namespace Wish.Tests
             return Player.Instance;
         }
 
+        /// <summary>
+        /// A tile of the farm's frame, in the world's tiles.
+        /// </summary>
+        static Vector2Int Tile(int x, int y) => WorldScenes.OriginTile(FarmScene.Name) + new Vector2Int(x, y);
+
         static void Field(object target, string name, object value)
         {
             target.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(target, value);
@@ -164,7 +169,7 @@ namespace Wish.Tests
         static Player Farmer(params (int id, int amount)[] items)
         {
             Player player = StartFarm();
-            player.transform.position = new Vector3(4f, 4f, 0f);
+            player.transform.position = In(FarmScene.Name, new Vector3(4f, 4f, 0f));
             // Slot 0 holds the house the farm hands out; the items go in the slots after it.
             for (int i = 0; i < items.Length; i++)
             {
@@ -183,7 +188,7 @@ namespace Wish.Tests
             TileManager.Instance.Farm(tile);
             TileManager.Instance.Hoe(tile, Farm);
             GameManager.Instance.SetDecorationSubTile(new Vector3Int(tile.x * 6, tile.y * 6, 0), 12000, new byte[0]);
-            Assert.True(GameManager.Instance.TryGetObject(new Vector3Int(tile.x, tile.y, 0), out Crop crop));
+            Assert.True(GameManager.Instance.TryGetObject((Vector3Int)tile, out Crop crop));
             return crop;
         }
 
@@ -194,9 +199,9 @@ namespace Wish.Tests
         {
             Player player = Farmer((3500, 1));
             player.QuestList.StartQuest("WaterTheSproutQuest");
-            player.transform.position = new Vector3(FarmScene.SproutTile.x - 0.5f, FarmScene.SproutTile.y + 1f, 0f);
+            player.transform.position = In(FarmScene.Name, new Vector3(FarmScene.SproutTile.x - 0.5f, FarmScene.SproutTile.y + 1f, 0f));
             Engine.Step();
-            Aim(FarmScene.SproutTile);
+            Aim(Tile(FarmScene.SproutTile.x, FarmScene.SproutTile.y));
             Press(KeyCode.Mouse0);
 
             Assert.Equal(1f, player.QuestList.GetQuest("WaterTheSproutQuest").GetProgress("watered"));
@@ -208,7 +213,7 @@ namespace Wish.Tests
         {
             Player player = Farmer((3200, 1), (12000, 5), (3500, 1), (3000, 1));
             // Tiles a row and a half below the player's feet, in reach (tile rows are √2 high).
-            Vector2Int[] tiles = { new Vector2Int(3, 1), new Vector2Int(4, 1) };
+            Vector2Int[] tiles = { Tile(3, 1), Tile(4, 1) };
             foreach (int key in new[] { 1, 2, 3 })
             {
                 Press(KeyCode.Alpha1 + key);
@@ -230,19 +235,19 @@ namespace Wish.Tests
             Press(KeyCode.Mouse0);
             Assert.Equal(1, Stage(tiles[1]));
             // Unripe wheat stands through the scythe's swing, which sweeps in front of the player.
-            player.transform.position = new Vector3(4.5f, 0.5f, 0f);
+            player.transform.position = In(FarmScene.Name, new Vector3(4.5f, 0.5f, 0f));
             Aim(tiles[1]);
             Press(KeyCode.Alpha5);
             Press(KeyCode.Mouse0);
-            Assert.True(GameManager.Instance.TryGetObject(new Vector3Int(4, 1, 0), out Crop _));
+            Assert.True(GameManager.Instance.TryGetObject((Vector3Int)Tile(4, 1), out Crop _));
 
             Overnight();
             Engine.Run(3f);
             Assert.Equal(2, Stage(tiles[1]));
-            player.transform.position = new Vector3(4.5f, 0.5f, 0f);
+            player.transform.position = In(FarmScene.Name, new Vector3(4.5f, 0.5f, 0f));
             Aim(tiles[1]);
             Press(KeyCode.Mouse0);
-            Assert.False(GameManager.Instance.TryGetObject(new Vector3Int(4, 1, 0), out Crop _));
+            Assert.False(GameManager.Instance.TryGetObject((Vector3Int)Tile(4, 1), out Crop _));
             Assert.True(TileManager.Instance.IsFarmOrHoed(tiles[1]));
             Collect();
             Assert.True(player.Inventory.HasEnough(11000, 2));
@@ -253,12 +258,12 @@ namespace Wish.Tests
         public void ASeedOfAnotherFarmTypeIsRefused()
         {
             Player player = Farmer((12100, 3));
-            Vector2Int tile = new Vector2Int(3, 4);
+            Vector2Int tile = Tile(3, 4);
             TileManager.Instance.Farm(tile);
             TileManager.Instance.Hoe(tile, Farm);
             Aim(tile);
             Press(KeyCode.Mouse0);
-            Assert.False(GameManager.Instance.TryGetObject(new Vector3Int(tile.x, tile.y, 0), out Crop _));
+            Assert.False(GameManager.Instance.TryGetObject((Vector3Int)tile, out Crop _));
             Assert.True(player.Inventory.HasEnough(12100, 3));
             Assert.True(Notified("This can't be planted here"));
         }
@@ -269,15 +274,15 @@ namespace Wish.Tests
             Player player = Farmer((3500, 1));
             WateringCanItem can = (WateringCanItem)player.CurrentItem;
             can.WaterAmount = 0;
-            player.transform.position = new Vector3(FarmScene.PondStart, 4f, 0f);
-            Vector2Int tile = new Vector2Int(FarmScene.PondStart - 1, 3);
+            player.transform.position = In(FarmScene.Name, new Vector3(FarmScene.PondStart, 4f, 0f));
+            Vector2Int tile = Tile(FarmScene.PondStart - 1, 3);
             TileManager.Instance.Farm(tile);
             TileManager.Instance.Hoe(tile, Farm);
             Aim(tile);
             Press(KeyCode.Mouse0);
             Assert.False(TileManager.Instance.IsWatered(tile));
 
-            Aim(new Vector2Int(FarmScene.PondStart, 3));
+            Aim(Tile(FarmScene.PondStart, 3));
             Press(KeyCode.Mouse0);
             Assert.Equal(20, can.WaterAmount);
 
@@ -297,7 +302,7 @@ namespace Wish.Tests
         public void FertilizerGoesOnAYoungCropOnce()
         {
             Player player = Farmer((4501, 2));
-            Vector2Int tile = new Vector2Int(3, 4);
+            Vector2Int tile = Tile(3, 4);
             Plant(tile);
             Aim(tile);
             Press(KeyCode.Mouse0);
@@ -311,33 +316,33 @@ namespace Wish.Tests
         public void PlacedFurnitureStandsAndThePickaxePicksItUp()
         {
             Player player = Farmer((10112, 1), (10991, 1), (10003, 1), (17000, 1), (3100, 1));
-            Aim(new Vector2Int(3, 4));
+            Aim(Tile(3, 4));
             Press(KeyCode.Mouse0);
             Press(KeyCode.Alpha3);
-            Aim(new Vector2Int(5, 4));
+            Aim(Tile(5, 4));
             Press(KeyCode.Mouse0);
             Press(KeyCode.Alpha4);
-            Aim(new Vector2Int(4, 2));
+            Aim(Tile(4, 2));
             Press(KeyCode.Mouse0);
             Press(KeyCode.Alpha5);
-            Aim(new Vector2Int(4, 3));
+            Aim(Tile(4, 3));
             Press(KeyCode.Mouse0);
 
             GameManager gm = GameManager.Instance;
-            Assert.True(gm.TryGetObject(new Vector3Int(3, 4, 0), out Fence fence));
-            Assert.True(gm.TryGetObject(new Vector3Int(5, 4, 0), out Fence wall));
+            Assert.True(gm.TryGetObject((Vector3Int)Tile(3, 4), out Fence fence));
+            Assert.True(gm.TryGetObject((Vector3Int)Tile(5, 4), out Fence wall));
             Assert.Equal(10991, wall.id);
-            Assert.True(gm.TryGetObject(new Vector3Int(4, 2, 0), out Table _));
-            Assert.Equal(TileInfo.Wood, TileManager.Instance.GetTileInfo(new Vector2Int(4, 3)));
+            Assert.True(gm.TryGetObject((Vector3Int)Tile(4, 2), out Table _));
+            Assert.Equal(TileInfo.Wood, TileManager.Instance.GetTileInfo(Tile(4, 3)));
             Assert.False(player.Inventory.HasEnough(10112, 1));
 
             Press(KeyCode.Alpha6);
-            Aim(new Vector2Int(3, 4));
+            Aim(Tile(3, 4));
             Press(KeyCode.Mouse0);
-            Assert.False(gm.TryGetObject(new Vector3Int(3, 4, 0), out Fence _));
-            Aim(new Vector2Int(4, 3));
+            Assert.False(gm.TryGetObject((Vector3Int)Tile(3, 4), out Fence _));
+            Aim(Tile(4, 3));
             Press(KeyCode.Mouse0);
-            Assert.Equal(TileInfo.Blank, TileManager.Instance.GetTileInfo(new Vector2Int(4, 3)));
+            Assert.Equal(TileInfo.Blank, TileManager.Instance.GetTileInfo(Tile(4, 3)));
             Collect();
             Assert.True(player.Inventory.HasEnough(10112, 1));
             Assert.True(player.Inventory.HasEnough(17000, 1));
@@ -347,7 +352,7 @@ namespace Wish.Tests
         public void ADryDayFreezesGrowth()
         {
             StartFarm();
-            Vector2Int tile = new Vector2Int(5, 5);
+            Vector2Int tile = Tile(5, 5);
             Plant(tile);
             TileManager.Instance.Water(tile, Farm);
             Overnight();
@@ -365,14 +370,14 @@ namespace Wish.Tests
         public void AChestKeepsItsItemsOverNightAndGivesThemBack()
         {
             Player player = Farmer((10110, 1), (3032, 1));
-            Aim(new Vector2Int(5, 4));
+            Aim(Tile(5, 4));
             Press(KeyCode.Mouse0);
-            Assert.True(GameManager.Instance.TryGetObject(new Vector3Int(5, 4, 0), out Chest chest));
+            Assert.True(GameManager.Instance.TryGetObject((Vector3Int)Tile(5, 4), out Chest chest));
             PutInto(chest, 3032);
             Assert.False(player.Inventory.HasEnough(3032, 1));
 
             Overnight();
-            Assert.True(GameManager.Instance.TryGetObject(new Vector3Int(5, 4, 0), out chest));
+            Assert.True(GameManager.Instance.TryGetObject((Vector3Int)Tile(5, 4), out chest));
             Assert.True(chest.transform.Find("UI/Stash").GetComponent<Inventory>().HasEnough(3032, 1));
             Assert.False(chest.Breakable);
             TakeFrom(chest, 3032);
@@ -384,16 +389,16 @@ namespace Wish.Tests
         public void TheShippingCrateSellsItsItemsOvernight()
         {
             Player player = Farmer((10990, 1), (11000, 3), (2001, 10));
-            Aim(new Vector2Int(5, 4));
+            Aim(Tile(5, 4));
             Press(KeyCode.Mouse0);
-            Assert.True(GameManager.Instance.TryGetObject(new Vector3Int(5, 4, 0), out FarmSellingCrate crate));
+            Assert.True(GameManager.Instance.TryGetObject((Vector3Int)Tile(5, 4), out FarmSellingCrate crate));
             PutInto(crate, 11000, 2001);
             int coins = GameSave.Instance.CurrentWorld.coins;
 
             Overnight();
 
             Assert.Equal(coins + 3 * 20 + 10 * 2, GameSave.Instance.CurrentWorld.coins);
-            Assert.True(GameManager.Instance.TryGetObject(new Vector3Int(5, 4, 0), out crate));
+            Assert.True(GameManager.Instance.TryGetObject((Vector3Int)Tile(5, 4), out crate));
             Assert.True(crate.transform.Find("UI/Stash").GetComponent<Inventory>().Empty());
             Assert.False(player.Inventory.HasEnough(11000, 1));
         }
@@ -403,16 +408,17 @@ namespace Wish.Tests
         {
             StartFarm();
             GameManager gm = GameManager.Instance;
-            Assert.NotNull(gm.SetDecorationSubTile(new Vector3Int(0, 0, 0), 10112, null));
-            Assert.NotNull(gm.SetDecorationSubTile(new Vector3Int(6, 0, 0), 10991, null));
-            Assert.NotNull(gm.SetDecorationSubTile(new Vector3Int(0, 12, 0), 10003, null));
-            Assert.Null(gm.SetDecorationSubTile(new Vector3Int(3, 0, 0), 10110, null));
+            Vector3Int origin = (Vector3Int)Tile(0, 0) * 6;
+            Assert.NotNull(gm.SetDecorationSubTile(origin + new Vector3Int(0, 0, 0), 10112, null));
+            Assert.NotNull(gm.SetDecorationSubTile(origin + new Vector3Int(6, 0, 0), 10991, null));
+            Assert.NotNull(gm.SetDecorationSubTile(origin + new Vector3Int(0, 12, 0), 10003, null));
+            Assert.Null(gm.SetDecorationSubTile(origin + new Vector3Int(3, 0, 0), 10110, null));
 
-            Vector3Int pond = new Vector3Int(FarmScene.PondStart * 6, 0, 0);
+            Vector3Int pond = origin + new Vector3Int(FarmScene.PondStart * 6, 0, 0);
             bool canBePlaced = true;
-            gm.InvalidDecorationPlacement(ref pond, gm.objects[new Vector3Int(0, 0, 0)], false, false, ref canBePlaced);
+            gm.InvalidDecorationPlacement(ref pond, gm.objects[origin + new Vector3Int(0, 0, 0)], false, false, ref canBePlaced);
             Assert.False(canBePlaced);
-            Assert.True(gm.HasWater(new Vector2Int(FarmScene.PondStart, 0)));
+            Assert.True(gm.HasWater(Tile(FarmScene.PondStart, 0)));
         }
 
         [Fact]
@@ -423,10 +429,10 @@ namespace Wish.Tests
             GameSave.Instance.SetProgressBoolCharacter("LuciaCutscene", true);
             CutsceneTests.WalkInto("LuciaCutscene2Trigger");
             Assert.False(Cutscene.Active);
-            player.transform.position = new Vector3(4f, 4f, 0f);
+            player.transform.position = In(FarmScene.Name, new Vector3(4f, 4f, 0f));
             Assert.True(player.Inventory.HasEnough(10100, 1));
             Press(KeyCode.Alpha1 + System.Array.FindIndex(player.Inventory.Items.ToArray(), i => i.item != null && i.item.ID() == 10100));
-            Aim(new Vector2Int(6, 4));
+            Aim(Tile(6, 4));
             Press(KeyCode.Mouse0);
             Assert.False(GameSave.Instance.GetProgressBoolWorld("PlacedHouse"));
             EventSystem.Click(GameObject.Find("Response0"), PointerEventData.InputButton.Left);
@@ -440,6 +446,8 @@ namespace Wish.Tests
             Transform exit = GameObject.Find("HouseExit").transform;
             Approach(() => exit.position, () => ScenePortalManager.ActiveSceneName == FarmScene.Name);
             Assert.True(Engine.RunUntil(() => ScenePortalManager.ActiveSceneName == FarmScene.Name && !GameManager.SceneTransitioning, 5f));
+            // The way out lands by the house's door.
+            Assert.InRange(Vector2.Distance(player.transform.position, Engine.Objects<PlayerHouse>().First().transform.Find("Door").position), 0f, 2f);
 
             // With the house standing, Lucia's second scene walks the player in.
             CutsceneTests.WalkInto("LuciaCutscene2Trigger");

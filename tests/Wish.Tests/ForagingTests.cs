@@ -49,16 +49,17 @@ namespace Wish.Tests
         public float Exp => Character.Professions[ProfessionType.Exploration].experience;
 
         /// <summary>
-        /// A world point from tile units (y is stretched by √2 in the tilted view).
+        /// A world point from tile units of the area's frame (y is stretched by √2 in the tilted view).
         /// </summary>
-        public static Vector2 At(float x, float y) => new Vector2(x, y * Constants.SQRT_TWO);
+        public static Vector2 At(float x, float y) => new Vector2(x, y * Constants.SQRT_TWO) + WorldScenes.Origin(ScenePortalManager.ActiveSceneName);
 
         /// <summary>
         /// Places a decoration at a tile, as a save or a placing tool does.
         /// </summary>
         public static T Place<T>(int id, int x, int y, byte[] meta = null) where T : Decoration
         {
-            return (T)GameManager.Instance.SetDecorationSubTile(new Vector3Int(x * 6, y * 6, 0), id, meta);
+            Vector2Int origin = WorldScenes.OriginTile(ScenePortalManager.ActiveSceneName);
+            return (T)GameManager.Instance.SetDecorationSubTile(new Vector3Int((origin.x + x) * 6, (origin.y + y) * 6, 0), id, meta);
         }
 
         /// <summary>

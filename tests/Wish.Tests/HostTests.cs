@@ -80,18 +80,18 @@ namespace Wish.Tests
         {
             string shown = Run(NewCharacter("Ada").Concat(new[] { "wait 3", "click Response0" }).Concat(Read(4)).Concat(new[] { "click Response1" })
                 .Concat(Read(4)).Concat(new[] { "click Response1" }).Concat(Read(20))
-                .Concat(new[] { "wait 3", "hold A 66.18", "hold S 18.8", "hold A 1", "wait 3" }).Concat(Read(12)).Concat(new[] { "click Response0" }).Concat(Read(4))
+                .Concat(new[] { "wait 3", "hold D 1", "wait 3" }).Concat(Read(12)).Concat(new[] { "click Response0" }).Concat(Read(4))
                 .Concat(new[]
                 {
-                    "click DialogueBox", "wait 5", "hold S 1", "hold A 1.2", "key Alpha2", "point 16.5 20.5", "key Mouse0", "click Response0",
-                    "hold S 2", "hold D 1.5", "key Alpha4", "point 20.5 14.85", "key Mouse0", "wait 1", "look",
+                    "click DialogueBox", "wait 5", "hold S 1", "hold A 1.2", "key Alpha2", "point 357.5 113.84", "key Mouse0", "click Response0",
+                    "hold S 2", "hold D 1.5", "key Alpha4", "point 361.5 105.36", "key Mouse0", "wait 1", "look",
                     "wait 1100", "hold W 5.4", "hold A 2.2", "hold W 0.3", "key F", "click Next", "click Next", "click Next", "click Next", "click Next",
                     "key E", "click ItemIcon(Clone) 8", "click Slot18", "sclick ItemIcon(Clone) 16", "rclick ItemIcon(Clone) 7", "click Slot19", "look", "key E",
-                    "hold S 3.9", "hold A 0.9", "key Alpha2", "point 7.5 20.5", "key Mouse0", "hold D 0.3", "key F", "sclick ItemIcon(Clone) 25", "look"
+                    "hold S 3.9", "hold A 0.9", "key Alpha2", "point 348.5 113.84", "key Mouse0", "hold D 0.3", "key F", "sclick ItemIcon(Clone) 25", "look"
                 }).ToArray());
 
             Assert.Contains("Text: Plant your seeds on the tilled ground!\n", shown);
-            Assert.Contains("mouse at 20.5 14.85, tile 20 10\n", shown);
+            Assert.Contains("mouse at 361.5 105.36, tile 361 74\n", shown);
             Assert.Contains("dayText: Day 2\n", shown);
             Assert.Contains(": item 12000 x24 in Slot7\n", shown);
             Assert.Contains(": item 12000 x1 in Slot19\n", shown);

@@ -262,7 +262,7 @@ namespace Wish.Tests
             Start(Speed.x1);
             Engine.Run(2f);
             Quests.StartQuest("TheSunDragonsProtection3Quest");
-            Player.Instance.transform.position = new Vector3(6, 4, 0);
+            Player.Instance.transform.position = In("Town9", new Vector3(6, 4, 0));
             Player.Instance.AddEXP(ProfessionType.Combat, 1000000);
             Assert.True(Cutscene.Active);
             Assert.True(Player.Instance.Invincible);
@@ -278,7 +278,7 @@ namespace Wish.Tests
             ReadThrough(4f);
             Assert.False(Cutscene.Active);
             Assert.Equal("Town9", ScenePortalManager.ActiveSceneName);
-            Assert.Equal(new Vector2(6, 4), (Vector2)Player.Instance.transform.position);
+            Assert.Equal((Vector2)In("Town9", new Vector2(6, 4)), (Vector2)Player.Instance.transform.position);
             Assert.True(Player.Instance.transform.Find("Graphics").gameObject.activeSelf);
             Assert.False(Player.Instance.Invincible);
             Assert.True(Flag("TheSunDragonsProtectionCutscene1"));
@@ -290,7 +290,7 @@ namespace Wish.Tests
 
 static void Travel(string scene, Vector2 position)
         {
-            ScenePortalManager.Instance.ChangeScene(position, scene, null, null, null);
+            ScenePortalManager.Instance.ChangeScene(In(scene, position), scene, null, null, null);
             Engine.RunUntil(() => ScenePortalManager.ActiveSceneName == scene && !GameManager.SceneTransitioning, 5f);
             Engine.Run(1f);
         }
@@ -308,7 +308,7 @@ static void Travel(string scene, Vector2 position)
             Assert.True(Cutscene.Active);
             Engine.Run(2.5f);
             GameObject lookout = GameObject.Find("LookoutCamera");
-            Assert.Equal(new Vector3(10, 40, -10), lookout.transform.position);
+            Assert.Equal(In("Leftoffarm", new Vector3(10, 40, -10)), lookout.transform.position);
             Engine.Run(7f);
             Assert.False(lookout.activeSelf);
             Assert.False(Cutscene.Active);
@@ -318,7 +318,7 @@ static void Travel(string scene, Vector2 position)
             Assert.True(Quests.HasQuest("JourneyToWithergate3Quest"));
             WalkInto("JourneyToWithergateCutscene2Trigger");
             Engine.Run(2f);
-            Assert.Equal(new Vector2(-30, 4), (Vector2)Player.Instance.transform.position);
+            Assert.Equal((Vector2)In("Town9", new Vector2(-30, 4)), (Vector2)Player.Instance.transform.position);
             Assert.Equal(Direction.North, Player.Instance.facingDirection);
             Choose("I'm ready.");
             Assert.True(Flag("JourneyToWithergateCutscene2"));
@@ -326,10 +326,10 @@ static void Travel(string scene, Vector2 position)
             // Charon walks beside the player to the boat, then on through the sewer.
             Assert.True(Cutscene.Active);
             Engine.RunUntil(() => GameManager.SceneTransitioning, 5f);
-            Assert.Equal(new Vector2(-40, 0), (Vector2)Player.Instance.transform.position);
+            Assert.Equal((Vector2)In("Town9", new Vector2(-40, 0)), (Vector2)Player.Instance.transform.position);
             Vector3 charon = GameObject.Find("Ferry/Charon").transform.position;
-            Assert.InRange(charon.x, -37.75f, -37f);
-            Assert.Equal(0, charon.y);
+            Assert.InRange(charon.x - In("Town9", Vector3.zero).x, -37.75f, -37f);
+            Assert.Equal(In("Town9", Vector3.zero).y, charon.y);
             Engine.RunUntil(() => ScenePortalManager.ActiveSceneName == "Sewer" && DialogueController.Instance.DialogueOnGoing, 5f);
             Choose("I need to talk to Dynus, the Moon Dragon.");
             Choose("Do you know what is causing it?");
@@ -386,23 +386,23 @@ static void Travel(string scene, Vector2 position)
             Start(Speed.x1);
             Engine.Run(2f);
             GameObject guard1 = GameObject.Find("NorthRoad/Guard1");
-            Assert.Equal(new Vector2(-2, 66), (Vector2)guard1.transform.position);
+            Assert.Equal((Vector2)In("Town9", new Vector2(-2, 66)), (Vector2)guard1.transform.position);
             WalkInto("ClearingTheRoadCutscene1Trigger");
             Assert.True(Cutscene.Active);
-            Assert.Equal(new Vector2(-2, 62), (Vector2)guard1.transform.position);
-            Assert.Equal(new Vector2(4, 58), (Vector2)GameObject.Find("Nathaniel (Temporary)").transform.position);
+            Assert.Equal((Vector2)In("Town9", new Vector2(-2, 62)), (Vector2)guard1.transform.position);
+            Assert.Equal((Vector2)In("Town9", new Vector2(4, 58)), (Vector2)GameObject.Find("Nathaniel (Temporary)").transform.position);
             Engine.Run(3.5f);
-            Assert.Equal(new Vector2(0, 58), (Vector2)Player.Instance.transform.position);
-            Assert.Equal(new Vector3(0, 70, -10), GameObject.Find("RoadCamera").transform.position);
+            Assert.Equal((Vector2)In("Town9", new Vector2(0, 58)), (Vector2)Player.Instance.transform.position);
+            Assert.Equal(In("Town9", new Vector3(0, 70, -10)), GameObject.Find("RoadCamera").transform.position);
 
             ReadThrough(1f);
             ReadThrough(1f);
             ReadThrough(1f);
             Engine.RunUntil(() => DialogueController.Instance.DialogueOnGoing, 5f);
-            Assert.Equal(new Vector2(1, 58), (Vector2)GameObject.Find("Nathaniel (Temporary)").transform.position);
+            Assert.Equal((Vector2)In("Town9", new Vector2(1, 58)), (Vector2)GameObject.Find("Nathaniel (Temporary)").transform.position);
             Assert.Equal(Direction.East, Player.Instance.facingDirection);
             // The guards walk back to their posts meanwhile.
-            Assert.InRange(guard1.transform.position.y, 62.5f, 66f);
+            Assert.InRange(guard1.transform.position.y - In("Town9", Vector3.zero).y, 62.5f, 66f);
             ReadThrough(6f);
             Assert.False(Cutscene.Active);
             Assert.Null(GameObject.Find("Nathaniel (Temporary)"));
@@ -444,7 +444,7 @@ static void Travel(string scene, Vector2 position)
             Assert.True(footprints.activeSelf);
             Assert.False(monster.gameObject.activeSelf);
             Engine.RunUntil(() => DialogueController.Instance.DialogueOnGoing, 5f);
-            Assert.Equal(new Vector2(1, 68), (Vector2)GameObject.Find("NorthRoad/Guard2").transform.position);
+            Assert.Equal((Vector2)In("Town9", new Vector2(1, 68)), (Vector2)GameObject.Find("NorthRoad/Guard2").transform.position);
             Assert.Equal(Direction.North, GameObject.Find("NorthRoad/Guard2").GetComponent<NPCAI>().FacingDirection);
             ReadThrough(1f);
             ReadThrough(1f);

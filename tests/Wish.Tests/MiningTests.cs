@@ -15,7 +15,7 @@ namespace Wish.Tests
 
         public void Dispose() => quarry.Dispose();
 
-        static bool RockAt(Vector2Int tile) => GameManager.Instance.TryGetObject(new Vector3Int(tile.x, tile.y, 0), out Rock _);
+        static bool RockAt(Vector2Int tile) => GameManager.Instance.TryGetObject((Vector3Int)(tile + WorldScenes.OriginTile(ForestScene.QuarryName)), out Rock _);
 
         [Fact]
         public void TheRustyPickaxeBreaksAQuarryRockForCopperOreAndAnOreTileGrowsARockOnSomeNight()

@@ -18,7 +18,7 @@ namespace Wish.Tests
         public void TheDogIsUnlockedAtThePetStandForCoins()
         {
             World.coins = RanchScene.DogPrice + 200;
-            StandBy(RanchScene.PetStandPosition);
+            StandBy(OnFarm(RanchScene.PetStandPosition));
             Key(KeyCode.F);
             Assert.Equal("Would you like to buy this Dog for 1000 coins?", Shown("Text"));
             EventSystem.Click(Dialogue("Response0"));
@@ -35,7 +35,7 @@ namespace Wish.Tests
         public void TooFewCoinsLeaveTheDogLockedAndTheStandOpenToAskAgain()
         {
             World.coins = 10;
-            StandBy(RanchScene.PetStandPosition);
+            StandBy(OnFarm(RanchScene.PetStandPosition));
             Key(KeyCode.F);
             EventSystem.Click(Dialogue("Response0"));
             Assert.False(GameSave.Instance.GetProgressBoolCharacter("petunlockDog"));
@@ -60,7 +60,7 @@ namespace Wish.Tests
             Assert.Equal(13100, GameSave.Instance.CurrentSave.characterData.pet.ID());
             Assert.Equal(Color.white, Tint("DogIcon"));
 
-            Player.SetPosition(new Vector2(8f, 0f));
+            Player.SetPosition(OnFarm(new Vector3(8f, 0f, 0f)));
             Engine.Run(3f);
             Assert.InRange(Vector2.Distance(dog.transform.position, Player.transform.position), 1f, 2.2f);
 
@@ -86,8 +86,8 @@ namespace Wish.Tests
         public void ThePetItemPlacesTheDogOnTheFarmToWanderThere()
         {
             Inventory.AddItem(13100, 1);
-            Player.SetPosition(new Vector2(-32f, 8f));
-            UseSlot(1, new Vector3(-31f, 9f, 0f));
+            Player.SetPosition(OnFarm(new Vector3(-32f, 8f, 0f)));
+            UseSlot(1, OnFarm(new Vector3(-31f, 9f, 0f)));
 
             Pet dog = Object.FindObjectsOfType<Pet>().Single();
             PetPositionData data = Assert.Single(World.pets);
@@ -102,7 +102,7 @@ namespace Wish.Tests
         public void TheWhistleSummonsTheLionToRideFasterAndAgainSendsItAway()
         {
             Inventory.AddItem(250, 1);
-            Player.SetPosition(new Vector2(-32f, 8f));
+            Player.SetPosition(OnFarm(new Vector3(-32f, 8f, 0f)));
             Input.Press(KeyCode.D);
             Engine.Run(0.2f);
             float walking = Player.GetComponent<Rigidbody2D>().velocity.x;

@@ -65,11 +65,11 @@ namespace Wish.Tests
         [Fact]
         public void AnItemOnTheGroundIsPickedUpWhenThePlayerWalksOverIt()
         {
-            Pickup pickup = Pickup.Spawn(new Vector3(3, 0, 0), 2001, 5, spawnForce: 0);
+            Pickup pickup = Pickup.Spawn(In("Town9", new Vector3(3, 0, 0)), 2001, 5, spawnForce: 0);
             Engine.Run(0.5f);
             Assert.Equal(0, SlotAt(0).amount);
 
-            Player.Instance.SetPosition(new Vector2(3, 0));
+            Player.Instance.SetPosition(In("Town9", new Vector3(3, 0, 0)));
             Engine.Run(1f);
 
             Assert.True(pickup == null);
@@ -81,7 +81,7 @@ namespace Wish.Tests
         public void AGroundItemIsLeftWhereItLiesWhenTheInventoryIsFull()
         {
             Inventory.AddItem(2001, 40 * 99);
-            Pickup pickup = Pickup.Spawn(new Vector3(0, 0, 0), 3001, 1, spawnForce: 0);
+            Pickup pickup = Pickup.Spawn(In("Town9", Vector3.zero), 3001, 1, spawnForce: 0);
             Engine.Run(1.5f);
 
             Assert.True(pickup != null);
@@ -248,7 +248,7 @@ namespace Wish.Tests
         public void TheInteractKeyReachesTheObjectInFront()
         {
             GameObject fountainObject = new GameObject("Fountain");
-            fountainObject.transform.position = new Vector3(0.9f, 0, 0);
+            fountainObject.transform.position = In("Town9", new Vector3(0.9f, 0, 0));
             fountainObject.AddComponent<BoxCollider2D>();
             GameObject graphics = new GameObject("Graphics");
             graphics.transform.SetParent(fountainObject.transform, false);

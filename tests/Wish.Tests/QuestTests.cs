@@ -117,10 +117,10 @@ namespace Wish.Tests
         public void TheWheatFieldGuardTurnsThePlayerBackUntilTheWeaponFlagIsSetOnLoad()
         {
             Travel("2playerfarm", RanchScene.WestPath + new Vector2(4f, 0f));
-            Player.Instance.transform.position = RanchScene.WestPath;
+            Player.Instance.transform.position = In("2playerfarm", RanchScene.WestPath);
             Engine.RunUntil(() => ScenePortalManager.ActiveSceneName == "Leftoffarm" && !GameManager.SceneTransitioning, 5f);
             Assert.Equal("Leftoffarm", ScenePortalManager.ActiveSceneName);
-            Player.Instance.transform.position = new Vector3(WheatFieldScene.ZonePosition.x - 2f, WheatFieldScene.ZonePosition.y, 0f);
+            Player.Instance.transform.position = In("Leftoffarm", new Vector3(WheatFieldScene.ZonePosition.x - 2f, WheatFieldScene.ZonePosition.y, 0f));
             Engine.Step();
 
             Input.Press(KeyCode.D);
@@ -128,7 +128,7 @@ namespace Wish.Tests
             Input.Release(KeyCode.D);
             Engine.Run(3f);
             Assert.Equal("Sorry, you can't go there without a weapon.", Shown());
-            Assert.Equal(WheatFieldScene.ResetSpot.x, Player.Instance.transform.position.x, 0);
+            Assert.Equal(In("Leftoffarm", WheatFieldScene.ResetSpot).x, Player.Instance.transform.position.x, 0);
             // The guard's line waits for a click on the box; the continue key does not skip it.
             Key(KeyCode.Space);
             Assert.True(Player.Instance.Paused);

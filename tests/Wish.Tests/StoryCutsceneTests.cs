@@ -57,7 +57,7 @@ namespace Wish.Tests
             StepAway();
             WalkInto("BarracksIntro4Trigger");
             Engine.Run(2f);
-            Assert.Equal(new Vector2(60, 14), (Vector2)Player.Instance.transform.position);
+            Assert.Equal((Vector2)In("Town9", new Vector2(60, 14)), (Vector2)Player.Instance.transform.position);
             Assert.NotNull(GameObject.Find("BarracksBarrier"));
             ReadThrough(2f);
             Assert.False(Player.Instance.Inventory.HasEnough(4000, 1));
@@ -82,7 +82,7 @@ namespace Wish.Tests
             Assert.True(Cutscene.WithinMultipartCutscene);
             Assert.False(FishSpawnManager.CanSpawnFish);
             Engine.Run(2f);
-            Assert.Equal(new Vector2(102, 2), (Vector2)Player.Instance.transform.position);
+            Assert.Equal((Vector2)In("Town9", new Vector2(102, 2)), (Vector2)Player.Instance.transform.position);
             Assert.NotNull(GameObject.Find("Peter (Temporary)"));
             ReadThrough(4f);
             Assert.False(Cutscene.Active);
@@ -111,9 +111,18 @@ namespace Wish.Tests
         {
             Start(Speed.x1, "Quarry");
             Assert.Null(GameObject.Find("QuarryBarrier"));
-            WalkInto("QuarryCutscene1Trigger");
+            // From the way in from town, east and south onto the trigger, past the rocks and the gate.
             Engine.Run(2f);
-            Assert.Equal(new Vector2(10, 6), (Vector2)Player.Instance.transform.position);
+            Player.Instance.transform.position = In("Quarry", ForestScene.QuarryArrival);
+            foreach ((KeyCode key, float seconds) in new[] { (KeyCode.D, 2f), (KeyCode.S, 1.2f) })
+            {
+                Input.Press(key);
+                Engine.Run(seconds);
+                Input.Release(key);
+            }
+            Assert.True(Cutscene.Active);
+            Engine.Run(2f);
+            Assert.Equal((Vector2)In("Quarry", new Vector2(10, 6)), (Vector2)Player.Instance.transform.position);
             ReadThrough(4f);
             Assert.False(Cutscene.Active);
             Assert.True(Cutscene.WithinMultipartCutscene);
@@ -151,9 +160,9 @@ namespace Wish.Tests
             Engine.Run(1.5f);
             Transform camera = GameObject.Find("MinesCinematicCamera").transform;
             Engine.Run(1f);
-            Assert.True(camera.position.y > 0 && camera.position.y < 20);
+            Assert.InRange(camera.position.y - In("Quarry", Vector3.zero).y, 0.01f, 19.99f);
             ClickThrough(3f);
-            Assert.Equal(new Vector3(40, 20, -10), camera.position);
+            Assert.Equal(In("Quarry", new Vector3(40, 20, -10)), camera.position);
             Engine.Run(2f);
             Assert.False(Cutscene.Active);
             Assert.Null(GameObject.Find("MinesCinematicCamera"));
@@ -169,9 +178,9 @@ namespace Wish.Tests
             Assert.False(dayCycle.IncrementTime);
             Assert.False(GameSave.Instance.GetProgressBoolCharacter("LeftHouseFirstTime"));
             Engine.Run(1.5f);
-            Assert.Equal(new Vector2(20, 26), (Vector2)Player.Instance.transform.position);
+            Assert.Equal((Vector2)In("2playerfarm", new Vector2(20, 26)), (Vector2)Player.Instance.transform.position);
             Engine.RunUntil(() => DialogueController.Instance.DialogueOnGoing, 10f);
-            Assert.Equal(new Vector3(20, 24, 0), GameObject.Find("Anne (Temporary)").transform.position);
+            Assert.Equal(In("2playerfarm", new Vector3(20, 24, 0)), GameObject.Find("Anne (Temporary)").transform.position);
             ReadThrough(1f);
             Choose("I guess so?");
             Assert.True(Player.Instance.Inventory.HasEnough(3200, 1));
@@ -206,20 +215,22 @@ namespace Wish.Tests
             Assert.True(Player.Instance.Inventory.HasEnough(6201, 1));
             ReadThrough(0.25f);
             Engine.RunUntil(() => ScenePortalManager.ActiveSceneName == "Town9" && !GameManager.SceneTransitioning, 5f);
-            Assert.Equal(new Vector2(-30, 0), (Vector2)Player.Instance.transform.position);
+            Assert.Equal((Vector2)In("Town9", new Vector2(-30, 0)), (Vector2)Player.Instance.transform.position);
             Assert.Single(System.Array.FindAll(Object.FindObjectsOfType<NPCAI>(), npc => npc.name == "Lynn (Temporary)"));
-            Assert.Equal(new Vector3(-28, 0, 0), GameObject.Find("Lucia (Temporary)").transform.position);
+            Assert.Equal(In("Town9", new Vector3(-28, 0, 0)), GameObject.Find("Lucia (Temporary)").transform.position);
             Transform nathaniel = GameObject.Find("Nathaniel (Temporary)").transform;
             for (int line = 0; line < 8; line++)
             {
                 ReadThrough(0.5f);
             }
             Engine.Run(1.5f);
-            Assert.True(nathaniel.position.x < -28);
+            Assert.True(nathaniel.position.x < In("Town9", new Vector3(-28, 0, 0)).x);
             ReadThrough(0.5f);
             Engine.RunUntil(() => !Cutscene.Active, 5f);
             Assert.Equal("2playerfarm", ScenePortalManager.ActiveSceneName);
             Assert.Equal(new Vector2(355.9167f, 124.1562f), (Vector2)Player.Instance.transform.position);
+            // Beside the field, a few steps from Anne's first-morning scene.
+            Assert.InRange(Vector2.Distance(Player.Instance.transform.position, GameObject.Find("AnneCutscene1Trigger").transform.position), 0f, 8f);
             Assert.Null(GameObject.Find("Lynn (Temporary)"));
             Assert.Null(GameObject.Find("Lucia (Temporary)"));
             Assert.Null(GameObject.Find("Nathaniel (Temporary)"));
@@ -236,12 +247,12 @@ namespace Wish.Tests
             NPCAI emmett = GameObject.Find("GeneralStoreInterior/Emmett").GetComponent<NPCAI>();
             Assert.False(emmett.canInteract);
             Engine.RunUntil(() => DialogueController.Instance.DialogueOnGoing, 10f);
-            Assert.Equal(new Vector2(120, 4), (Vector2)Player.Instance.transform.position);
-            Assert.Equal(new Vector3(122, 6, 0), emmett.transform.position);
+            Assert.Equal((Vector2)In("Town9", new Vector2(120, 4)), (Vector2)Player.Instance.transform.position);
+            Assert.Equal(In("Town9", new Vector3(122, 6, 0)), emmett.transform.position);
             ReadThrough(0.25f);
             Engine.RunUntil(() => DialogueController.Instance.DialogueOnGoing, 10f);
-            Assert.Equal(new Vector2(121, 4), (Vector2)Player.Instance.transform.position);
-            Assert.Equal(new Vector3(122, 6, 0), emmett.transform.position);
+            Assert.Equal((Vector2)In("Town9", new Vector2(121, 4)), (Vector2)Player.Instance.transform.position);
+            Assert.Equal(In("Town9", new Vector3(122, 6, 0)), emmett.transform.position);
             Assert.False(GameObject.Find("ShopUI"));
             ReadThrough(1f);
             Assert.False(Cutscene.Active);
@@ -277,15 +288,15 @@ namespace Wish.Tests
             Start(Speed.x1, "2playerfarm");
             WalkInto("NathanielHangoutTrigger");
             Engine.RunUntil(() => ScenePortalManager.ActiveSceneName == "Town9" && !GameManager.SceneTransitioning, 5f);
-            Assert.Equal(new Vector2(-40, 10), (Vector2)Player.Instance.transform.position);
-            Assert.Equal(new Vector3(-38, 10, 0), GameObject.Find("Nathaniel (Temporary)").transform.position);
+            Assert.Equal((Vector2)In("Town9", new Vector2(-40, 10)), (Vector2)Player.Instance.transform.position);
+            Assert.Equal(In("Town9", new Vector3(-38, 10, 0)), GameObject.Find("Nathaniel (Temporary)").transform.position);
             foreach (string answer in new[] { "I love it here.", "Never.", "Farming is my fight.", "See you around." })
             {
                 Say(answer);
             }
             Engine.RunUntil(() => !Cutscene.Active, 5f);
             Assert.Equal("2playerfarm", ScenePortalManager.ActiveSceneName);
-            Assert.Equal(new Vector2(60, 30), (Vector2)Player.Instance.transform.position);
+            Assert.Equal((Vector2)In("2playerfarm", new Vector2(60, 30)), (Vector2)Player.Instance.transform.position);
             Assert.Equal(4f, GameSave.Instance.CurrentSave.characterData.Relationships["Nathaniel"]);
             Assert.Null(GameObject.Find("Nathaniel (Temporary)"));
             Assert.True(GameSave.Instance.GetProgressBoolCharacter("NathanielHangout"));
@@ -295,11 +306,11 @@ namespace Wish.Tests
         public void CuttingLiamsWheatBringsAWarningThenTheGuardAndAFine()
         {
             Start(Speed.x1, "Leftoffarm");
-            Player.Instance.transform.position = new Vector3(10, 8, 0);
+            Player.Instance.transform.position = In("Leftoffarm", new Vector3(10, 8, 0));
             GameObject.Find("LiamWheat").GetComponent<LiamWheat>().ReceiveDamage(new DamageInfo { hitType = HitType.Scythe });
             Assert.True(Cutscene.Active);
             Engine.RunUntil(() => DialogueController.Instance.DialogueOnGoing, 10f);
-            Assert.Equal(new Vector3(10, 10, 0), GameObject.Find("Liam (Temporary)").transform.position);
+            Assert.Equal(In("Leftoffarm", new Vector3(10, 10, 0)), GameObject.Find("Liam (Temporary)").transform.position);
             Say("I'm so sorry, it won't happen again.");
             ReadThrough(3f);
             Assert.False(Cutscene.Active);
@@ -311,11 +322,13 @@ namespace Wish.Tests
             Say("Go ahead and call them, then.");
             ReadThrough(0.25f);
             Engine.RunUntil(() => DialogueController.Instance.DialogueOnGoing, 10f);
-            Assert.Equal(new Vector3(12, 8, 0), GameObject.Find("GenericGuard1 (Temporary)").transform.position);
+            Assert.Equal(In("Leftoffarm", new Vector3(12, 8, 0)), GameObject.Find("GenericGuard1 (Temporary)").transform.position);
             ReadThrough(4f);
             Engine.RunUntil(() => ScenePortalManager.ActiveSceneName == "Town9" && !GameManager.SceneTransitioning, 5f);
             Assert.False(Cutscene.Active);
             Assert.Equal(new Vector2(384f, 392.9746f), (Vector2)Player.Instance.transform.position);
+            // In the town's streets, by the guards of the north road.
+            Assert.InRange(Vector2.Distance(Player.Instance.transform.position, GameObject.Find("NorthRoad/Guard1").transform.position), 0f, 10f);
             Assert.Equal(-100, GameSave.Instance.CurrentWorld.coins);
             Assert.Equal(-2f, GameSave.Instance.CurrentSave.characterData.Relationships["Liam"]);
             Assert.Null(GameObject.Find("GenericGuard1 (Temporary)"));

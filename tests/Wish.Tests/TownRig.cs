@@ -24,11 +24,12 @@ namespace Wish.Tests
         }
 
         /// <summary>
-        /// Travels to the area by the game's scene change, as a portal does.
+        /// Travels to the area by the game's scene change, as a portal does, to a spot of the area's
+        /// frame.
         /// </summary>
         protected static void Travel(string area, Vector2 position)
         {
-            ScenePortalManager.Instance.ChangeScene(position, area, null, null, null);
+            ScenePortalManager.Instance.ChangeScene(In(area, position), area, null, null, null);
             Engine.RunUntil(() => ScenePortalManager.ActiveSceneName == area && !GameManager.SceneTransitioning, 5f);
         }
 

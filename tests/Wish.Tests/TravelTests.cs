@@ -17,7 +17,7 @@ namespace Wish.Tests
             Start(Speed.x0);
             WalkInto("ToFarm");
             Assert.Equal("2playerfarm", ScenePortalManager.ActiveSceneName);
-            Assert.Equal(new Vector2(30, 40), (Vector2)Player.Instance.transform.position);
+            Assert.Equal((Vector2)In("2playerfarm", new Vector2(30, 40)), (Vector2)Player.Instance.transform.position);
             Assert.False(GameManager.SceneTransitioning);
             Assert.Equal(0f, ScenePortalManager.Instance.screenFade.color.a);
             Assert.Null(GameObject.Find("BarDoor"));
@@ -32,16 +32,16 @@ namespace Wish.Tests
             WalkInto("BarDoor");
             Assert.Equal("Town9", ScenePortalManager.ActiveSceneName);
 
-            Player.Instance.transform.position = Vector3.zero;
+            Player.Instance.transform.position = In("Town9", Vector3.zero);
             Engine.Run(1f);
             dayCycle.Time = new System.DateTime(1, 2, 1, 13, 0, 0);
             WalkInto("BarDoor");
             Assert.Equal("Bar", ScenePortalManager.ActiveSceneName);
-            Assert.Equal(new Vector2(5, 1), (Vector2)Player.Instance.transform.position);
+            Assert.Equal((Vector2)In("Bar", new Vector2(5, 1)), (Vector2)Player.Instance.transform.position);
 
             WalkInto("BarExit");
             Assert.Equal("Town9", ScenePortalManager.ActiveSceneName);
-            Assert.Equal(new Vector2(10, 7.5f), (Vector2)Player.Instance.transform.position);
+            Assert.Equal((Vector2)In("Town9", new Vector2(10, 7.5f)), (Vector2)Player.Instance.transform.position);
         }
 
         [Fact]
@@ -51,7 +51,7 @@ namespace Wish.Tests
             WalkInto("SewerGrate");
             Assert.Equal("Town9", ScenePortalManager.ActiveSceneName);
 
-            Player.Instance.transform.position = Vector3.zero;
+            Player.Instance.transform.position = In("Town9", Vector3.zero);
             Engine.Run(1f);
             GameSave.Instance.SetProgressBoolCharacter("JourneyToWithergateCutscene2");
             WalkInto("SewerGrate");

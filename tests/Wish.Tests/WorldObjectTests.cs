@@ -280,7 +280,7 @@ namespace Wish.Tests
             Choose("Up to rooftop farm");
             Engine.RunUntil(() => ScenePortalManager.ActiveSceneName == "2playerfarm" && !GameManager.SceneTransitioning, 5f);
             Assert.Equal("2playerfarm", ScenePortalManager.ActiveSceneName);
-            Assert.Equal(new Vector2(30, 40), (Vector2)Player.Instance.transform.position);
+            Assert.Equal((Vector2)In("2playerfarm", new Vector2(30, 40)), (Vector2)Player.Instance.transform.position);
         }
 
         [Fact]

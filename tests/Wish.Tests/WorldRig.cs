@@ -33,6 +33,14 @@ namespace Wish.Tests
         public static PlaySettings Play => PlaySettingsManager.PlaySettings;
 
         /// <summary>
+        /// A position of the area's own frame (as its builders give it), in the world.
+        /// </summary>
+        public static Vector3 In(string area, Vector3 position)
+        {
+            return position + (Vector3)WorldScenes.Origin(area);
+        }
+
+        /// <summary>
         /// Boots to the main menu and starts a new character's game in the area, as Play does.
         /// </summary>
         public static DayCycle Start(Speed speed, string area = "Town9")
@@ -54,7 +62,7 @@ namespace Wish.Tests
                 },
                 worldData = new WorldData()
             };
-            ScenePortalManager.Instance.StartGame(Vector2.zero, area);
+            ScenePortalManager.Instance.StartGame(WorldScenes.Origin(area), area);
             Engine.RunUntil(() => ScenePortalManager.Instance.FinishedLoadingInitialScenes && !GameManager.SceneTransitioning, 5f);
             Play.DayCycleSpeed = speed;
             return DayCycle.Instance;
