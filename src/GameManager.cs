@@ -115,7 +115,9 @@ namespace Wish
 
         /// <summary>
         /// Runs when a scene has loaded: forgets decorations gone with the old scene, keeps the
-        /// world save in step with meta updates, then raises onGameManagerInitialized once.
+        /// world save in step with meta updates, spawns the saved decorations of the area a game
+        /// starts in (a portal's scene change asks for them through the event), then raises
+        /// onGameManagerInitialized once.
         /// </summary>
         public void Initialize()
         {
@@ -130,6 +132,11 @@ namespace Wish
 
             onDecorationMetaUpdated -= SaveDecorationMeta;
             onDecorationMetaUpdated += SaveDecorationMeta;
+
+            if (!SingletonBehaviour<ScenePortalManager>.Instance.FinishedLoadingInitialScenes)
+            {
+                SingletonBehaviour<GameSave>.Instance.LoadDecorations();
+            }
 
             UnityAction initialized = onGameManagerInitialized;
             onGameManagerInitialized = null;

@@ -60,7 +60,8 @@ namespace Wish
         private static string SavePath => Path.Combine(Application.persistentDataPath, SaveFolder);
 
         /// <summary>
-        /// Every save on disk, read once, oldest file first.
+        /// Every save on disk, read once, in the order the characters were made (each file is
+        /// named after the time its character was made).
         /// </summary>
         public List<GameSaveData> Saves
         {
@@ -79,7 +80,7 @@ namespace Wish
             _saves = new List<GameSaveData>();
             _saveFiles.Clear();
             Directory.CreateDirectory(SavePath);
-            foreach (string file in Directory.GetFiles(SavePath, "*" + SaveExtension).OrderBy(File.GetCreationTimeUtc).ThenBy(f => f))
+            foreach (string file in Directory.GetFiles(SavePath, "*" + SaveExtension).OrderBy(f => f, StringComparer.Ordinal))
             {
                 try
                 {
@@ -137,7 +138,7 @@ namespace Wish
             if (!_saveFiles.TryGetValue(CurrentSave, out string file))
             {
                 Directory.CreateDirectory(SavePath);
-                file = Path.Combine(SavePath, Guid.NewGuid().ToString("N") + SaveExtension);
+                file = Path.Combine(SavePath, DateTime.UtcNow.Ticks.ToString("D19") + "-" + Guid.NewGuid().ToString("N") + SaveExtension);
             }
             File.WriteAllBytes(file, ZeroFormatterSerializer.Serialize(CurrentSave));
             _saveFiles[CurrentSave] = file;
@@ -191,6 +192,17 @@ namespace Wish
         public void LoadPlayerInventory()
         {
             Player.Instance.Inventory.LoadInventory(CurrentSave.characterData.Items);
+        }
+
+        /// <summary>
+        /// Puts each quest the character holds back in the quest log, with its saved progress.
+        /// </summary>
+        public void LoadQuests(QuestList questList)
+        {
+            foreach (var quest in CurrentSave.characterData.QuestData.ToList())
+            {
+                questList.StartQuest(SingletonBehaviour<QuestManager>.Instance.GetQuest(quest.Key), quest.Value, fromSave: true);
+            }
         }
 
         private static KeyTuple<ushort, ushort> Cell(Vector2Int position)

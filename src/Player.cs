@@ -378,8 +378,9 @@ namespace Wish
 
         /// <summary>
         /// Makes this the local player: sets Instance, runs every IPlayerOwnerInitialized below
-        /// it, loads the saved inventory, dresses the character, brings back its pet, applies the
-        /// zoom setting, fills health and mana, then raises OnPlayerInitializedAsOwner.
+        /// it, loads the saved inventory and held quests, dresses the character, applies the zoom
+        /// setting, fills health and mana, then raises OnPlayerInitializedAsOwner. Its pet comes
+        /// back once the loaded world has put the player in place.
         /// </summary>
         private void InitializeAsOwner()
         {
@@ -397,13 +398,17 @@ namespace Wish
                 {
                     GameSave.Instance.LoadPlayerInventory();
                 }
+                if (QuestList)
+                {
+                    GameSave.Instance.LoadQuests(QuestList);
+                }
                 if (CharacterClothingStyles.Instance && AnimationLayers)
                 {
                     CharacterClothingStyles.Instance.SetCharacterStyles(AnimationLayers, character);
                 }
-                if (character.pet != null && SingletonBehaviour<PetManager>.Instance)
+                if (character.pet != null)
                 {
-                    SingletonBehaviour<PetManager>.Instance.SpawnPet(this, character.pet);
+                    ScenePortalManager.onLoadedWorld += SpawnSavedPet;
                 }
             }
 
@@ -417,6 +422,16 @@ namespace Wish
             RefreshUseItem();
 
             OnPlayerInitializedAsOwner?.Invoke();
+        }
+
+        private void SpawnSavedPet()
+        {
+            ScenePortalManager.onLoadedWorld -= SpawnSavedPet;
+            CharacterData character = CharacterSave;
+            if (this && character?.pet != null && SingletonBehaviour<PetManager>.Instance)
+            {
+                SingletonBehaviour<PetManager>.Instance.SpawnPet(this, character.pet);
+            }
         }
 
         /// <summary>

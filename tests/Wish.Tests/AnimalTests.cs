@@ -145,6 +145,23 @@ namespace Wish.Tests
             Assert.Equal(4f, data.relationship);
             Assert.Equal(Farm, data.scene);
             Assert.Equal("Cow", cow.GetComponentInChildren<AnimalCanvas>().name.text);
+
+            // The in-game menu's Exit unloads the farm with the cow on it without a fault.
+            TextWriter output = Console.Out;
+            StringWriter printed = new StringWriter();
+            Console.SetOut(printed);
+            try
+            {
+                Key(KeyCode.Escape);
+                EventSystem.Click(GameObject.Find("Exit"));
+                Engine.Run(3f);
+            }
+            finally
+            {
+                Console.SetOut(output);
+            }
+            Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+            Assert.DoesNotContain("Exception", printed.ToString());
         }
 
         [Fact]

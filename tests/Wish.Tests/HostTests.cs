@@ -59,13 +59,16 @@ namespace Wish.Tests
         }
 
         [Fact]
-        public void ClickDeleteTwoDeletesTheSecondSavedCharacterNotTheFirstOnesLabel()
+        public void ClickDeleteTwoDeletesTheSecondMadeCharacterNotTheFirstOnesLabelNorTheLastPlayed()
         {
             Run(NewCharacter("Ada"));
             Run(NewCharacter("Bo"));
+            Run(NewCharacter("Cy"));
+            Run("click Play", "click SinglePlayer", "click LoadCharacter", "click Select 1", "wait 3", "key Escape", "click Exit", "wait 3");
             string shown = Run("click Play", "click SinglePlayer", "click LoadCharacter", "click Delete 2", "look");
 
             Assert.Contains("PlayerName: Ada", shown);
+            Assert.Contains("PlayerName: Cy", shown);
             Assert.DoesNotContain("PlayerName: Bo", shown);
         }
 

@@ -206,6 +206,120 @@ namespace Wish.Tests
             Assert.Equal(new[] { "Hair1", "Hair2", "Hair3" }, hair.OrderBy(h => h));
         }
 
+        /// <summary>
+        /// A character past Anne's first scene, saved as the new-character menu saves it; Play then
+        /// starts it on the farm.
+        /// </summary>
+        static void SaveFarmer()
+        {
+            OpenNewCharacter();
+            GameSave.Instance.AddNewCharacter(MainMenuController.Instance.characterCreation.CurrentCharacter);
+            GameSave.Instance.SetProgressBoolCharacter("Intro", true);
+            GameSave.Instance.SetProgressBoolCharacter("AnneCutscene1", true);
+            GameSave.Instance.SetProgressBoolCharacter("petunlockDog", true);
+            GameSave.Instance.WriteCharacterToFile();
+        }
+
+        static void LoadFirstCharacter()
+        {
+            Click("Play");
+            Click("SinglePlayer");
+            Click("LoadCharacter");
+            Click("Select");
+            Engine.Run(3f);
+        }
+
+        static void Key(KeyCode key)
+        {
+            Input.Press(key);
+            Engine.Step();
+            Input.Release(key);
+            Engine.Step();
+        }
+
+        /// <summary>The in-game menu's Exit, back to the main menu; answers what was printed meanwhile.</summary>
+        static string Exit()
+        {
+            TextWriter output = Console.Out;
+            StringWriter printed = new StringWriter();
+            Console.SetOut(printed);
+            try
+            {
+                Key(KeyCode.Escape);
+                Click("Exit");
+                Engine.Run(3f);
+            }
+            finally
+            {
+                Console.SetOut(output);
+            }
+            Assert.Equal(new[] { "Main Menu" }, Shown("HomeMenuTitle"));
+            return printed.ToString();
+        }
+
+        [Fact]
+        public void AHeldQuestIsInTheLogWithItsProgressAfterExitAndLoadAndAfterARestart()
+        {
+            SaveFarmer();
+            StartProgram();
+            LoadFirstCharacter();
+            Player.Instance.QuestList.GetQuest("Intro1Quest").SetProgress("plant", 1);
+            Player.Instance.QuestList.StartQuest("TheSunDragonsProtection1Quest");
+            Exit();
+
+            LoadFirstCharacter();
+            Assert.Equal(new[] { "Plant seeds 1/1\nWater seeds 0/1" }, Shown("Progress").Where(p => p.StartsWith("Plant")));
+            Exit();
+
+            StartProgram();
+            LoadFirstCharacter();
+            Assert.Equal(new[] { "Plant seeds 1/1\nWater seeds 0/1" }, Shown("Progress").Where(p => p.StartsWith("Plant")));
+            Assert.Equal(2, Player.Instance.QuestList.questLog.Count);
+            // The town's quest manager reads the held quest of the farm's Lucia as the town loads.
+            TextWriter output = Console.Out;
+            StringWriter printed = new StringWriter();
+            Console.SetOut(printed);
+            try
+            {
+                CutsceneTests.WalkInto("ToTown");
+                Engine.Run(3f);
+            }
+            finally
+            {
+                Console.SetOut(output);
+            }
+            Assert.Equal("Town9", SceneManager.GetSceneAt(1).name);
+            Assert.DoesNotContain("Exception", printed + Exit());
+        }
+
+        [Fact]
+        public void AfterARestartTheFarmHasItsDecorationsWithTheRecordPlayingAndTheDogBesideThePlayer()
+        {
+            SaveFarmer();
+            StartProgram();
+            LoadFirstCharacter();
+            Exit();
+            LoadFirstCharacter();
+            // The record in the hand, by the record player.
+            Player.Instance.Inventory.AddItem(2200, 1);
+            Key(KeyCode.Alpha2);
+            Player.Instance.transform.position = Object.FindObjectOfType<RecordPlayer>().transform.position + new Vector3(0.5f, -0.5f, 0f);
+            Engine.Step();
+            Key(KeyCode.F);
+            Key(KeyCode.E);
+            EventSystem.Click(Engine.Objects<PetPanel>().Single().transform.Find("DogIcon").gameObject);
+            Key(KeyCode.E);
+            Exit();
+
+            StartProgram();
+            LoadFirstCharacter();
+            Assert.NotNull(Object.FindObjectOfType<Mailbox>());
+            Assert.NotNull(Object.FindObjectOfType<CraftingTable>());
+            Assert.Equal("Stop", Object.FindObjectOfType<RecordPlayer>().InteractionPoint.interactionText[0]);
+            Assert.True(AudioManager.Instance.GetComponents<AudioSource>().Single(source => source.loop).isPlaying);
+            Assert.InRange(Vector2.Distance(Player.Instance.PlayerPet.transform.position, Player.Instance.transform.position), 0f, 2f);
+        }
+
         [Fact]
         public void ACharacterPastTheIntroWithAPlacedHouseStartsInTheHouseAndTheInGameMenuSavesAndExits()
         {

@@ -72,6 +72,8 @@ namespace UnityEngine
                 Coroutines.Resume(Coroutines.Phase.EndOfFrame);
                 RunDestroys();
                 SceneManager.RunPending();
+                // What scene loads and unloads asked to destroy is gone before the next frame too.
+                RunDestroys();
             }
             finally
             {
@@ -315,7 +317,7 @@ namespace UnityEngine
             }
         }
 
-        static void Sleep(GameObject go)
+        internal static void Sleep(GameObject go)
         {
             foreach (Component c in go.components.ToList())
             {

@@ -334,9 +334,15 @@ namespace UnityEngine.SceneManagement
             sceneLoaded?.Invoke(created, mode);
         }
 
+        /// <summary>Every object of the scene is disabled before any of them is destroyed.</summary>
         static void Unload(Scene scene)
         {
-            foreach (GameObject root in scene.GetRootGameObjects())
+            GameObject[] roots = scene.GetRootGameObjects();
+            foreach (GameObject root in roots)
+            {
+                Engine.Sleep(root);
+            }
+            foreach (GameObject root in roots)
             {
                 Engine.DestroyNow(root);
             }
