@@ -39,7 +39,7 @@ namespace Wish
                 Initialize();
             }
 
-            if(!enemy)
+            if(!enemy || !_initialized)
             {
                 return;
             }

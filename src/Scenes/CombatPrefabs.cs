@@ -426,6 +426,8 @@ namespace Wish
             Set(enemy, "_hasAttack", true);
             Set(enemy, "_wanderAmount", 0.9f);
             Set(enemy, "_wanderBounds", 3f);
+            // An owner leaving the enemy's area hands it to a player still there, or removes it.
+            Set(enemy, "despawnOffScene", true);
             Set(enemy, "_attackRange", attackRange);
             RandomArray drops = new RandomArray();
             drops.drops.Add(new Loot { drop = ItemDatabase.GetItemData(dropItem), dropChance = 1f, dropAmount = new Vector2Int(1, 1) });

@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
+using BeardedManStudios.Forge.Networking.Generated;
+using BeardedManStudios.Forge.Networking.Unity;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Tilemaps;
@@ -82,13 +85,13 @@ namespace Wish
                     gameManager.dataLayer = DataLayer(Width, Height, PondStart);
                     gameManager.dataTileSprite = Blank();
                     BuildPond();
-                    Wild();
+                    Wild(area, BuildIndex);
                     break;
                 case QuarryName:
                     WorldScenes.Portal("ToTown", new Vector2(-6, 6), "Town9", new Vector2(-57, 0));
                     gameManager.dataLayer = DataLayer(Width, Height, Width);
                     gameManager.dataTileSprite = Blank();
-                    Wild();
+                    Wild(area, QuarryIndex);
                     break;
             }
         }
@@ -181,12 +184,26 @@ namespace Wish
 
         /// <summary>
         /// What a wild area holds besides its decorations: the projectile manager enemies shoot
-        /// through, and a slime north of the ground.
+        /// through, and a slime north of the ground. In a session the host's slime is the one every
+        /// player sees: the network manager makes it (prefab 0), it keeps to this area and its id
+        /// goes out once its network object has started; a joiner places none, its copy comes from
+        /// the host, and the host places none while the area's slime lives on with another player.
         /// </summary>
-        private static void Wild()
+        private static void Wild(string area, int sceneIndex)
         {
             CombatPrefabs.ProjectileManager(null);
-            UnityEngine.Object.Instantiate(CombatPrefabs.Enemy("Slime", 2001), SlimeSpot, Quaternion.identity);
+            NetworkManager network = NetworkManager.Instance;
+            if (!network)
+            {
+                UnityEngine.Object.Instantiate(CombatPrefabs.Enemy("Slime", 2001), SlimeSpot, Quaternion.identity);
+            }
+            else if (network.IsServer && !UnityEngine.Object.FindObjectsOfType<NetworkEnemy>().Any(e => e.GetComponent<EnemyAI>().Scene == area))
+            {
+                EnemyBehavior slime = network.InstantiateEnemy(0, SlimeSpot);
+                EnemyAI enemy = slime.GetComponent<EnemyAI>();
+                enemy.Scene = area;
+                slime.networkStarted += started => enemy.SetID((ushort)(sceneIndex * 100));
+            }
         }
 
         /// <summary>

@@ -425,6 +425,67 @@ namespace Wish.Tests
         }
 
         [Fact]
+        public void AJoinerInTheForestSeesTheHostsOneSlimeWhereTheHostHasItAndItsHitLowersTheHostsSlimeHealth()
+        {
+            int port = FreePort();
+            Environment.SetEnvironmentVariable("WISH_PORT", port.ToString());
+            // The host's new game rides the train to the farm, walks through the forest's door and
+            // north toward the slime.
+            Process second = StartSecondProgram(port);
+            string[] readOn = Enumerable.Repeat(new[] { "key Space", "wait 0.5" }, 4).SelectMany(c => c).ToArray();
+            Send(second, HostClicks.Select(name => "click " + name).Concat(new[] { "click Start", "wait 3", "click Response0" }).Concat(readOn)
+                .Append("click Response1").Concat(readOn).Append("click Response1").Concat(Enumerable.Repeat(readOn, 5).SelectMany(c => c))
+                .Concat(new[] { "wait 3", "hold S 22.84", "hold A 59.5", "wait 3", "hold W 3", "look" }).ToArray());
+            Assert.True(RunRealTimeUntil(() => Printed(second).Contains("Slime(Clone) at"), 120), Printed(second));
+
+            StartProgram();
+            foreach (string name in JoinClicks.Take(5))
+            {
+                Click(name);
+            }
+            GameSave.Instance.SetProgressBoolCharacter("Intro", true);
+            Click("Connect");
+            Assert.True(RunBothUntil(second, () => ScenePortalManager.ActiveSceneName == "2playerfarm" && !GameManager.SceneTransitioning));
+            ForestFixture.WalkInto("ToWilderness");
+            Assert.Equal(ForestScene.Name, ScenePortalManager.ActiveSceneName);
+
+            // One slime here, the host's: this copy stands where the host's look shows it.
+            EnemyAI slime = Assert.Single(Object.FindObjectsOfType<EnemyAI>(), enemy => enemy.enemyName == "Slime");
+            Assert.False(slime.GetComponent<NetworkEnemy>().networkObject.IsOwner);
+            string seen = Look(second);
+            string[] at = seen.Split('\n').Last(line => line.StartsWith("Slime(Clone) at ")).Split(' ');
+            Vector2 hosts = new Vector2(float.Parse(at[2], System.Globalization.CultureInfo.InvariantCulture), float.Parse(at[3], System.Globalization.CultureInfo.InvariantCulture));
+            Assert.True(RunRealTimeUntil(() => Vector2.Distance(slime.transform.position, hosts) < 0.01f, 10), slime.transform.position + " " + hosts);
+
+            // The joiner's sword hits its copy; the damage reaches the host's slime.
+            ForestFixture.Hold(CombatPrefabs.CopperSword);
+            Player.Instance.SetPosition(new Vector2(hosts.x - 1f, hosts.y));
+            Engine.Step();
+            Input.mousePosition = Camera.main.WorldToScreenPoint(slime.transform.position);
+            Input.Press(KeyCode.Mouse0);
+            Engine.Step();
+            Input.Release(KeyCode.Mouse0);
+            RunRealTime(0.5f);
+            float health = (float)typeof(EnemyAI).GetField("currentHealth", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(slime) / slime.Health;
+            Assert.InRange(health, 0.01f, 0.99f);
+            Send(second, "wait 0.5");
+            seen = Look(second);
+            Finish(second);
+
+            Assert.Contains("Health: " + health.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture), seen);
+        }
+
+        /// <summary>What the second program's next look prints.</summary>
+        static string Look(Process second)
+        {
+            int before = Printed(second).Length;
+            Send(second, "look");
+            Assert.True(RunRealTimeUntil(() => Printed(second).Substring(before).Contains("player at"), 30));
+            RunRealTime(0.2f);
+            return Printed(second).Substring(before);
+        }
+
+        [Fact]
         public void JoiningWhereNoHostListensFailsCleanly()
         {
             Environment.SetEnvironmentVariable("WISH_HOST", "127.0.0.1");

@@ -126,6 +126,13 @@ namespace BeardedManStudios.Forge.Networking.Unity
 			Destroy(gameObject);
 		}
 
+		public EnemyBehavior InstantiateEnemy(int index = 0, Vector3? position = null, Quaternion? rotation = null, bool sendTransform = true)
+		{
+			EnemyBehavior behavior = Spawn<EnemyBehavior>(EnemyNetworkObject, index, position, rotation);
+			behavior.Initialize(new Generated.EnemyNetworkObject(Networker, behavior, index, TransformMetadata(behavior, sendTransform)));
+			return behavior;
+		}
+
 		public FishBehavior InstantiateFish(int index = 0, Vector3? position = null, Quaternion? rotation = null, bool sendTransform = true)
 		{
 			FishBehavior behavior = Spawn<FishBehavior>(FishNetworkObject, index, position, rotation);
