@@ -410,7 +410,8 @@ namespace Wish
             Set(source, "_hitCooldown", 1f);
             source._damageRange = new Vector2(5, 10);
 
-            GameObject canvas = Child(root.transform, "EnemyCanvas");
+            // Under the graphics, so the health panel hides with the body off the enemy's area.
+            GameObject canvas = Child(graphics.transform, "EnemyCanvas");
             EnemyCanvas enemyCanvas = canvas.AddComponent<EnemyCanvas>();
             canvas.transform.localPosition = new Vector3(0, 1.5f, 0);
             Child(canvas.transform, "Health").AddComponent<Slider>();
