@@ -206,14 +206,19 @@ namespace BeardedManStudios.Forge.Networking.Unity
 
 			// The copy lives as long as its network object, across scene loads, like the manager;
 			// it goes when the object is destroyed or the session ends.
-			GameObject go = Instantiate(prefabs[obj.CreateCode]);
-			DontDestroyOnLoad(go);
+			// Placed before it wakes, so an enemy's home is where the creator put it.
+			GameObject go;
 			if (obj.Metadata != null)
 			{
 				BMSByte metadata = new BMSByte().Append(obj.Metadata);
-				go.transform.position = UnityObjectMapper.Instance.Map<Vector3>(metadata);
-				go.transform.rotation = UnityObjectMapper.Instance.Map<Quaternion>(metadata);
+				Vector3 position = UnityObjectMapper.Instance.Map<Vector3>(metadata);
+				go = Instantiate(prefabs[obj.CreateCode], position, UnityObjectMapper.Instance.Map<Quaternion>(metadata));
 			}
+			else
+			{
+				go = Instantiate(prefabs[obj.CreateCode]);
+			}
+			DontDestroyOnLoad(go);
 			NetworkBehavior behavior = go.GetComponent<NetworkBehavior>();
 			_started.Add(behavior);
 			behavior.Initialize(obj);
