@@ -20,8 +20,8 @@ namespace Wish
                 manager.PlayerInfoPanelNetworkObject = new[] { playerInfoPanel };
                 manager.PlayerNetworkObject = new[] { RemotePlayer() };
                 manager.WorldNetworkObject = new[] { World() };
-                // Pickup.Spawn asks for prefab 0; fish go by their index in the pond's fish list; an
-                // enemy the host's area starts with comes as prefab 0, the combat area's enemy.
+                // Pickup.Spawn asks for prefab 0; fish go by their index in the pond's fish list; the
+                // slime a wild area of the host's starts with comes as prefab 0.
                 manager.PickupNetworkObject = new[] { PlayerScene.BuildPickupPrefab() };
                 manager.FishNetworkObject = new[] { Networked<NetworkFish>(ForestScene.FishPrefab().gameObject) };
                 manager.EnemyNetworkObject = new[] { Networked<NetworkEnemy>(CombatPrefabs.Enemy("Slime", 2001).gameObject) };
