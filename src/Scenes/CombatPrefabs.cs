@@ -410,7 +410,8 @@ namespace Wish
             Set(source, "_hitCooldown", 1f);
             source._damageRange = new Vector2(5, 10);
 
-            GameObject canvas = Child(root.transform, "EnemyCanvas");
+            // Under the graphics, so the health panel hides with the body off the enemy's area.
+            GameObject canvas = Child(graphics.transform, "EnemyCanvas");
             EnemyCanvas enemyCanvas = canvas.AddComponent<EnemyCanvas>();
             canvas.transform.localPosition = new Vector3(0, 1.5f, 0);
             Child(canvas.transform, "Health").AddComponent<Slider>();
@@ -426,6 +427,8 @@ namespace Wish
             Set(enemy, "_hasAttack", true);
             Set(enemy, "_wanderAmount", 0.9f);
             Set(enemy, "_wanderBounds", 3f);
+            // An owner leaving the enemy's area hands it to a player still there, or removes it.
+            Set(enemy, "despawnOffScene", true);
             Set(enemy, "_attackRange", attackRange);
             RandomArray drops = new RandomArray();
             drops.drops.Add(new Loot { drop = ItemDatabase.GetItemData(dropItem), dropChance = 1f, dropAmount = new Vector2Int(1, 1) });
