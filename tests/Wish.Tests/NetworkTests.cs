@@ -429,13 +429,14 @@ namespace Wish.Tests
         {
             int port = FreePort();
             Environment.SetEnvironmentVariable("WISH_PORT", port.ToString());
-            // The host's new game rides the train to the farm, walks through the forest's door and
-            // north toward the slime.
+            // The host's new game rides the train to the farm, takes Anne's tools a few steps east, walks
+            // through the forest's door at (401, 103.34) and north toward the slime.
             Process second = StartSecondProgram(port);
             string[] readOn = Enumerable.Repeat(new[] { "key Space", "wait 0.5" }, 4).SelectMany(c => c).ToArray();
             Send(second, HostClicks.Select(name => "click " + name).Concat(new[] { "click Start", "wait 3", "click Response0" }).Concat(readOn)
                 .Append("click Response1").Concat(readOn).Append("click Response1").Concat(Enumerable.Repeat(readOn, 5).SelectMany(c => c))
-                .Concat(new[] { "wait 3", "hold S 22.84", "hold A 59.5", "wait 3", "hold W 3", "look" }).ToArray());
+                .Concat(new[] { "wait 3", "hold D 1", "wait 3" }).Concat(Enumerable.Repeat(readOn, 3).SelectMany(c => c)).Append("click Response0").Concat(readOn)
+                .Concat(new[] { "click DialogueBox", "wait 5", "hold D 7", "hold S 3.2", "hold D 1.2", "wait 3", "hold W 3", "look" }).ToArray());
             Assert.True(RunRealTimeUntil(() => Printed(second).Contains("Slime(Clone) at"), 120), Printed(second));
 
             StartProgram();
