@@ -368,9 +368,10 @@ namespace Wish
                     break;
                 case "2playerfarm":
                     Portal("ToTown", new Vector2(30, 44), "Town9", new Vector2(0, -16));
-                    GuardForestCutscene guard = Scene<GuardForestCutscene>("GuardForestCutscene", new Vector2(30, 30));
-                    Set(guard, "_playerPath", Path(new Vector2(30, 30), new Vector2(30, 24)));
-                    Set(guard, "_luciaPath", Path(new Vector2(32, 26), new Vector2(32, 22)));
+                    // Lucia meets the wagon's night arrival (396.79, 296.51) a few steps south of it.
+                    GuardForestCutscene guard = Scene<GuardForestCutscene>("GuardForestCutscene", new Vector2(56, 198));
+                    Set(guard, "_playerPath", Path(new Vector2(56, 198), new Vector2(56, 192)));
+                    Set(guard, "_luciaPath", Path(new Vector2(58, 194), new Vector2(58, 190)));
 
                     // Once the house stands, the player walks in for the first time.
                     Trigger("LuciaCutscene2", UnityEngine.Object.FindObjectOfType<LuciaCutscene2>(), new Vector2(40, 30));

@@ -87,9 +87,14 @@ namespace Wish.Tests
         {
             Start(Speed.x1, "2playerfarm");
             Player.Instance.Inventory.AddItem(2001, 5, false);
-            WalkInto("GuardForestCutsceneTrigger");
+            // From where the wagon ride sets the player down, south into Lucia's scene.
+            Player.Instance.transform.position = new Vector2(396.7917f, 296.5135f);
+            Input.Press(KeyCode.S);
+            Engine.RunUntil(() => Cutscene.Active, 3f);
+            Input.Release(KeyCode.S);
+            Assert.True(Cutscene.Active);
             Engine.Run(2f);
-            Assert.Equal(In("2playerfarm", new Vector3(32, 22, 0)), GameObject.Find("Lucia (Temporary)").transform.position);
+            Assert.Equal(In("2playerfarm", new Vector3(58, 190, 0)), GameObject.Find("Lucia (Temporary)").transform.position);
             ReadThrough(6f);
             Assert.False(Cutscene.Active);
             Assert.False(Player.Instance.Inventory.HasEnough(2001, 1));
