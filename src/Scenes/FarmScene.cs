@@ -108,6 +108,8 @@ namespace Wish
                 { 10991, FencePrefab("Stone Wall") },
                 { 10003, TablePrefab() },
                 { 10100, HousePrefab() },
+                { 9350, CraftingScene.CraftingTablePrefab() },
+                { 10116, DecorationScene.RecordPlayerPrefab() },
             };
             Dictionary<int, Decoration> decorations = _decorations;
             ForestTools();
@@ -127,7 +129,7 @@ namespace Wish
             fertilizer.fertilizerType = FertilizerType.Earth1;
             Hold(fertilizer);
             Hold(HeldPrefab<HouseUpgrade>("House Upgrade Kit"));
-            foreach (int id in new[] { 10110, 10990, 10112, 10991, 10003, 10100 })
+            foreach (int id in new[] { 10110, 10990, 10112, 10991, 10003, 10100, 9350, 10116 })
             {
                 Placeable placeable = id == 10100 ? HeldPrefab<HousePlaceable>("House") : HeldPrefab<Placeable>(ItemDatabase.GetItemData(id).name);
                 placeable._decoration = decorations[id];

@@ -114,5 +114,43 @@ namespace Wish.Tests
             Assert.Equal(0, Count(2003));
             Assert.True(table.Breakable);
         }
+
+        [Fact]
+        public void ThePickaxeTakesTheTableUpAndItIsPlacedAgainOnTheField()
+        {
+            // The pickaxe in the slot after the house the farm hands out; the table comes up in the next.
+            Player.Instance.Inventory.AddItem(3100, 1);
+            Press(KeyCode.Alpha2, table.transform.position + new Vector3(0.5f, 0.4f, 0f));
+            for (int i = 0; i < 3; i++)
+            {
+                Press(KeyCode.Mouse0, table.transform.position + new Vector3(0.5f, 0.4f, 0f));
+            }
+            CollectPickups();
+            Assert.Equal(1, Count(9350));
+
+            Vector3 field = In(FarmScene.Name, new Vector3(16f, 16f, 0f));
+            Player.Instance.transform.position = field;
+            Press(KeyCode.Alpha3, field + new Vector3(1f, -2f, 0f));
+            Press(KeyCode.Mouse0, field + new Vector3(1f, -2f, 0f));
+            Assert.Equal(0, Count(9350));
+            CraftingTable placed = Object.FindObjectOfType<CraftingTable>();
+            Transform placedUI = placed.transform.Find("CraftingPanelUI");
+            Player.Instance.transform.position = placed.transform.position + new Vector3(0.5f, -0.5f, 0f);
+            Engine.Step();
+            PressInteract();
+            Assert.Single(placedUI.GetComponentsInChildren<CraftingPanel>());
+        }
+
+        /// <summary>
+        /// Points the mouse at a world point and presses the key, then lets the held item act.
+        /// </summary>
+        static void Press(KeyCode key, Vector3 point)
+        {
+            Input.mousePosition = Camera.main.WorldToScreenPoint(point);
+            Input.Press(key);
+            Engine.Step();
+            Input.Release(key);
+            Engine.Run(0.5f);
+        }
     }
 }
