@@ -211,7 +211,14 @@ namespace Wish
         /// </summary>
         internal static NPCAI Npc(string name)
         {
-            return Body(Engine.Prefab(name), name);
+            NPCAI npc = Body(Engine.Prefab(name), name);
+            // No daily cycle: a plain line, or the quest dialogue a scene hands them (SetQuestList).
+            Set(npc, "_dialogueCycles", new List<DialogueCycle>());
+            Set(npc, "_oneLiners", new List<DialogueSelection>
+            {
+                new DialogueSelection { characterProgressTokens = new List<Progress>(), worldProgressTokens = new List<Progress>(), text = new List<TextAsset> { QuestContent.Text(name + "OneLiner", "Dialogue::Hello!\nEnd\n") } }
+            });
+            return npc;
         }
 
         /// <summary>

@@ -67,6 +67,23 @@ namespace Wish.Tests
             DayCycle.OnHourChange(19, 0);
             Engine.Step();
             Assert.False(lucia);
+
+            // Back the next hour in her window; talking to her hands out her quest, and she walks off.
+            DayCycle.OnHourChange(6, 0);
+            lucia = Temporary("Lucia");
+            Player.Instance.transform.position = lucia.transform.position + new Vector3(-0.8f, 0f, 0f);
+            Engine.Run(2f);
+            Input.Press(KeyCode.F);
+            Engine.Step();
+            Input.Release(KeyCode.F);
+            Engine.Step();
+            Assert.Equal("Could you help me with something?", DialogueController.Instance.transform.Find("DialogueBox/Text").GetComponent<TMPro.TextMeshProUGUI>().text);
+            CutsceneTests.Choose("Sure.");
+            CutsceneTests.Choose("See ya!");
+            Assert.True(Quests.HasQuest("TheSunDragonsProtection1Quest"));
+            // People walk at the clock's pace.
+            Play.DayCycleSpeed = Speed.x1;
+            Assert.True(Engine.RunUntil(() => !lucia, 10f));
         }
 
         [Fact]
