@@ -362,8 +362,8 @@ namespace Wish
                     Set(bridge, "resetPlayerSpot", Path(new Vector2(6, 0)));
                     break;
                 case "Bar":
-                    ScenePortalSpot exit = Portal("BarExit", new Vector2(5, -2), "Town9", Vector2.zero);
-                    Set(exit, "_returnPortal", true);
+                    // Out by the bar's door, whichever way the player came in (the bar scene enters by a scene change).
+                    Portal("BarExit", new Vector2(5, -2), "Town9", new Vector2(10, 7.5f));
                     GameObject bard = new GameObject("BardMusic");
                     bard.transform.position = At(new Vector3(10, 10, 0));
                     AudioSource song = bard.AddComponent<AudioSource>();

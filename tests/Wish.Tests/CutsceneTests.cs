@@ -63,9 +63,12 @@ namespace Wish.Tests
         }
 
         [Fact]
-        public void TheBarSceneBringsLuciaInAndEndsInTheBar()
+        public void TheBarSceneBringsLuciaInAndEndsInTheBarWhoseExitLeadsByTheBarsDoor()
         {
-            Start(Speed.x1);
+            // In from the farm, as a new game comes.
+            Start(Speed.x1, "2playerfarm");
+            WalkInto("ToTown");
+            Engine.Run(2f);
             WalkInto("BarCutsceneTrigger");
             Assert.True(Cutscene.Active);
             Engine.Run(3f);
@@ -80,6 +83,12 @@ namespace Wish.Tests
             Assert.True(GameSave.Instance.GetProgressBoolCharacter("BarCutscene"));
             Assert.True(GameSave.Instance.GetProgressBoolCharacter("luciacutscene"));
             Assert.Null(GameObject.Find("Lucia (Temporary)"));
+
+            Engine.Run(1f);
+            WalkInto("BarExit");
+            Engine.Run(2f);
+            Assert.Equal("Town9", ScenePortalManager.ActiveSceneName);
+            Assert.Equal((Vector2)In("Town9", new Vector2(10, 7.5f)), (Vector2)Player.Instance.transform.position);
         }
     
         [Fact]
