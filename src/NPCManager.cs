@@ -118,7 +118,8 @@ namespace Wish
 
         /// <summary>
         /// Creates a temporary copy of the named NPC at position, bound to scene (empty: every
-        /// scene). Copies do not take quest turn-ins unless CanTurnInQuests is set on them.
+        /// scene). Copies do not take quest turn-ins unless CanTurnInQuests is set on them. A copy
+        /// takes the place of one already standing under that name.
         /// </summary>
         public NPCAI InstantiateTemporaryNPC(string npcName, Vector3 position = default, string scene = "")
         {
@@ -127,6 +128,7 @@ namespace Wish
             {
                 throw new ArgumentException("No NPC prefab named " + npcName);
             }
+            DestroyTemporaryNPC(npcName);
 
             NPCAI npc = Instantiate(prefab, position, Quaternion.identity, transform);
             npc.name = npcName + " (Temporary)";

@@ -144,8 +144,11 @@ namespace Wish.Tests
         [Fact]
         public void EliosBlessesThePlayerAndLuciaTakesThemHome()
         {
-            Start(Speed.x1, "DragonsMeet");
+            Start(Speed.x1);
             Quests.StartQuest("TheSunDragonsProtection2Quest");
+            // Dragon's Meet's quest manager places its Lucia for the quest's stage.
+            ScenePortalManager.Instance.ChangeScene(StoryCutsceneScenes.DragonsMeetArrival, "DragonsMeet");
+            Engine.RunUntil(() => ScenePortalManager.ActiveSceneName == "DragonsMeet" && !GameManager.SceneTransitioning, 5f);
             WalkInto("JourneyToDragonsMeetCutscene2Trigger");
             Assert.False(Cutscene.Active);
 
@@ -170,7 +173,8 @@ namespace Wish.Tests
             Assert.True(Flag("TheSunDragonsProtection2Quest"));
             Assert.True(Quests.HasQuest("TheSunDragonsProtection3Quest"));
 
-            GameObject lucia = GameObject.Find("Lucia (Temporary)");
+            // One Lucia stands there: the scene's takes the place of the quest manager's.
+            GameObject lucia = Assert.Single(UnityEngine.Object.FindObjectsOfType<NPCAI>(), x => x.name == "Lucia (Temporary)").gameObject;
             Assert.Equal(new Vector3(116, 87.85802f, 0), lucia.transform.position);
             TalkTo(lucia);
             Choose("I'm ready to go.");
