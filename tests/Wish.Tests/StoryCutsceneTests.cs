@@ -129,6 +129,9 @@ namespace Wish.Tests
             Assert.True(Player.Instance.Inventory.HasEnough(3100, 1));
             Assert.NotNull(GameObject.Find("QuarryBarrier"));
             Assert.Equal("Help Solon break the fallen rocks", GameObject.Find("HelpNotification").GetComponentInChildren<TMPro.TextMeshProUGUI>().text);
+            // North past Solon toward the rocks: the barrier stops the player short of them.
+            WalkNorth(3f);
+            Assert.InRange(Player.Instance.transform.position.y - In("Quarry", Vector3.zero).y, 11f, 13f);
 
             while (GameObject.Find("FallenRock"))
             {
@@ -149,6 +152,19 @@ namespace Wish.Tests
             Assert.Null(GameObject.Find("QuarryBarrier"));
             Assert.Null(GameObject.Find("Solon (Temporary)"));
             Assert.True(GameSave.Instance.GetProgressBoolCharacter("QuarryCutscene2"));
+            WalkNorth(3f);
+            Assert.True(Player.Instance.transform.position.y - In("Quarry", Vector3.zero).y > 14f);
+        }
+
+        /// <summary>
+        /// From two steps east of Solon's spot, north for that long.
+        /// </summary>
+        static void WalkNorth(float seconds)
+        {
+            Player.Instance.transform.position = In("Quarry", new Vector3(12, 6, 0));
+            Input.Press(KeyCode.W);
+            Engine.Run(seconds);
+            Input.Release(KeyCode.W);
         }
 
         [Fact]
