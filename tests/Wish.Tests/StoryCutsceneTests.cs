@@ -101,8 +101,8 @@ namespace Wish.Tests
             Assert.False(Cutscene.WithinMultipartCutscene);
             Assert.True(FishSpawnManager.CanSpawnFish);
             Assert.Null(GameObject.Find("BeachBarrier"));
-            // The first part's Peter stays by his shop until the area unloads.
-            Assert.Single(System.Array.FindAll(Object.FindObjectsOfType<NPCAI>(), npc => npc.name == "Peter (Temporary)"));
+            // The second part's Peter took the first part's place and leaves with the scene.
+            Assert.Null(GameObject.Find("Peter (Temporary)"));
             Assert.True(GameSave.Instance.GetProgressBoolCharacter("BeachIntroCutscene2"));
         }
 
