@@ -361,6 +361,14 @@ namespace Wish
                     Set(bridge, "stopPlayer", Guard("BridgeGuard", new Vector2(10, 0), new Vector2(1, 6), bridge.StopPlayer));
                     Set(bridge, "resetPlayerSpot", Path(new Vector2(6, 0)));
                     break;
+                case "Sewer":
+                    // The far end, where the ferry leaves the player, leads on into Withergate south of
+                    // Cordelia's scene.
+                    Portal("ToWithergate", new Vector2(126, 0), "Withergate", new Vector2(20, 3));
+                    break;
+                case "Withergate":
+                    Portal("ToSewer", new Vector2(20, 0), "Sewer", new Vector2(134.5833f, 129.813f) - Origin("Sewer"));
+                    break;
                 case "Bar":
                     ScenePortalSpot exit = Portal("BarExit", new Vector2(5, -2), "Town9", Vector2.zero);
                     Set(exit, "_returnPortal", true);

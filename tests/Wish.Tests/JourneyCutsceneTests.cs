@@ -380,6 +380,55 @@ static void Travel(string scene, Vector2 position)
             Assert.True(Flag("JourneyToWithergateCutscene4"));
         }
 
+        /// <summary>
+        /// Holds the key until a portal is taken, then waits for the area to come in.
+        /// </summary>
+        static void WalkThrough(KeyCode key, string area)
+        {
+            Input.Press(key);
+            Engine.RunUntil(() => GameManager.SceneTransitioning, 5f);
+            Input.Release(key);
+            Assert.True(Engine.RunUntil(() => ScenePortalManager.ActiveSceneName == area && !GameManager.SceneTransitioning, 5f));
+            Engine.Run(1f);
+        }
+
+        [Fact]
+        public void TheSewersEndLeadsOnIntoWithergateWhereCordeliaMeetsThePlayerAndBack()
+        {
+            Start(Speed.x1, "Sewer");
+            Engine.Run(2f);
+            // Where the ferry leaves the player.
+            Vector2 end = new Vector2(134.5833f, 129.813f);
+            Player.Instance.transform.position = end;
+            WalkThrough(KeyCode.D, "Withergate");
+            Assert.Equal(new Vector2(20, 3), (Vector2)Player.Instance.transform.position);
+            WalkThrough(KeyCode.S, "Sewer");
+            Assert.Equal(end, (Vector2)Player.Instance.transform.position);
+            WalkThrough(KeyCode.D, "Withergate");
+            Input.Press(KeyCode.W);
+            Assert.True(Engine.RunUntil(() => Cutscene.Active, 3f));
+            Input.Release(KeyCode.W);
+            Engine.RunUntil(() => DialogueController.Instance.DialogueOnGoing, 8f);
+            Assert.Contains("an outsider coming in through the sewer", Shown());
+        }
+
+        [Fact]
+        public void CharonRidesFromTheSewerToTheWheatFieldsLandingAndFromTheTownToTheSewersEnd()
+        {
+            Start(Speed.x1, "Sewer");
+            Engine.Run(2f);
+            TalkTo(GameObject.Find("SewerFerry/Charon"));
+            Choose("To the wheat field.");
+            Assert.True(Engine.RunUntil(() => ScenePortalManager.ActiveSceneName == "Leftoffarm" && !GameManager.SceneTransitioning, 5f));
+            Assert.Equal(new Vector2(170.125f, 120.9742f), (Vector2)Player.Instance.transform.position);
+
+            Travel("Town9", Vector2.zero);
+            TalkTo(GameObject.Find("Ferry/Charon"));
+            Choose("To the sewer under Withergate.");
+            Assert.True(Engine.RunUntil(() => ScenePortalManager.ActiveSceneName == "Sewer" && !GameManager.SceneTransitioning, 5f));
+            Assert.Equal(new Vector2(134.5833f, 129.813f), (Vector2)Player.Instance.transform.position);
+        }
+
         [Fact]
         public void TheGuardsFindTheMonsterOnTheRoadAndNathanielComesToSee()
         {
