@@ -247,7 +247,7 @@ namespace Wish
 
         /// <summary>
         /// A pickup: a body with a trigger the player walks into, child 0 the bobbing picture,
-        /// and a "Hitbox" child.
+        /// and a "Hitbox" child, whose solid circle keeps the body out of walls and decorations.
         /// </summary>
         public static GameObject BuildPickupPrefab()
         {
@@ -262,7 +262,7 @@ namespace Wish
             Set(pickup, "meshGenerator", Child(root, "Graphics").AddComponent<SpriteRenderer>());
             Set(pickup, "_pickupSound", AudioClip.Create("pickup", 1, 1, 44100, false));
             Set(pickup, "_dropSound", AudioClip.Create("drop", 1, 1, 44100, false));
-            Child(root, "Hitbox");
+            Child(root, "Hitbox").AddComponent<CircleCollider2D>().radius = 0.1f;
             return root;
         }
 

@@ -79,6 +79,29 @@ namespace Wish.Tests
         }
 
         [Fact]
+        public void EachCraftedPlankComesToRestWhereThePlayerWalkingAlongTheTableTakesIt()
+        {
+            Player.Instance.Inventory.AddItem(2002, 8);
+            for (int i = 1; i <= 4; i++)
+            {
+                table.Craft(CraftingScene.Planks, 1);
+                Engine.Run(7f);
+                Player.Instance.transform.position = table.transform.position + new Vector3(0.5f, -0.5f, 0f);
+                PressInteract();
+                Engine.Run(2f);
+                foreach ((KeyCode key, float seconds) in new[] { (KeyCode.W, 0.5f), (KeyCode.A, 0.3f), (KeyCode.D, 0.8f) })
+                {
+                    Input.Press(key);
+                    Engine.Run(seconds);
+                    Input.Release(key);
+                }
+                Engine.Run(1f);
+                Assert.Equal(i, Count(2003));
+                Assert.Equal(8 - 2 * i, Count(2002));
+            }
+        }
+
+        [Fact]
         public void MissingInputsRefuseTheCraft()
         {
             Player.Instance.Inventory.AddItem(2002, 1);

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine's 2D physics simulation (engine absent): each physics step moves the Rigidbody2Ds
-// (solid colliders stop movement into other solid colliders along that axis), then finds which colliders touch
+// (solid colliders stop movement into other solid colliders along that axis, shove another body in the way along,
+// and leave one they are inside without going deeper), then finds which colliders touch
 // and sends OnTriggerEnter2D/Stay2D/Exit2D or OnCollisionEnter2D/Stay2D/Exit2D to both sides.
 using System;
 using System.Collections.Generic;
@@ -154,7 +155,12 @@ namespace UnityEngine
                     Shape2D obstacle = other.WorldShape();
                     if (Shape2D.Overlap(from, obstacle, 0f))
                     {
-                        // Already inside: let it move so the two can come apart.
+                        // Already inside: let it move so the two can come apart, but not deeper in, as the
+                        // engine pushes overlapping solid bodies apart.
+                        if (Depth(from.Moved(AxisVector(axis, allowed)), obstacle, axis) > Depth(from, obstacle, axis))
+                        {
+                            allowed = 0f;
+                        }
                         continue;
                     }
                     if (!Shape2D.Overlap(from.Moved(AxisVector(axis, allowed)), obstacle, 0f))
@@ -175,7 +181,16 @@ namespace UnityEngine
                             free = mid;
                         }
                     }
-                    allowed *= free;
+                    Rigidbody2D shoved = bodyOf[other];
+                    if (shoved == null)
+                    {
+                        allowed *= free;
+                        continue;
+                    }
+                    // Bodies shove one another: the one in the way is carried on as far as it can go.
+                    float start = Axis(shoved.position, axis);
+                    MoveAxis(shoved, axis, allowed * (1f - free), colliders.FindAll(c => !c.isTrigger && ReferenceEquals(bodyOf[c], shoved)), colliders, bodyOf);
+                    allowed = allowed * free + Axis(shoved.position, axis) - start;
                 }
             }
             body.MoveBy(AxisVector(axis, allowed));
@@ -183,6 +198,19 @@ namespace UnityEngine
             {
                 body.StopAxis(axis);
             }
+        }
+
+        // How far two shapes' bounds overlap along one axis.
+        private static float Depth(Shape2D a, Shape2D b, int axis)
+        {
+            return axis == 0
+                ? Math.Min(a.Max.x, b.Max.x) - Math.Max(a.Min.x, b.Min.x)
+                : Math.Min(a.Max.y, b.Max.y) - Math.Max(a.Min.y, b.Min.y);
+        }
+
+        private static float Axis(Vector2 v, int axis)
+        {
+            return axis == 0 ? v.x : v.y;
         }
 
         private static Vector2 AxisVector(int axis, float amount)
