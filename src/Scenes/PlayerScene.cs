@@ -136,7 +136,7 @@ namespace Wish
             Set(handler, "_wishBottle", Hidden(Child(ui, "WishBottle", typeof(RectTransform))));
             handler._cookingUI = Child(ui, "CookingUI", typeof(RectTransform));
             Set(handler, "_overnightUI", Hidden(Child(ui, "OvernightUI", typeof(RectTransform))));
-            QuestLogScene.BuildQuestList(ui);
+            QuestLogScene.BuildQuestList(ui, panels[(int)MajorInventoryPanel.Quests]);
 
             GameObject tooltip = Child(ui, "Tooltip", typeof(RectTransform));
             Set(tooltip.AddComponent<Tooltip>(), "_descriptionTMP", Child(tooltip, "Text", typeof(RectTransform)).AddComponent<TextMeshProUGUI>());

@@ -7,18 +7,19 @@ namespace Wish
 {
     /// <summary>
     /// The quest log that QuestList drives, placed under the player's UI (Player finds its
-    /// QuestList among its children): the list panel of quest panels, the tracker's lines with
-    /// their show/hide toggle, and the "quest started" banner. Art is blank.
+    /// QuestList among its children): the list panel of quest panels in the quests panel that Q
+    /// opens, the tracker's lines on the HUD with their show/hide toggle, and the "quest started"
+    /// banner. Art is blank.
     /// </summary>
     public static class QuestLogScene
     {
-        public static QuestList BuildQuestList(GameObject parent)
+        public static QuestList BuildQuestList(GameObject parent, GameObject questsPanel)
         {
             GameObject root = DialogueScene.Child(parent, "QuestList", typeof(RectTransform));
             QuestList questList = root.AddComponent<QuestList>();
             SceneFields.Set(questList, "questPanelPrefab", BuildQuestPanelPrefab());
             SceneFields.Set(questList, "questTrackingDescriptionPrefab", BuildTrackingPrefab());
-            SceneFields.Set(questList, "questListPanel", DialogueScene.Child(root, "QuestListPanel", typeof(RectTransform)).transform);
+            SceneFields.Set(questList, "questListPanel", DialogueScene.Child(questsPanel, "QuestListPanel", typeof(RectTransform)).transform);
             GameObject tracker = DialogueScene.Child(root, "QuestTrackingPanel", typeof(RectTransform));
             DialogueScene.Child(tracker, "Header", typeof(RectTransform));
             SceneFields.Set(questList, "questTrackingPanel", tracker.transform);

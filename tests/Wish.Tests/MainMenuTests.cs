@@ -268,12 +268,16 @@ namespace Wish.Tests
             Exit();
 
             LoadFirstCharacter();
+            Key(KeyCode.Q);
             Assert.Equal(new[] { "Plant seeds 1/1\nWater seeds 0/1" }, Shown("Progress").Where(p => p.StartsWith("Plant")));
+            Key(KeyCode.Escape);
             Exit();
 
             StartProgram();
             LoadFirstCharacter();
+            Key(KeyCode.Q);
             Assert.Equal(new[] { "Plant seeds 1/1\nWater seeds 0/1" }, Shown("Progress").Where(p => p.StartsWith("Plant")));
+            Key(KeyCode.Escape);
             Assert.Equal(2, Player.Instance.QuestList.questLog.Count);
             // The town's quest manager reads the held quest of the farm's Lucia as the town loads.
             TextWriter output = Console.Out;

@@ -70,6 +70,7 @@ namespace Wish.Tests
             Choose("See ya!");
             Engine.Run(2f);
 
+            Key(KeyCode.Q);
             Click(QuestList.questLog[Wheat].questPanel.abandonButton.gameObject);
             Engine.Step();
 
@@ -183,6 +184,24 @@ namespace Wish.Tests
             Click(UI("QuestTracker"));
             Assert.True(lines.activeSelf);
             Assert.True(GameSave.Instance.GetProgressBoolCharacter("QuestTrackerVisible"));
+        }
+
+        [Fact]
+        public void TheQuestsListShowsOnlyInThePanelQOpensAndTheTrackerLinesOnTheHud()
+        {
+            QuestList.StartQuest("FireCrystalDeliveryQuest");
+            Engine.Step();
+            QuestBundle quest = QuestList.questLog["FireCrystalDeliveryQuest"];
+            Assert.False(quest.questPanel.gameObject.activeInHierarchy);
+            Assert.True(quest.questTrackingDescription.gameObject.activeInHierarchy);
+
+            Key(KeyCode.Q);
+            Assert.True(quest.questPanel.gameObject.activeInHierarchy);
+            Assert.True(UI("Relationships").activeInHierarchy);
+
+            Key(KeyCode.Escape);
+            Assert.False(quest.questPanel.gameObject.activeInHierarchy);
+            Assert.True(quest.questTrackingDescription.gameObject.activeInHierarchy);
         }
 
         [Fact]
