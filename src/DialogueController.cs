@@ -278,7 +278,8 @@ namespace Wish
         private void ShowPage()
         {
             List<string> pages = _current.dialogueText;
-            dialogueText.text = _page < pages.Count ? pages[_page] : "";
+            // Every "XX" in a line becomes the character's name, as in the mailbox's letters.
+            dialogueText.text = _page < pages.Count ? pages[_page].Replace("XX", GameSave.Instance.CurrentSave.characterData.characterName) : "";
 
             bool lastPage = _page >= pages.Count - 1;
             bool hasResponses = _current.responses != null && _current.responses.Count > 0;

@@ -73,15 +73,15 @@ namespace Wish.Tests
         }
 
         /// <summary>
-        /// README's run: from the train to the farm, where Anne hands out the tools; the house is placed and a
-        /// tile hoed where the mouse points. The next morning's letters bring a chest: in the bag a stack moves
+        /// README's run: from the train, where Lynn calls the player by name, to the farm, where Anne hands out
+        /// the tools; the house is placed and a tile hoed where the mouse points. The next morning's letters bring a chest: in the bag a stack moves
         /// to another slot, a shift-click sends the chest to the action bar and a right click splits a seed
         /// off; the chest is placed, opened, and a shift-click puts the planks in.
         /// </summary>
         [Fact]
         public void ThePointedTileIsHoedAndItemsMoveSplitAndGoIntoAnOpenChest()
         {
-            string shown = Run(NewCharacter("Ada").Concat(new[] { "wait 3", "click Response0" }).Concat(Read(4)).Concat(new[] { "click Response1" })
+            string shown = Run(NewCharacter("Ada").Concat(new[] { "wait 3", "click Response0" }).Concat(Read(4)).Concat(new[] { "look", "click Response1" })
                 .Concat(Read(4)).Concat(new[] { "click Response1" }).Concat(Read(20))
                 .Concat(new[] { "wait 3", "hold D 1", "wait 3" }).Concat(Read(12)).Concat(new[] { "click Response0" }).Concat(Read(4))
                 .Concat(new[]
@@ -93,6 +93,8 @@ namespace Wish.Tests
                     "hold S 3.9", "hold A 0.9", "key Alpha2", "point 348.5 113.84", "key Mouse0", "hold D 0.3", "key F", "sclick ItemIcon(Clone) 25", "look"
                 }).ToArray());
 
+            Assert.Contains("Ada？真希望我能有个像你这样有趣的名字。", shown);
+            Assert.DoesNotContain("XX", shown);
             Assert.Contains("Text: Plant your seeds on the tilled ground!\n", shown);
             Assert.Contains("mouse at 361.5 105.36, tile 361 74\n", shown);
             Assert.Contains("dayText: Day 2\n", shown);
