@@ -74,9 +74,9 @@ namespace Wish.Tests
 
         /// <summary>
         /// README's run: from the train, where Lynn calls the player by name, to the farm, where Anne hands out
-        /// the tools; the house is placed and a tile hoed where the mouse points. The next morning's letters bring a chest: in the bag a stack moves
-        /// to another slot, a shift-click sends the chest to the action bar and a right click splits a seed
-        /// off; the chest is placed, opened, and a shift-click puts the planks in.
+        /// the tools; the house is placed and a tile hoed where the mouse points. The next morning's letters bring
+        /// a chest: in the bag a stack moves to another slot, a shift-click sends the chest to the action bar and a
+        /// right click splits a seed off; the chest is placed, opened, and a shift-click puts the planks in.
         /// </summary>
         [Fact]
         public void ThePointedTileIsHoedAndItemsMoveSplitAndGoIntoAnOpenChest()
