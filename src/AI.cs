@@ -801,11 +801,13 @@ namespace Wish
 				transform.position = new Vector3( _pathingLocation.x, _pathingLocation.y, transform.position.z ); // make sure the enemy is locked to the pixel grid
 				_rigidBody.velocity = Vector2.zero;
 				targetVelocity = Vector2.zero;
-				// Invoke first, then clear, so every subscriber fires exactly once per arrival.
-				onDestinationReached?.Invoke();
+				// Clear first, then invoke, so every subscriber fires exactly once per arrival and
+				// handlers added during the invoke are kept for the next arrival.
+				var reached = onDestinationReached;
 				onDestinationReached = null;
 
 				SetAIState( AIState.Still );
+				reached?.Invoke();
 			}
 		}
 
@@ -889,6 +891,7 @@ namespace Wish
 		public void SetFullPath( List<PathDescription> path, UnityAction onComplete, float secondsIntoPath = 0f ) {
 			if( _fullPathRoutine != null ) {
 				StopCoroutine( _fullPathRoutine );
+				onDestinationReached = null;
 			}
 			_fullPathRoutine = StartCoroutine( FullPathRoutine( path, onComplete, secondsIntoPath ) );
 		}
@@ -896,6 +899,7 @@ namespace Wish
 		public void CancelPath() {
 			if( _fullPathRoutine != null ) {
 				StopCoroutine( _fullPathRoutine );
+				onDestinationReached = null;
 			}
 
 			SetAIState( AIState.Still );
