@@ -149,6 +149,10 @@ namespace Wish
             Player.Instance.Pet();
             SetAnimationState(2, 2f);
             Emote(true, 0.33f);
+            if (animalItem == null || animalItem.animalData == null)
+            {
+                return;
+            }
             // A drop happens at most once per day, since droppedItem is cleared at day start, and
             // only when hunger is above zero. A pet without a drop gives less exp and only 0.1
             // relationship.
