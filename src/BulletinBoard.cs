@@ -114,7 +114,6 @@ namespace Wish
                 SingletonBehaviour<GameSave>.Instance.SetProgressBoolCharacter("OpenedBulletinBoard", true);
             }
 
-            SingletonBehaviour<GameSave>.Instance.SetProgressBoolCharacter("OpenedBulletinBoard", true);
             CloseTaskPopup();
         }
 

@@ -101,6 +101,8 @@ namespace Wish.Tests
             Assert.Equal(0.66f, ui.Find("Task0").GetComponent<CanvasGroup>().alpha, 2);
             Click(ui.Find("CloseBoard").gameObject);
             Assert.False(ui.gameObject.activeSelf);
+            // One task of two was taken, so the board does not count as done.
+            Assert.False(GameSave.Instance.GetProgressBoolCharacter("OpenedBulletinBoard"));
 
             Player.Instance.Inventory.AddItem(3032, 1);
             Engine.Step();
