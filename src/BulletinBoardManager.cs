@@ -91,7 +91,9 @@ namespace Wish
             else
             {
 
-                List<QuestAsset> allPossibleTask = sunHavenBulletinBoardQuests;
+                List<QuestAsset> allPossibleTask = boardType == BulletinBoardType.Withergate ? withergateBulletinBoardQuests
+                    : boardType == BulletinBoardType.Nelvari ? nelvariBulletinBoardQuests
+                    : sunHavenBulletinBoardQuests;
 
                 List<QuestAsset> currentTasks = this.currentTasks[boardType] = new List<QuestAsset>();
 

@@ -129,6 +129,9 @@ namespace Wish
 
             BulletinBoardManager boardManager = new GameObject("BulletinBoardManager").AddComponent<BulletinBoardManager>();
             SceneFields.Set(boardManager, "sunHavenBulletinBoardQuests", new List<QuestAsset> { quests[1], quests[2] });
+            // No Withergate or Nelvari board stands in these areas; their daily draw takes the same tasks.
+            SceneFields.Set(boardManager, "withergateBulletinBoardQuests", new List<QuestAsset> { quests[1], quests[2] });
+            SceneFields.Set(boardManager, "nelvariBulletinBoardQuests", new List<QuestAsset> { quests[1], quests[2] });
 
             BuildRelationshipHUD();
             BuildQuestRewards();
