@@ -135,7 +135,12 @@ namespace Wish
             // writing the bag back.
             if (interacting && data.inUse)
             {
-                CancelInteract();
+                interacting = false;
+
+                UIHandler.Instance.CloseExternalUI(ui);
+
+                ItemIcon.PrimaryInventory = null;
+                ItemIcon.ExternalInventory = null;
             }
         }
 
