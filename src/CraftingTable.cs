@@ -52,6 +52,8 @@ namespace Wish
 
         private Coroutine craftRoutine;
 
+        private List<Coroutine> craftRoutines = new List<Coroutine>();
+
         protected CraftingTableData craftingData;
 
         protected bool opening;
@@ -512,7 +514,7 @@ namespace Wish
 
             // Stop pending DelayCraft coroutines before clearing, so none starts a tween for a
             // removed job.
-            StopAllCoroutines();
+            StopCraftRoutines();
 
             craftingData.completeItems.Clear();
             craftingData.items.Clear();
@@ -702,7 +704,7 @@ namespace Wish
 
         private void SetupCraftingQueue()
         {
-            StopAllCoroutines();
+            StopCraftRoutines();
             foreach (var tween in craftTweens)
             {
                 tween?.Kill();
@@ -753,6 +755,7 @@ namespace Wish
             foreach (var item in craftingData.items.ToList())
             {
                 craftRoutine = StartCoroutine(DelayCraft(queueTime - deltaTime, item));
+                craftRoutines.Add(craftRoutine);
                 queueTime += item.craftTime;
             }
 
@@ -765,6 +768,15 @@ namespace Wish
             }
 
             SetCraftingQueueImages();
+        }
+
+        private void StopCraftRoutines()
+        {
+            foreach (var routine in craftRoutines)
+            {
+                if (routine != null) StopCoroutine(routine);
+            }
+            craftRoutines.Clear();
         }
 
         private void DisableSliders()
