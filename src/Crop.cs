@@ -320,7 +320,8 @@ namespace Wish
         {
             _stage = _seedItem.cropStages.Length - 1;
             _stage = Mathf.Clamp(_stage + 1, 0, _seedItem.cropStages.Length - 1);
-            meta = BitConverter.GetBytes(_stage);
+            data.stage = _stage;
+            meta = ZeroFormatterSerializer.Serialize(data);
             
             DOVirtual.DelayedCall(1, () =>
             {
