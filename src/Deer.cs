@@ -44,6 +44,7 @@ namespace Wish
 
         void RunAway(bool left)
         {
+            runningAway = true;
             // Speed ramps from 0 to runSpeed over one second.
             var tween = DOVirtual.Float(0f, runSpeed, 1f, (x) => rigidbody2D.velocity = (left)
                 ? (new Vector2(x, 0f))
@@ -56,7 +57,13 @@ namespace Wish
             foreach (Deer linkedDeer in linkedDeers)
             {
                 // Linked deer flee the same way after 0.5 to 0.65 seconds.
-                DOVirtual.DelayedCall(UnityEngine.Random.Range(0.5f, 0.65f), () => linkedDeer.RunAway(left));
+                DOVirtual.DelayedCall(UnityEngine.Random.Range(0.5f, 0.65f), () =>
+                {
+                    if (linkedDeer != null && !linkedDeer.runningAway)
+                    {
+                        linkedDeer.RunAway(left);
+                    }
+                });
             }
 
             Destroy(gameObject, destroyTime);
