@@ -138,7 +138,7 @@ namespace Wish
             damageInfo.damage = DamageCalculator.CalculateFinalDamage(damageInfo.damage, defense, 0f);
 
             _chaseTarget = damageInfo.sender;
-            float knockBack = damageInfo.knockBack * Mathf.Clamp(0.25f, 1f, 1f + ((damageInfo.power - _powerLevel) / 5f));
+            float knockBack = damageInfo.knockBack * Mathf.Clamp(1f + ((damageInfo.power - _powerLevel) / 5f), 0.25f, 1f);
             damageInfo.knockBack = knockBack;
 
             // This compares with max health, not current health: hits under 10% of _health keep
@@ -206,7 +206,7 @@ namespace Wish
                 healTween?.Kill();
                 enemyCanvas.healthSlider.DOValue(Mathf.Clamp(currentHealth / _health, 0f, 1f), 0.125f);
             }
-            FloatingTextManager.Instance.SpawnFloatingDamageText((int)damage, enemyCanvas.transform.position + Vector3.up, damageType, crit);
+            FloatingTextManager.Instance.SpawnFloatingDamageText((int)damage, (enemyCanvas ? enemyCanvas.transform.position : transform.position) + Vector3.up, damageType, crit);
 
             switch (damageType)
             {
@@ -223,7 +223,7 @@ namespace Wish
                         SetAnimationState(3, stun ? 1f : 0.35f);
                         float time = (stun ? 1f : 0.35f);
                         _hurtTimer.UpdateValue(time);
-                        ParticleManager.Instance.InstantiateAnimation(SingletonBehaviour<Prefabs>.Instance.stunParticles, enemyCanvas.healthSlider.transform.position + new Vector3(0f, -0.25f, 0.2f), time);
+                        ParticleManager.Instance.InstantiateAnimation(SingletonBehaviour<Prefabs>.Instance.stunParticles, (enemyCanvas ? enemyCanvas.healthSlider.transform.position : transform.position) + new Vector3(0f, -0.25f, 0.2f), time);
                     }
                     if (_hitAudioClips != null && _hitAudioClips.Count > 0)
                     {
@@ -310,8 +310,8 @@ namespace Wish
 
                     // A ray hit within 1.5 units cuts that direction to 20%, steering away from
                     // whatever is in the way.
-                    cross *= Physics2D.Raycast(transform.position, cross, 1.5f, LayerMask.NameToLayer("Enemy")) ? 0.2f : 1f;
-                    dir *= Physics2D.Raycast(transform.position, dir, 1.5f, LayerMask.NameToLayer("Enemy")) ? 0.2f : 1f;
+                    cross *= Physics2D.Raycast(transform.position, cross, 1.5f, LayerMask.GetMask("Enemy")) ? 0.2f : 1f;
+                    dir *= Physics2D.Raycast(transform.position, dir, 1.5f, LayerMask.GetMask("Enemy")) ? 0.2f : 1f;
 
                     // Strafe weight is 2 at distance 0, 1.5 at distance 1, and 0 from 2 units on.
                     dir += cross * strafe * Mathf.Lerp(2f, 0f, distance * distance / 4f) * strafeRate;
