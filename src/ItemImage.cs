@@ -79,6 +79,11 @@ namespace Wish
                 _image.sprite = null;
                 _image.color = Color.clear;
 
+                foreach (Transform extraImage in _extra)
+                {
+                    Destroy(extraImage.gameObject);
+                }
+
                 if(enableRarityBackground)
                 {
                     _rarityBackground.sprite = Prefabs.Instance.commonRarityBackground;
