@@ -124,7 +124,7 @@ namespace Wish
 
         public void SetFlickerRange(float range)
         {
-            baseRadius = range;
+            radiusFlickerRange = range;
         }
     }
 }
