@@ -65,6 +65,7 @@ namespace Wish
 
         private void StartMainMusic()
         {
+            Player.OnPlayerInitializedAsOwner -= StartMainMusic;
             // An existing instance with the same clip wins and this one is destroyed. Instances
             // with other clips are destroyed instead.
             foreach (MainMusic mainMusic in FindObjectsOfType<MainMusic>())
@@ -138,6 +139,11 @@ namespace Wish
         private void OnDisable()
         {
             DayCycle.OnHourChange -= CheckNightMusic;
+        }
+
+        private void OnDestroy()
+        {
+            Player.OnPlayerInitializedAsOwner -= StartMainMusic;
         }
 
         /// <summary>
