@@ -50,7 +50,7 @@ namespace Wish
             responses.Add(3, new Response()
             {
                 responseText = () => $"Infuse all mana ({(int)(Player.Instance.Mana / 10)}  <sprite=\"orb_icon\" index=0>)",
-                action = () => InfuseMana((int)Player.Instance.Mana),
+                action = () => InfuseMana((int)(Player.Instance.Mana / 10) * 10),
                 enabled = Player.Instance.Mana >= 10,
             });
 

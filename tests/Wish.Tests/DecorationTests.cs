@@ -160,6 +160,14 @@ namespace Wish.Tests
 
             Click(infuseHundred);
             Assert.Equal(1, GameSave.Instance.CurrentWorld.orbs);
+
+            // Infusing all of 25 mana takes 20 for two orbs and leaves the other 5.
+            Click(DialogueController.Instance.transform.Find("DialogueBox/Response3").gameObject);
+            Player.Instance.AddMana(20);
+            PressInteract();
+            Click(DialogueController.Instance.transform.Find("DialogueBox/Response2").gameObject);
+            Assert.Equal(3, GameSave.Instance.CurrentWorld.orbs);
+            Assert.True(Player.Instance.Mana >= 5f);
         }
     
         [Fact]
