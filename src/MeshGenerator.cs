@@ -142,7 +142,7 @@ namespace Wish
             {
                 // Destroying the old instance before replacing it keeps per-frame regeneration
                 // from leaking materials.
-                if (Application.isPlaying)
+                if (Application.isPlaying && firstPassComplete)
                     Destroy(_meshRenderer.sharedMaterial);
 
                 _meshRenderer.material = new Material(shader);
@@ -163,7 +163,7 @@ namespace Wish
             _minYUV = sprite.uv[2].y;
             _maxYUV = sprite.uv[1].y;
 
-            _minXvert = sprite.vertices[0].x;
+            _minXvert = sprite.vertices[0].x * (rotate ? 1.4142135f : 1f);
             // Rotated meshes stretch x by sqrt(2) and leave y unstretched; the square loop uses
             // the same factor.
             _maxXvert = sprite.vertices[1].x * (rotate ? 1.4142135f : 1f);
