@@ -183,7 +183,7 @@ namespace Wish
             // since _dead is set.
             SetAIState(AIState.Chase);
 
-            if (_health <= 0f)
+            if (_health <= 0f && !_dead)
             {
                 Die();
             }
