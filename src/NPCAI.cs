@@ -145,15 +145,22 @@ namespace Wish
             }
             else
             {
-                // This handler is never removed, so every later owner initialisation regenerates
-                // this NPC's quest and cycle.
-                Player.OnPlayerInitializedAsOwner += () =>
-                {
-                    GenerateQuestAndCycle();
-                
-                    GetDialogueTree();
-                };
+                // The handler removes itself after its first run, matching the branch above.
+                Player.OnPlayerInitializedAsOwner += OnOwnerInitialized;
             }
+        }
+
+        private void OnOwnerInitialized()
+        {
+            Player.OnPlayerInitializedAsOwner -= OnOwnerInitialized;
+            if (!this)
+            {
+                return;
+            }
+
+            GenerateQuestAndCycle();
+
+            GetDialogueTree();
         }
         
         protected override void FixedUpdate()
@@ -814,7 +821,7 @@ namespace Wish
             
             // Unless a quest is guaranteed, none is offered before the player has talked to this
             // NPC. After that, a quest is offered half of the time.
-            if (!guaranteeQuest && (!GameSave.Instance.GetProgressBoolCharacter("TalkedTo" + ActualNPCName) || Utilities.Chance(0.5f)))
+            if (!guaranteeQuest && (!GameSave.Instance.GetProgressBoolCharacter("TalkedTo" + NPCName) || Utilities.Chance(0.5f)))
             {
                 return false;
             }
