@@ -25,6 +25,17 @@ namespace Wish
 			GameSave.onAddTickets += SendAddTicketsRPC;
 		}
 
+		private void OnDestroy()
+		{
+			GameSave.onSetProgressBoolWorldFromRPC -= SendSetProgressBoolWorldRPC;
+			GameSave.onSetProgressFloatWorldFromRPC -= SendSetProgressFloatWorldRPC;
+			GameSave.onSetProgressStringWorldFromRPC -= SendSetProgressStringWorldRPC;
+			GameSave.onSetProgressIntWorldFromRPC -= SendSetProgressIntWorldRPC;
+			GameSave.onAddCoins -= SendAddCoinsRPC;
+			GameSave.onAddOrbs -= SendAddOrbsRPC;
+			GameSave.onAddTickets -= SendAddTicketsRPC;
+		}
+
 		private void Update()
 		{
 			// Return if not fully connected yet
