@@ -54,6 +54,7 @@ namespace Wish
 
         public void StopFade()
         {
+            GetComponent<CanvasGroup>().DOKill();
             GetComponent<CanvasGroup>().alpha = 1;
         }
     }
