@@ -422,6 +422,7 @@ namespace Wish {
 					InstantiateExtra(extra, _sleeves.transform);
 					break;
 				case ClothingLayer.Hat:
+					_hatType = HatType.None;
 					_hatSprites = sprites;
 					_hat.shader = material == null ? Resources.Load<Material>("Materials/PlayerMaterial_NoBreath") : material;
 					InstantiateExtra(extra, _hat.transform);
@@ -621,8 +622,7 @@ namespace Wish {
 				SetClothingLayer(clothingLayerInfo, clothingLayerData.material, clothingLayerData.extra);
 			}
 
-			// _hatType only changes when the style is a helmet. Equipping a non-helmet hat later
-			// keeps the previous hat type.
+			// Setting the hat layer clears _hatType; a helmet style then sets its own hat type.
 			if (clothingLayerData.isHelmet) {
 				_hatType = clothingLayerData.HatHair;
 			}
