@@ -421,6 +421,7 @@ namespace Wish
                     break;
                 case ArmorType.Hat:
                     SetClothingLayer(ClothingLayer.Hat, null);
+                    _hatType = HatType.Default;
                     break;
             }
         }
