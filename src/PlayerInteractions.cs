@@ -144,9 +144,9 @@ namespace Wish
 
 			worldInteraction.SetInteractionImage(interactionIndex);
 
-			// Throws if only mouse interactables are present, since the empty check above passes
-			// whenever either list has entries.
-			currentTarget = Interactables[0];
+			// A hovered mouse interactable is the target only when no proximity entry is near.
+			mainTargetIsMouseInteractable = Interactables.Count <= 0;
+			currentTarget = mainTargetIsMouseInteractable ? new Interaction() { interactable = MouseInteractables[0], interactionType = 0 } : Interactables[0];
 			var ip = currentTarget.interactable.InteractionPoint;
 			currentTarget.interactable.Target();
 			// A target whose text for this interaction type is blank still gets targeted, but its
@@ -180,7 +180,7 @@ namespace Wish
 				worldInteraction.transform.position = new Vector3(_mousePosition.x, _mousePosition.y,0) + new Vector3(0.05f, -0.05f - 10f, -9.9f);
 			}
 			var textList = new List<string>();
-			textList.Add(Interactables[0].interactable.InteractionPoint.interactionText[0]);
+			textList.Add(currentTarget.interactable.InteractionPoint.interactionText[0]);
 			worldInteraction.SetInteractionText(textList);
 			var meshGenerator = ip.transform.GetComponentInChildren<MeshGenerator>();
 			if (meshGenerator)
