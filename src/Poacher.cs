@@ -26,7 +26,7 @@ namespace Wish
 
             _chaseTarget = damageInfo.sender;
 
-            float knockBack = damageInfo.knockBack * Mathf.Clamp(.25f, 1, 1 + (damageInfo.power - _powerLevel) / 5);
+            float knockBack = damageInfo.knockBack * Mathf.Clamp(1 + (damageInfo.power - _powerLevel) / 5, .25f, 1);
             damageInfo.knockBack = knockBack;
 
             if (_aiState == AIState.Wander || _aiState == AIState.Attack)
