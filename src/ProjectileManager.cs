@@ -20,7 +20,7 @@ namespace Wish
 			// Halving y by √2 flattens both points onto the ground plane so the angle matches the
 			// shown perspective. The target is first lifted by its graphics' local z.
 			targetPosition.y /= Mathf.Sqrt(2f);
-			Vector2 attackerPosition = attacker.transform.position + new Vector3(0, -attacker.transform.localPosition.z);
+			Vector2 attackerPosition = attacker.transform.position + new Vector3(0, -attacker.Graphics.localPosition.z);
 			attackerPosition.y /= Mathf.Sqrt(2f);
 			
 			float r = Utilities.DirectionFrom(targetPosition, attackerPosition);
