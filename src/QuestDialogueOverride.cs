@@ -24,12 +24,18 @@ namespace Wish
         private void OnEnable()
         {
             // Accepting a quest reapplies the override so that a newly taken quest shows the line.
-            QuestList.OnAcceptQuest += LoadQuest;
+            QuestList.OnAcceptQuest += OnQuestAccepted;
         }
 
         private void OnDisable()
         {
-            QuestList.OnAcceptQuest -= LoadQuest;
+            QuestList.OnAcceptQuest -= OnQuestAccepted;
+        }
+
+        private void OnQuestAccepted(Quest accepted)
+        {
+            if (accepted.name == quest.name)
+                LoadQuest(accepted);
         }
 
         public void LoadQuest(Quest questToLoad)
