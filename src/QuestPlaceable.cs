@@ -35,12 +35,15 @@ namespace Wish
             // Without at least one itemToPlace in the inventory, nothing happens.
             if (Player.Instance.Inventory.HasEnough(itemToPlace.id, 1))
             {
+                // The quest must be active, or the lookups throw.
+                var questProgress = Player.Instance.QuestList.GetQuest(quest.name).progress;
+                var savedProgress = SingletonBehaviour<GameSave>.Instance.CurrentSave.characterData.QuestData[quest.name];
+
                 Player.Instance.Inventory.RemoveItem(itemToPlace.id, 1, 0);
 
                 // Both writes store 1f as float bytes, which LoadQuest reads back with ToSingle.
-                // The quest must be active, or the lookups throw.
-                Player.Instance.QuestList.GetQuest(quest.name).progress[progressTrigger] = BitConverter.GetBytes(1f);
-                SingletonBehaviour<GameSave>.Instance.CurrentSave.characterData.QuestData[quest.name][progressTrigger] = BitConverter.GetBytes(1f);
+                questProgress[progressTrigger] = BitConverter.GetBytes(1f);
+                savedProgress[progressTrigger] = BitConverter.GetBytes(1f);
 
                 interacted = true;
                 UpdateVisual();
