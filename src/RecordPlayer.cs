@@ -139,8 +139,7 @@ namespace Wish
 
             if (on && music)
             {
-                // Every other player's TurnOn(false) calls StopRecord, and all of them run before
-                // this one's PlayRecord.
+                // Every other player's TurnOn(false) runs before this one's PlayRecord.
                 foreach (KeyValuePair<Vector3Int, Decoration> decoration in SingletonBehaviour<GameManager>.Instance
                     .objects)
                 {
@@ -156,8 +155,24 @@ namespace Wish
             }
             else
             {
-                AudioManager.Instance.StopRecord();
+                // Music owned by another player that is still on is left playing.
+                if (!OtherPlayerOn())
+                    AudioManager.Instance.StopRecord();
             }
+        }
+
+        private bool OtherPlayerOn()
+        {
+            foreach (KeyValuePair<Vector3Int, Decoration> decoration in SingletonBehaviour<GameManager>.Instance
+                .objects)
+            {
+                RecordPlayer recordPlayer = decoration.Value as RecordPlayer;
+
+                if (recordPlayer != null && recordPlayer != this && recordPlayer.data != null && recordPlayer.data.on)
+                    return true;
+            }
+
+            return false;
         }
     }
 
