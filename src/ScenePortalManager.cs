@@ -434,6 +434,7 @@ namespace Wish
                         screenFade.color = new Color(0, 0, 0, (10 - i) / 10f);
                         yield return new WaitForFixedUpdate();
                     }
+                    yield break;
                 }
 
                 yield return null;
