@@ -153,7 +153,8 @@ namespace Wish
             {
                 if (Input.GetMouseButtonDown(1))
                 {
-                    ScenePortalManager.Instance.ChangeScene(_teleportDestination, sceneToLoadString);
+                    if (!Cutscene.Active && !Cutscene.WithinMultipartCutscene)
+                        Interact(1);
                 }
             }
             else
