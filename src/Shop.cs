@@ -107,11 +107,10 @@ namespace Wish
 			// the indexer throws.
 			foreach (List<ShopLoot> shopItemList in SaleManager.Instance.merchantItems[merchantTable])
 			{
-				// Returns rather than continues, so one null or empty list hides every list after
-				// it.
+				// A null or empty list is skipped, so the lists after it are still shown.
 				if (shopItemList == null || shopItemList.Count <= 0)
 				{
-					return;
+					continue;
 				}
 
 				foreach (ShopLoot startingItem in shopItemList)
