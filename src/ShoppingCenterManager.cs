@@ -13,6 +13,8 @@ namespace Wish
         [Sirenix.OdinInspector.OnValueChanged("SetWish")]
         public ShoppingCenterType shoppingCenterType;
         Dictionary<AI, Vector3> npcPosition = new Dictionary<AI, Vector3>();
+        private AI _woman1;
+        private AI _woman2;
 
         [Header("Assets"), SerializeField]
         private List<GameObject> _preWishAssets;
@@ -44,8 +46,9 @@ namespace Wish
         {
             // GameObject.Find returns only active objects, and the indexer throws
             // KeyNotFoundException when an NPC has no stored position. Each NPC must therefore be
-            // active and already present in npcPosition.
-            AI woman1 = GameObject.Find("Woman1").GetComponent<AI>();
+            // active when first looked up and already present in npcPosition.
+            if (_woman1 == null) _woman1 = GameObject.Find("Woman1").GetComponent<AI>();
+            AI woman1 = _woman1;
             woman1.transform.position = npcPosition[woman1];
             npcPosition[woman1] = woman1.transform.position;
             woman1.gameObject.SetActive(false);
@@ -59,7 +62,8 @@ namespace Wish
                 );
             });
             //woman 2
-            AI woman2 = GameObject.Find("Woman2").GetComponent<AI>();
+            if (_woman2 == null) _woman2 = GameObject.Find("Woman2").GetComponent<AI>();
+            AI woman2 = _woman2;
             woman2.transform.position = npcPosition[woman2];
             woman2.gameObject.SetActive(true);
             woman2.SetFullPath(() =>
