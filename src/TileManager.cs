@@ -197,7 +197,7 @@ namespace Wish
 					crop.DropSeeds();
 				}
 			}
-			GameSave.Instance.SaveFarmingInfo(position, (byte)ScenePortalManager.ActiveSceneIndex, FarmingTileInfo.Blank);
+			GameSave.Instance.SaveFarmingInfo(position, (byte)scene, FarmingTileInfo.Blank);
 			onFarm?.Invoke(position, scene, (byte)FarmTileType.Blank);
 		}
 		
