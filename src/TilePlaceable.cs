@@ -90,7 +90,8 @@ namespace Wish
 		public override void Use1()
 		{
 			if (SceneSettingsManager.Instance.GetCurrentSceneSettings == null ||
-				SceneSettingsManager.Instance.GetCurrentSceneSettings.mapType != MapType.Farm)
+				SceneSettingsManager.Instance.GetCurrentSceneSettings.mapType != MapType.Farm ||
+				!_selection.activeSelf)
 			{
 				return;
 			}
