@@ -75,6 +75,11 @@ namespace Wish
         private void OnDisable()
         {
             Player.Instance?.jumpMultipliers.Remove(jumpFloatRef);
+            if (Player.Instance)
+            {
+                Player.Instance.OnLand -= JumpPlayer;
+                Player.Instance.OnLand -= RemoveOnLand;
+            }
         }
     }
 }
