@@ -35,7 +35,7 @@ namespace Wish
             Debug.Log("Set progress world for wallpaper test.");
             // The key is "WallPaper" plus the scene index, so all walls in one scene share a
             // single wallpaper.
-            if(progress.Equals("WallPaper" + ScenePortalManager.ActiveSceneIndex))
+            if(setToPlayerWallpaper && progress.Equals("WallPaper" + ScenePortalManager.ActiveSceneIndex))
             {
                 SetWallPaper(value, false);
             }
