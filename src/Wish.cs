@@ -39,6 +39,7 @@ namespace Wish
             UIHandler.Instance.EnableWishBottle();
             // A freshly equipped jar reports no unfinished wish.
             CompletedWish = true;
+            Wishing = false;
         }
 
         private void OnDisable()
