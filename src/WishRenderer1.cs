@@ -38,7 +38,7 @@ namespace Wish
             {
                 if (angled)
                 {
-                    vertices.Add(new Vector2(currentSprite.vertices[i].x, currentSprite.vertices[i].y * zScale));
+                    vertices.Add(new Vector2(currentSprite.vertices[i].x * currentSprite.pixelsPerUnit + currentSprite.pivot.x, currentSprite.vertices[i].y * zScale * currentSprite.pixelsPerUnit + currentSprite.pivot.y));
                 }
             }
             // OverrideGeometry edits the Sprite object, so every renderer using this sprite
