@@ -101,11 +101,11 @@ namespace Wish
                 // differ.
                 QuestAsset task1 = GenerateViableTask(ref allPossibleTask, ref currentTasks);
                 currentTasks.Add(task1);
-                SingletonBehaviour<GameSave>.Instance.SetProgressStringCharacter(boardType + "Task" + 0, task1.name);
+                SingletonBehaviour<GameSave>.Instance.SetProgressStringCharacter(boardType + "Task" + 0, task1?.name);
 
                 QuestAsset task2 = GenerateViableTask(ref allPossibleTask, ref currentTasks);
                 currentTasks.Add(task2);
-                SingletonBehaviour<GameSave>.Instance.SetProgressStringCharacter(boardType + "Task" + 1, task2.name);
+                SingletonBehaviour<GameSave>.Instance.SetProgressStringCharacter(boardType + "Task" + 1, task2?.name);
 
             }
         }
@@ -115,7 +115,7 @@ namespace Wish
         /// <summary>
         /// Tries candidates in shuffled order over a copy of the list, and keeps the first one that
         /// is not already picked, is not in the player's quest list, and has every character and
-        /// world progress requirement set.
+        /// world progress requirement set. Null when none does.
         /// </summary>
         private QuestAsset GenerateViableTask(ref List<QuestAsset> possibleQuestList, ref List<QuestAsset> currentQuests)
         {
@@ -128,13 +128,13 @@ namespace Wish
 
             foreach (int boardIndex in random)
             {
-                taskQuest = allPossibleTask[boardIndex];
+                QuestAsset candidate = allPossibleTask[boardIndex];
 
-                if (!currentQuests.Contains(taskQuest) && !Player.Instance.QuestList.HasQuest(taskQuest.name))
+                if (!currentQuests.Contains(candidate) && !Player.Instance.QuestList.HasQuest(candidate.name))
                 {
                     bool requirementsMet = true;
 
-                    foreach(var requirements in taskQuest.characterProgressRequirements)
+                    foreach(var requirements in candidate.characterProgressRequirements)
                     {
                         if (!SingletonBehaviour<GameSave>.Instance.GetProgressBoolCharacter(requirements.progressID))
                         {
@@ -145,7 +145,7 @@ namespace Wish
 
                     if (requirementsMet)
                     {
-                        foreach (var requirements in taskQuest.worldProgressRequirements)
+                        foreach (var requirements in candidate.worldProgressRequirements)
                         {
                             if (!SingletonBehaviour<GameSave>.Instance.GetProgressBoolWorld(requirements.progressID))
                             {
@@ -157,6 +157,7 @@ namespace Wish
 
                     if (requirementsMet)
                     {
+                        taskQuest = candidate;
                         break;
                     }
                 }
@@ -172,7 +173,7 @@ namespace Wish
             currentBarracksTasks = new List<QuestAsset>();
             QuestAsset taskQuest = GenerateViableTask(ref barracksCommissionQuests, ref currentBarracksTasks);
             currentBarracksTasks.Add(taskQuest);
-            SingletonBehaviour<GameSave>.Instance.SetProgressStringCharacter("barrackstask", taskQuest.name);
+            SingletonBehaviour<GameSave>.Instance.SetProgressStringCharacter("barrackstask", taskQuest?.name);
         }
 
         public QuestAsset GetTask(int taskNum, BulletinBoardType boardType)

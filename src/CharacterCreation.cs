@@ -366,7 +366,8 @@ namespace Wish
             }
             
             //Set color preview
-            foreach (ClothingImageButton imageButton in clothingImageButtonDictionary[layer])
+            // A layer whose grid was never opened has no preview buttons to recolour.
+            foreach (ClothingImageButton imageButton in clothingImageButtonDictionary.TryGetValue(layer, out List<ClothingImageButton> imageButtons) ? imageButtons : new List<ClothingImageButton>())
             {
                 // Buttons with no variant in this colour keep their current image.
                 var data = imageButton.clothingLayerData.GetClothingColor(color);
@@ -508,7 +509,7 @@ namespace Wish
             } while (!clothingLayerData.availableRaces.Contains((Race) CurrentCharacter.race) ||
                      (clothingLayerData.requiresCompatibleBody &&
                       !clothingLayerData.compatibleBodies.Any(x =>
-                          x.name.Equals(CurrentCharacter.StyleData[(byte) ClothingLayer.Body]))));
+                          x != null && x.name.Equals(CurrentCharacter.StyleData[(byte) ClothingLayer.Body]))));
             
             SetClothingLayerData(clothingLayerData, layer);
         }

@@ -8,8 +8,10 @@ namespace Wish
         private void OnTriggerEnter2D(Collider2D collider)
         {
             if (collider.CompareTag("Player")) {
-                // Pauses the player on entering the trigger. Leaving it cancels any open dialogue.
+                // Pauses the player on entering the trigger and rides to the mines. Leaving it cancels
+                // any open dialogue.
                 player.Pause();
+                StartMineCart();
             }
         }
         private void OnTriggerExit2D(Collider2D collider)

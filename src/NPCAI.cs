@@ -554,10 +554,12 @@ namespace Wish
 
             if (increase > 0)
             {
-                // The romance roll is made after the saved value is updated. A bonus heart
-                // therefore changes only the HUD and emote count, never the stored relationship.
-                // For example, a saved value of 3 plus 4 stores 7, even if the HUD shows 5.
-                increase += Utilities.Chance(romanceBonus + Player.Instance.GetStat(StatType.RomanceBonus) / 5.0f) ? 1 : 0;
+                // The romance roll is made after the saved value is updated, so a bonus heart is
+                // added to the saved value as well. For example, a saved value of 3 plus 4 stores 7,
+                // or 8 with the bonus.
+                float bonus = Utilities.Chance(romanceBonus + Player.Instance.GetStat(StatType.RomanceBonus) / 5.0f) ? 1 : 0;
+                increase += bonus;
+                GameSave.Instance.CurrentSave.characterData.Relationships[NPCName] += bonus;
                 // Levels are cast to int, so fractional changes below 1 show no HUD step.
                 RelationshipHUD.Instance.AddRelationshipLevel((int)previousRelationship, (int)increase);
                 Emote(true);

@@ -72,6 +72,7 @@ namespace Wish
                         rp.hearts[i].value = heartsFloat / 5 - i;
                     }
                     rp.SetGifted(npc.gaveGiftForDay);
+                    rp.SetTalkedTo(SingletonBehaviour<GameSave>.Instance.GetProgressBoolCharacter("TalkedTo" + relationship.Key));
                     rp.SetGaveKeepsake(SingletonBehaviour<GameSave>.Instance.GetProgressBoolCharacter(relationship.Key + "Keepsake"), GetKeepsakeImage(relationship.Key));
                 }
             }

@@ -13,6 +13,11 @@ namespace Wish
 
         SpriteRenderer spriteRenderer;
 
+        // The sprite as assigned and this renderer's flattened copy of it, kept across starts so a
+        // later start flattens the assigned sprite again rather than the copy.
+        [SerializeField, HideInInspector] private Sprite originalSprite;
+        [SerializeField, HideInInspector] private Sprite angledSprite;
+
         private void Start()
         {
             if (angled)
@@ -27,7 +32,9 @@ namespace Wish
         {
             spriteRenderer = GetComponent<SpriteRenderer>();
 
-            Sprite currentSprite = spriteRenderer.sprite;
+            if (spriteRenderer.sprite != angledSprite)
+                originalSprite = spriteRenderer.sprite;
+            Sprite currentSprite = angledSprite = spriteRenderer.sprite = Instantiate(originalSprite);
 
             List<Vector2> vertices = new List<Vector2>();
 
@@ -41,8 +48,8 @@ namespace Wish
                     vertices.Add(new Vector2(currentSprite.vertices[i].x * currentSprite.pixelsPerUnit + currentSprite.pivot.x, currentSprite.vertices[i].y * zScale * currentSprite.pixelsPerUnit + currentSprite.pivot.y));
                 }
             }
-            // OverrideGeometry edits the Sprite object, so every renderer using this sprite
-            // changes. Each call squashes the current shape again.
+            // OverrideGeometry edits the Sprite object, so only this renderer's copy changes and
+            // the shared sprite keeps its shape.
             currentSprite.OverrideGeometry(vertices.ToArray(), currentSprite.triangles);
         }
     }

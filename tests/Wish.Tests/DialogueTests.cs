@@ -81,6 +81,22 @@ namespace Wish.Tests
             Assert.Equal("Gardener", row.Find("Title").GetComponent<TextMeshProUGUI>().text);
             Assert.Equal(0.6f, row.Find("Heart0").GetComponent<UnityEngine.UI.Slider>().value, 3);
             Assert.Equal(0f, row.Find("Heart1").GetComponent<UnityEngine.UI.Slider>().value);
+            RelationshipPanel panel = row.GetComponent<RelationshipPanel>();
+            Assert.Same(panel.checkBoxOn, panel.talkedToImage.sprite);
+        }
+
+        [Fact]
+        public void ARomanceBonusHeartIsKeptInTheSave()
+        {
+            GameSave.Instance.CurrentSave.characterData.StatBonuses[StatType.RomanceBonus] = 10f;
+            Player.Instance.Inventory.AddItem(3044, 1);
+            Interact(Mira.transform);
+            Key(KeyCode.Space);
+            Choose("Give gift");
+            Click(Player.Instance.Inventory.Items[0].slot.GetComponentInChildren<ItemIcon>().gameObject);
+            Engine.Run(0.6f);
+            Assert.Equal(5, RelationshipHUD.Instance.transform.Find("Hearts").childCount);
+            Assert.Equal(5f, GameSave.Instance.CurrentSave.characterData.Relationships["Mira"]);
         }
 
         [Fact]

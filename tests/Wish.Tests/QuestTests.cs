@@ -103,6 +103,11 @@ namespace Wish.Tests
             Assert.False(ui.gameObject.activeSelf);
             // One task of two was taken, so the board does not count as done.
             Assert.False(GameSave.Instance.GetProgressBoolCharacter("OpenedBulletinBoard"));
+            // A later day's draw offers neither the held task nor the same task twice.
+            GameSave.Instance.SetProgressBoolCharacter("BulletinBoardCutscene2");
+            BulletinBoardManager.Instance.GenerateDailyTasks(BulletinBoardType.SunHaven);
+            Assert.Equal("PracticeApplesQuest", GameSave.Instance.GetProgressStringCharacter("SunHavenTask0"));
+            Assert.Equal("", GameSave.Instance.GetProgressStringCharacter("SunHavenTask1"));
 
             Player.Instance.Inventory.AddItem(3032, 1);
             Engine.Step();
